@@ -1,0 +1,30 @@
+using System.Windows;
+using System.Windows.Controls;
+using VelvevioNativeLibrary;
+using System.Windows.Threading;
+using System.IO.Packaging;
+
+using Infragistics.Windows.Themes;
+
+
+namespace Velvevio.Renlevan.Authoring.HeaderPanles
+{
+    /// <summary>
+    /// Interaction logic for MainHeaderEditControl.xaml
+    /// </summary>
+    public partial class MainHeaderEditControl : Infragistics.Windows.Ribbon.RibbonTabItem
+    {
+        public MainHeaderEditControl()
+        {
+            this.InitializeComponent();
+        }
+        /// <summary>
+        /// Does nothing. This tab sets no DataContext of its own, so it inherits one from its
+        /// parent.
+        /// </summary>
+        private void RibbonTabItem_Loaded(object sender, RoutedEventArgs e)
+        {
+
+        }
+    }
+}

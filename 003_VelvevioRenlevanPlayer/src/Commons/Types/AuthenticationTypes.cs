@@ -1,0 +1,12 @@
+namespace Velvevio.Renlevan.Player.Commons.Types
+{
+    /// <summary>
+    /// No explicit values are set, so member order fixes the stored numbers.
+    /// </summary>
+    public enum AuthenticationTypes
+    {
+        Authente,
+        NoAuthente,
+        NoAuthenteNoOption,
+    }
+}

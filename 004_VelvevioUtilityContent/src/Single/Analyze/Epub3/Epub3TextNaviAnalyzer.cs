@@ -1,0 +1,13 @@
+using Velvevio.Utility.Content.Single.Analyze.Core;
+using Velvevio.Utility.IO;
+
+namespace Velvevio.Utility.Content.Single.Analyze.Epub3
+{
+    /// <summary>
+    /// Text variant of the EPUB 3 navigation analyzer that adds no members.
+    /// </summary>
+    public class Epub3TextNaviAnalyzer : Epub3NaviAnalyzer
+    {
+        public Epub3TextNaviAnalyzer() { }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Velvevio.Controls.Browser
+{
+	#region GetMonoRubyDelegate
+	/// <summary>モノルビ取得イベントの引数及びモノルビの取得</summary>
+	/// <param name="rubyText">ルビ文</param>
+	/// <param name="baseText">対象文</param>
+	/// <returns>対象文の各文字に対するルビ文の配列</returns>
+	public delegate string[][] GetMonoRubyDelegate(string rubyText, string baseText);
+	#endregion
+}
