@@ -6,14 +6,11 @@ using System.Timers;
 
 
 using Velvevio.Utility.Content.Element;
-using Velvevio.Utility.Framework.File.Text;
 using Velvevio.Utility.Content.Access;
-using Velvevio.Utility.Content.Element.SMIL;
 using Velvevio.Utility.Content.Single.Authoring.Core;
 using Velvevio.Utility.Content.Single.Authoring.DB;
 using Velvevio.Utility.Event;
 using Velvevio.Utility.Content.Operation;
-using Velvevio.Utility.Exception;
 
 
 namespace Velvevio.Utility.Content

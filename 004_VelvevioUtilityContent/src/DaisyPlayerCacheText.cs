@@ -12,7 +12,6 @@ using Velvevio.Utility.Content.Single.Analyze.Daisy.Daisy3;
 using Velvevio.Utility.Content.Single.Analyze.Epub3;
 using Velvevio.Utility.Event;
 using Velvevio.Utility.Content.Operation;
-using Velvevio.Utility.Exception;
 
 namespace Velvevio.Utility.Content
 {

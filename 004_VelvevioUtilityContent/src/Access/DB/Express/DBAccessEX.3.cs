@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;using System.Data.Linq;
 using System.Dynamic;
-using System.Linq.Dynamic;
+using System.Linq.Dynamic.Core;
 using System.Linq.Expressions;
 using System.Transactions;using System.Threading;
 using Velvevio.Utility.Content.DB.SqlServer.Express;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Velvevio.Utility.Crypto;
 using Velvevio.Utility.Content.DB.SqlServer.Express;
 
 namespace Velvevio.Utility.Content.Access.DB.Express

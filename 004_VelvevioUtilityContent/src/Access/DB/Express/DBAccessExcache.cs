@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Velvevio.Utility.Crypto;
 using Velvevio.Utility.Content.DB.SqlServer.Express;
 using System.IO;
 using System.Transactions;

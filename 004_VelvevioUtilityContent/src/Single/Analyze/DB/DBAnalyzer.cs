@@ -5,7 +5,6 @@ using System.Media;
 using Velvevio.Utility.Content.Access;
 using Velvevio.Utility.Content.Access.DB.Express;
 using Velvevio.Utility.Content.Event;
-using Velvevio.Utility.Content.Constants;
 using Velvevio.Utility.Content.Element;
 using Velvevio.Utility.Content.Single.Analyze.Core;
 

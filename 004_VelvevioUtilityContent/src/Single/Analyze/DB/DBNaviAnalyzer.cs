@@ -2,7 +2,6 @@ using System;
 using System.IO;
 
 using Velvevio.Utility.Content.Access;
-using Velvevio.Utility.Content.Constants;
 using Velvevio.Utility.Content.Element;
 using Velvevio.Utility.Content.Single.Analyze.Core;
 

@@ -3,7 +3,6 @@ using System.IO;
 
 using Velvevio.Utility.Content.Access;
 using Velvevio.Utility.Content.Event;
-using Velvevio.Utility.Content.Constants;
 using Velvevio.Utility.Content.Element;
 using Velvevio.Utility.Content.Single.Analyze.Core;
 

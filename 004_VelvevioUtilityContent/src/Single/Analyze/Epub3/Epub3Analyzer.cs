@@ -1,10 +1,8 @@
 using System;
 using Velvevio.Utility.Content.Single.Analyze.Core;
-using Velvevio.Utility.Content.SkipElement;
 using Velvevio.Utility.Content.Element;
 using System.IO;
 using Ionic.Zip;
-using Velvevio.Utility.Content.Transform;
 using System.Windows.Forms;
 
 namespace Velvevio.Utility.Content.Single.Analyze.Epub3 {
@@ -78,16 +76,16 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3 {
                 BaseElement retElem = this.syncAnalyzer.Current;
 
                 //	パラグラフエレメントに対して、スキップ可能エレメントの設定を行う
-                if (retElem is ParElement && ((ParElement)retElem).SkippableType == ElementType.Abstract)
+                if (retElem is ParElement && ((ParElement)retElem).SkippableType == ElementType.None)
                 {
                     //	スキップ可能エレメント取得
                     ParElement parElm = (ParElement)retElem;
 
                     //	スキップ可能エレメント
-                    if ((parElm.IsSkippable) && (parElm.SkippableType == ElementType.Abstract))
+                    if ((parElm.IsSkippable) && (parElm.SkippableType == ElementType.None))
                     {
                         // The type is resolved from the paragraph value only while it is still
-                        // Abstract, so each paragraph is classified once.
+                        // None, so each paragraph is classified once.
                         parElm.SkippableType = this.GetSkippableType(parElm.Value);
                     }
                 }

@@ -1,5 +1,4 @@
 using Velvevio.Utility.Content.Single.Analyze.Core;
-using Velvevio.Utility.IO;
 
 namespace Velvevio.Utility.Content.Single.Analyze.Epub3
 {

@@ -1,6 +1,5 @@
 using System.Collections.Specialized;
 
-using Velvevio.Utility.Content.Access.Epub3;
 
 namespace Velvevio.Utility.Content.Single.Analyze.Epub3
 {

@@ -2,10 +2,7 @@ using System.Linq;
 using System.IO;
 using System.Collections.Specialized;
 
-using Velvevio.Utility.Content.Access.Epub3;
-using Velvevio.Utility.Content.Constants;
 using Velvevio.Utility.Content.Event;
-using Velvevio.Utility.Content.Parser;
 using Velvevio.Utility.Content.Element;
 
 namespace Velvevio.Utility.Content.Single.Analyze.Epub3

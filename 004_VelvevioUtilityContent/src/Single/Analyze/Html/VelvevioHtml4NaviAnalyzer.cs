@@ -1,6 +1,5 @@
 using Velvevio.Utility.Content.Access;
 using Velvevio.Utility.Content.Element;
-using Velvevio.Utility.Content.Single.Parse;
 using System;
 using Velvevio.Utility.Content.Access.Html;
 namespace Velvevio.Utility.Content.Single.Analyze.Html

@@ -1,7 +1,6 @@
 using mshtml;
 using Velvevio.Utility.Content.Access.Html;
 using Velvevio.Utility.Content.Element;
-using Velvevio.Utility.Content.Single.Parse;
 using System;
 using System.Text.RegularExpressions;
 

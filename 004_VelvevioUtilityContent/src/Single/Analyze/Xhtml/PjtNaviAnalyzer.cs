@@ -1,10 +1,4 @@
-using Velvevio.Utility.Content.Fileset.Event;
 using Velvevio.Utility.Content.Single.Analyze.Core;
-using Velvevio.Utility.Content.Single.Analyze.Daisy.Daisy202.Single.Access;
-using Velvevio.Utility.Content.Single.Analyze.Daisy.Daisy202.Single.Access.Navigation;
-using Velvevio.Utility.Content.Single.Analyze.Daisy.DTBook110.Single.Access.Daisy202;
-using Velvevio.Utility.Content.Single.Analyze.Daisy.DTBook110.Single.Harvester;
-using Velvevio.Utility.Content.Stream.Writer;
 using Velvevio.Utility.Event;
 
 namespace Velvevio.Utility.Content.Single.Analyze.Xhtml {

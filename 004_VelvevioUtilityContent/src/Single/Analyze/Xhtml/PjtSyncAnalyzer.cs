@@ -1,9 +1,6 @@
 using System.Collections.Specialized;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Velvevio.Utility.Content.Single.Analyze.Daisy.DTBook110.Routing.Access.Plain;
-using Velvevio.Utility.Content.Single.Analyze.Daisy.DTBook110.Routing.Access.Plain.PTag;
-using Velvevio.Utility.Content.Stream;
 
 namespace Velvevio.Utility.Content.Single.Analyze.Xhtml {
   /// <summary>

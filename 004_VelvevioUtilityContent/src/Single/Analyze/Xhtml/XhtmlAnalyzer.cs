@@ -1,6 +1,4 @@
 using System;
-using Velvevio.Utility.Content.Fileset;
-using Velvevio.Utility.Content.Fileset.Event;
 using Velvevio.Utility.Content.Single.Analyze.Core;
 using Velvevio.Utility.Event;
 

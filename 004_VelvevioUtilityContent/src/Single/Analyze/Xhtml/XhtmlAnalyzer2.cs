@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using Velvevio.Utility.Content.Fileset;
-using Velvevio.Utility.Content.Fileset.Event;
 using Velvevio.Utility.Content.Single.Analyze.Core;
 using Velvevio.Utility.Event;
 

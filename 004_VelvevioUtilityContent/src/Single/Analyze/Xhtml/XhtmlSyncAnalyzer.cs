@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using Velvevio.Utility.String;
 using Velvevio.Utility.Content.Element;
 using Velvevio.Utility.Content.Access;
 using Velvevio.Utility.Content.Access.Xml;

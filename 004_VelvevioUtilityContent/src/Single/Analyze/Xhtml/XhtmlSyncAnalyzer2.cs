@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Text.RegularExpressions;
 using Velvevio.Utility.Content.Element;
-using Velvevio.Utility.Content.Element.Reference;
 using Velvevio.Utility.Content.Access.Xml;
 using System.Xml.Linq;
 using System.Drawing;

@@ -407,7 +407,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xml {
       table.Border += " border-style: solid; border-color: initial; border-image: initial;";
       // Zero padding is left out. A non-numeric cellpadding makes Convert.ToInt32 throw
       // FormatException.
-      if (!string.IsNullOrEmpty(padding) && Convert.ToInt32(padding) != 0) {
+      if (!string.IsNullOrEmpty(padding) && System.Convert.ToInt32(padding) != 0) {
         table.Border += " padding: " + padding + "px;";
       }
       // borderWidth is reused here for the cell's class value, which is appended as extra style.

@@ -212,7 +212,7 @@ namespace Velvevio.Utility.Content.Single.Authoring.Html
 					xParagraph = this.paraElement;
 				}
 
-				string elementValue = element.Value;
+				string elementValue = ((TextEXElement)element).Value;
 
 				XElement xElement = this.ConvertTag("span", elementValue);
 				xElement.SetAttributeValue("id", element.TextID);

@@ -11,12 +11,8 @@ namespace Velvevio.Utility.Content.Single.Authoring.Html
   using Velvevio.Utility.Content.Access.Text;
   using Velvevio.Utility.Content.Element;
   using Velvevio.Utility.Content.Operation;
-  using Velvevio.Utility.Content.Peripheral;
   using Velvevio.Utility.Content.Single.Convert.Core;
-  using Velvevio.Utility.Content.Value;
 
-  using Velvevio.Utility.Pieces.XDocument.Linq;
-  using Velvevio.Utility.Pieces.Zip.Ionic;
 
   public class VelvevioHtmlDaisyAuthoring : VelvevioHtmlAuthoring
   {

@@ -249,7 +249,7 @@ namespace Velvevio.Utility.Content.Single.Authoring.Html
 				}
 				SkippableElement element2 = new SkippableElement(type2);
 				element2.TextID = element.TextID;
-				element2.Value = element.Value;
+				element2.Value = ((TextEXElement)element).Value;
 				this.AddSkippableElement(element2, element.Url, element.TextID);
 				return true;
 			}
@@ -281,7 +281,7 @@ namespace Velvevio.Utility.Content.Single.Authoring.Html
 						target = this.paraElement;
 					}
 
-					string elementValue = element.Value;
+					string elementValue = ((TextEXElement)element).Value;
 					
 					XElement xTarget = this.ConvertTag("span", elementValue);
 					xTarget.SetAttributeValue("id", element.TextID);

@@ -2,7 +2,6 @@ using Velvevio.Utility.Content.Access.Text;
 using Velvevio.Utility.Content.Element;
 using Velvevio.Utility.Content.Single.Convert.Core;
 using Velvevio.Utility.Event;
-using Velvevio.Utility.Extensions;
 using System;
 using System.Collections.Generic;
 using System.IO;

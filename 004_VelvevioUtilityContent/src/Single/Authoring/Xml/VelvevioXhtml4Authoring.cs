@@ -1,6 +1,4 @@
-using Velvevio.Utility.Common;
 using Velvevio.Utility.Content.Element;
-using Velvevio.Utility.Resources;
 using System;
 using System.Collections.Generic;
 using System.IO;

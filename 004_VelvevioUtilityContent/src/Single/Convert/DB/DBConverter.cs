@@ -119,7 +119,7 @@ namespace Velvevio.Utility.Content.Single.Convert.DB
 			// Section text paths are renamed before the base navigation is built, so later sync
 			// elements read the new path.
 			if (ChangeTextName != null) {
-				foreach (var sct in analyzer.Sections) {
+				foreach (BlockElement sct in analyzer.Sections) {
 					var newPath = (string)ChangeTextName(this, new SimpleEventArgs<string>(sct.TextPath));
 					if (!string.IsNullOrEmpty(newPath)) {
 						sct.TextPath = newPath;

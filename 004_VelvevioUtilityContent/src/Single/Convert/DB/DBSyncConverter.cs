@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Velvevio.Utility.Constant;
 using Velvevio.Utility.Content.Element;
 
 namespace Velvevio.Utility.Content.Single.Convert.DB

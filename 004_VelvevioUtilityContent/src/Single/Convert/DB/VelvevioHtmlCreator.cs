@@ -4,12 +4,10 @@ using System.Linq;
 using System.Xml;
 using System.Xml.XPath;
 using System.IO;
-using Velvevio.Utility.Constant;
 using Velvevio.Utility.Convert;
 using Velvevio.Utility.Content.Access;
 using Velvevio.Utility.Content.Element;
 using Velvevio.Utility.Event;
-using Velvevio.Utility.Global;
 
 using System.Xml.Linq;
 

@@ -4,7 +4,6 @@ using System.IO;
 using System.Text;
 using System.Xml.Linq;
 using Velvevio.Utility.Content.Element;
-using Velvevio.Utility.Content.Save.File;
 
 namespace Velvevio.Utility.Content.Single.Convert.EPUB3
 {

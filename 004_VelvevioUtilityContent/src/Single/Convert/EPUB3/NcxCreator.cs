@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Linq;
 using System.IO;
-using Velvevio.Utility.Content.SpecialCharacter;
 using Velvevio.Utility.Content.Element;
 using Velvevio.Utility.Content.Single.Convert.Core;
 using System.Collections;

@@ -8,11 +8,6 @@ using Microsoft.Win32;
 
 using Velvevio.Utility.Convert;
 using Velvevio.Utility.Event;
-using Velvevio.Utility.SmilPlay.SSmil.Module.Data;
-using Velvevio.Utility.SmilPlay.SSmil.Module.Interface;
-using Velvevio.Utility.SmilPlay.SSmil.Module.Manager;
-using Velvevio.Utility.SmilPlay.SSmil.Module.Parser;
-using Velvevio.Utility.SmilPlay.SSmil.Module.Data.TimeSpecification;
 
 using System.Xml.Linq;
 

@@ -1,5 +1,4 @@
 using Velvevio.Utility.Content.Element;
-using Velvevio.Utility.Log;
 using Velvevio.Utility.Content.Single.Authoring;
 using Velvevio.Utility.Content.Single.Convert.Core;
 using Velvevio.Utility.Content.Single.Authoring.Xml;

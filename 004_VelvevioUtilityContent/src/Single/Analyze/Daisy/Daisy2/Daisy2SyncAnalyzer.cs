@@ -505,7 +505,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Daisy.Daisy2
                 audioElement.MillsEnd = ConvertString.TimeToMills(end);
             }
 
-            audioElement.SyncType = SyncType.Par;
+            audioElement.SyncType = AudioElement.Sync;
         }
         #endregion
     }

@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 using Velvevio.Utility.Content.Access;
 using Velvevio.Utility.Content.Element;
 using Velvevio.Utility.Content.Single.Analyze.Core;
-using Velvevio.Utility.Content.Single.Analyze.Daisy.ContentInfo;
+using static Velvevio.Utility.Content.Single.ContentInfo;
 using Velvevio.Utility.Content.Access.Xml;
 using Velvevio.Utility.Convert;
 

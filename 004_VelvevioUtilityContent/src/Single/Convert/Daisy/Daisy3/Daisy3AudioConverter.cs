@@ -5,7 +5,6 @@ using Velvevio.Utility.Content.Single.Convert.Core;
 using Velvevio.Utility.Content.Single.Convert.EPUB3;
 using Velvevio.Utility.Constant;
 using Velvevio.Utility.Event;
-using Velvevio.Utility.IO;
 
 namespace Velvevio.Utility.Content.Single.Convert.Daisy.Daisy3
 {

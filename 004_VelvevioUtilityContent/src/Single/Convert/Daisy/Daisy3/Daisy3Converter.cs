@@ -7,7 +7,6 @@ namespace Velvevio.Utility.Content.Single.Convert.Daisy.Daisy3
 	using Velvevio.Utility.Content.Element;
 	using Velvevio.Utility.Convert;
 	using Velvevio.Utility.Event;
-	using Velvevio.Utility.IO;
 
 	/// <summary>
 	/// DAISY3 コンテンツを作成するコンバータ

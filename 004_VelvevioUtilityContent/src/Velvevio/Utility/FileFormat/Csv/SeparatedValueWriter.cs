@@ -28,7 +28,7 @@ namespace Velvevio.Utility.FileFormat.Csv
         /// <param name="objectArray">objectの配列。</param>
         /// <exception cref="System.IO.IOException">ストリームの一部を読み込めません。
         /// ディスクがいっぱいになるなどの I/O エラーが発生しました。</exception>
-        public void WriteLine(object[] objectArray)
+        public void WriteLine(params object[] objectArray)
         {
             // An empty array writes only the record terminator.
             StringCollection stringCollection = new StringCollection();

@@ -1,0 +1,6 @@
+namespace Velvevio.Utility.Content.Single.Convert.Core
+{
+    public interface IConverter
+    {
+    }
+}
