@@ -830,6 +830,7 @@ namespace Velvevio.Utility.Content
                 {
                     BookmarkInfo.NcxFileName = "navigation.xhtml";
                 }
+                this.Load(appPath, isClearBook);
                 return true;
             }
             return false;
@@ -846,6 +847,7 @@ namespace Velvevio.Utility.Content
             // The analyzer is closed and dropped only when it reports an open book.
             if (this.analyzer != null && this.analyzer.IsAnalyze)
             {
+                this.SaveBookmark(AppPath, IsClearBook);
                 this.analyzer.CloseContent();
                 this.analyzer = null;
             }

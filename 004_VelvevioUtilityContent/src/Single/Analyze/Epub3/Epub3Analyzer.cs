@@ -271,7 +271,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3 {
             File.Copy(zipnm,ZipNm);
 
 
-            String Secsp = "\\";
+            String Secsp = Path.DirectorySeparatorChar.ToString();
             int PosId;
             String FWkDir;
             PosId = -1;

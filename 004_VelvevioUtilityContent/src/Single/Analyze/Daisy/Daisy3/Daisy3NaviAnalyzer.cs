@@ -579,10 +579,10 @@ namespace Velvevio.Utility.Content.Single.Analyze.Daisy.Daisy3
                 {
                     BaseElement naviElement = this.ConvertElement(element);
 
-                    // Only Block types are kept. Skippable entries reach naviElements only when
+                    // Sections, blocks and skippables are kept. Skippable entries reach naviElements only when
                     // they are pages, while naviAllElements keeps every block so GetElements and
                     // SetCurrent can still find notes, sidebars and the like.
-                    if (naviElement != null && 0 < (naviElement.Type & ElementType.Block))
+                    if (naviElement != null && 0 < (naviElement.Type & (ElementType.Section | ElementType.Block | ElementType.Skippable)))
                     {
                         if (0 < (naviElement.Type & ElementType.Skippable))
                         {
