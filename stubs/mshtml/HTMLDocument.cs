@@ -113,8 +113,16 @@ namespace mshtml
                 path = uri.LocalPath;
             path = Path.GetFullPath(path);
 
+            // A file without a byte order mark is read as UTF-8, or again in the charset its
+            // meta element declares.
             var doc = new HtmlDocument();
-            doc.DetectEncodingAndLoad(path, true);
+            doc.Load(path);
+            Encoding declared = doc.DeclaredEncoding;
+            if (declared != null && declared.WebName != doc.StreamEncoding.WebName)
+            {
+                doc = new HtmlDocument();
+                doc.Load(path, declared);
+            }
             var result = new HTMLDocument();
             result.Url = new Uri(path);
             result.Load(doc);

@@ -3,9 +3,8 @@
 // project's code calls are here. tagName is upper case, and outerHTML and innerHTML are written
 // as the callers match them: upper-case tags (<RT>, <SPAN style=...>), lower-case attribute
 // names, a value in quotes only when it is more than letters, digits, '-' and '_' or when the
-// name has a prefix (height=120, epub:type="x"), and style properties in upper case (HEIGHT:
-// 120px), with the four margins joined into MARGIN and a border side's width, style and colour
-// joined into BORDER-TOP and its like.
+// name has a prefix (height=120, class=em_1, epub:type="x"), and style text as IE gives it
+// (HEIGHT: 120px; MARGIN: 0px; BORDER-TOP: 1px solid; PADDING-TOP: 10px), see Style.
 namespace mshtml
 {
     using System;
@@ -167,6 +166,8 @@ namespace mshtml
     {
         private static readonly Regex plainValue = new Regex("^[A-Za-z0-9_-]+$");
         private static readonly string[] sides = { "top", "right", "bottom", "left" };
+        private static readonly Regex spaceInParentheses = new Regex(@"\s+(?=[^()]*\))");
+        private static readonly Regex valueTokens = new Regex(@"[^\s(]+(\([^)]*\))?");
 
         internal HTMLElement(HTMLDocument owner, HtmlNode node)
             : base(owner, node)
@@ -325,8 +326,11 @@ namespace mshtml
         }
 
         /// <summary>
-        /// "margin-top: 0px; margin-right: 0px; margin-bottom: 0px; margin-left: 0px; color: red"
-        /// gives "MARGIN: 0px; COLOR: red".
+        /// "margin-top: 0px; margin-right: 0px; margin-bottom: 0px; margin-left: 0px; padding: 1px;
+        /// border-width: 1px; border-style: solid; border-color: rgb(0, 0, 0)" gives "MARGIN: 0px;
+        /// PADDING-TOP: 1px; ...; BORDER-TOP: 1px solid rgb(0,0,0); ...". Four margins become one
+        /// MARGIN, padding and the border parts are given per side (the callers read MARGIN,
+        /// PADDING-TOP and BORDER-TOP), and a value "initial", unknown to IE7, is dropped.
         /// </summary>
         private static string Style(string css)
         {
@@ -338,12 +342,23 @@ namespace mshtml
                 if (colon <= 0)
                     continue;
                 string name = declaration.Substring(0, colon).Trim().ToLowerInvariant();
-                string value = declaration.Substring(colon + 1).Trim();
-                if (name.Length == 0 || value.Length == 0)
+                string value = spaceInParentheses.Replace(declaration.Substring(colon + 1).Trim(), string.Empty);
+                if (name.Length == 0 || value.Length == 0 || value == "initial")
                     continue;
-                if (!values.ContainsKey(name))
-                    names.Add(name);
-                values[name] = value;
+                string[] v = valueTokens.Matches(value).Cast<Match>().Select(m => m.Value).ToArray();
+                string[] parts = null;
+                if (name == "padding")
+                    parts = sides.Select(side => "padding-" + side).ToArray();
+                else if (name == "border-width" || name == "border-style" || name == "border-color")
+                    parts = sides.Select(side => "border-" + side + name.Substring(6)).ToArray();
+                if (parts == null || v.Length == 0 || 4 < v.Length)
+                {
+                    Set(names, values, name, value);
+                    continue;
+                }
+                // One to four values, in the order top, right, bottom, left.
+                for (int i = 0; i < 4; i++)
+                    Set(names, values, parts[i], i < v.Length ? v[i] : i == 3 && 1 < v.Length ? v[1] : v[0]);
             }
 
             string[] margin = sides.Select(s => "margin-" + s).ToArray();
@@ -361,6 +376,13 @@ namespace mshtml
             }
 
             return string.Join("; ", names.Select(n => n.ToUpperInvariant() + ": " + values[n]));
+        }
+
+        private static void Set(List<string> names, Dictionary<string, string> values, string name, string value)
+        {
+            if (!values.ContainsKey(name))
+                names.Add(name);
+            values[name] = value;
         }
 
         /// <summary>Puts one declaration where the first of the parts stood.</summary>
