@@ -91,6 +91,14 @@ namespace VSTools
         public const int kVS_OptionAnalyze_Language = 30;
         public const int kVS_OptionAnalyze_Gender = 31;
         /// <summary>
+        /// Voice options beyond the kVS_Option IDs above. VSTV_OPTION_UT (set to 1) lets the
+        /// VSTU_ utility calls speak with the voice; numbered after the last ID above.
+        /// </summary>
+        public static class vstOPT
+        {
+            public const int VSTV_OPTION_UT = 33;
+        }
+        /// <summary>
         /// Values for the on/off style analyze options. AUTO is a third state, not a second "on".
         /// </summary>
         public const int VS_OPT_OFF = 0;

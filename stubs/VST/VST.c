@@ -1,0 +1,164 @@
+/*
+ * Stand-in for VST.dll, the native speech engine that VSTools/VSAPI.cs and VSAPICOM.cs call
+ * (no registry serves it). 001_VSDictionary/VSDictionary.csproj builds this file with gcc into
+ * a shared object named VST.dll beside VSDictionary.exe, where mono loads it.
+ *
+ * The engine is not rebuilt. Its licence check stays in force: no key is made, so VST_InitTTS
+ * refuses every key (VS_ErrorInvalidSoftKey), and every call that needs the engine answers
+ * VS_ErrorNotInitialized. Only the text helper vs_lib_get_accent_infoW, which needs no engine,
+ * does its work. Strings come in as the callers marshal them (no CharSet: UTF-8 under mono).
+ *
+ * Only the entry points that callers use are exported, grouped by the part of the API they
+ * belong to; add new ones in their group.
+ */
+#define VS_API __attribute__((visibility("default")))
+
+#define VS_ErrorNone 0
+#define VS_ErrorInvalidSoftKey (-90010)
+#define VS_ErrorNotInitialized (-100000)
+#define VS_ErrorInvalidParameter (-100001)
+
+/* ---- Engine: start, licence, end ---- */
+
+VS_API int VST_InitTTS(const char *iReserved)
+{
+  (void)iReserved;
+  return VS_ErrorInvalidSoftKey;
+}
+
+VS_API int VST_TermTTS(void)
+{
+  return VS_ErrorNotInitialized;
+}
+
+/* ---- Voice (VST_OpenVoice, VSTV_) ---- */
+
+VS_API int VST_OpenVoice(int iWorkAreaSize, const char *iVoicePath, const char *iUserDicPath,
+                         const char *iDefOptionPath, void **oTTSVoice)
+{
+  (void)iWorkAreaSize; (void)iVoicePath; (void)iUserDicPath; (void)iDefOptionPath; (void)oTTSVoice;
+  return VS_ErrorNotInitialized;
+}
+
+VS_API int VSTV_SetOption(void *iTTSVoice, int iOption, int iValue)
+{
+  (void)iTTSVoice; (void)iOption; (void)iValue;
+  return VS_ErrorNotInitialized;
+}
+
+VS_API int VSTV_GetPronunciation(void *iTTSVoice, const char *iText, int iBufLen, char *oBuf)
+{
+  (void)iTTSVoice; (void)iText;
+  if (oBuf != 0 && iBufLen > 0)
+    oBuf[0] = '\0';
+  return VS_ErrorNotInitialized;
+}
+
+/* ---- User dictionary (VSD_) ---- */
+
+VS_API int VSD_ConvertUserDic(const char *iDicFilePath, const char *iSrcFilePath)
+{
+  (void)iDicFilePath; (void)iSrcFilePath;
+  return VS_ErrorNotInitialized;
+}
+
+/* ---- Utility (VST_OpenUtility, VSTU_) ---- */
+
+VS_API int VST_OpenUtility(void **oUtil)
+{
+  (void)oUtil;
+  return VS_ErrorNotInitialized;
+}
+
+VS_API int VST_CloseUtility(void **ioUtil)
+{
+  (void)ioUtil;
+  return VS_ErrorNotInitialized;
+}
+
+VS_API int VSTU_AbortUtility(void *iUtil)
+{
+  (void)iUtil;
+  return VS_ErrorNotInitialized;
+}
+
+VS_API int VSTU_TextTalker(void *iUtil, void *iTTSVoice, const char *iText, void *iWndHandle,
+                           int iParam, short iSync)
+{
+  (void)iUtil; (void)iTTSVoice; (void)iText; (void)iWndHandle; (void)iParam; (void)iSync;
+  return VS_ErrorNotInitialized;
+}
+
+/* ---- Text library (vs_lib_): needs no engine ---- */
+
+/* Reads one UTF-8 character at *s into *cp and returns the bytes it takes. */
+static int utf8_char(const unsigned char *s, unsigned int *cp)
+{
+  if (s[0] < 0x80) { *cp = s[0]; return 1; }
+  if ((s[0] & 0xE0) == 0xC0 && s[1]) { *cp = ((s[0] & 0x1Fu) << 6) | (s[1] & 0x3Fu); return 2; }
+  if ((s[0] & 0xF0) == 0xE0 && s[1] && s[2])
+  {
+    *cp = ((s[0] & 0x0Fu) << 12) | ((s[1] & 0x3Fu) << 6) | (s[2] & 0x3Fu);
+    return 3;
+  }
+  *cp = s[0];
+  return 1;
+}
+
+/* Small kana (ァィゥェォャュョヮ and their hiragana) sound with the kana before them. */
+static int is_small_kana(unsigned int cp)
+{
+  static const unsigned int small[] = {
+    0x30A1, 0x30A3, 0x30A5, 0x30A7, 0x30A9, 0x30E3, 0x30E5, 0x30E7, 0x30EE,
+    0x3041, 0x3043, 0x3045, 0x3047, 0x3049, 0x3083, 0x3085, 0x3087, 0x308E,
+  };
+  unsigned int i;
+  for (i = 0; i < sizeof small / sizeof small[0]; i++)
+    if (small[i] == cp)
+      return 1;
+  return 0;
+}
+
+/*
+ * The accent iTryAccPos counts the characters of the reading up to the accented one (1 = the
+ * first). The accented part starts at that character (oAccPosText, from 1) and takes in the small
+ * kana that follow it (oAccLenText characters); oAccPosPron is its mora number. The accent mark
+ * goes after the part, at oAccPosText + oAccLenText - 1. An accent outside the reading gives
+ * zeros and VS_ErrorInvalidParameter.
+ */
+VS_API int vs_lib_get_accent_infoW(const char *iPronText, int iTryAccPos, int *oAccPosPron,
+                                   int *oAccPosText, int *oAccLenText)
+{
+  const unsigned char *s = (const unsigned char *)iPronText;
+  unsigned int cp;
+  int index = 0, mora = 0, len = 0;
+
+  *oAccPosPron = *oAccPosText = *oAccLenText = 0;
+  if (s == 0 || iTryAccPos < 1)
+    return VS_ErrorInvalidParameter;
+  while (*s)
+  {
+    s += utf8_char(s, &cp);
+    index++;
+    if (index < iTryAccPos)
+    {
+      if (!is_small_kana(cp))
+        mora++;
+    }
+    else if (index == iTryAccPos)
+    {
+      mora++;
+      len = 1;
+    }
+    else if (is_small_kana(cp))
+      len++;
+    else
+      break;
+  }
+  if (len == 0)
+    return VS_ErrorInvalidParameter;
+  *oAccPosPron = mora;
+  *oAccPosText = iTryAccPos;
+  *oAccLenText = len;
+  return VS_ErrorNone;
+}
