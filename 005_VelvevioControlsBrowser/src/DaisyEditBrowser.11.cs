@@ -11,7 +11,7 @@ namespace Velvevio.Controls.Browser
     /// <summary>
     /// Web画面編集用ブラウザクラス。ブラウザからの情報に基づく文章/フレーズ集合管理機能あり。
     /// </summary>
-    public class DaisyEditBrowser : DaisyViewBrowser
+    public partial class DaisyEditBrowser : DaisyViewBrowser
     {
         /// <summary>
         /// テキスト張付け

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Controls;
 using System.Windows;
 using Awesomium.Core;
-using DaisyPlayer.Utils.UIConvert;
 
 namespace Velvevio.Controls.Browser
 {

@@ -8,9 +8,6 @@ using System.Web;
 using System.Windows;
 using System.Windows.Input;
 using System.Xml.Linq;
-using Velvevio.Info;
-using Velvevio.Text;
-using Uty.Controls;
 
 namespace Velvevio.Controls.Browser
 {

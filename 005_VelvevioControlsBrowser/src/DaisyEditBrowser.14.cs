@@ -1,8 +1,5 @@
 using System.Windows;
 using Awesomium.Core;
-using Awesomium.Windows.Controls;
-using Velvevio.Common.Notation;
-using Velvevio.Controls.Constants;
 
 namespace Velvevio.Controls.Browser
 {

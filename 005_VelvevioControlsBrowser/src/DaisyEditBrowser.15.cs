@@ -569,7 +569,7 @@ namespace Velvevio.Controls.Browser
             }
         }
 
-        protected class BoxEditManager : FigureManager, IVisibleManager
+        protected partial class BoxEditManager : FigureManager, IVisibleManager
         {
             protected ReaderWriterLockSlim readerWriterLockSlim;
             protected JSObject jsobject;

@@ -1,9 +1,4 @@
 using Awesomium.Core;
-using DaisyEditManager.ControlInterfaces;
-using DaisyEditManager.VELVEVIOClass;
-using DaisyEditManager.VELVEVIODialog;
-using Velvevio.Common.Dialogs;
-using Velvevio.Common.Dialogs.Controls;
 using System;
 using System.Web;
 using System.Windows;

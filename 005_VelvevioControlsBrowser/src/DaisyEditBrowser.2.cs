@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using Awesomium.Core;
-using Velvevio.Core.Dom;
 
 namespace Velvevio.Controls.Browser
 {

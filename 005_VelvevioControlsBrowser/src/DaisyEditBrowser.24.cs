@@ -1,6 +1,4 @@
 using Awesomium.Core;
-using Velvevio.ConfigObject;
-using FennoTec;
 using System;
 using WPFWindows = System.Windows;
 

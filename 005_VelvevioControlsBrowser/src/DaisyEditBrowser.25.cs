@@ -1,7 +1,5 @@
 using Awesomium.Core;
-using Awesomium.Windows.Controls;
 using Awesomium.Windows.Forms;
-using Velvevio.Controls.Browser.Helper;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -16,13 +14,12 @@ using DragDrop = System.Windows.DragDrop;
 using DragDropEffects = System.Windows.DragDropEffects;
 using Keys = System.Windows.Forms.Keys;
 using TextDataFormat = System.Windows.TextDataFormat;
-using WebControl = Awesomium.Windows.Controls.WebControl;
 
 namespace Velvevio.Controls.Browser
 {
-    public class DaisyEditBrowser : DaisyViewBrowser
+    public partial class DaisyEditBrowser : DaisyViewBrowser
     {
-        protected class TableEditManager : FigureManager, IVisibleManager
+        protected partial class TableEditManager : FigureManager, IVisibleManager
         {
             /// <summary>
             /// Returns the src of every img in the column of the selection anchor's cell, in row

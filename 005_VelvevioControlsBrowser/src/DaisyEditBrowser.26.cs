@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using Awesomium.Core;
-using Velvevio.Resourses;
 
 namespace Velvevio.Controls.Browser {
     public partial class DaisyEditBrowser : DaisyViewBrowser {

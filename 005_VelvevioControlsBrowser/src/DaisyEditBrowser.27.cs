@@ -1,6 +1,5 @@
 using Awesomium.Core;
 using Awesomium.Windows.Forms;
-using Velvevio.Controls.Windows;
 using System;
 using System.Collections.Generic;
 using System.Linq;

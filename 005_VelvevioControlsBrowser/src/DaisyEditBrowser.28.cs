@@ -4,9 +4,6 @@ using System.IO.Compression;
 using System.Web;
 using System.Windows;
 using System.Windows.Controls;
-using Velvevio.ExHandlers;
-using Velvevio.Linq;
-using Velvevio.Controls.Basic;
 
 namespace Velvevio.Controls.Browser
 {

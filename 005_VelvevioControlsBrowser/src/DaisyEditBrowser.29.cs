@@ -11,12 +11,10 @@ using Awesomium.Windows.Forms;
 
 namespace Velvevio.Controls.Browser
 {
-    public class DaisyEditBrowser : DaisyViewBrowser
+    public partial class DaisyEditBrowser : DaisyViewBrowser
     {
-        protected class ImageEditManager : FigureManager, IVisibleManager
+        protected partial class ImageEditManager : FigureManager, IVisibleManager
         {
-            protected ImageViewManager imageViewManager;
-
             public void UpdateImage()
             {
                 if (File.Exists(outer.Source.LocalPath) == true)

@@ -1,7 +1,6 @@
 using Awesomium.Core;
 using Velvevio.Controls;
 using Velvevio.Controls.Browser;
-using Velvevio.Hpel;
 using System;
 using System.Collections.Generic;
 using System.Windows.Controls;

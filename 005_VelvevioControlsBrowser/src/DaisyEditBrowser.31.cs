@@ -1,8 +1,5 @@
 using Awesomium.Core;
-using Velvevio.Controls.Browser.Events;
 using Velvevio.Controls.Properties;
-using Velvevio.Controls.SRGS;
-using Velvevio.Controls.TTS;
 using System.Drawing;
 using System.Runtime.ExceptionServices;
 using System.Security.Permissions;

@@ -5,8 +5,6 @@ namespace Velvevio.Controls.Browser {
 using System.Windows;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Velvevio.General;
-	using Velvevio.General.Daisy;
 
 	using Awesomium.Core;
 using System.Linq;

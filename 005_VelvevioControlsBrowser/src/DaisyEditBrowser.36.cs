@@ -1,12 +1,4 @@
 using Awesomium.Core;
-using DaisyServiceModel;
-using DaisyServiceModel.BrowserModel;
-using DaisyServiceModel.BrowserModel.JSModel;
-using DaisyServiceModel.PkgModel.OpfModel;
-using DaisyServiceModel.PkgModel.PreModel;
-using Velvevio.Airi;
-using Velvevio.Common;
-using Velvevio.Controls.Modal;
 using System;
 using System.Collections.Generic;
 using System.Linq;

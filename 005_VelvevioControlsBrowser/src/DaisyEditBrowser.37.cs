@@ -1,7 +1,5 @@
 using System;
 using Awesomium.Core;
-using Awesomium.Windows.Controls;
-using Velvevio.Core.PIPrivate;
 using System.Windows;
 using System.Web;
 using System.Windows.Controls;

@@ -4,7 +4,6 @@ using System.Threading;
 using System.Windows.Forms;
 using Awesomium.Core;
 using Microsoft.CSharp.RuntimeBinder;
-using Velvevio.CommandProviders;
 
 namespace Velvevio.Controls.Browser {
 	public partial class DaisyEditBrowser : DaisyViewBrowser {

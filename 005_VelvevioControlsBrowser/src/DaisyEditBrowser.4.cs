@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Awesomium.Core;
-using Velvevio.Util;
-using Velvevio.Resources;
 
 namespace Velvevio.Controls.Browser
 {

@@ -2,7 +2,6 @@ using Awesomium.Core;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using ViewBrowser;
 
 namespace Velvevio.Controls.Browser
 {

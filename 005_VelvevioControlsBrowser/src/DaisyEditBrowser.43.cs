@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Awesomium.Core;
 using Awesomium.Windows.Forms;
 using System.Windows.Forms;
-using Velvevio.Utilities;
 
 namespace Velvevio.Controls.Browser
 {

@@ -1,12 +1,5 @@
 using Awesomium.Core;
 using Awesomium.Windows.Forms;
-using Mayfes.Daisy.API.Utility;
-using Velvevio.Controls.Privileged;
-using Velvevio.Controls.Privileged.Daisy;
-using Velvevio.Controls.Privileged.Privileged.Daisy;
-using Velvevio.Controls.Utility;
-using Velvevio.Controls.Windows;
-using Velvevio.Utility;
 using System;
 using System.Windows.Forms;
 

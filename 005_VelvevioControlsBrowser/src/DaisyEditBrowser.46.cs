@@ -1,6 +1,4 @@
 using Awesomium.Core;
-using Velvevio.Controls.Vertical;
-using Velvevio.Text;
 using System;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;

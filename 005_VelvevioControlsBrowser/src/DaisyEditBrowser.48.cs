@@ -4,7 +4,6 @@ using System.Windows.Input;
 
 using Awesomium.Core;
 
-using Seltafen.WPFToolkit;
 
 using BeforeHandle = System.Func<int, int>;
 using AfterHandle = System.Func<object, bool>;

@@ -4,9 +4,6 @@
 
     using Awesomium.Core;
 
-    using Velvevio.Converter.Text;
-    using Velvevio.Extension;
-    using Velvevio.Tool;
 
 
     namespace Velvevio.Controls.Browser

@@ -7,7 +7,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Ink;
 using Frame = System.Windows.Controls.Frame;
 using Awesomium.Core;
-using MediaDaisyDiamond;
 
 namespace Velvevio.Controls.Browser {
     public partial class DaisyEditBrowser : DaisyViewBrowser {

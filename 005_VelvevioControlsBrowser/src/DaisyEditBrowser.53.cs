@@ -5,7 +5,6 @@ using Awesomium.Windows.Forms;
 
 using System.Windows.Forms;
 using System.Windows.Input;
-using Velvevio.Utility;
 
 namespace Velvevio.Controls.Browser
 {

@@ -4,15 +4,8 @@ using Awesomium.Core;
 
 using Velvevio;
 using Velvevio.Controls;
-using Velvevio.Controls.Editor;
 using Velvevio.Controls.Browser;
-using Velvevio.Controls.Browser.Daisy;
 
-using UnitPublic.Node;
-using UnitPublic.Node.Detail;
-using UnitPublic.MatchCell;
-using UnitPublic.XhtmlTag;
-using UnitPublic.Daisy;
 
 namespace Velvevio.Controls.Browser
 {

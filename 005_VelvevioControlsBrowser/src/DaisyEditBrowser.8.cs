@@ -2,7 +2,6 @@ using Awesomium.Core;
 using System;
 using System.Windows;
 using System.Web;
-using Velvevio.Dtb;
 using System.Windows.Controls;
 
 namespace Velvevio.Controls.Browser
@@ -11,13 +10,8 @@ namespace Velvevio.Controls.Browser
     /// テキストの編集のための機能を再生可能にした (ビュー)ブラウザ クラスです。
     /// テキストの編集としては、アノテーションを付加する作業を支援するための機能、アノテーションの修復作業を支援するための機能が含まれています。
     /// </summary>
-    public class DaisyEditBrowser : DaisyViewBrowser
+    public partial class DaisyEditBrowser : DaisyViewBrowser
     {
-        /// <summary>
-        /// テキストへのアノテーションの付加機能やアノテーションの修復機能をサポートする機能クラスです。
-        /// </summary>
-        protected ViewBrowser.DecorationEditManager decorationEditManager = null;
-
         /// <summary>
         /// 原文のフレーズにアノテーションを設定する。
         /// </summary>

@@ -1,18 +1,14 @@
 using System;
 using System.Threading;
 
-using Velvevio.Controls.Events;
 using Awesomium.Core;
 
 namespace Velvevio.Controls.Browser
 {
     public partial class DaisyEditBrowser : DaisyViewBrowser
     {
-        protected class ParagraphEditManager
+        protected partial class ParagraphEditManager
         {
-            protected DaisyEditBrowser outer;
-            protected ReaderWriterLockSlim slimLock;
-
             public bool SetTextAlign(TextAlignEnum textAlign)
             {
                 // The read of the current alignment and the write of the new one both happen under

@@ -8,7 +8,7 @@ namespace Velvevio.Controls.Browser
 {
     public partial class DaisyEditBrowser
     {
-        protected class TableEditManager:FigureManager, IVisibleManager
+        protected partial class TableEditManager:FigureManager, IVisibleManager
         {
             #region Search Method
 

@@ -1,5 +1,4 @@
 using Awesomium.Core;
-using Velvevio.Controls.Setting;
 using System;
 
 namespace Velvevio.Controls.Browser

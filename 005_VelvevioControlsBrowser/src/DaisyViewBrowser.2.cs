@@ -1,8 +1,6 @@
 using System;
 using System.Drawing;
-using Velvevio.Controls.FixDoc;
 using Awesomium.Core;
-using Velvevio.Util;
 
 namespace Velvevio.Controls.Browser
 {
@@ -11,15 +9,8 @@ namespace Velvevio.Controls.Browser
     /// 選択範囲のIDを取得する
     /// 単一色の付加と解除を行う
     /// </summary>
-    public class DaisyViewBrowser : ViewBrowser
+    public partial class DaisyViewBrowser : ViewBrowser
     {
-        #region フィールド
-        /// <summary>単一指定ハイライト管理用インスタンス</summary>
-        protected HighlightViewManager singleHighlightManager = new HighlightViewManager(
-            Velvevio.Controls.Properties.Settings.Default.SingleHilightStyleColor);
-
-        #endregion
-
         #region プロパティ
         /// <summary>ドキュメント上で選択しているIDをカンマ区切りで取得する</summary>
         public string CurrentRangeIDAndFigure

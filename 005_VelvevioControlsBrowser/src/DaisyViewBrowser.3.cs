@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Awesomium.Windows.Controls;
 using Awesomium.Core;
 using System.Windows.Threading;
 

@@ -7,7 +7,7 @@ namespace Velvevio.Controls.Browser
 	/// <summary>
 	/// DAISY図書専用Awesomiumビューイング・コントロール
 	/// </summary>
-	public class DaisyViewBrowser : ViewBrowser
+	public partial class DaisyViewBrowser : ViewBrowser
 	{
         /// <summary>
         /// 選択されているテキストのオフセットと長さを取得

@@ -2,7 +2,6 @@ using System.Web;
 
 using Awesomium.Core;
 using Awesomium.Windows.Forms;
-using Velvevio.Controls.Browser.js;
 
 namespace Velvevio.Controls.Browser
 {

@@ -1,5 +1,4 @@
 using Awesomium.Core;
-using Velvevio.Controls.Model;
 using System;
 using System.Collections.Generic;
 

@@ -10,7 +10,6 @@ using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Threading;
 using System.Windows.Input;
-using ViewBrowser;
 
 /// <summary>
 /// 編集ブラウザ

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
-using Velvevio.Common;
 using Awesomium.Core;
 using Awesomium.Windows.Forms;
 namespace Velvevio.Controls.Browser

@@ -4,7 +4,6 @@ namespace Velvevio.Controls.Browser
     using Awesomium.Windows.Forms;
     using Microsoft.CSharp.RuntimeBinder;
     using Velvevio.Controls;
-    using Velvevio.Controls.Browser.EditorHelpers;
     using Velvevio.Controls.Properties;
     using System;
     using System.Linq.Expressions;

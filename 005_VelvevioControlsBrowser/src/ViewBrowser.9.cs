@@ -2,8 +2,6 @@ using System;
 using System.Threading;
 using System.Windows.Forms;
 using Awesomium.Core;
-using Velvevio.Controls.Common.Element;
-using Velvevio.Controls.Common.Factory;
 using Velvevio.Controls.Properties;
 
 namespace Velvevio.Controls.Browser
