@@ -259,7 +259,7 @@ namespace Velvevio.Controls.Browser {
 
           // Images are refreshed only when the pasted text contains an img tag.
           if(0 <= text.IndexOf("<img ")) {
-            ((ImageEditManager)imageManager).Update();
+            ((ImageEditManager)imageManager).Update(true);
           }
 
           // Pronunciation data is refreshed only when the pasted text carries this alphabet

@@ -41,7 +41,7 @@ namespace Velvevio.Controls.Browser
                     bShift = true;
                 }
                 //テキスト以外がコピーされていた場合には処理をせずに復帰する
-                if (replace == false && !textEditManager.CheckTextPaste(bShift, out textdefinetion))
+                if (replace == false && !textEditManager.CheckTextPaste(bShift, ref textdefinetion))
                 {
                     // When replace is true, the clipboard check is skipped and textdefinetion
                     // stays empty, so none of the kind checks below match.
@@ -169,7 +169,7 @@ namespace Velvevio.Controls.Browser
                                         {
                                             var divideId = String.Empty;
                                             ret = phraseEditManager.DividePhrase(
-                                                        out divideId);
+                                                        ref divideId);
                                             //エラーの場合には復活
                                             if (ret)
                                             {

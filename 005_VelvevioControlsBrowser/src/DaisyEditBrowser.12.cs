@@ -318,7 +318,7 @@ namespace Velvevio.Controls.Browser
 		/// are lowered before comparison. With no ids, the span ids inside the current selection
 		/// are used.
 		/// </summary>
-		public bool IsCrossElementInSelection(string tagName, string[] ids)
+		public bool IsCrossElementInSelection(string tagName, string[] ids = null)
 		{
 			slimLock.EnterReadLock();
 			try

@@ -107,7 +107,7 @@ namespace Velvevio.Controls.Browser
 			try {
 				base.OnPreviewKeyDown(e);
 				// Control combinations reach only the base handler, never the edit managers.
-				if((Keyboard.Modifiers & ModifierKeys.Control) != 0) {
+				if((Keyboard.Modifiers & System.Windows.Input.ModifierKeys.Control) != 0) {
 					return;
 				}
 
@@ -116,7 +116,7 @@ namespace Velvevio.Controls.Browser
 					// browser does not insert its own. A space with Shift or Alt is neither
 					// inserted nor forwarded.
 					if(e.Key == Key.Space) {
-						if((Keyboard.Modifiers & (ModifierKeys.Alt | ModifierKeys.Control | ModifierKeys.Shift)) == 0) {
+						if((Keyboard.Modifiers & (System.Windows.Input.ModifierKeys.Alt | System.Windows.Input.ModifierKeys.Control | System.Windows.Input.ModifierKeys.Shift)) == 0) {
 							this.textEditManager.TextInput(" ", false);
 							e.Handled = true;
 						}

@@ -316,6 +316,9 @@ namespace Velvevio.Controls.Browser
         /// </summary>
         public class Box : Figure
         {
+            /// <summary>Index of each value in the list GetJSParamSub writes and SetJSParamSub reads.</summary>
+            protected enum JSPARAM { BORDERSTYLE, BORDERWIDTH, BORDERCOLOR, PADDING, PADDING_TOP, PADDING_BOTTOM, PADDING_RIGHT, PADDING_LEFT }
+
             //コンストラクタ
             public Box()
             {

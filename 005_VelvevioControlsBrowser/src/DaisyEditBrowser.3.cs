@@ -175,7 +175,7 @@ namespace Velvevio.Controls.Browser
                 string[] ids = this.phraseEditManager.GetPhrase();
                 string[] targetIds = null;
 
-                success = this.phraseEditManager.DeletePhrase(deleteIds, out targetIds);
+                success = this.phraseEditManager.DeletePhrase(deleteIds, ref targetIds);
                 if (success == true)
                 {
                     if (this.SentenceChanged != null)
@@ -252,7 +252,7 @@ namespace Velvevio.Controls.Browser
             {
                 string[] deleteIds = null;
 
-                success = this.phraseEditManager.JoinPhrase(joinIds, out deleteIds);
+                success = this.phraseEditManager.JoinPhrase(joinIds, ref deleteIds);
                 if (success == true)
                 {
                     if (this.SentenceChanged != null)
@@ -424,7 +424,7 @@ namespace Velvevio.Controls.Browser
                         if (anchorId.Equals(focusId) && anchorOffset == focusOffset)
                         {
                             string divideId = String.Empty;
-                            success = this.phraseEditManager.DividePhrase(out divideId);
+                            success = this.phraseEditManager.DividePhrase(ref divideId);
                             if (success == true)
                             {
                                 this.SetSelection(anchorId, -1);

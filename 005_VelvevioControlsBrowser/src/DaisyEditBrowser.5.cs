@@ -308,7 +308,7 @@ namespace Velvevio.Controls.Browser
             // This returns null until the document has loaded and is editable.
             if (isContentEditable && IsDocumentCompleated)
             {
-                return ((ImageEditManager)imageManager).GetFigure();
+                return (Image)((ImageEditManager)imageManager).GetFigure();
             }
             return null;
         }

@@ -1517,7 +1517,7 @@ namespace Velvevio.Controls.Browser
 								// This branch reads Shift through WPF Keyboard.Modifiers, while
 								// the others use Control.ModifierKeys; both give the state at the
 								// moment of the call.
-								if ((Keyboard.Modifiers & ModifierKeys.Shift) != 0)
+								if ((Keyboard.Modifiers & System.Windows.Input.ModifierKeys.Shift) != 0)
 								{
 									// Only a collapsed caret splits anything here. At offset 0 of
 									// a non-heading phrase it calls divedParagraph(phrase, true),

@@ -242,7 +242,7 @@ namespace Velvevio.Controls.Browser
         /// 現在の選択範囲内を含むul要素の有無を取得します。
         /// </summary>
         /// <returns></returns>
-        public bool IsItemizationInSelection(string[] ids)
+        public bool IsItemizationInSelection(string[] ids = null)
         {
             // Only the read lock is needed because the script only inspects ancestors of nodes.
             slimLock.EnterReadLock();

@@ -67,7 +67,7 @@ namespace Velvevio.Controls.Browser
             {
                 // The write lock keeps the single ruby edit from interleaving with other edits or
                 // extractions.
-                return rubyManager.SetRuby(ruby);
+                return ((RubyEditManager)rubyManager).SetRuby(ruby);
             }
             finally
             {
@@ -88,7 +88,7 @@ namespace Velvevio.Controls.Browser
             {
                 // The whole list is applied under one write lock, so readers never see a partly
                 // applied list.
-                return rubyManager.SetEachRuby(rubyList);
+                return ((RubyEditManager)rubyManager).SetEachRuby(rubyList);
             }
             finally
             {
@@ -106,7 +106,7 @@ namespace Velvevio.Controls.Browser
             slimLock.EnterWriteLock();
             try
             {
-                return rubyManager.RemoveRubyText();
+                return ((RubyEditManager)rubyManager).RemoveRubyText();
             }
             finally
             {
@@ -121,7 +121,7 @@ namespace Velvevio.Controls.Browser
         public Ruby GetRubyText()
         {
             // This reads without slimLock, so it can run while a writer holds the lock.
-            return rubyManager.GetRubyText();
+            return ((RubyEditManager)rubyManager).GetRubyText();
         }
         /// <summary>
         /// 選択されているルビを次のルビタイプに更新する
@@ -134,7 +134,7 @@ namespace Velvevio.Controls.Browser
             try
             {
                 // The type change happens under the write lock, like the other ruby edits.
-                return rubyManager.ChangeRubyType();
+                return ((RubyEditManager)rubyManager).ChangeRubyType();
             }
             finally
             {
@@ -150,12 +150,12 @@ namespace Velvevio.Controls.Browser
         {
             // This is not locked either, so the offset may reflect a ruby being edited at the same
             // moment.
-            return rubyManager.GetRubyInfo().Offset;
+            return ((RubyEditManager)rubyManager).GetRubyInfo().Offset;
         }
         public void ClearRubyInfo()
         {
             // This clears the ruby info without taking slimLock.
-            rubyManager.ClearRubyInfo();
+            ((RubyEditManager)rubyManager).ClearRubyInfo();
         }
         /// <summary>
         /// 発音を編集
@@ -171,7 +171,7 @@ namespace Velvevio.Controls.Browser
             {
                 // The id and pron values are passed through unchanged. Any check on them is left
                 // to the pronunciation manager.
-                return pronManager.SetPronText(id, pron);
+                return ((PronEditManager)pronManager).SetPronText(id, pron);
             }
             finally
             {
@@ -190,7 +190,7 @@ namespace Velvevio.Controls.Browser
             slimLock.EnterWriteLock();
             try
             {
-                return pronManager.DeletePronText(id);
+                return ((PronEditManager)pronManager).DeletePronText(id);
             }
             finally
             {

@@ -98,4 +98,24 @@ namespace Velvevio.Controls.Browser
         [Priority(15)]
         Subscript           // 下付き
 	}
+
+	/// <summary>The attribute helpers for a decoration, called as its own methods.</summary>
+	public static class DecorationEnumExtensions
+	{
+		public static string GetName(this DecorationEnum value) {
+			return NameAttribute.GetName(value);
+		}
+
+		public static string GetClazz(this DecorationEnum value) {
+			return ClazzAttribute.GetClazz(value);
+		}
+
+		public static string GetStyle(this DecorationEnum value) {
+			return StyleAttribute.GetStyle(value);
+		}
+
+		public static int GetPriority(this DecorationEnum value) {
+			return PriorityAttribute.GetPriority(value);
+		}
+	}
 }

@@ -173,7 +173,7 @@ namespace Velvevio.Controls.Browser
                         windowQuerySelector(new JSValue(this.beforeHtml));
                         // Replacing innerHTML rebuilds the DOM, so pronunciations and images are
                         // refreshed afterwards.
-                        this.pronManager.UpdatePron();
+                        ((PronEditManager)this.pronManager).UpdatePron();
                         this.imageManager.Update(true);
                         return true;
                     }
@@ -503,7 +503,7 @@ namespace Velvevio.Controls.Browser
                     if (value.Method.Name.Equals("SetPronText") || value.Method.Name.Equals("DeletePronText") || 
                         value.Method.Name.Equals("TextPaste") || value.Method.Name.Equals("OnPreviewKeyDown"))
                     {
-                        this.pronManager.UpdatePron();
+                        ((PronEditManager)this.pronManager).UpdatePron();
                     }
                 }
             };
@@ -516,7 +516,7 @@ namespace Velvevio.Controls.Browser
                         if (value.Method.Name.Equals("SetPronText") || value.Method.Name.Equals("DeletePronText") || 
                             value.Method.Name.Equals("TextPaste") || value.Method.Name.Equals("OnPreviewKeyDown"))
                         {
-                            this.pronManager.UpdatePron();
+                            ((PronEditManager)this.pronManager).UpdatePron();
                         }
                     }
                 };

@@ -14,7 +14,7 @@ namespace Velvevio.Controls.Browser
             /// <summary>
             /// The immed flag is passed on to every rule change made here.
             /// </summary>
-            public virtual void Update(bool immed)
+            public virtual void Update(bool immed = true)
             {
                 // This must run first: UpdateWriteingMode and UpdateUnderline read
                 // OriginalWritingMode when the mode is Original.
@@ -79,7 +79,7 @@ namespace Velvevio.Controls.Browser
                 }
             }
 
-            protected virtual void UpdateWriteingMode(bool immed)
+            protected virtual void UpdateWriteingMode(bool immed = true)
             {
                 var fontFamily = this.fontFamily;
                 if (string.IsNullOrEmpty(fontFamily) == true)
@@ -143,29 +143,29 @@ namespace Velvevio.Controls.Browser
                         break;
                 }
             }
-            protected virtual void UpdateFontSize(bool immed)
+            protected virtual void UpdateFontSize(bool immed = true)
             {
                 // Body and table text share one size. Ruby text (rt) has its own size setting.
                 this.outer.cssManager.InsertRule("body, table", "font-size", FontSizeAttribute.GetFontSize(this.fontSize), immed);
                 this.outer.cssManager.InsertRule("rt", "font-size", FontSizeAttribute.GetFontSize(this.rubyTextFontSize), immed);
             }
-            protected virtual void UpdateFontColor(bool immed)
+            protected virtual void UpdateFontColor(bool immed = true)
             {
                 // Links take the same colour as body text.
                 this.outer.cssManager.InsertRule("body, a", "color", this.FontColorStyle, immed);
             }
-            protected virtual void UpdateBackColor(bool immed)
+            protected virtual void UpdateBackColor(bool immed = true)
             {
                 this.outer.cssManager.InsertRule("body", "background-color", this.BackgroundColorStyle, immed);
             }
-            protected virtual void UpdateLineHeight(bool immed)
+            protected virtual void UpdateLineHeight(bool immed = true)
             {
                 // The "d" format gives the enum's numeric value. For example, a member whose value
                 // is 150 becomes "150%".
                 var value = string.Format("{0}%", Enum.Format(typeof(LineHeightEnum), this.lineHeight, "d"));
                 this.outer.cssManager.InsertRule("p > span, td > span, section > span, li > span, div > span", "line-height", value, immed);
             }
-            protected virtual void UpdateUnderline(bool immed)
+            protected virtual void UpdateUnderline(bool immed = true)
             {
                 // Underline sides follow the effective mode. Original defers to the mode detected
                 // from the page.
@@ -244,7 +244,7 @@ namespace Velvevio.Controls.Browser
                 this.outer.cssManager.InsertRule("a", "pointer-events", "none", immed);
             }
 
-            protected virtual void UpdateSupSub(bool immed)
+            protected virtual void UpdateSupSub(bool immed = true)
             {
                 // Original changes no sup/sub rules, so rules set by an earlier Vertical pass stay
                 // in place.

@@ -152,7 +152,7 @@ namespace Velvevio.Controls.Browser
                     if (!value.Equals(base.Source))
                     {
                         // スタイルシートを初期化 スタイルは破棄
-                        cssManager.Clear();
+                        cssManager.Clear(false);
                         // Only reached when the URI differs from the current one; assigning the
                         // same URI again neither reloads nor drops styles. The cached window and
                         // document belong to the old page and are cleared so nothing uses them
