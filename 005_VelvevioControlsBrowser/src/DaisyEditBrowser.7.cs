@@ -4,15 +4,8 @@ using Awesomium.Core;
 
 using Velvevio;
 using Velvevio.Controls;
-using Velvevio.Controls.Editor;
 using Velvevio.Controls.Browser;
-using Velvevio.Controls.Browser.Daisy;
 
-using UnitPublic.Node;
-using UnitPublic.Node.Detail;
-using UnitPublic.MatchCell;
-using UnitPublic.XhtmlTag;
-using UnitPublic.Daisy;
 
 namespace Velvevio.Controls.Browser
 {
@@ -249,7 +242,7 @@ namespace Velvevio.Controls.Browser
         /// 現在の選択範囲内を含むul要素の有無を取得します。
         /// </summary>
         /// <returns></returns>
-        public bool IsItemizationInSelection(string[] ids)
+        public bool IsItemizationInSelection(string[] ids = null)
         {
             // Only the read lock is needed because the script only inspects ancestors of nodes.
             slimLock.EnterReadLock();
