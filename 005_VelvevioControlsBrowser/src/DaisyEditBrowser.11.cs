@@ -11,7 +11,7 @@ namespace Velvevio.Controls.Browser
     /// <summary>
     /// Web画面編集用ブラウザクラス。ブラウザからの情報に基づく文章/フレーズ集合管理機能あり。
     /// </summary>
-    public class DaisyEditBrowser : DaisyViewBrowser
+    public partial class DaisyEditBrowser : DaisyViewBrowser
     {
         /// <summary>
         /// テキスト張付け
@@ -41,7 +41,7 @@ namespace Velvevio.Controls.Browser
                     bShift = true;
                 }
                 //テキスト以外がコピーされていた場合には処理をせずに復帰する
-                if (replace == false && !textEditManager.CheckTextPaste(bShift, out textdefinetion))
+                if (replace == false && !textEditManager.CheckTextPaste(bShift, ref textdefinetion))
                 {
                     // When replace is true, the clipboard check is skipped and textdefinetion
                     // stays empty, so none of the kind checks below match.
@@ -169,7 +169,7 @@ namespace Velvevio.Controls.Browser
                                         {
                                             var divideId = String.Empty;
                                             ret = phraseEditManager.DividePhrase(
-                                                        out divideId);
+                                                        ref divideId);
                                             //エラーの場合には復活
                                             if (ret)
                                             {
