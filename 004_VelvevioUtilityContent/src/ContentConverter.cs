@@ -1643,7 +1643,7 @@ namespace Velvevio.Utility.Content
                         if (this.CheckConvertContent != null)
                         {
                             Velvevio.Utility.Event.SimpleEventArgs<CheckConvertContentArgs> checkConvertContentArgs
-                                = new Event.SimpleEventArgs<CheckConvertContentArgs>(new CheckConvertContentArgs(
+                                = new Velvevio.Utility.Event.SimpleEventArgs<CheckConvertContentArgs>(new CheckConvertContentArgs(
                                     analyzer.ContentInfo, this.converterArgs.SrcPath, this.converterArgs.Info));
 
                             this.CheckConvertContent(this, checkConvertContentArgs);

@@ -9,6 +9,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Core
     /// </summary>
     public interface IAnalyzer
     {
+        void Cancel();
         string LINK_ATTRIBUTE { get; }
         bool IsAnalyze { get; }
         ContentInfo ContentInfo { get; }

@@ -506,10 +506,10 @@ namespace Velvevio.Utility.Content.Single.Analyze.Html
                             {
                                 image.Alt = alt;
                                 // AltID is recorded only when alt text exists.
-                                var id  = ((HtmlAccessByMshtml)dom).GetAttribute(obj, "id");
-                                if (!string.IsNullOrEmpty(id))
+                                var altId = ((HtmlAccessByMshtml)dom).GetAttribute(obj, "id");
+                                if (!string.IsNullOrEmpty(altId))
                                 {
-                                    image.AltID = id;
+                                    image.AltID = altId;
                                 }
                             }
                             // 画像の位置指定
@@ -635,8 +635,8 @@ namespace Velvevio.Utility.Content.Single.Analyze.Html
                             else if (name.Equals("TD"))
                             {
                                 // A cell's lower-cased style is stored as its Align.
-                                var align = ((HtmlAccessByMshtml)dom).GetAttribute(obj, "style").ToLower();
-                                table.Align = align;
+                                var style = ((HtmlAccessByMshtml)dom).GetAttribute(obj, "style").ToLower();
+                                table.Align = style;
                             }
                             return table;
                         case "DIV":

@@ -341,6 +341,22 @@ namespace Velvevio.Utility.Content.Single.Convert.Core
             /// 振り仮名なし出力
             /// </summary>
             NoRuby = 0x4,
+            /// <summary>
+            /// 混在文出力
+            /// </summary>
+            MixText = 0x8,
+            /// <summary>
+            /// 記号付き出力
+            /// </summary>
+            MarkOutput = 0x10,
+            /// <summary>
+            /// 括弧書きルビ出力
+            /// </summary>
+            Bracket = 0x20,
+            /// <summary>
+            /// ルビタグ出力
+            /// </summary>
+            Ruby = 0x40,
         }
 
         /// <summary>
