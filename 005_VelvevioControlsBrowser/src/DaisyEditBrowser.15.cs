@@ -316,6 +316,9 @@ namespace Velvevio.Controls.Browser
         /// </summary>
         public class Box : Figure
         {
+            /// <summary>Index of each value in the list GetJSParamSub writes and SetJSParamSub reads.</summary>
+            protected enum JSPARAM { BORDERSTYLE, BORDERWIDTH, BORDERCOLOR, PADDING, PADDING_TOP, PADDING_BOTTOM, PADDING_RIGHT, PADDING_LEFT }
+
             //コンストラクタ
             public Box()
             {
@@ -569,7 +572,7 @@ namespace Velvevio.Controls.Browser
             }
         }
 
-        protected class BoxEditManager : FigureManager, IVisibleManager
+        protected partial class BoxEditManager : FigureManager, IVisibleManager
         {
             protected ReaderWriterLockSlim readerWriterLockSlim;
             protected JSObject jsobject;
