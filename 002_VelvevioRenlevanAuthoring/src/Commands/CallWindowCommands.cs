@@ -4,7 +4,6 @@ using Velvevio.Renlevan.Authoring.DialogWindows.ViewModel;
 using Velvevio.Renlevan.Authoring.Properties;
 using Velvevio.Renlevan.Authoring.SubWindows.ViewModel;
 using Velvevio.Renlevan.Authoring.Utility;
-using VelvevioControlLibrary;
 using System;
 using System.IO;
 using System.Windows;

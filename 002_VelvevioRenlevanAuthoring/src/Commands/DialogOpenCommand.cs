@@ -1,7 +1,6 @@
 using System;
 using System.Reflection;
 using System.Windows;
-using VelvevioLibrary.Log;
 using Velvevio.Renlevan.Authoring.Commons;
 
 namespace Velvevio.Renlevan.Authoring.Commands {

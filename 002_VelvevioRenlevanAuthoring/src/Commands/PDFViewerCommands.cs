@@ -29,7 +29,6 @@ using Velvevio.Utility.Content;
 using Velvevio.Utility.Content.Element;
 using Velvevio.Utility.Content.Operation;
 using Velvevio.Renlevan.Authoring.Commons;
-using Infragistics.Windows.DockManager.Events;
 using Infragistics.Windows.Ribbon;
 using Microsoft.VisualBasic;
 using System.Security.AccessControl;

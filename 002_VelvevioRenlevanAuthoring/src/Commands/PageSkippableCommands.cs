@@ -3,32 +3,16 @@ using System.Windows;
 using System.Collections.Generic;
 using System.IO;
 using Microsoft.Win32;
-using VelvevioLibrary.Log;
-using VelvevioLibrary.Utility;
-using Velvevio.Log;
 using Velvevio.Renlevan.Authoring.SubWindows.ViewModel;
 using Velvevio.Renlevan.Authoring.Commons;
-using Velvevio.Audio.Recording;
-using Velvevio.Audio.Setting;
-using Velvevio.Setting;
 using Velvevio.Utility;
 using Velvevio.Utility.Content;
 using Velvevio.Utility.Content.Element;
-using Velvevio.Utility.Content.Exception;
-using Velvevio.Utility.UIControlManager;
-using Velvevio.Utility.VoiceMenuTableCreator;
-using Velvevio.Wave.Sound;
-using Velvevio.Messages;
 using Velvevio.Controls.Browser;
 using Velvevio.Renlevan.Authoring.Utility;
-using Velvevio.Renlevan.Authoring.Utility.ConvertHandler;
-using Velvevio.Renlevan.Authoring.Utility.AudioImport;
 using Velvevio.Renlevan.Authoring.SubWindows;
 using Velvevio.Renlevan.Authoring.Commons.Types;
 using Velvevio.Utility.Event;
-using Velvevio.Utility.Collections;
-using Velvevio.Renlevan.Authoring.Utility.AccessibilityEvent;
-using Velvevio.Djvu.Content.Result;
 
 namespace Velvevio.Renlevan.Authoring.Commands {
     /// <summary>

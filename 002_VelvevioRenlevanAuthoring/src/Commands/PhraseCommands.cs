@@ -9,15 +9,12 @@ using System.Collections.Generic;
 using System.Windows;
 
 using Velvevio.Controls.Browser;
-using Velvevio.Renlevan.Authoring.Api;
 using Velvevio.Renlevan.Authoring.Commons;
 using Velvevio.Renlevan.Authoring.Commons.Types;
 using Velvevio.Renlevan.Authoring.Properties;
 using Velvevio.Renlevan.Authoring.Utility;
 using Velvevio.Renlevan.Authoring.SubWindows.ViewModel;
-using Velvevio.Renlevan.Authoring.SubWindows.View;
 using Velvevio.Renlevan.Authoring.DialogWindows.ViewModel;
-using Velvevio.Renlevan.Authoring.DialogWindows.View;
 using Velvevio.Utility;
 using Velvevio.Utility.Event;
 using Velvevio.Utility.Content;

@@ -6,21 +6,14 @@ namespace Velvevio.Renlevan.Authoring.Commands
     using System.Linq;
     using System.Windows;
     using Velvevio.Controls.Browser;
-    using Velvevio.Renlevan.Authoring.Command;
     using Velvevio.Renlevan.Authoring.Commons;
     using Velvevio.Renlevan.Authoring.DialogWindows;
     using Velvevio.Renlevan.Authoring.DialogWindows.ViewModel;
-    using Velvevio.Renlevan.Authoring.Menu;
     using Velvevio.Renlevan.Authoring.Properties;
     using Velvevio.Renlevan.Authoring.SubWindows.ViewModel;
     using Velvevio.Renlevan.Authoring.Utility;
-    using Velvevio.Renlevan.Authoring.ViewModelCommons;
-    using Velvevio.Renlevan.Authoring.ViewModels;
     using Velvevio.Utility.Content;
     using Velvevio.Utility.Content.Element;
-    using Velvevio.Utility.Recording;
-    using Velvevio.Utility.Resources;
-    using Velvevio.Utility.Utilities;
     using Application = System.Windows.Forms.Application;
 
     /// <summary>

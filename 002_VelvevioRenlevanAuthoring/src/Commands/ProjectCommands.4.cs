@@ -1,17 +1,13 @@
 using Microsoft.VisualBasic.FileIO;
-using Velvevio.Renlevan.Authoring.Commands.Extensions;
 using Velvevio.Renlevan.Authoring.Commons;
 using Velvevio.Renlevan.Authoring.Commons.Types;
-using Velvevio.Renlevan.Authoring.Configs;
 using Velvevio.Renlevan.Authoring.DialogWindows;
 using Velvevio.Renlevan.Authoring.Properties;
 using Velvevio.Renlevan.Authoring.SubWindows.ViewModel;
 using Velvevio.Renlevan.Authoring.Utility;
 using Velvevio.Utility.Content;
-using Velvevio.Utility.Content.Condition;
 using Velvevio.Utility.Content.Element;
 using Velvevio.Utility.Event;
-using Velvevio.Utility.Text;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -13,17 +13,14 @@ using System.Windows.Threading;
 using Velvevio.Controls.Browser;
 using Velvevio.Renlevan.Authoring.Commons;
 using Velvevio.Renlevan.Authoring.Commons.Types;
-using Velvevio.Renlevan.Authoring.Dictionary;
 using Velvevio.Renlevan.Authoring.DialogWindows.ViewModel;
 using Velvevio.Renlevan.Authoring.Properties;
 using Velvevio.Renlevan.Authoring.SubWindows.ViewModel;
 using Velvevio.Renlevan.Authoring.Utility;
 using Velvevio.Utility.Audio;
 using Velvevio.Utility.Content.Element;
-using Velvevio.Utility.Dictionary.Lexicons;
-using Velvevio.Utility.FileFormat.Audio;
 using Velvevio.Utility.FileFormat.Csv;
-using Velvevio.Utility.Sapi.VoiceTextCompare;
+using static Velvevio.Utility.Sapi.VoiceTextCompare;
 using Application = System.Windows.Forms.Application;
 
 namespace Velvevio.Renlevan.Authoring.Commands {

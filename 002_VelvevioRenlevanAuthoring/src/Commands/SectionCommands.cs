@@ -11,14 +11,12 @@ using System.Xml.Linq;
 using Velvevio.Controls.Browser;
 using Velvevio.Renlevan.Authoring.Commons;
 using Velvevio.Renlevan.Authoring.Properties;
-using Velvevio.Renlevan.Authoring.SubWindows.View;
 using Velvevio.Renlevan.Authoring.SubWindows.ViewModel;
 using Velvevio.Renlevan.Authoring.Utility;
 using Velvevio.Utility.Content;
 using Velvevio.Utility.Content.Element;
 using Velvevio.Utility.Content.Operation;
 using Velvevio.Utility.Event;
-using Velvevio.Utility.Extension;
 
 namespace Velvevio.Renlevan.Authoring.Commands
 {

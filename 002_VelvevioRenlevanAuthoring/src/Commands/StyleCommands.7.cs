@@ -1,10 +1,8 @@
 using Velvevio.Controls.Browser;
 using Velvevio.Renlevan.Authoring.Commons;
 using Velvevio.Renlevan.Authoring.Commons.Types;
-using Velvevio.Renlevan.Authoring.DialogWindows.View;
 using Velvevio.Renlevan.Authoring.DialogWindows.ViewModel;
 using Velvevio.Renlevan.Authoring.Properties;
-using Velvevio.Renlevan.Authoring.SubWindows.View;
 using Velvevio.Renlevan.Authoring.SubWindows.ViewModel;
 using Velvevio.Renlevan.Authoring.Utility;
 using System;

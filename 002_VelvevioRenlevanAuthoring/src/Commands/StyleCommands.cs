@@ -1,5 +1,4 @@
 using Velvevio.Controls.Browser;
-using Velvevio.Controls.MessageBox;
 using Velvevio.Renlevan.Authoring.Utility;
 
 namespace Velvevio.Renlevan.Authoring.Commands

@@ -13,8 +13,6 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Linq;
 
-using VelvevioLibrary;
-using VelvevioLibrary.Utility;
 
 using Velvevio.Controls.Browser;
 using Velvevio.Renlevan.Authoring.Commons;

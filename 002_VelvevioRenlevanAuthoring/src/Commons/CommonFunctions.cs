@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows;
-using AvsDotNET;
 using Velvevio.Controls.Browser;
 using Velvevio.Renlevan.Authoring.Commons.Types;
 using System.Xml.Linq;

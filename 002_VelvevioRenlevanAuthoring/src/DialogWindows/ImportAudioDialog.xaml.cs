@@ -1,7 +1,6 @@
 namespace Velvevio.Renlevan.Authoring.DialogWindows
 {
     using Velvevio.Renlevan.Authoring.Commons;
-    using Velvevio.Renlevan.Authoring.Utils;
     using Microsoft.Win32;
     using System.Windows;
     using System.Windows.Controls;

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Velvevio.Renlevan.Authoring.Commons;
 using Velvevio.Renlevan.Authoring.Commons.Types;
-using Velvevio.Renlevan.Authoring.Events;
 using Velvevio.Renlevan.Authoring.Properties;
 using Velvevio.Renlevan.Authoring.Utility;
 

@@ -1,10 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using VelvevioNativeLibrary;
 using System.Windows.Threading;
 using System.IO.Packaging;
 
-using Infragistics.Windows.Themes;
 
 
 namespace Velvevio.Renlevan.Authoring.HeaderPanles

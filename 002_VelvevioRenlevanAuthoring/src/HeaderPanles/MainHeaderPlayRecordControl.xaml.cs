@@ -1,11 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using VelvevioNativeLibrary;
 using System.Windows.Threading;
 using System.IO.Packaging;
 
-using Infragistics.Windows.Themes;
 using Velvevio.Renlevan.Authoring.Commons;
 
 

@@ -7,11 +7,9 @@ using Infragistics.Windows.Ribbon;
 using Infragistics.Windows.Ribbon.Events;
 using Velvevio.Renlevan.Authoring.Commands;
 using Velvevio.Renlevan.Authoring.Commons;
-using Velvevio.Renlevan.Authoring.Controls;
 using Velvevio.Renlevan.Authoring.CustomTool;
 using Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel;
 using Velvevio.Renlevan.Authoring.Properties;
-using Velvevio.Renlevan.Authoring.Settings;
 using Velvevio.Renlevan.Authoring.Utility;
 using Infragistics.Windows.Controls;
 

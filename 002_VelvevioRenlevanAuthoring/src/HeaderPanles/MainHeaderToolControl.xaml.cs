@@ -5,12 +5,10 @@ using System.Windows.Media.Imaging;
 using Velvevio.Renlevan.Authoring.Commands;
 using Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel;
 using Velvevio.Renlevan.Authoring.Properties;
-using Velvevio.Renlevan.Authoring.Controls;
 using Velvevio.Renlevan.Authoring.CustomTool;
 using Infragistics.Windows.Ribbon;
 using Velvevio.Renlevan.Authoring.Commons;
 using Velvevio.Renlevan.Authoring.Utility;
-using Velvevio.NativeLibrary.Sound;
 
 namespace Velvevio.Renlevan.Authoring.HeaderPanles
 {

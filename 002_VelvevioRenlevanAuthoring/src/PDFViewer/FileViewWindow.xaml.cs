@@ -6,7 +6,6 @@ using System.Windows.Input;
 using AvsDotNetGuiCtl;
 using Velvevio.Renlevan.Authoring.Commands;
 using Velvevio.Renlevan.Authoring.Commons;
-using Velvevio.Renlevan.Authoring.Windows.PDFManageDialog;
 using Point = System.Drawing.Point;
 using Rectangle = System.Drawing.Rectangle;
 

@@ -4,7 +4,6 @@ using System.Windows.Markup;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using VelvevioLibrary;
 using Velvevio.Renlevan.Authoring.Commons;
 
 namespace Velvevio.Renlevan.Authoring.PDFViewer

@@ -5,7 +5,6 @@ using System.Windows.Media;
 using Velvevio.Renlevan.Authoring.Commons;
 using Velvevio.Renlevan.Authoring.PDFViewer;
 using System.Collections.ObjectModel;
-using Velvevio.Renlevan.Authoring.Events;
 using Velvevio.Renlevan.Authoring.Properties;
 
 namespace Velvevio.Renlevan.Authoring.PDFViewer

@@ -11,7 +11,6 @@ using Velvevio.Renlevan.Authoring.Commons;
 using Velvevio.Renlevan.Authoring.Commands;
 using Velvevio.Renlevan.Authoring.Properties;
 using Velvevio.Renlevan.Authoring.SubWindows.ViewModel;
-using Velvevio.Renlevan.Authoring.Utils.Concretes;
 using Infragistics.Windows.Ribbon;
 using Infragistics.Windows.DockManager;
 using Infragistics.Controls.Editors;

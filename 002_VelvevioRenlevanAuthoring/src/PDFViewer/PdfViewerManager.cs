@@ -18,13 +18,10 @@ using Microsoft.Win32;
 using System.Drawing;
 using System.Drawing.Imaging;
 
-using Velvevio.Renlevan.Common;
-using Velvevio.Renlevan.Common.DataSet;
 using Velvevio.Renlevan.Authoring.Commons;
 using Velvevio.Renlevan.Authoring.Properties;
 using Velvevio.Renlevan.Authoring.Commands;
 using System.Security.Cryptography;
-using VelvevioNativeLibrary;
 using AvsDotNetGuiCtl;
 using Ionic.Zip;
 

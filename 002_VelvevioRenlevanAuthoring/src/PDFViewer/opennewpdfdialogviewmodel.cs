@@ -1,4 +1,3 @@
-using Ceras.Windows.Presentation.Resources;
 using Velvevio.Renlevan.Authoring.Commons;
 using Velvevio.Renlevan.Authoring.Properties;
 

@@ -1,5 +1,4 @@
 using Velvevio.Renlevan.Authoring.Commons;
-using Velvevio.Renlevan.Authoring.Image;
 using Velvevio.Renlevan.Authoring.Properties;
 using System.Windows;
 

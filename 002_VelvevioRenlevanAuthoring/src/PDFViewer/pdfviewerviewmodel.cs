@@ -4,7 +4,7 @@ using System.IO;
 using System.Windows;
 
 using Velvevio.Renlevan.Authoring.Commands;
-using Velvevio.Renlevan.Authoring.Commands.PDFViewerCommands;
+using static Velvevio.Renlevan.Authoring.Commands.PDFViewerCommands;
 using Velvevio.Renlevan.Authoring.Commons;
 using Velvevio.Renlevan.Authoring.Commons.Types;
 using Velvevio.Renlevan.Authoring.Utility;

@@ -4,7 +4,6 @@ using Velvevio.Renlevan.Authoring.Commons;
 using Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel;
 
 
-using Infragistics.Windows.Themes;
 using System;
 
 using System.Windows;

@@ -5,7 +5,6 @@ using Velvevio.Renlevan.Authoring.SubWindows.ViewModel;
 using Velvevio.Renlevan.Authoring.Commons;
 using Velvevio.Renlevan.Authoring.Properties;
 using Velvevio.Renlevan.Authoring.Commands;
-using Velvevio.Renlevan.Authoring.Models;
 
 namespace Velvevio.Renlevan.Authoring.SubWindows
 {

@@ -12,7 +12,6 @@ using Velvevio.Renlevan.Authoring.Commons;
 using Velvevio.Renlevan.Authoring.Properties;
 using System.Xml.Linq;
 using System.IO;
-using Velvevio.Renlevan.Authoring.Models;
 
 namespace Velvevio.Renlevan.Authoring.SubWindows
 {

@@ -13,8 +13,8 @@ using Velvevio.Renlevan.Authoring.Utility;
 using Velvevio.Renlevan.Authoring.SubWindows.ViewModel;
 using Velvevio.Renlevan.Authoring.Commands;
 using Velvevio.Utility.Content.Element;
-using Velvevio.Renlevan.Authoring.Commands.PhraseCommands;
-using Velvevio.Renlevan.Authoring.Commands.PlaySoundCommands;
+using static Velvevio.Renlevan.Authoring.Commands.PhraseCommands;
+using static Velvevio.Renlevan.Authoring.Commands.PlaySoundCommands;
 
 namespace Velvevio.Renlevan.Authoring.SubWindows
 {

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using HTML2XHTMLLib;
 using mshtml;
-using Velvevio.Renlevan.Authoring.Extensions;
 
 
 namespace Velvevio.Renlevan.Authoring.Utility

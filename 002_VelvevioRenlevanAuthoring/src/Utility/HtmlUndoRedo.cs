@@ -5,15 +5,10 @@ using Velvevio.Utility.Event;
 using Velvevio.Utility.Content.Operation;
 using System.Linq;
 using System.Collections.Generic;
-using Velvevio.Resource.Data.Content;
 using System.IO;
-using Velvevio.WavEditor;
-using Velvevio.XmlAccesser;
 using System.Xml.XPath;
-using Velvevio.Resource.Data.Content.Base;
 using Velvevio.Renlevan.Authoring.Commons;
 using Velvevio.Renlevan.Authoring.Commands;
-using Velvevio.Controls.MediaPlayer;
 using Velvevio.Renlevan.Authoring.SubWindows.ViewModel;
 
 namespace Velvevio.Renlevan.Authoring.Utility

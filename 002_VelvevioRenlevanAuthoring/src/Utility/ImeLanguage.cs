@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
-using Velvevio.Renlevan.Dictionary;
 
 namespace Velvevio.Renlevan.Authoring.Utility
 {

@@ -11,7 +11,7 @@ using Velvevio.Renlevan.Authoring.Commands;
 using Velvevio.Renlevan.Authoring.Commons;
 using System.ComponentModel;
 using Velvevio.Utility.Content;
-using Velvevio.Utility.Content.ContentConverter;
+using static Velvevio.Utility.Content.ContentConverter;
 
 namespace Velvevio.Renlevan.Authoring.Utility {
     /// <summary>

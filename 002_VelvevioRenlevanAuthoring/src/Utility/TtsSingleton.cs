@@ -8,8 +8,6 @@ using Velvevio.Renlevan.Data; // アプリケーション独自
 
 using Velvevio.Renlevan.Authoring.Properties;
 using Velvevio.Renlevan.Authoring.Commons;
-using Velvevio.Renlevan.Authoring.DataAccess;
-using Velvevio.Renlevan.Authoring.Dialog;
 
 
 

@@ -1,7 +1,6 @@
 using System.Runtime.CompilerServices;
 using Velvevio.Renlevan.Authoring.Commands;
 using Velvevio.Renlevan.Authoring.Commons;
-using Velvevio.Renlevan.Authoring.Controls;
 using Velvevio.Renlevan.Authoring.Properties;
 
 namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel

@@ -2,7 +2,6 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using Velvevio.Renlevan.Authoring.Commands;
 using Velvevio.Renlevan.Authoring.Commons;
-using Velvevio.Renlevan.Authoring.Models;
 using Velvevio.Renlevan.Authoring.Properties;
 
 namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel

@@ -8,7 +8,6 @@ using Velvevio.Renlevan.Authoring.Utility;
 using System.IO;
 using UI = System.Windows.Controls.Control;
 using Velvevio.Renlevan.Authoring.SubWindows.ViewModel;
-using Velvevio.Renlevan.Authoring.Site;
 using Velvevio.Utility.Content.Element;
 using Velvevio.Controls.Browser;
 

@@ -2,24 +2,13 @@ using System;
 using System.Collections.ObjectModel;
 using Velvevio.Renlevan.Authoring.SubWindows.ViewModel;
 using System.IO;
-using Velvevio.Renlevan.Authoring.IO;
-using Velvevio.ExceptionManagement;
 using Velvevio.Renlevan.Authoring.Commons;
 using Velvevio.Renlevan.Authoring.Properties;
-using Velvevio.Renlevan.Authoring.FileInfoSetting;
 using Velvevio.Utility.Content.Single.Authoring.Html;
 using Velvevio.Renlevan.Authoring.Commons.Types;
 using Velvevio.Renlevan.Authoring.Commands;
 using System.Windows;
-using Velvevio.Renlevan.Authoring.DataAccess;
-using VelvevioControlLibrary.WPF.Coercer;
-using Velvevio.Renlevan.Authoring.Common;
-using Velvevio.Renlevan.Authoring.LibraryManagement;
-using VelvevioControlLibrary.WindowMessage;
 using Infragistics.Windows.Ribbon;
-using Infragistics.Windows.Helpers;
-using Velvevio.Renlevan.Authoring.EBook;
-using Velvevio.Mcmd.Renlevan.Authoring.Voice.NewTone;
 using LibraryManager; //2024/07/09 #3201対応
 
 

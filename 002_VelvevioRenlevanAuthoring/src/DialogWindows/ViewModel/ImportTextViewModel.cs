@@ -3,22 +3,13 @@ using System.Linq;
 using System.Windows;
 using Velvevio.Renlevan.Authoring.Commons;
 using Velvevio.Renlevan.Authoring.SubWindows.ViewModel;
-using VelvevioControlLibrary.WPF.Coercer;
 using Velvevio.Renlevan.Authoring.Commons.Types;
 using Velvevio.Renlevan.Authoring.Commands;
 using Velvevio.Renlevan.Authoring.Properties;
-using Velvevio.Renlevan.Authoring.IO;
 using Velvevio.Utility.Content.Single.Authoring.Html;
-using Velvevio.Renlevan.Authoring.FileInfoSetting;
-using Velvevio.Renlevan.Authoring.DataAccess;
 using System.Windows.Controls;
-using Velvevio.Renlevan.Authoring.Common;
-using Velvevio.Renlevan.Authoring.LibraryManagement;
-using VelvevioControlLibrary.WindowMessage;
-using Velvevio.Renlevan.Authoring.EBook;
 
 using Infragistics.Windows.Ribbon;
-using Infragistics.Windows.Helpers;
 using LibraryManager;  //2024/07/09 #3201対応
 
 

@@ -1,6 +1,5 @@
 using Velvevio.Renlevan.Authoring.Commands;
 using Velvevio.Renlevan.Authoring.Commons;
-using Velvevio.Renlevan.Authoring.DialogWindows.View;
 using Velvevio.Renlevan.Authoring.Properties;
 using Velvevio.Renlevan.Authoring.Utility;
 using System;

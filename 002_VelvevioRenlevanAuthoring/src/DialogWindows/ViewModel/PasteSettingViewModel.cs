@@ -2,7 +2,7 @@ using System.Collections.ObjectModel;
 using Velvevio.Renlevan.Authoring.Commands;
 using Velvevio.Renlevan.Authoring.Commons;
 using Velvevio.Renlevan.Authoring.Properties;
-using Velvevio.Utility.Content.Single.Authoring.Html.RubyExtensions;
+using static Velvevio.Utility.Content.Single.Authoring.Html.RubyExtensions;
 
 namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 {

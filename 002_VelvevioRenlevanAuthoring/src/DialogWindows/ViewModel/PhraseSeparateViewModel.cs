@@ -4,10 +4,7 @@ using Velvevio.Renlevan.Authoring.Commons;
 using Velvevio.Renlevan.Authoring.Utility;
 using Velvevio.Utility.Content;
 using Velvevio.Renlevan.Authoring.Commands;
-using Velvevio.Utility.Diagnostic;
-using Velvevio.Utility.Object;
 using System.Windows;
-using Velvevio.Utility.Media;
 using System.Windows.Threading;
 
 namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel

@@ -14,7 +14,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows;
-using Velvevio.Renlevan.Authoring.SubWindows.View;
 using DaisyVersion = Velvevio.Utility.Content.Single.Convert.Core.ConvertInfo.DaisyVersion;
 
 namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel

@@ -1,7 +1,6 @@
 using Velvevio.Renlevan.Authoring.Commands;
 using Velvevio.Renlevan.Authoring.Commons;
 using Velvevio.Renlevan.Authoring.Commons.Types;
-using Velvevio.Renlevan.Authoring.Commons.ViewModelCommon;
 using Velvevio.Renlevan.Authoring.SubWindows.ViewModel;
 using Velvevio.Renlevan.Authoring.Utility;
 using Velvevio.Utility.Content.Element;

@@ -1,7 +1,7 @@
 using System.Windows.Input;
 using Velvevio.Renlevan.Authoring.Commands;
 using Velvevio.Renlevan.Authoring.Commons;
-using Velvevio.Renlevan.Authoring.Utility.HtmlSearch;
+using static Velvevio.Renlevan.Authoring.Utility.HtmlSearch;
 
 
 namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel

@@ -8,12 +8,8 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel {
     using Velvevio.Renlevan.Authoring;
     using Velvevio.Renlevan.Authoring.Commands;
     using Velvevio.Renlevan.Authoring.Commons;
-    using Velvevio.Renlevan.Authoring.Controls;
-    using Velvevio.Renlevan.Authoring.Presenter.Moudle;
     using Velvevio.Renlevan.Authoring.SubWindows;
     using Velvevio.Renlevan.Authoring.SubWindows.ViewModel;
-    using Velvevio.Renlevan.Authoring.Synchro;
-    using Velvevio.Renlevan.Authoring.WaveformEdit;
 
     using System.Windows;
 

@@ -11,30 +11,23 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 
-using Velvevio.ExceptionCtrl;
 using Velvevio.Renlevan.Authoring.Properties;
 using Velvevio.Renlevan.Authoring.Commons;
 using Velvevio.Renlevan.Authoring.Utility;
 
-using Velvevio.Utility.Logger;
-using Velvevio.Utility.Setting;
 using Velvevio.Utility.Content;
 using Velvevio.Utility.Content.Element;
 using Velvevio.Utility.Content.Operation;
-using Velvevio.Utility.Validation;
 
 using Velvevio.Controls.Browser;
 
-using Infragistics.Windows.Menus;
 using Infragistics.Windows.Ribbon;
 
 using Microsoft.Win32;
 using System.Text.RegularExpressions;
 using System.Drawing;
 using System.Windows.Controls.Primitives;
-using VelvevioNativeLibrary.Commons;
 
-using Velvevio.ExceptionCtrl.Manager;
 using Velvevio.Renlevan.Authoring.Commands;
 
 namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
