@@ -283,7 +283,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                 this.isImageRate = value;
                 // The rate input is enabled and disabled together with the checkbox.
                 this.IsImageRateEnabled = value;
-                this.OnPropertyChanged("isImageRate");
+                this.OnPropertyChanged("IsImageRate");
             }
         }
 
@@ -297,7 +297,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
             set
             {
                 this.isImageRateEnabled = value;
-                this.OnPropertyChanged("isImageRateEnabled");
+                this.OnPropertyChanged("IsImageRateEnabled");
             }
         }
 
@@ -310,7 +310,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
             set
             {
                 this.isUseImageRateEnabled = value;
-                this.OnPropertyChanged("isUseImageRateEnabled");
+                this.OnPropertyChanged("IsUseImageRateEnabled");
             }
         }
 
