@@ -22,7 +22,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
         /// <summary>
         /// 終了状態
         /// </summary>
-        protected DialogResult processingResult = DialogResult.OK;
+        protected DialogResult processingResult = System.Windows.Forms.DialogResult.OK;
 
         /// <summary>
         /// 処理引数
@@ -42,7 +42,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
             protected set
             {
                 this.processingResult = value;
-                this.DialogResult = (value == DialogResult.OK);
+                this.DialogResult = (value == System.Windows.Forms.DialogResult.OK);
             }
         }
 
@@ -112,19 +112,19 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
             if (e.Error != null)
             {
                 this.ResultArgument = e.Error;
-                this.Result = DialogResult.Abort;
+                this.Result = System.Windows.Forms.DialogResult.Abort;
             }
             else if (e.Cancelled)
             {
-                this.Result = DialogResult.Cancel;
+                this.Result = System.Windows.Forms.DialogResult.Cancel;
             }
             else if ((e.Result is bool) && (bool)e.Result)
             {
-                this.Result = DialogResult.OK;
+                this.Result = System.Windows.Forms.DialogResult.OK;
             }
             else
             {
-                this.Result = DialogResult.Ignore;
+                this.Result = System.Windows.Forms.DialogResult.Ignore;
             }
         }
 
