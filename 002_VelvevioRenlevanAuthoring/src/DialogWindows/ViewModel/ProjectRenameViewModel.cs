@@ -164,7 +164,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                 // Name and workspace are reset from the backups before the error is reported, on
                 // every failing branch.
                 this.Item.ProjectName = this.BackupProjectName;
-                this.Item.Workspace = this.BackupWorkSpace;
+                this.Item.Workspace = this.BackupProjectPath;
 
                 CommonFunctions.WriteLog(ex);
                 // A database error is checked first; only then is DetailInfo matched. Any
@@ -190,7 +190,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
             catch (Exception ex)
             {
                 this.Item.ProjectName = this.BackupProjectName;
-                this.Item.Workspace = this.BackupWorkSpace;
+                this.Item.Workspace = this.BackupProjectPath;
 
                 CommonFunctions.WriteLog(ex);
                 MessageManager.Error(Resources.MessageErrorRemoveFolder);
