@@ -9,6 +9,11 @@ using System.Xml.Linq;
 
 namespace Velvevio.Renlevan.Authoring.Utility {
     /// <summary>
+    /// 書き込みの進捗を通知するコールバック（進捗率はWritingProgressで取得する）
+    /// </summary>
+    public delegate void Callback();
+
+    /// <summary>
     /// CDへの書き込み機能を操作するクラス
     /// </summary>
     public class CDWriteIMAPI2 {
@@ -585,6 +590,38 @@ namespace Velvevio.Renlevan.Authoring.Utility {
             }
             catch {
             }
+        }
+
+        /// <summary>
+        /// 作成した書き込みイメージを選択中のデバイスのメディアに書き込む
+        /// </summary>
+        /// <returns>書き込めなかった場合、中止した場合はfalse</returns>
+        /// <remarks>進捗はUpdate_Writeを通してSetCallbackUpdateWritingのコールバックに通知する</remarks>
+        public bool WriteData() {
+            bool retBool = false;
+            this.writingProgress = 0;
+
+            try {
+                this.discFormatData =
+                    (IMAPI2.MsftDiscFormat2Data)Activator.CreateInstance(
+                        Marshal.GetTypeFromCLSID(new Guid(IMAPI2.GuidList.CLSID_MsftDiscFormat2Data)));
+
+                this.discFormatData.Recorder = this.discRecorder;
+                this.discFormatData.Update += this.Update_Write;
+                try {
+                    //書き込み実行(中止された場合は例外になる)
+                    this.discFormatData.Write(this.fileSystemImage.CreateResultImage().ImageStream);
+                    retBool = true;
+                }
+                finally {
+                    this.discFormatData.Update -= this.Update_Write;
+                }
+            }
+            catch {
+                retBool = false;
+            }
+
+            return retBool;
         }
 
         /// <summary>

@@ -116,6 +116,73 @@ namespace Velvevio.Renlevan.Authoring.Utility
         }
 
         /// <summary>
+        /// ＨＴＭＬの文章の要素を作成する
+        /// </summary>
+        /// <param name="text">元データテキスト</param>
+        /// <param name="elemntCount">取り込むページのエリア数</param>
+        /// <returns>ＨＴＭＬ用のｐ要素（文ごとのｓｐａｎ要素を持つ）</returns>
+        public List<XElement> ToSpan(string text, int elemntCount)
+        {
+            // 採番文字数IDベースはシステム情報より取得
+            long maxTextId = WindowStateManager.SentenceEditViewModel.MaxTextID;
+
+            // 戻り値
+            List<XElement> divList = new List<XElement>();
+
+            // 非互換文字は削除する
+            Velvevio.Utility.Content.Access.Text.IncompatibleCode.RemoveCode(ref text);
+
+            // 原文字に対するルビ
+            RubyExtensions.IsOriginalRuby = true;
+            // ルビもspanタグかで作る
+            RubyTextType = 3;
+
+            if (this.textAccess.Load(text))
+            {
+                try
+                {
+                    XElement paraElement = null;
+                    foreach (TextAccess.TextAccessElement element in this.textAccess.GetElements(string.Empty))
+                    {
+                        string value = element.Text;
+                        // 行頭の文でｐ要素を分ける
+                        if (paraElement == null || !element.Type.Equals("text"))
+                        {
+                            paraElement = new XElement(nameSpace + "p");
+                            divList.Add(paraElement);
+
+                            // 字下げ変換の設定時は、行頭の空白を字下げのスタイルにする
+                            if (Properties.Settings.Default.IsImportConvertIndent && value.Substring(0, 1).Trim().Length == 0)
+                            {
+                                paraElement.SetAttributeValue("style", "text-indent: 1em; ");
+                                value = value.Substring(1);
+                            }
+                        }
+                        if (value.Length == 0)
+                        {
+                            continue;
+                        }
+
+                        // idは採番値から生成
+                        string id = String.Format("t{0,7:D7}", ++maxTextId);
+
+                        // spanタグ作成＋id付与
+                        XElement spanElement = new XElement(nameSpace + "span", new XAttribute("id", id));
+                        paraElement.Add(RubyExtensions.ToRubyElement(value, spanElement));
+                    }
+                }
+                finally
+                {
+                    this.textAccess.Close(false);
+                }
+            }
+
+            WindowStateManager.SentenceEditViewModel.MaxTextID = maxTextId;
+
+            return divList;
+        }
+
+        /// <summary>
         /// ＨＴＭＬの図の要素を作成する
         /// </summary>
         /// <param name="text">元データテキスト</param>

@@ -20,6 +20,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
         protected HtmlParser htmlParser;
         protected mshtml.HTMLDocument htmlDocument;
         protected XDocument searchXDocument;
+        protected PhraseTypeBase phraseOparator;
 
 
         /// <summary>

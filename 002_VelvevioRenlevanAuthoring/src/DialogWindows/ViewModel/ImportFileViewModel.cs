@@ -9,7 +9,6 @@ using Velvevio.Renlevan.Authoring.Commons.Types;
 using Velvevio.Renlevan.Authoring.Commands;
 using System.Windows;
 using Infragistics.Windows.Ribbon;
-using LibraryManager; //2024/07/09 #3201対応
 
 
 namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel

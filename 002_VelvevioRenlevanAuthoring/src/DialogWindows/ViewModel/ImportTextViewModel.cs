@@ -10,7 +10,6 @@ using Velvevio.Utility.Content.Single.Authoring.Html;
 using System.Windows.Controls;
 
 using Infragistics.Windows.Ribbon;
-using LibraryManager;  //2024/07/09 #3201対応
 
 
 

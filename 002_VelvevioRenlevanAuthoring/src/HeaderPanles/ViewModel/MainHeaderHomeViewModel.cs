@@ -195,6 +195,14 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
             }
         }
         /// <summary>
+        /// 縦組み設定が可能かを示す値を取得します。
+        /// 英語の場合はfalseを返却します。
+        /// </summary>
+        public bool IsInputLanguageVisibility
+        {
+            get { return Properties.Settings.Default.InputLanguage != 1; }
+        }
+        /// <summary>
         /// 組方向変更設定が可能かを示す値を取得します。
         /// EUCJP横組みの場合はfalseを返却します。
         /// </summary>
