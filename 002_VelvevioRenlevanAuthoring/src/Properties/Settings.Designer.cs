@@ -361,6 +361,15 @@ namespace Velvevio.Renlevan.Authoring.Properties {
             }
         }
         
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute(@"<layout><splitPane location=""DockedLeft"" width=""250"" height=""NaN""><contentPane name=""projectWindow"" visibility=""Visible"" /><contentPane name=""sectionWindow"" visibility=""Visible"" /><contentPane name=""pageSkippableWindow"" visibility=""Visible"" /></splitPane><splitPane location=""DockedRight"" width=""250"" height=""NaN""><contentPane name=""phraseWindow"" visibility=""Visible"" /><contentPane name=""levelMeterWindow"" visibility=""Visible"" /></splitPane></layout>")]
+        public string DefaultWindowSetting {
+            get {
+                return ((string)(this["DefaultWindowSetting"]));
+            }
+        }
+        
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("True")]
@@ -1834,6 +1843,15 @@ namespace Velvevio.Renlevan.Authoring.Properties {
             }
         }
         
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute(@"<layout><splitPane location=""DockedLeft"" width=""NaN"" height=""NaN""><contentPane name=""importAreaList"" visibility=""Visible"" /></splitPane><splitPane location=""DockedLeft"" width=""NaN"" height=""NaN""><contentPane name=""thumbnailView"" visibility=""Visible"" /></splitPane><splitPane location=""DockedRight"" width=""NaN"" height=""NaN""><contentPane name=""fileView"" visibility=""Visible"" /></splitPane></layout>")]
+        public string PdfViewerDefaultWindowSetting {
+            get {
+                return ((string)(this["PdfViewerDefaultWindowSetting"]));
+            }
+        }
+        
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("Visible")]
@@ -2092,6 +2110,18 @@ namespace Velvevio.Renlevan.Authoring.Properties {
             }
             set {
                 this["PdfViewerUserQATLocation"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string PdfViewerUserWindowSetting {
+            get {
+                return ((string)(this["PdfViewerUserWindowSetting"]));
+            }
+            set {
+                this["PdfViewerUserWindowSetting"] = value;
             }
         }
         
@@ -3297,6 +3327,42 @@ namespace Velvevio.Renlevan.Authoring.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("768")]
+        public double UserMainWindowHeight {
+            get {
+                return ((double)(this["UserMainWindowHeight"]));
+            }
+            set {
+                this["UserMainWindowHeight"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool UserMainWindowMaximum {
+            get {
+                return ((bool)(this["UserMainWindowMaximum"]));
+            }
+            set {
+                this["UserMainWindowMaximum"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("1024")]
+        public double UserMainWindowWidth {
+            get {
+                return ((double)(this["UserMainWindowWidth"]));
+            }
+            set {
+                this["UserMainWindowWidth"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("Purple")]
         public global::System.Drawing.Color UserParagraphBorderColor {
             get {
@@ -3316,6 +3382,42 @@ namespace Velvevio.Renlevan.Authoring.Properties {
             }
             set {
                 this["UserPronTextVisible"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool UserQATIsMinimum {
+            get {
+                return ((bool)(this["UserQATIsMinimum"]));
+            }
+            set {
+                this["UserQATIsMinimum"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string UserQATItems {
+            get {
+                return ((string)(this["UserQATItems"]));
+            }
+            set {
+                this["UserQATItems"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("AboveRibbon")]
+        public string UserQATLocation {
+            get {
+                return ((string)(this["UserQATLocation"]));
+            }
+            set {
+                this["UserQATLocation"] = value;
             }
         }
         
@@ -3460,6 +3562,18 @@ namespace Velvevio.Renlevan.Authoring.Properties {
             }
             set {
                 this["UserUnderLineStyle"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string UserWindowSetting {
+            get {
+                return ((string)(this["UserWindowSetting"]));
+            }
+            set {
+                this["UserWindowSetting"] = value;
             }
         }
         
