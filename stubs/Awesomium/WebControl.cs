@@ -1,7 +1,8 @@
 // Plain stand-in for Awesomium.Windows.Forms.WebControl, the Awesomium browser engine's WinForms
-// control. It is an empty control: a page set through Source or LoadHTML counts as loaded once the
-// control's message loop runs, and nothing is drawn. No script runs: ExecuteJavascriptWithResult
-// and CreateGlobalJavascriptObject give the undefined value.
+// control. It is an empty control that renders nothing: a page set through Source or LoadHTML starts
+// loading and never becomes ready (IsLoading stays true, IsDocumentReady false, OnDocumentReady is
+// not raised), so the controls built on it stay in their not-loaded state. No script runs:
+// ExecuteJavascriptWithResult and CreateGlobalJavascriptObject give the undefined value.
 using System;
 using System.Windows.Forms;
 using Awesomium.Core;
@@ -58,29 +59,6 @@ namespace Awesomium.Windows.Forms
             source = url;
             IsDocumentReady = false;
             IsLoading = true;
-            if (IsHandleCreated)
-            {
-                BeginInvoke((Action)FinishLoading);
-            }
-        }
-
-        void FinishLoading()
-        {
-            if (IsLoading)
-            {
-                IsLoading = false;
-                IsDocumentReady = true;
-                OnDocumentReady(new UrlEventArgs(source));
-            }
-        }
-
-        protected override void OnHandleCreated(EventArgs e)
-        {
-            base.OnHandleCreated(e);
-            if (IsLoading)
-            {
-                BeginInvoke((Action)FinishLoading);
-            }
         }
 
         protected virtual void OnDocumentReady(UrlEventArgs e)
