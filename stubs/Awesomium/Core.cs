@@ -23,26 +23,21 @@ namespace Awesomium.Core
 
     public class WebSession
     {
-        internal WebSession(WebPreferences preferences)
+        internal WebSession()
         {
-            Preferences = preferences;
         }
-
-        public WebPreferences Preferences { get; private set; }
     }
 
+    /// <summary>There is no engine: initializing it starts nothing, and a session holds nothing.</summary>
     public static class WebCore
     {
-        public static WebConfig Config { get; private set; }
-
         public static void Initialize(WebConfig configuration)
         {
-            Config = configuration;
         }
 
         public static WebSession CreateWebSession(WebPreferences preferences)
         {
-            return new WebSession(preferences);
+            return new WebSession();
         }
     }
 
