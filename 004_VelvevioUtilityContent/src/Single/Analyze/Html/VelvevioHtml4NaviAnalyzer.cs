@@ -1,6 +1,5 @@
 using Velvevio.Utility.Content.Access;
 using Velvevio.Utility.Content.Element;
-using Velvevio.Utility.Content.Single.Parse;
 using System;
 using Velvevio.Utility.Content.Access.Html;
 namespace Velvevio.Utility.Content.Single.Analyze.Html
@@ -90,7 +89,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Html
             if (objs != null)
             {
                 // TotalTime is the span count: 120 spans give 120.0.
-                this.ContentInfo.TotalTime = (double)objs.Length;
+                this.ContentInfo.TotalTime = (long)objs.Length;
             }
             return;
         }
