@@ -18,7 +18,7 @@ namespace VelvevioUtilityContent.Tests
             return dir;
         }
 
-        static void Write(string dir, string name, string text)
+        internal static void Write(string dir, string name, string text)
         {
             string path = Path.Combine(dir, name);
             Directory.CreateDirectory(Path.GetDirectoryName(path));

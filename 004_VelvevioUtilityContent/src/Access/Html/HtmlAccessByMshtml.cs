@@ -37,7 +37,9 @@ namespace Velvevio.Utility.Content.Access.Html {
                     // The path comparison ignores case, and a path equal to the loaded one returns
                     // true without reloading.
                     if (!path.Equals(this.Path, StringComparison.OrdinalIgnoreCase)) {
-                        var   type = Marshal.GetTypeFromCLSID(new Guid("25336920-03F9-11CF-8FD0-00AA00686F13"));
+                        // HTMLDocument is the coclass of CLSID 25336920-03F9-11CF-8FD0-00AA00686F13; mono has
+                        // no COM activation by CLSID, so the class is named directly.
+                        var   type = typeof(HTMLDocument);
                         int   loop = 0;
                         int   sum  = 5;
 
