@@ -33,6 +33,9 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles
 
         public MainHeaderSettingControl()
         {
+            // The window menu's check boxes show the sub-windows' WindowVisibility through the
+            // player's converter.
+            this.Resources["VisibilityBoolConverter"] = new Velvevio.Renlevan.Player.ViewModels.Converter.VisibilityBoolConverter();
             this.InitializeComponent();
         }
 
