@@ -33,7 +33,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
 
 		/// <summary>ダイアログ種別プロパティ</summary>
 		public static readonly DependencyProperty DialogTypeProperty =
-		  DependencyProperty.Register("DialogType", typeof(DialogTypes), typeof(CommonDialogCommandParameter), new PropertyMetadata(null));
+		  DependencyProperty.Register("DialogType", typeof(DialogTypes), typeof(CommonDialogCommandParameter), new PropertyMetadata(DialogTypes.File));
 
 		/// <summary>ダイアログのタイトルやメッセージプロパティ</summary>
 		public static readonly DependencyProperty DialogFileTitleProperty =
