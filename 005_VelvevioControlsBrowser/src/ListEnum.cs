@@ -21,5 +21,8 @@ namespace Velvevio.Controls.Browser
 		[Name("ul")]
 		[StyleAttribute("list-style-type: circle;")]
 		UL_CIRCLE,	// <ul style="list-style-type: circle;">
+		[Name("ul")]
+		[StyleAttribute("list-style-type: decimal;")]
+		UL_DECIMAL,	// <ul style="list-style-type: decimal;">
 	}
 }

@@ -382,7 +382,7 @@ namespace Velvevio.Controls.Browser
         /// </summary>
         [Browsable(false)]
         [Description("ドキュメントが読み込み可能かどうか")]
-        protected new bool IsDocumentReady
+        public new bool IsDocumentReady
         {
             get
             {

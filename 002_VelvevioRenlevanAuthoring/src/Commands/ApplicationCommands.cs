@@ -472,7 +472,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
 			SectionCommands.LoadItemsCommand.Execute(args.InsertedSections.First());
 
 			OperationItemSection operationItem = new OperationItemSection();
-			operationItem.SectionOperation = OperationItemSection.SectionOperationEnum.Update;
+			operationItem.SectionOperation = OperationItemSection.SectionOperationEnum.Setting;
 			operationItem.IsIncludeSkippable = true;
 			operationItem.SectionId = args.InsertedSections.First();
 			operationItem.PhraseIdList.AddRange(Array.ConvertAll<BaseElement, string>(
@@ -635,7 +635,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
 
 				int i = 0;
 				OperationItemSection operationItem = new OperationItemSection();
-				operationItem.SectionOperation = OperationItemSection.SectionOperationEnum.Update;
+				operationItem.SectionOperation = OperationItemSection.SectionOperationEnum.Setting;
 				operationItem.IsIncludeSkippable = true;
 				// Two undo entries are pushed: this section update first, then the file record.
 				// Together they cover every section and phrase taken from the archive.
@@ -1549,7 +1549,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
 			ProgressDialog dialog = new DialogWindows.ProgressDialog();
 
 			// Only Ver3 and Ver2 attach a worker; any other version attaches none.
-			if (args.Info.ConvertDaisy.Equals(ConvertInfo.DaisyVersion.Ver3))
+			if (args.Info.ConvertDaisy.Equals(ConvertInfo.DaisyVersion.Daisy3))
 			{
 				int importKind = (int)parameters[3];
 				if (importKind == 2)
@@ -1557,7 +1557,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
 				else
 					dialog.DoWork += new DoWorkEventHandler(ImportDaisy3FileSet);
 			}
-			else if (args.Info.ConvertDaisy.Equals(ConvertInfo.DaisyVersion.Ver2))
+			else if (args.Info.ConvertDaisy.Equals(ConvertInfo.DaisyVersion.Daisy2))
 			{
 				int importKind = (int)parameters[3];
 				if (importKind == 2)
@@ -1650,7 +1650,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
 				FileInfo[] files1;
 				// DAISY 2.02 text is in *.html files, except ncc.html; DAISY 3 text is in *.xml
 				// files.
-				if (args1.Info.ConvertDaisy.Equals(ConvertInfo.DaisyVersion.Ver2))
+				if (args1.Info.ConvertDaisy.Equals(ConvertInfo.DaisyVersion.Daisy2))
 				{
 					files1 = info.GetFiles("*.html");
 				}
@@ -1670,7 +1670,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                         converter.BasePercentProgress = 100 * i++ / files1.Count();
                         converter.Denominator = files1.Count();
 
-                        if (args1.Info.ConvertDaisy.Equals(ConvertInfo.DaisyVersion.Ver2))
+                        if (args1.Info.ConvertDaisy.Equals(ConvertInfo.DaisyVersion.Daisy2))
                         {
                             converter.DAISY202XHTML2HTMLConverter(sender, args);
                         }
@@ -1842,9 +1842,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
 						MultimediaType type = e.Value.ContentInfo.MultimediaType;
 						switch (type)
 						{
-							case MultimediaType.Audio_FullText_Daisy_202:
-							case MultimediaType.Audio_FullText_Daisy_3:
-							case MultimediaType.Audio_FullText_Daisy_EPUB3:
+							case MultimediaType.audioFullText:
 								if (e.Value.ContentInfo.Generator.StartsWith(Properties.Resources.ProductName))
 								{
 									Version dtbookVersion = Assembly.GetExecutingAssembly().GetName().Version;
@@ -1879,7 +1877,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
 									e.Value.IsAudioOutput = false;
 									e.Value.IsOldFormat = true;
 								}
-								else if (e.Value.Info != null && e.Value.Info.ConvertDaisy == ConvertInfo.DaisyVersion.Epub3)
+								else if (e.Value.Info != null && e.Value.Info.ConvertDaisy == ConvertInfo.DaisyVersion.EPUB3)
 								{
 									e.Value.IsConvertContent = true;
 									e.Value.IsAudioOutput = false;

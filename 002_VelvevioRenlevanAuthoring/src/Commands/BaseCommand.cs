@@ -52,6 +52,13 @@ namespace Velvevio.Renlevan.Authoring.Commands {
 		}
 
 		/// <summary>
+		/// コンストラクタ（常に実行可能）
+		/// </summary>
+		/// <param name="execute">実行する関数</param>
+		public BaseCommand(SimpleAction execute) : this(execute, null) {
+		}
+
+		/// <summary>
 		/// コンストラクタ
 		/// </summary>
 		/// <param name="execute">実行する関数</param>
@@ -112,6 +119,13 @@ namespace Velvevio.Renlevan.Authoring.Commands {
 			// honour the predicate.
 			if (!CanExecute(parameter)) return;
 			Execute(parameter);
+		}
+
+		/// <summary>
+		/// パラメータなしCanExcuteチェック付き実行用メソッド
+		/// </summary>
+		public virtual void ExecuteWithCan() {
+			ExecuteWithCan(null);
 		}
 	}
 }

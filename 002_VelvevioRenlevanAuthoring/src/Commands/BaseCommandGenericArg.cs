@@ -15,6 +15,8 @@ namespace Velvevio.Renlevan.Authoring.Commands
 
 		public BaseCommandGenericArg() : this(null, null) { }
 
+		public BaseCommandGenericArg(Action<T> execute) : this(execute, null) { }
+
 		public BaseCommandGenericArg(Action<T> execute, Predicate<T> can)
 		{
 			if (execute != null)
@@ -104,6 +106,22 @@ namespace Velvevio.Renlevan.Authoring.Commands
 			}
 
 			this.Execute(parameter);
+		}
+
+		/// <summary>
+		/// パラメータなしで実行する（パラメータは既定値）
+		/// </summary>
+		public virtual void Execute()
+		{
+			this.Execute(null);
+		}
+
+		/// <summary>
+		/// パラメータなしでCanExecuteをチェックしてExecuteに伝播する
+		/// </summary>
+		public virtual void ExecuteWithCan()
+		{
+			this.ExecuteWithCan(null);
 		}
 	}
 }

@@ -969,7 +969,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
 			get
 			{
 				return callReplaceRubyCommand ?? (callReplaceRubyCommand =
-					  new PlayStopDialogOpenCommand(typeof(ReplaceRubyDialog), typeof(ReplaceRubyDialog), CanCallReplaceRuby));
+					  new PlayStopDialogOpenCommand(typeof(ReplaceRubyDialog), typeof(ReplaceRubyViewModel), CanCallReplaceRuby));
 			}
 		}
 

@@ -42,11 +42,11 @@ namespace Velvevio.Renlevan.Authoring.Commands {
 
             // ページスキップ一覧情報更新
             DaisyAuthoringSingleton.Instance.SkippableChangedEvent += new EventHandler(Instance_SkippableChangedEvent);
-            DaisyAuthoringSingleton.Instance.SelectedIdEvent += new EventHandler<SimpleEventArgs<String[]>>(DaisyAuthoring_SelectedIdEvent);
-            DaisyAuthoringSingleton.Instance.RestoreSelectionIdEvent += new EventHandler<SimpleEventArgs<String[]>>(DaisyAuthoring_RestoreSelectionIdEvent);
+            DaisyAuthoringSingleton.Instance.SelectedIdEvent += new EventHandler<Velvevio.Utility.Event.SimpleEventArgs<String[]>>(DaisyAuthoring_SelectedIdEvent);
+            DaisyAuthoringSingleton.Instance.RestoreSelectionIdEvent += new EventHandler<Velvevio.Utility.Event.SimpleEventArgs<String[]>>(DaisyAuthoring_RestoreSelectionIdEvent);
         }
 
-        static void DaisyAuthoring_SelectedIdEvent(object sender, SimpleEventArgs<String[]> e) {
+        static void DaisyAuthoring_SelectedIdEvent(object sender, Velvevio.Utility.Event.SimpleEventArgs<String[]> e) {
             PageSkippableViewModel viewModel = WindowStateManager.PageSkippableViewModel;
             // Fills slot 2 of the shared id array with the selected skippable ID, so the array
             // must hold at least three entries.
@@ -63,7 +63,7 @@ namespace Velvevio.Renlevan.Authoring.Commands {
         }
 
         // 選択位置復元
-        static void DaisyAuthoring_RestoreSelectionIdEvent(object sender, SimpleEventArgs<String[]> e) {
+        static void DaisyAuthoring_RestoreSelectionIdEvent(object sender, Velvevio.Utility.Event.SimpleEventArgs<String[]> e) {
         }
 
         // 再読込
@@ -186,7 +186,7 @@ namespace Velvevio.Renlevan.Authoring.Commands {
             // A plain text phrase becomes LabelSkippable. A phrase that is already skippable moves
             // to its next combo-box type instead.
             if (WindowStateManager.PhraseViewModel.SelectedItem.Type == PhraseTypes.Text) {
-                OnSetSkippableDirect(new Object[] { ElementType.LabelSkippable });
+                OnSetSkippableDirect(new Object[] { ElementType.PageNormal });
                 return;
             }
 
@@ -254,7 +254,7 @@ namespace Velvevio.Renlevan.Authoring.Commands {
                     if (DaisyAuthoringSingleton.Instance.SetSkippableElement(newItem) == false) {
                         throw new CommandExecuteException(ExecuteErrorType.DBAccess, "SetSkippableElement");
                     }
-                    TextEditCommands.PhraseTypeChangedCommand.Execute(new String[] { element.TextID, oldType.ToString(), PhraseTypeEnum.Recording.ToString() });
+                    TextEditCommands.PhraseTypeChangedCommand.Execute(new String[] { element.TextID, oldType.ToString(), PhraseTypeEnum.Phrase.ToString() });
 
                     LoadItemsCommand.Execute(newItem.NaviID);
 
@@ -330,7 +330,7 @@ namespace Velvevio.Renlevan.Authoring.Commands {
             if (DaisyAuthoringSingleton.Instance.RemoveSkippableElement(viewModel.SelectedItem.Model.SyncID) == false) {
                 throw new CommandExecuteException(ExecuteErrorType.DBAccess, "RemoveSkippableElement");
             }
-            TextEditCommands.PhraseTypeChangedCommand.Execute(new String[] { nextElement.TextID, PhraseTypeEnum.Recording.ToString() });
+            TextEditCommands.PhraseTypeChangedCommand.Execute(new String[] { nextElement.TextID, PhraseTypeEnum.Phrase.ToString() });
 
             // ページスキップ箇所の更新
             LoadItemsCommand.Execute(null);
@@ -456,13 +456,13 @@ namespace Velvevio.Renlevan.Authoring.Commands {
             try {
                 DaisyAuthoringSingleton.Instance.IsCommitLock = true;
                 IsSetFocus = false;
-                SkippableElement newItem = new SkippableElement(ElementType.LabelSkippable);
+                SkippableElement newItem = new SkippableElement(ElementType.PageNormal);
                 newItem.NaviID = viewModel.SelectedItem.Model.SyncID;
                 if (DaisyAuthoringSingleton.Instance.SetSkippableElement(newItem) == false) {
                     throw new CommandExecuteException(ExecuteErrorType.DBAccess, "SetSkippableElement");
                 }
 
-                TextEditCommands.PhraseTypeChangedCommand.Execute(new String[] { element.TextID, PhraseTypeEnum.LabelSkippable.ToString() });
+                TextEditCommands.PhraseTypeChangedCommand.Execute(new String[] { element.TextID, PhraseTypeEnum.PageNormal.ToString() });
 
                 LoadItemsCommand.Execute(newItem.NaviID);
 
@@ -533,7 +533,7 @@ namespace Velvevio.Renlevan.Authoring.Commands {
                 throw new CommandExecuteException(ExecuteErrorType.DBAccess, "RemoveSkippableElement");
             }
 
-            TextEditCommands.PhraseTypeChangedCommand.Execute(new String[] { nextElement.TextID, PhraseTypeEnum.Recording.ToString() });
+            TextEditCommands.PhraseTypeChangedCommand.Execute(new String[] { nextElement.TextID, PhraseTypeEnum.Phrase.ToString() });
 
             // ページスキップ箇所の更新
             LoadItemsCommand.Execute(null);

@@ -559,7 +559,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
             if (1 != vm.ListViewControl.SelectedItems.Count) return false;
 
             if(vm.SelectedItem == null) return false;
-            if ((vm.SelectedItem.Model as TextElement).TextType == ElementType.SENTENCE_ITEMIZATION_PAGENUMBER) return false;
+            if ((vm.SelectedItem.Model as TextElement).TextType == ElementType.Page) return false;
 
 
             // ひとつの場合は移動有効なし
@@ -987,7 +987,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
             // only to real phrases.
             if (vm.ListViewControl.SelectedItems[0] is PhraseViewModel.ViewModelItem item && 0 == item.No) return true;
 
-            if ((vm.SelectedItem.Model as TextElement).TextType == ElementType.SENTENCE_ITEMIZATION_PAGENUMBER) return false;
+            if ((vm.SelectedItem.Model as TextElement).TextType == ElementType.Page) return false;
 
 
             return true;
@@ -1328,7 +1328,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 if (item.No == 0) return false;
             }
 
-            if ((vm.SelectedItem.Model as TextElement).TextType == ElementType.SENTENCE_ITEMIZATION_PAGENUMBER) return false;
+            if ((vm.SelectedItem.Model as TextElement).TextType == ElementType.Page) return false;
 
 
             // ひとつの場合は移動有効なし
@@ -1360,7 +1360,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
             // A phrase cannot be moved up past a page-number phrase directly above it.
             TextElement te = vm.Items[vm.ListViewControl.SelectedIndex - 1].Model as TextElement;
 
-            if (te.TextType == ElementType.SENTENCE_ITEMIZATION_PAGENUMBER) return false;
+            if (te.TextType == ElementType.Page) return false;
 
             return true;
         }
@@ -2067,9 +2067,8 @@ namespace Velvevio.Renlevan.Authoring.Commands
                     SpeechViewModel xvm = new SpeechViewModel();
                     TtsSettings settings = new TtsSettings();
                     VoiceTypes vtype = VoiceTypes.Default;
-                    // The heading flag is tested bitwise, so combined types that include it count
-                    // as headings.
-                    if (settings.ChangeVoice(te.TtsType, 0 < (te.TextType & ElementType.SENTENCE_ITEMIZATION_HEADING), te.SkipName, ref vtype, te.SapiVoice))
+                    // The skippable flags are tested bitwise, so any skippable type counts.
+                    if (settings.ChangeVoice(te.TtsType, 0 < (te.TextType & ElementType.Skippable), te.SkipName, ref vtype, te.SapiVoice))
                     {
                         xvm.Voice = vtype;
                     }
@@ -2289,7 +2288,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 foreach (SentenceChangedEventArgs.ChangedItem item in args.ChangedPhraseList)
                 {
                     // 分割（先頭のみ位置名固定のため、分割順に取得を行わない）
-                    if (item.ChangeType == SentenceChangedEventArgs.ChangedTypes.SplitItem)
+                    if (item.ChangeType == SentenceChangedEventArgs.ChangedTypes.CreateSentence)
                     {
                         // The anchor element and its IsNext flag are taken from the first split
                         // item only. All new phrases are inserted as one block relative to that
@@ -2320,7 +2319,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                         // event takes the same branch. With no deletions, the original audio is
                         // divided proportionally. With deletions, new audio entries are built from
                         // text lengths for the join calculation below.
-                        if (!args.IsExistItem(SentenceChangedEventArgs.ChangedTypes.DeleteItem))
+                        if (!args.IsExistItem(SentenceChangedEventArgs.ChangedTypes.DeleteSentence))
                         {
                             //------------------------------
                             //     変更前フレーズ情報
@@ -2390,7 +2389,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                         }
                     }
                     // フレーズ情報の変更
-                    else if (item.ChangeType == SentenceChangedEventArgs.ChangedTypes.TagChanged)
+                    else if (item.ChangeType == SentenceChangedEventArgs.ChangedTypes.AddSentence)
                     {
                         TextElement te = new TextElement();
                         te.TextID = item.PhraseID;
@@ -2672,15 +2671,15 @@ namespace Velvevio.Renlevan.Authoring.Commands
                     {
                         foreach (var removed in elements)
                         {
-                            // This is an exact match on the heading type, while OnPhraseSpeech
-                            // tests the same flag with a bitwise AND.
-                            if (((TextElement)removed).TextType == ElementType.SENTENCE_ITEMIZATION_HEADING)
+                            // This is an exact match on the skippable type, while OnPhraseSpeech
+                            // tests the same flags with a bitwise AND.
+                            if (((TextElement)removed).TextType == ElementType.Skippable)
                             {
                                 isChanged = true;
                                 break;
                             }
                         }
-                        // Removing a heading changes the skippable positions, so the skippable
+                        // Removing a skippable phrase changes the skippable positions, so the skippable
                         // list is reloaded below.
                         if (!DaisyAuthoringSingleton.Instance.RemoveTextElements(Array.ConvertAll(elements.ToArray(), element => element.SyncID), true))
                         {
@@ -2733,7 +2732,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 int waveformChangedIdx = 0;
                 foreach (SentenceChangedEventArgs.ChangedItem item in args.ChangedPhraseList)
                 {
-                    if (item.ChangeType != SentenceChangedEventArgs.ChangedTypes.DeleteItem)
+                    if (item.ChangeType != SentenceChangedEventArgs.ChangedTypes.DeleteSentence)
                     {
                         waveformChangedIdx++;
                     }

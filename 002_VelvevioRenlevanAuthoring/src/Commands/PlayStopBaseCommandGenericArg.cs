@@ -3,6 +3,7 @@ using System;
 namespace Velvevio.Renlevan.Authoring.Commands {
     public class PlayStopBaseCommandGenericArg<T> : BaseCommandGenericArg<T> {
         public PlayStopBaseCommandGenericArg() : this(null, null) { }
+        public PlayStopBaseCommandGenericArg(Action<T> execute) : this(execute, null) { }
         public PlayStopBaseCommandGenericArg(Action<T> execute, Predicate<T> can) : base(execute, can) { }
 
         /// <summary>

@@ -383,7 +383,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         {
             // Text-part voice is only expected for DAISY 3 text NCX and EPUB3. Other formats ask
             // for confirmation, and only Cancel aborts.
-            if (Settings.Default.NormalVoiceType == (int)VoiceLibraryType.TextPart &&
+            if (Settings.Default.NormalVoiceType == (int)VoiceTypes.None &&
                 !daisyTypes.Equals(DaisyTypes.Daisy3_TextNCX) &&
                 !daisyTypes.Equals(DaisyTypes.EPUB3))
             {
@@ -533,18 +533,18 @@ namespace Velvevio.Renlevan.Authoring.Commands
                         parser.Parse(element.TextPath);
 
                         IHTMLElement target = parser.Document.getElementById(element.TextID);
-                        if ((element.Type & ElementType.PageSpaceCheckTypes) > 0)
+                        if ((element.Type & ElementType.Page) > 0)
                         {
                             string className = string.Empty;
                             switch (element.Type)
                             {
-                                case ElementType.Front_Page:
+                                case ElementType.PageFront:
                                     className = "front";
                                     break;
-                                case ElementType.Special_Page:
+                                case ElementType.PageSpecial:
                                     className = "special";
                                     break;
-                                case ElementType.Normal_Page:
+                                case ElementType.PageNormal:
                                     className = "normal";
                                     break;
                             }
@@ -559,7 +559,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                             }
                         }
                         // 注なしの注釈文がtdに囲まれていた場合
-                        if (((element.Type & ElementType.NonCheckTypes) == 0) && (target.parentElement.tagName.Equals("td", StringComparison.OrdinalIgnoreCase)))
+                        if (((element.Type & (ElementType.Page | ElementType.Noteref | ElementType.Prodnote)) == 0) && (target.parentElement.tagName.Equals("td", StringComparison.OrdinalIgnoreCase)))
                         {
                             // ErrorPage 3 marks a skippable element placed directly inside a td.
                             // ErrorPage 4, below, marks one placed directly inside a div.
@@ -570,7 +570,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                             return false;
                         }
                         // 段落にdivが含まれていた場合
-                        if (((element.Type & (ElementType.PhraseCheckTypes | ElementType.Sidebar | ElementType.Producer_Note)) == 0) && (target.parentElement.tagName.Equals("div", StringComparison.OrdinalIgnoreCase)))
+                        if (((element.Type & (ElementType.Page | ElementType.Sidebar | ElementType.Prodnote)) == 0) && (target.parentElement.tagName.Equals("div", StringComparison.OrdinalIgnoreCase)))
                         {
                             message = new ErrorMessage();
                             message.ErrorPage = 4;
@@ -619,14 +619,14 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 // is the 1-based position in skipElements.
                 try
                 {
-                    if (element.Type != ElementType.Footnote_Ref)
+                    if (element.Type != ElementType.Noteref)
                     {
                         continue;
                     }
                     // A footnote reference must be followed directly in the skippable list by a
                     // footnote body from the same section. In the section's phrase list, that body
                     // must also be the phrase right after the reference.
-                    if ((skipElements.Count <= (i + 1)) || (skipElements[i + 1].Type != ElementType.Footnote_Body))
+                    if ((skipElements.Count <= (i + 1)) || (skipElements[i + 1].Type != ElementType.Note))
                     {
                         throw new Exception();
                     }
@@ -700,7 +700,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
             for (int i = 0; i < skipElements.Count; ++i)
             {
                 SkippableElement element = (skipElements[i]);
-                if (element.Type == ElementType.Normal_Page)
+                if (element.Type == ElementType.PageNormal)
                 {
                     if (!regex.IsMatch(((BlockElement)element).Value))
                     {

@@ -399,7 +399,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 if (null == CleanupSectionIDs)
                 {
                     // Without a cleanup selection, every section in the view model is checked.
-                    searchSectionIDs = WindowStateManager.SectionViewModel.Items.ToArray().ConvertAll(section => section.Model.NaviID);
+                    searchSectionIDs = Array.ConvertAll(WindowStateManager.SectionViewModel.Items.ToArray(), section => section.Model.NaviID);
                 }
                 else
                 {
@@ -557,7 +557,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                                     if (((TextElement)phraseList[j]).TextID.Equals(idatt.Value))
                                     {
                                         //CheckPhraseは次処理へ送らず,HTMLのstyle削除する
-                                        if (((TextElement)phraseList[j]).TextType == ElementType.ElementTypeCheckPhrase &&
+                                        if (((TextElement)phraseList[j]).TextType == ElementType.Page &&
                                              el.Attribute("class")!=null )
                                         {
                                             el.Attribute("class").Value = string.Empty;
@@ -682,7 +682,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                     // 選択候補に残るのでページ・SKIP用青色選択状態を解除する
                     PageSkippableCommands.IsSetFocus = false;
 
-                    isSuccess = DaisyAuthoringSingleton.Instance.RemoveTextElements(delPhrases.ToArray().ConvertAll(element => element.SyncID), true);
+                    isSuccess = DaisyAuthoringSingleton.Instance.RemoveTextElements(Array.ConvertAll(delPhrases.ToArray(), element => element.SyncID), true);
                 }
             }
             else
@@ -690,7 +690,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 // 選択候補に残るのでページ・SKIP用青色選択状態を解除する
                 PageSkippableCommands.IsSetFocus = false;
 
-                isSuccess = DaisyAuthoringSingleton.Instance.RemoveTextElements(delPhraseList.ToArray().ConvertAll(element => element.SyncID), true);
+                isSuccess = DaisyAuthoringSingleton.Instance.RemoveTextElements(Array.ConvertAll(delPhraseList.ToArray(), element => element.SyncID), true);
             }
 
             if (isSuccess)
@@ -848,19 +848,19 @@ namespace Velvevio.Renlevan.Authoring.Commands
         static private ElementType GetSkipType(string type)
         {
             // The whole class value is matched, so multi-word class lists and unknown names fall
-            // back to ElementTypeSkipNormal; "index" maps to ElementTypeSkipOther.
+            // back to PageNormal; "index" maps to LineNumber.
             switch (type)
             {
-                case "normal": return ElementType.ElementTypeSkipNormal;
-                case "front": return ElementType.ElementTypeSkipFront;
-                case "special": return ElementType.ElementTypeSkipSpecial;
-                case "note": return ElementType.ElementTypeSkipNote;
-                case "noteref": return ElementType.ElementTypeSkipNoteref;
-                case "annotation": return ElementType.ElementTypeSkipAnnotation;
-                case "index": return ElementType.ElementTypeSkipOther;
-                case "sidebar": return ElementType.ElementTypeSkipSidebar;
-                case "help": return ElementType.ElementTypeSkippableByUser;
-                default: return ElementType.ElementTypeSkipNormal;
+                case "normal": return ElementType.PageNormal;
+                case "front": return ElementType.PageFront;
+                case "special": return ElementType.PageSpecial;
+                case "note": return ElementType.Note;
+                case "noteref": return ElementType.Noteref;
+                case "annotation": return ElementType.Annotation;
+                case "index": return ElementType.LineNumber;
+                case "sidebar": return ElementType.Sidebar;
+                case "help": return ElementType.Prodnote;
+                default: return ElementType.PageNormal;
 
             }
         }

@@ -95,7 +95,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                     if (((TextElement)phraselist[j]).TextID.Equals(idAttr.Value))
                     {
                         // A page-number phrase keeps no class value in the HTML.
-                        if (((TextElement)phraselist[j]).TextType == ElementType.PageNumber && element.Attribute("class") != null)
+                        if (((TextElement)phraselist[j]).TextType == ElementType.Page && element.Attribute("class") != null)
                         {
                             element.Attribute("class").Value = string.Empty;
                             isSave = true;
@@ -923,7 +923,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                     int defaultSoundType = 0;
                     // TextType is a flag set, and any navigation bit selects the skip voice
                     // default.
-                    if (0 < (args.Value.TextType & ElementType.AllNavigation))   // It is skip sound phrase.
+                    if (0 < (args.Value.TextType & ElementType.Skippable))   // It is skip sound phrase.
                     {
                         defaultSoundType = Settings.Default.SkipVoiceType;
                     }

@@ -11,7 +11,6 @@ using System.Web;
 using System.Windows;
 using Infragistics.Windows.DockManager;
 using Ionic.Zip;
-using Microsoft.InternationalSettings.Commands;
 using Velvevio.Renlevan.Authoring.Commons;
 using Velvevio.Renlevan.Authoring.DialogWindows;
 using Velvevio.Renlevan.Authoring.DialogWindows.ViewModel;

@@ -80,10 +80,10 @@ namespace Velvevio.Renlevan.Authoring.Commands
             {
                 switch (setting.Info.RubyOutputs)
                 {
-                    case ConvertInfo.RubyOutput.withRuby:
+                    case ConvertInfo.RubyOutput.OriginalRuby:
                         setting.Info.ContentID = contentInfo.ContentIDTextuallyRuby;
                         break;
-                    case ConvertInfo.RubyOutput.allRuby:
+                    case ConvertInfo.RubyOutput.AllRuby:
                         setting.Info.ContentID = contentInfo.ContentIDAllRuby;
                         break;
                     default:
@@ -186,13 +186,13 @@ namespace Velvevio.Renlevan.Authoring.Commands
             // The skippables indexes do not follow the order of the entries added here: Sidebar
             // reads [6] and Prodnote reads [5]. Indexes 0 to 8 are all read, so the array needs at
             // least nine elements.
-            setting.Info.SkippableDataList.Add(new ContentInfo.SkippableData(ElementType.Body, "normal", skippables[0], true));
-            setting.Info.SkippableDataList.Add(new ContentInfo.SkippableData(ElementType.FrontMatter, "front", skippables[1], true));
+            setting.Info.SkippableDataList.Add(new ContentInfo.SkippableData(ElementType.Normal, "normal", skippables[0], true));
+            setting.Info.SkippableDataList.Add(new ContentInfo.SkippableData(ElementType.Front, "front", skippables[1], true));
             setting.Info.SkippableDataList.Add(new ContentInfo.SkippableData(ElementType.Special, "special", skippables[2], true));
             setting.Info.SkippableDataList.Add(new ContentInfo.SkippableData(ElementType.Note, "note", skippables[3], true));  // ENCORE 脚注を追加
-            setting.Info.SkippableDataList.Add(new ContentInfo.SkippableData(ElementType.NoteRef, "noteref", skippables[4], true));   // ENCORE 参照脚注を追加
+            setting.Info.SkippableDataList.Add(new ContentInfo.SkippableData(ElementType.Noteref, "noteref", skippables[4], true));   // ENCORE 参照脚注を追加
             setting.Info.SkippableDataList.Add(new ContentInfo.SkippableData(ElementType.Annotation, "annotation", skippables[7], true));
-            setting.Info.SkippableDataList.Add(new ContentInfo.SkippableData(ElementType.LineNum, "linenum", skippables[8], true));
+            setting.Info.SkippableDataList.Add(new ContentInfo.SkippableData(ElementType.LineNumber, "linenum", skippables[8], true));
             setting.Info.SkippableDataList.Add(new ContentInfo.SkippableData(ElementType.Sidebar, "sidebar", skippables[6], true));   // 0.9.0「サイドバー」を追加
             setting.Info.SkippableDataList.Add(new ContentInfo.SkippableData(ElementType.Prodnote, "prodnote", skippables[5], true)); // ENCORE 製作上の注記を追加
 
@@ -201,38 +201,38 @@ namespace Velvevio.Renlevan.Authoring.Commands
             switch (daisyType)
             {
                 case DaisyTypes.Daisy2_AudioNcc:
-                    setting.Info.ConvertDaisy = ConvertInfo.DaisyVersion.Daisy202;
+                    setting.Info.ConvertDaisy = ConvertInfo.DaisyVersion.Daisy2;
                     setting.Info.IsAudioOutput = true;
                     setting.Info.IsTextOutput = false;
                     break;
                 case DaisyTypes.Daisy2_AudioFullText:
-                    setting.Info.ConvertDaisy = ConvertInfo.DaisyVersion.Daisy202;
+                    setting.Info.ConvertDaisy = ConvertInfo.DaisyVersion.Daisy2;
                     setting.Info.IsAudioOutput = true;
                     setting.Info.IsTextOutput = true;
                     setting.Info.IsXHTML11 = isXhtml11;
                     break;
                 case DaisyTypes.Daisy3_TextNCX:
-                    setting.Info.ConvertDaisy = ConvertInfo.DaisyVersion.Daisy300;
+                    setting.Info.ConvertDaisy = ConvertInfo.DaisyVersion.Daisy3;
                     setting.Info.IsAudioOutput = false;
                     setting.Info.IsTextOutput = true;
                     break;
                 case DaisyTypes.Daisy3_AudioNCX:
-                    setting.Info.ConvertDaisy = ConvertInfo.DaisyVersion.Daisy300;
+                    setting.Info.ConvertDaisy = ConvertInfo.DaisyVersion.Daisy3;
                     setting.Info.IsAudioOutput = true;
                     setting.Info.IsTextOutput = false;
                     break;
                 case DaisyTypes.Daisy3_AudioFullText:
-                    setting.Info.ConvertDaisy = ConvertInfo.DaisyVersion.Daisy300;
+                    setting.Info.ConvertDaisy = ConvertInfo.DaisyVersion.Daisy3;
                     setting.Info.IsAudioOutput = true;
                     setting.Info.IsTextOutput = true;
                     break;
                 case DaisyTypes.EPUB3:
-                    setting.Info.ConvertDaisy = ConvertInfo.DaisyVersion.EPub;
+                    setting.Info.ConvertDaisy = ConvertInfo.DaisyVersion.EPUB3;
                     setting.Info.IsAudioOutput = false;
                     setting.Info.IsTextOutput = true;
                     break;
                 case DaisyTypes.EPUB3_MediaOverlays:
-                    setting.Info.ConvertDaisy = ConvertInfo.DaisyVersion.EPub;
+                    setting.Info.ConvertDaisy = ConvertInfo.DaisyVersion.EPUB3;
                     setting.Info.IsAudioOutput = true;
                     setting.Info.IsTextOutput = true;
                     break;
@@ -414,7 +414,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
             SectionViewModel sectionViewModel = WindowStateManager.SectionViewModel;
 
             // 階層ごとにファイルを分割している場合は、すべての段落を判定
-            if (divTextFile == ConvertInfo.DivTextFile.HierarchicalLevel)
+            if (divTextFile == ConvertInfo.DivTextFile.Section)
             {
                 foreach (var rootItem in sectionViewModel.ListViewControl.Items)
                 {
@@ -427,7 +427,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 }
             }
             // 第一階層ごとにファイルを分割している場合は、第一階層のみチェック
-            else if (divTextFile == ConvertInfo.DivTextFile.HierarchicalLevel1)
+            else if (divTextFile == ConvertInfo.DivTextFile.Level1)
             {
                 foreach (SectionViewModel.ViewModelItem rootItem in sectionViewModel.ListViewControl.Items)
                 {
@@ -619,15 +619,15 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 orderdHtmlXmlMap.Clear();
             }
 
-            if (setting.Info.ConvertDaisy == ConvertInfo.DaisyVersion.Daisy202)
+            if (setting.Info.ConvertDaisy == ConvertInfo.DaisyVersion.Daisy2)
             {
                 BuidDaisy202(convert, sender, args);
             }
-            else if (setting.Info.ConvertDaisy == ConvertInfo.DaisyVersion.Daisy300)
+            else if (setting.Info.ConvertDaisy == ConvertInfo.DaisyVersion.Daisy3)
             {
                 BuidDaisy300(convert, sender, args);
             }
-            else if (setting.Info.ConvertDaisy == ConvertInfo.DaisyVersion.EPub)
+            else if (setting.Info.ConvertDaisy == ConvertInfo.DaisyVersion.EPUB3)
             {
                 BuidEpub(convert, sender, args);
             }

@@ -2129,16 +2129,16 @@ namespace Velvevio.Renlevan.Authoring.Commands {
             var phraseView = WindowStateManager.PhraseViewModel;
             var viewBrowser = WindowStateManager.SentenceEditViewModel;
 
-            SearchTypeEnum type = SearchTypeEnum.Short;
+            SearchTypeEnum type = SearchTypeEnum.Phrase;
             switch ((ManualRangeTypes)(Properties.Settings.Default.RecordingManualRangeType)) {
             case ManualRangeTypes.Short:
-                type = SearchTypeEnum.Short;
+                type = SearchTypeEnum.Phrase;
                 break;
             case ManualRangeTypes.Long:
-                type = SearchTypeEnum.Long;
+                type = SearchTypeEnum.Paragraph;
                 break;
             default:
-                type = SearchTypeEnum.Middle;
+                type = SearchTypeEnum.Sentence;
                 break;
             }
 
@@ -2310,31 +2310,31 @@ namespace Velvevio.Renlevan.Authoring.Commands {
                     return ret;
                 }
                 switch ((ElementType)naviItem.Type) {
-                case ElementType.pagenumNormal:
+                case ElementType.PageNormal:
                     ret = Properties.Settings.Default.RecordingExecPageNormal;
                     break;
-                case ElementType.pagenumFront:
+                case ElementType.PageFront:
                     ret = Properties.Settings.Default.RecordingExecPageFront;
                     break;
-                case ElementType.pagenumSpecial:
+                case ElementType.PageSpecial:
                     ret = Properties.Settings.Default.RecordingExecPageSpecial;
                     break;
-                case ElementType.sidebar:
+                case ElementType.Sidebar:
                     ret = Properties.Settings.Default.RecordingExecSidebar;
                     break;
-                case ElementType.note:
+                case ElementType.Note:
                     ret = Properties.Settings.Default.RecordingExecNote;
                     break;
-                case ElementType.prodnote:
+                case ElementType.Prodnote:
                     ret = Properties.Settings.Default.RecordingExecProdnote;
                     break;
-                case ElementType.noteRef:
+                case ElementType.Noteref:
                     ret = Properties.Settings.Default.RecordingExecNoteref;
                     break;
-                case ElementType.lineNumber:
+                case ElementType.LineNumber:
                     ret = Properties.Settings.Default.RecordingExecLineNumber;
                     break;
-                case ElementType.annotation:
+                case ElementType.Annotation:
                     ret = Properties.Settings.Default.RecordingExecAnnotation;
                     break;
                 default:

@@ -143,8 +143,8 @@ namespace Velvevio.Renlevan.Authoring.Commands
         static SectionCommands()
         {
             DaisyAuthoringSingleton.Instance.SectionChangedEvent += new EventHandler(DaisyAuthoring_SectionChangedEvent);
-            DaisyAuthoringSingleton.Instance.SelectedIdEvent += new EventHandler<SimpleEventArgs<string[]>>(DaisyAuthoring_SelectedIdEvent);
-            DaisyAuthoringSingleton.Instance.RestoreSelectionIdEvent += new EventHandler<SimpleEventArgs<string[]>>(DaisyAuthoring_RestoreSelectionIdEvent);
+            DaisyAuthoringSingleton.Instance.SelectedIdEvent += new EventHandler<Velvevio.Utility.Event.SimpleEventArgs<string[]>>(DaisyAuthoring_SelectedIdEvent);
+            DaisyAuthoringSingleton.Instance.RestoreSelectionIdEvent += new EventHandler<Velvevio.Utility.Event.SimpleEventArgs<string[]>>(DaisyAuthoring_RestoreSelectionIdEvent);
         }
 
         #endregion
@@ -404,8 +404,8 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// The handler answers through the array. The caller must pass an array with at least one
         /// element.
         /// </summary>
-        private static void DaisyAuthoring_SelectedIdEvent(object sender, SimpleEventArgs<string[]> e) { SectionViewModel m = WindowStateManager.SectionViewModel; e.Value[0] = m.SelectedSectionID; }
-        private static void DaisyAuthoring_RestoreSelectionIdEvent(object sender, SimpleEventArgs<string[]> e) { WindowStateManager.SectionViewModel.SelectBySectionID(e.Value[0]); }
+        private static void DaisyAuthoring_SelectedIdEvent(object sender, Velvevio.Utility.Event.SimpleEventArgs<string[]> e) { SectionViewModel m = WindowStateManager.SectionViewModel; e.Value[0] = m.SelectedSectionID; }
+        private static void DaisyAuthoring_RestoreSelectionIdEvent(object sender, Velvevio.Utility.Event.SimpleEventArgs<string[]> e) { WindowStateManager.SectionViewModel.SelectBySectionID(e.Value[0]); }
 
         #endregion
 
@@ -1893,7 +1893,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         private static bool CanVerticalWriteChange(object parameter)
         {
             // 日本語以外では利用不可
-            if (Settings.Default.InputLanguage != LanguageTyps.ja)
+            if (Settings.Default.InputLanguage != (int)LanguageType.Japanese)
             {
                 return false;
             }
@@ -1956,11 +1956,11 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 var browser = WindowStateManager.SentenceEditViewModel.BrowserControl;
                 if (vertical)
                 {
-                    browser.WritingMode = WriteingModeEnum.VerticalEastAsian;
+                    browser.WritingMode = WriteingModeEnum.Vertical;
                 }
                 else
                 {
-                    browser.WritingMode = WriteingModeEnum.Horizontal;
+                    browser.WritingMode = WriteingModeEnum.Horizontal_ltr;
                 }
             }
         }
@@ -1971,7 +1971,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         private static bool CanDirectionChange(object parameter)
         {
             // アラビア語以外では利用不可
-            if (Settings.Default.InputLanguage != LanguageTyps.ar)
+            if (Settings.Default.InputLanguage != (int)LanguageType.Arabic)
             {
                 return false;
             }
@@ -2028,11 +2028,11 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 var browser = WindowStateManager.SentenceEditViewModel.BrowserControl;
                 if (vertical)
                 {
-                    browser.WritingMode = WriteingModeEnum.RightToLeft;
+                    browser.WritingMode = WriteingModeEnum.Horizontal_rtl;
                 }
                 else
                 {
-                    browser.WritingMode = WriteingModeEnum.Horizontal;
+                    browser.WritingMode = WriteingModeEnum.Horizontal_ltr;
                 }
             }
         }

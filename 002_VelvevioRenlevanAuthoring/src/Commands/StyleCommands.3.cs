@@ -393,7 +393,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 bool isForwards = HtmlSearch.SearchDirection.Next.ToString().Equals(strSearchDir);
 
                 //カレントのフレーズ・Indexを取得し、それを起点として検索を行なう
-                bool ret = bvm.BrowserControl.GetCurrentPhraseAndIndex(isForwards, ref presentPhrase, ref findStartOffset, ref findEndOffset);
+                bool ret = bvm.BrowserControl.GetCurrentPhraseAndIndex(isForwards, out presentPhrase, out findStartOffset, out findEndOffset);
 
                 // The current page is read from the browser's live body, so edits not yet saved
                 // are searched too.

@@ -69,7 +69,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                     if (progressDlg.Result != System.Windows.Forms.DialogResult.Cancel)
                     {
                         //ルビ削除のエラー
-                        Commons.MessageManager.Error(Properties.Resources.MessageErrorRemoveRubyRunTime);
+                        MessageManager.Error(Properties.Resources.MessageErrorRemoveRubyRunTime);
                     }
 
                     // Only the temporary output files are deleted. The sections' own files were
@@ -116,7 +116,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
             catch (Exception ex)
             {
                 Commons.CommonFunctions.WriteLog(ex);
-                Commons.MessageManager.Error(Properties.Resources.MessageErrorRemoveRubyRunTime);
+                MessageManager.Error(Properties.Resources.MessageErrorRemoveRubyRunTime);
             }
 
             // Undo is registered only when at least one path was recorded. This also runs after
@@ -291,13 +291,13 @@ namespace Velvevio.Renlevan.Authoring.Commands
             // as every other unsuitable selection.
             if (sels.Count() > 1)
             {
-                Commons.MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
+                MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
                 return;
             }
             //選択範囲の中に画像キャプションが含まれていた場合
             if (editBrowser.IsImageCaptionPhrase(sels))
             {
-                Commons.MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
+                MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
                 return;
             }
             //選択部分がルビに含まれる場合
@@ -310,7 +310,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
             //ルビの文を範囲選択を行っていた場合
             if (editBrowser.IsRubyInSelection)
             {
-                Commons.MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
+                MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
                 return;
             }
             //選択範囲が空の場合
@@ -318,13 +318,13 @@ namespace Velvevio.Renlevan.Authoring.Commands
             // A null or zero-length selection cannot carry ruby.
             if ((ruby == null) || (!(0 < ruby.Length)))
             {
-                Commons.MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
+                MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
                 return;
             }
             //選択範囲の中に強調が含まれていた場合
             if (editBrowser.IsEmphasisInSelection)
             {
-                Commons.MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
+                MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
                 return;
             }
             DaisyEditBrowser.GetMonoRuby = new GetMonoRubyDelegate(GetMonoRubySet);
@@ -402,16 +402,16 @@ namespace Velvevio.Renlevan.Authoring.Commands
             //画像キャプションがある
             if (editBrowser.IsImageInSelection)
             {
-                Commons.MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
+                MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
                 return;
             }
             if (!editBrowser.IsRubyInSelection)
             {
-                Commons.MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
+                MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
                 return;
             }
             // Removal asks for confirmation first; Cancel leaves the text unchanged.
-            if (Commons.MessageManager.QuestionOKCancel(Properties.Resources.MessageQuestionRemoveRangeRuby) == MessageBoxResult.Cancel)
+            if (MessageManager.QuestionOKCancel(Properties.Resources.MessageQuestionRemoveRangeRuby) == MessageBoxResult.Cancel)
             {
                 return;
             }
@@ -431,12 +431,12 @@ namespace Velvevio.Renlevan.Authoring.Commands
             //画像キャプションがある
             if (editBrowser.IsImageInSelection)
             {
-                Commons.MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
+                MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
                 return;
             }
             if (!editBrowser.IsRubyInSelection)
             {
-                Commons.MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
+                MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
                 return;
             }
             editBrowser.ChangeRubyType();
@@ -460,7 +460,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// </summary>
         private static void OnSetCharacterColor()
         {
-            SetStyle(DecorationEnum.CharColor);
+            SetStyle(DecorationEnum.FontColor);
         }
 
         /// <summary>
@@ -500,13 +500,13 @@ namespace Velvevio.Renlevan.Authoring.Commands
             UndoRedoDaisyEditBrowser browser = svm.BrowserControl;
             if ((svm == null) || (svm.BrowserControl == null) || !svm.BrowserControl.IsDocumentCompleated)
             {
-                Commons.MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
+                MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
                 return;
             }
             //選択範囲にルビがあるか
             if (browser.IsRubyInSelection)
             {
-                Commons.MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
+                MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
                 return;
             }
             // Applies the emphasis style last chosen through OnSetEmphasisStyle.
@@ -675,7 +675,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
             string[] ids = browser.GetSelection();
             if (sevm.BrowserControl.IsImageCaptionPhrase(ids))
             {
-                Commons.MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
+                MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
                 return;
             }
             string tagid = browser.CurrentID;
@@ -684,18 +684,18 @@ namespace Velvevio.Renlevan.Authoring.Commands
             string[] attributes = null;
             switch (style)
             {
-                case DecorationEnum.Borderline:
-                case DecorationEnum.DoubleUnderline:
-                case DecorationEnum.DottedUnderline:
-                case DecorationEnum.Color:
-                // Borderline, the underline variants and Color all take the underline colour. For
+                case DecorationEnum.UnderLineSolid:
+                case DecorationEnum.UnderLineDouble:
+                case DecorationEnum.UnderLineDotted:
+                case DecorationEnum.UnderLineDashed:
+                // The four underline styles take the underline colour. For
                 // example, red 255, green 0, blue 0 becomes "rgb(255,0,0)". Any style not listed
                 // here passes null attributes.
                 string emphasisColor =
                     String.Format("rgb({0},{1},{2})", Properties.Settings.Default.UserUnderLineColor.R.ToString(), Properties.Settings.Default.UserUnderLineColor.G.ToString(), Properties.Settings.Default.UserUnderLineColor.B.ToString());
                         attributes = new string[] { emphasisColor };
                         break;
-                case DecorationEnum.CharColor:
+                case DecorationEnum.FontColor:
                         // The character colour uses the same rgb(r,g,b) form, built from its own
                         // setting.
                         string color = String.Format("rgb({0},{1},{2})", Properties.Settings.Default.UserCharactorColor.R.ToString(), Properties.Settings.Default.UserCharactorColor.G.ToString(), Properties.Settings.Default.UserCharactorColor.B.ToString());
@@ -728,7 +728,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         }
         private static void OnSetVerticalCenterHorizontal()
         {
-            SetStyle(DecorationEnum.VerticalCenterHorizontal);
+            SetStyle(DecorationEnum.TextCombine);
         }
         #endregion
 
@@ -747,7 +747,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
             string[] ids = browser.GetSelection();
             if (sevm.BrowserControl.IsImageCaptionPhrase(ids))
             {
-                Commons.MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
+                MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
                 return;
             }
             // Indent applies to a single phrase only. A selection spanning several phrases is
@@ -782,11 +782,11 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 string[] ids = browser.GetSelection();
                 if (sevm.BrowserControl.IsImageCaptionPhrase(ids))
                 {
-                    Commons.MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
+                    MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
                     return;
                 }
                 if (1 < ids.Length) { return; }
-                browser.SetTextAlign(TextAlignEnum.Top);
+                browser.SetTextAlign(TextAlignEnum.Left);
             }
         }
 
@@ -799,11 +799,11 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 string[] ids = browser.GetSelection();
                 if (sevm.BrowserControl.IsImageCaptionPhrase(ids))
                 {
-                    Commons.MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
+                    MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
                     return;
                 }
                 if (1 < ids.Length) { return; }
-                browser.SetTextAlign(TextAlignEnum.Middle);
+                browser.SetTextAlign(TextAlignEnum.Center);
             }
         }
 
@@ -816,11 +816,11 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 string[] ids = browser.GetSelection();
                 if (sevm.BrowserControl.IsImageCaptionPhrase(ids))
                 {
-                    Commons.MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
+                    MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
                     return;
                 }
                 if (1 < ids.Length) { return; }
-                browser.SetTextAlign(TextAlignEnum.Bottom);
+                browser.SetTextAlign(TextAlignEnum.Right);
             }
         }
 
@@ -847,13 +847,12 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 string[] ids = browser.GetSelection();
                 if (sevm.BrowserControl.IsImageCaptionPhrase(ids))
                 {
-                    Commons.MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
+                    MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
                     return;
                 }
                 if (1 < ids.Length) { return; }
-                // Horizontal alignment reuses the vertical values: left maps to Top, center to
-                // Middle and right to Bottom.
-                browser.SetTextAlign(TextAlignEnum.Top);
+                // In vertical writing the same values align to the top, middle and bottom.
+                browser.SetTextAlign(TextAlignEnum.Left);
             }
         }
 
@@ -866,11 +865,11 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 string[] ids = browser.GetSelection();
                 if (sevm.BrowserControl.IsImageCaptionPhrase(ids))
                 {
-                    Commons.MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
+                    MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
                     return;
                 }
                 if (1 < ids.Length) { return; }
-                browser.SetTextAlign(TextAlignEnum.Middle);
+                browser.SetTextAlign(TextAlignEnum.Center);
             }
         }
 
@@ -883,11 +882,11 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 string[] ids = browser.GetSelection();
                 if (sevm.BrowserControl.IsImageCaptionPhrase(ids))
                 {
-                    Commons.MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
+                    MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
                     return;
                 }
                 if (1 < ids.Length) { return; }
-                browser.SetTextAlign(TextAlignEnum.Bottom);
+                browser.SetTextAlign(TextAlignEnum.Right);
             }
         }
         #endregion

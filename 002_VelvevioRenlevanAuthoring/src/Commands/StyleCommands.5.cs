@@ -42,8 +42,8 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 {
                     insertImageVM = new InsertImageViewModel();
                 }
-                // Only vertical_lr counts as vertical, and every other writing mode gives false.
-                if (sevm.BrowserControl.WritingMode == WriteingModeEnum.vertical_lr)
+                // Only Vertical counts as vertical, and every other writing mode gives false.
+                if (sevm.BrowserControl.WritingMode == WriteingModeEnum.Vertical)
                 {
                     insertImageVM.IsVertical = true;
                 }
@@ -200,7 +200,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                     {
                         vm.IsSetAudioToCaption = false;
                     }
-                    if (clickedImage.CaptionSide == CaptionSideEnum.top)
+                    if (clickedImage.CaptionSide == CaptionSideEnum.Top)
                     {
                         vm.IsCaptionUp = true;
                     }
@@ -240,7 +240,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 {
                     vm.IsMarginPixel = true;
                 }
-                if (sevm.BrowserControl.WritingMode == WriteingModeEnum.vertical_lr)
+                if (sevm.BrowserControl.WritingMode == WriteingModeEnum.Vertical)
                 {
                     vm.IsVertical = true;
                 }
@@ -358,7 +358,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                             {
                                 Settings.Default.IsImageCaptionUp = vm.IsCaptionUp;
                             }
-                            else if (editedImage.CaptionSide == CaptionSideEnum.top)
+                            else if (editedImage.CaptionSide == CaptionSideEnum.Top)
                             {
                                 if (vm.IsCaptionUp == false)
                                 {
@@ -376,11 +376,11 @@ namespace Velvevio.Renlevan.Authoring.Commands
                         editedImage.Caption = vm.Caption;
                         if (vm.IsCaptionUp)
                         {
-                            editedImage.CaptionSide = CaptionSideEnum.top;
+                            editedImage.CaptionSide = CaptionSideEnum.Top;
                         }
                         else
                         {
-                            editedImage.CaptionSide = CaptionSideEnum.bottom;
+                            editedImage.CaptionSide = CaptionSideEnum.Bottom;
                         }
 
                         if (vm.IsMarginCustom)
@@ -735,7 +735,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         {
             SentenceEditViewModel sevm = WindowStateManager.SentenceEditViewModel;
             InsertImageViewModel insertImageVM = new InsertImageViewModel();
-            if (sevm.BrowserControl.WritingMode == WriteingModeEnum.vertical_lr)
+            if (sevm.BrowserControl.WritingMode == WriteingModeEnum.Vertical)
             {
                 insertImageVM.IsVertical = true;
             }

@@ -138,11 +138,11 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 Properties.Settings.Default.IsImageCaptionUp = insertImageVM.IsCaptionUp;
                 if (insertImageVM.IsCaptionUp)
                 {
-                    image.CaptionSide = CaptionSideEnum.top;
+                    image.CaptionSide = CaptionSideEnum.Top;
                 }
                 else
                 {
-                    image.CaptionSide = CaptionSideEnum.bottom;
+                    image.CaptionSide = CaptionSideEnum.Bottom;
                 }
             }
             image.Width = insertImageVM.ImageWidth;
@@ -341,8 +341,8 @@ namespace Velvevio.Renlevan.Authoring.Commands
                             SentenceChangedEventArgs sentenceChangedEventArgs = new SentenceChangedEventArgs();
                             // Raising the change for the alt and caption IDs with empty text makes
                             // them go through the same validation as a normal text edit.
-                            if (isAlt) sentenceChangedEventArgs.AddItem(SentenceChangedEventArgs.ChangedTypes.Text, editPresentationImage.AltID, string.Empty);
-                            if (isCaption) sentenceChangedEventArgs.AddItem(SentenceChangedEventArgs.ChangedTypes.Text, editPresentationImage.CaptionID, string.Empty);
+                            if (isAlt) sentenceChangedEventArgs.AddItem(SentenceChangedEventArgs.ChangedTypes.CaptionChanged, editPresentationImage.AltID, string.Empty);
+                            if (isCaption) sentenceChangedEventArgs.AddItem(SentenceChangedEventArgs.ChangedTypes.CaptionChanged, editPresentationImage.CaptionID, string.Empty);
                             //Validationを行わせるためにEditChangedを呼び出す
                             PhraseCommands.TextEditChangedCommand.Execute(sentenceChangedEventArgs);
                         }
@@ -548,7 +548,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
             setTableVM.Caption = oprationTable.Caption;
             if (oprationTable.Caption != string.Empty)
             {
-                if (oprationTable.CaptionSide == CaptionSideEnum.top)
+                if (oprationTable.CaptionSide == CaptionSideEnum.Top)
                 {
                     setTableVM.IsCaptionUp = true;
                 }
@@ -591,7 +591,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 setTableVM.IsMarginPixel = false;
             }
 
-            if (currentVM.BrowserControl.WritingMode == WriteingModeEnum.tb)
+            if (currentVM.BrowserControl.WritingMode == WriteingModeEnum.Vertical)
             {
                 setTableVM.IsVertical = true;
             }
@@ -629,7 +629,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                         {
                             ///元々名称が入っていた場合は上の状態から新しい状態への変更が行われなかったときのみ
                             ///既定値を変える
-                            if (table.CaptionSide == CaptionSideEnum.top)
+                            if (table.CaptionSide == CaptionSideEnum.Top)
                             {
                                 if (!setTableVM.IsCaptionUp)
                                 {
@@ -650,11 +650,11 @@ namespace Velvevio.Renlevan.Authoring.Commands
                     // choice is always written back.
                     if (setTableVM.IsCaptionUp)
                     {
-                        table.CaptionSide = CaptionSideEnum.top;
+                        table.CaptionSide = CaptionSideEnum.Top;
                     }
                     else
                     {
-                        table.CaptionSide = CaptionSideEnum.bottom;
+                        table.CaptionSide = CaptionSideEnum.Bottom;
                     }
                     if (setTableVM.IsMarginCustom)
                     {

@@ -292,7 +292,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                         {
                             // In vertical right-to-left writing the same case is reported as an
                             // empty column rather than an empty row.
-                            if (sentenceEditViewModel.BrowserControl.WritingMode == WriteingModeEnum.VerticalRl)
+                            if (sentenceEditViewModel.BrowserControl.WritingMode == WriteingModeEnum.Vertical)
                             {
                                 MessageManager.Warning(Resources.MessageWarningEmptyColum);
                             }
@@ -644,7 +644,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 }
 
                 // The dialog is told whether the text runs vertically.
-                if (sentenceEditViewModel.BrowserControl.WritingMode == WriteingModeEnum.VerticalRl)
+                if (sentenceEditViewModel.BrowserControl.WritingMode == WriteingModeEnum.Vertical)
                 {
                     dialogContext.IsVertical = true;
                 }

@@ -611,12 +611,12 @@ namespace Velvevio.Renlevan.Authoring.Commands
 			#endregion
 		}
 		#region ElementAlignStyleCommand
-		private static void WebBrowser_UndoHtmlChangedEvent(object sender, SimpleEventArgs<OperationItemHtml> e)
+		private static void WebBrowser_UndoHtmlChangedEvent(object sender, Velvevio.Utility.Event.SimpleEventArgs<OperationItemHtml> e)
 		{
 			WindowStateManager.SentenceEditViewModel.BrowserControl.Undo(e.Value.ChangeValue as ChangeValue);
 		}
 
-		private static void WebBrowser_RedoHtmlChangedEvent(object sender, SimpleEventArgs<OperationItemHtml> e)
+		private static void WebBrowser_RedoHtmlChangedEvent(object sender, Velvevio.Utility.Event.SimpleEventArgs<OperationItemHtml> e)
 		{
 			WindowStateManager.SentenceEditViewModel.BrowserControl.Redo(e.Value.ChangeValue as ChangeValue);
 		}

@@ -234,9 +234,9 @@ namespace Velvevio.Renlevan.Authoring.Commands
         private static BaseCommandGenericArg<DecorationEnum> emphasisStyleChangeCommand;
         /// <summary>
         /// This is the decoration value held before any emphasis style change has run. It starts as
-        /// TRIPLELINE.
+        /// EmphasisDot.
         /// </summary>
-        private static DecorationEnum emphasis = DecorationEnum.TRIPLELINE;
+        private static DecorationEnum emphasis = DecorationEnum.EmphasisDot;
 
         // 下線
 
@@ -733,67 +733,23 @@ namespace Velvevio.Renlevan.Authoring.Commands
         private static BaseCommandGenericArg<ListEnum> itemizationStyleChangeCommand;
         /// <summary>
         /// This is the list style held before any itemization style change has run. It starts as
-        /// DECIMAL.
+        /// UL_DECIMAL.
         /// </summary>
-        private static ListEnum itemization = ListEnum.DECIMAL;
+        private static ListEnum itemization = ListEnum.UL_DECIMAL;
 
         #endregion
 
         #region 段組み操作コマンド
 
-        /// <summary>
-        /// 段組み付与コマンド
-        /// </summary>
-        public static BaseCommand SetColumnCommand
-        {
-            get
-            {
-                return setColumnCommand ?? (setColumnCommand = new PlayStopBaseCommand(
-                    new SimpleAction(OnSetColumn), CanSetColumn) { IsUndoRedoMode = true });
-            }
-        }
+        // The column commands are declared in StyleCommands.2.cs; their backing fields are here.
         private static BaseCommand setColumnCommand;
-
-        /// <summary>
-        /// 段組み解除コマンド
-        /// </summary>
-        public static BaseCommand ResetColumnCommand
-        {
-            get
-            {
-                return resetColumnCommand ?? (resetColumnCommand = new PlayStopBaseCommand(
-                    new SimpleAction(OnResetColumn), CanResetColumn) { IsUndoRedoMode = true });
-            }
-        }
         private static BaseCommand resetColumnCommand;
 
         #endregion
 
         #region 段組み種類切り替えコマンド
 
-        public static BaseCommandGenericArg<ColumnEnum> ColumnStyleChangeCommand
-        {
-            get
-            {
-                // The column layout comes in as a ColumnEnum command parameter, with no CanExecute
-                // delegate.
-                return columnStyleChangeCommand ?? (columnStyleChangeCommand = new PlayStopBaseCommandGenericArg<ColumnEnum>(OnSetColumnStyle));
-
-            }
-        }
         private static BaseCommandGenericArg<ColumnEnum> columnStyleChangeCommand;
-
-        /// <summary>
-        /// 改段解除コマンド
-        /// </summary>
-        public static BaseCommand BreakColumnCommand
-        {
-            get
-            {
-                return breakColumnCommand ?? (breakColumnCommand = new PlayStopBaseCommand(
-                    new SimpleAction(OnBreakColumn), CanBreakColumn) { IsUndoRedoMode = true });
-            }
-        }
         private static BaseCommand breakColumnCommand;
 
         #endregion
@@ -835,8 +791,8 @@ namespace Velvevio.Renlevan.Authoring.Commands
 
         /// <summary>
         /// This is the column layout held before any column style change has run. It starts as
-        /// COLUMN1.
+        /// CL_TWO.
         /// </summary>
-        private static ColumnEnum column = ColumnEnum.COLUMN1;
+        private static ColumnEnum column = ColumnEnum.CL_TWO;
     }
 }

@@ -1102,7 +1102,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 bool searchDirection = HtmlSearch.SearchDirection.Next.ToString().Equals(direction);
 
                 // 現在選択している文節を取得する
-                bool success = edit.BrowserControl.GetCurrentPhraseAndIndex(searchDirection, ref phrase, ref offset, ref storePosition);
+                bool success = edit.BrowserControl.GetCurrentPhraseAndIndex(searchDirection, out phrase, out offset, out storePosition);
                 // The current section is searched from the live browser body, including unsaved
                 // edits. Other sections are read from their files on disk.
                 string docString = edit.BrowserControl.GetBodyInnerHtml();
@@ -1391,7 +1391,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
             {
                 // Growing is allowed from any size but the largest, including notset. Shrinking is
                 // the mirror case.
-                if (model.BrowserControl.FontSize == FontSizeEnum.largest)
+                if (model.BrowserControl.FontSize == FontSizeEnum.XXLarge)
                 {
                     // 文字サイズが最大値なら大きくならない
                     return false;
@@ -1399,7 +1399,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
             }
             else if (mode.Equals("smaller"))
             {
-                if (model.BrowserControl.FontSize == FontSizeEnum.smallest)
+                if (model.BrowserControl.FontSize == FontSizeEnum.XXSmall)
                 {
                     // 文字サイズが最小値なら小さくならない
                     return false;
@@ -1434,9 +1434,9 @@ namespace Velvevio.Renlevan.Authoring.Commands
             {
                 // From notset, larger jumps straight to large and smaller to small, rather than
                 // stepping from notset's numeric value.
-                if (viewModel.FontSize == FontSizeEnum.notset)
+                if (viewModel.FontSize == FontSizeEnum.Default)
                 {
-                    viewModel.FontSize = FontSizeEnum.large;
+                    viewModel.FontSize = FontSizeEnum.Large;
                 }
                 else
                 {
@@ -1447,9 +1447,9 @@ namespace Velvevio.Renlevan.Authoring.Commands
             }
             else if (mode.Equals("smaller"))
             {
-                if (viewModel.FontSize == FontSizeEnum.notset)
+                if (viewModel.FontSize == FontSizeEnum.Default)
                 {
-                    viewModel.FontSize = FontSizeEnum.small;
+                    viewModel.FontSize = FontSizeEnum.Small;
                 }
                 else
                 {
@@ -1462,7 +1462,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
             }
 
             // ユーザー設定を保存する
-            if (viewModel.FontSize == FontSizeEnum.notset)
+            if (viewModel.FontSize == FontSizeEnum.Default)
             {
                 // notset is stored as a null setting, so no size is remembered.
                 Properties.Settings.Default.UserFontSize = null;
@@ -2224,7 +2224,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
             convert.IsOriginalRuby = Properties.Settings.Default.PasteSettingOriginalRuby;
             convert.IsMonoRuby = Properties.Settings.Default.PasteSettingMonoRuby;
             // The mono-ruby delegate is static and is set again on every paste.
-            RubyExtensions.GetMonoRuby = new GetMonoRubyDelegate(StyleCommands.GetMonoRubySet); // ルビのモノルビ化
+            RubyExtensions.GetMonoRuby = new Velvevio.Utility.Content.Single.Authoring.Html.GetMonoRubyDelegate(StyleCommands.GetMonoRubySet); // ルビのモノルビ化
 
             try
             {
@@ -2267,7 +2267,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
             {
                 // RubyExtensions keeps static state, so it is reset after every text paste to stop
                 // the settings of this paste reaching later conversions.
-                RubyExtensions.RubyTextType = RubyExtensions.ImportRubyTextTypeEnum.Normal;
+                RubyExtensions.RubyTextType = RubyExtensions.ImportRubyTextTypeEnum.None;
             }
         }
 
@@ -2313,7 +2313,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
             convert.IsItalic = Properties.Settings.Default.PasteSettingStyleItalic;
             convert.IsUnderLine = Properties.Settings.Default.PasteSettingStyleUnderline;
             convert.IsIndent = Properties.Settings.Default.IsPasteConvertIndent;
-            RubyExtensions.GetMonoRuby = new GetMonoRubyDelegate(StyleCommands.GetMonoRubySet); // ルビのモノルビ化
+            RubyExtensions.GetMonoRuby = new Velvevio.Utility.Content.Single.Authoring.Html.GetMonoRubyDelegate(StyleCommands.GetMonoRubySet); // ルビのモノルビ化
 
             // GetText returns an empty string when there is no RTF. The paste then does nothing
             // except set and clear the cursor.
@@ -2410,7 +2410,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                                         if (tdNodes == null || tdNodes.Count() <= 0)
                                         {
                                             // td要素がない行があるなら、キャンセルする。
-                                            if (viewModel.WritingMode == WriteingModeEnum.siteTb)
+                                            if (viewModel.WritingMode == WriteingModeEnum.Vertical)
                                             {
                                                 MessageManager.Error(Resources.MessageErrorRichTextEmptyColum);
                                                 return;
@@ -2543,7 +2543,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
             }
             finally
             {
-                RubyExtensions.RubyTextType = RubyExtensions.ImportRubyTextTypeEnum.Normal;
+                RubyExtensions.RubyTextType = RubyExtensions.ImportRubyTextTypeEnum.None;
 
                 sw.Stop();
                 System.Windows.Input.Mouse.OverrideCursor = null;

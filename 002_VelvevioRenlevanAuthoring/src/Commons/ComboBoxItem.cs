@@ -43,6 +43,16 @@ namespace Velvevio.Renlevan.Authoring.Commons
         public bool? IsChecked { get; set; }
 
         /// <summary>
+        /// Enumからコンボボックスで使用する要素クラスのコレクションを生成する（空は選択不可）
+        /// </summary>
+        /// <param name="typeEnum">Enumの型</param>
+        /// <returns>要素クラスのコレクション</returns>
+        public static ObservableCollection<ComboBoxItem> CreateItemCollectionByEnum(Type typeEnum)
+        {
+            return CreateItemCollectionByEnum(typeEnum, false);
+        }
+
+        /// <summary>
         /// Enumからコンボボックスで使用する要素クラスのコレクションを生成する
         /// </summary>
         /// <param name="typeEnum">Enumの型</param>

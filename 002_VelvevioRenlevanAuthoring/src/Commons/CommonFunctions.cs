@@ -535,7 +535,7 @@ namespace Velvevio.Renlevan.Authoring.Commons
         /// </summary>
         /// <param name="fileName">ファイル名</param>
         /// <returns>カウント</returns>
-        public static int GetPhraseCount(string fileName)
+        public static int GetPhraseCount(this string fileName)
         {
             int nCount = 0;
 

@@ -30,7 +30,7 @@ namespace Velvevio.Renlevan.Authoring.CustomTool
         public PhraseEditBrowser()
             : base()
         {
-            this.FontSize = FontSizeEnum.font_size_median;
+            this.FontSize = FontSizeEnum.Medium;
             this.IsTextuallyRubyVisible = true;
         }
 

@@ -22,7 +22,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
         {
             // Any interface language other than Japanese gets fixed pixel column widths; Japanese
             // keeps the widths from the XAML.
-            if( Settings.Default.WindowsLanguage != Velvevio.Constants.WindowsLanguages.Japanese )
+            if( Settings.Default.WindowsLanguage != (int)Commons.Types.LanguageType.Japanese )
             {
                 // 英語対応
                 Width = 540;

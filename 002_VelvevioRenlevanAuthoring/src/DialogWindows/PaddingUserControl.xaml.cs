@@ -21,7 +21,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
         {
             // Non-Japanese interface languages widen the control to 540 and fix each label and
             // list column; Japanese uses the XAML sizes.
-            if( Settings.Default.WindowsLanguage != Velvevio.Constants.WindowsLanguages.Japanese )
+            if( Settings.Default.WindowsLanguage != (int)Commons.Types.LanguageType.Japanese )
             {
                 // 英語対応
                 Width = 540;

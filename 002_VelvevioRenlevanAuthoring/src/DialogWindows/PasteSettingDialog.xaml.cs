@@ -1,6 +1,5 @@
 using Velvevio.Renlevan.Authoring.Properties;
 using Velvevio.Renlevan.Authoring.Commons;
-using Constants = Velvevio.Constants;
 
 namespace Velvevio.Renlevan.Authoring.DialogWindows
 {
@@ -31,7 +30,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
 
             }
 
-            if (Settings.Default.InputLanguage != Constants.InputLanguages.Japanese)
+            if (Settings.Default.InputLanguage != (int)Commons.Types.LanguageType.Japanese)
             {
                 // The indent row is shown only for Japanese input.
                 rowIndent.Height = new System.Windows.GridLength(0);

@@ -1,7 +1,6 @@
 using System.Windows;
 using Velvevio.Renlevan.Authoring.Commons;
 
-using Constants = Velvevio.Constants;
 using Velvevio.Renlevan.Authoring.Properties;
 
 namespace Velvevio.Renlevan.Authoring.DialogWindows
@@ -24,7 +23,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
 
             // Only Arabic input is shown right to left; every other input language is left to
             // right.
-            if (Settings.Default.InputLanguage != Constants.InputLanguages.Arabic)
+            if (Settings.Default.InputLanguage != (int)Commons.Types.LanguageType.Arabic)
             {
                 textView.FlowDirection = FlowDirection.LeftToRight;
             }

@@ -21,7 +21,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
         {
             // Non-Japanese interface languages get a 500-pixel window and fixed column widths;
             // Japanese keeps the XAML sizes.
-            if (Settings.Default.WindowsLanguage != Velvevio.Constants.WindowsLanguages.Japanese)
+            if (Settings.Default.WindowsLanguage != (int)Commons.Types.LanguageType.Japanese)
             {
                 this.Width = 500;
                 Column0.Width = new GridLength(180);

@@ -322,9 +322,9 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
             // This is the same four-part "no usable synthesis" test as in SpeechEmptySetting; keep
             // the two in step. Returning here leaves the box read-only.
             if (!phraseVM.SelectedItem.IsVoiceSynthesis
-                || phraseVM.SelectedItem.VoiceSynthesisType == (int)VoiceTypes.Invalid
-                || phraseVM.SelectedItem.VoiceSynthesisType == (int)VoiceTypes.TimeSynthesis
-                || phraseVM.SelectedItem.VoiceSynthesisType == (int)VoiceTypes.MergedMp3)
+                || phraseVM.SelectedItem.VoiceSynthesisType == (int)VoiceTypes.None
+                || phraseVM.SelectedItem.VoiceSynthesisType == (int)VoiceTypes.Short
+                || phraseVM.SelectedItem.VoiceSynthesisType == (int)VoiceTypes.Long)
             {
                 return;
             }
@@ -491,9 +491,9 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
             // empty.
             if (Regex.Replace(TxtPron.GetInputText(), "\r\n", "").Length == 0
                 || !phraseVM.SelectedItem.IsVoiceSynthesis
-                || phraseVM.SelectedItem.VoiceSynthesisType == (int)VoiceTypes.Invalid
-                || phraseVM.SelectedItem.VoiceSynthesisType == (int)VoiceTypes.TimeSynthesis
-                || phraseVM.SelectedItem.VoiceSynthesisType == (int)VoiceTypes.MergedMp3
+                || phraseVM.SelectedItem.VoiceSynthesisType == (int)VoiceTypes.None
+                || phraseVM.SelectedItem.VoiceSynthesisType == (int)VoiceTypes.Short
+                || phraseVM.SelectedItem.VoiceSynthesisType == (int)VoiceTypes.Long
             )
             // 読み下し文のテキストが空白
             {
@@ -528,9 +528,9 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
 
                 //読み下し文
                 if (!phraseVM.SelectedItem.IsVoiceSynthesis
-                || phraseVM.SelectedItem.VoiceSynthesisType == (int)VoiceTypes.Invalid
-                || phraseVM.SelectedItem.VoiceSynthesisType == (int)VoiceTypes.TimeSynthesis
-                || phraseVM.SelectedItem.VoiceSynthesisType == (int)VoiceTypes.MergedMp3)
+                || phraseVM.SelectedItem.VoiceSynthesisType == (int)VoiceTypes.None
+                || phraseVM.SelectedItem.VoiceSynthesisType == (int)VoiceTypes.Short
+                || phraseVM.SelectedItem.VoiceSynthesisType == (int)VoiceTypes.Long)
                 {
                     // Correction stays available for a synthesizable phrase whose text is empty,
                     // so the user can still type a reading.

@@ -221,11 +221,11 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
             {
                 // The OCR choice is kept per input language. Arabic and English have their own
                 // settings, and every other language shares one.
-                if(Settings.Default.InputLanguage == (int)InputLanguage.ARABIC)
+                if(Settings.Default.InputLanguage == (int)Commons.Types.LanguageType.Arabic)
                 {
                     Settings.Default.PdfViewerIsRecognizeOCR_Ar = value;
                 }
-                else if(Settings.Default.InputLanguage == (int)InputLanguage.ENGLISH)
+                else if(Settings.Default.InputLanguage == (int)Commons.Types.LanguageType.English)
                 {
                     Settings.Default.PdfViewerIsRecognizeOCR_En = value;
                 }
@@ -239,11 +239,11 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
 
             get
             {
-                if(Settings.Default.InputLanguage == (int)InputLanguage.ARABIC)
+                if(Settings.Default.InputLanguage == (int)Commons.Types.LanguageType.Arabic)
                 {
                     return Settings.Default.PdfViewerIsRecognizeOCR_Ar;
                 }
-                else if(Settings.Default.InputLanguage == (int)InputLanguage.ENGLISH)
+                else if(Settings.Default.InputLanguage == (int)Commons.Types.LanguageType.English)
                 {
                     return Settings.Default.PdfViewerIsRecognizeOCR_En;
                 }
@@ -385,9 +385,9 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
             catch (CommandExecuteException ex)
             {
                 // ユーザ操作による執行中止以外は、ログ出力する
-                if (ex.ErrorType != CommandExecuteExceptionEnum.Refuse)
+                if (ex.ErrorType != ExecuteErrorType.Cancel)
                 {
-                    // Refuse marks a stop chosen by the user, so it is neither logged nor shown.
+                    // Cancel marks a stop chosen by the user, so it is neither logged nor shown.
                     CommonFunctions.WriteLog(ex);
                     MessageManager.Error(Resources.PdfViewerImportErrorMessage + ex.Message);
                 }

@@ -7,6 +7,7 @@ using System.Windows;
 using System.Windows.Markup;
 using System.Xml.Serialization;
 using Velvevio.Renlevan.Authoring.Commons;
+using Velvevio.Renlevan.Authoring.Commons.Types;
 using Velvevio.Renlevan.Authoring;
 using Velvevio.Renlevan.Authoring.PDFViewer;
 using Velvevio.Renlevan.Authoring.Commands;

@@ -106,13 +106,13 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
                 Settings.Default.PdfViewerUserQATItems = null;
             }
             // OCRの保存の際はInputLanguageの値を参照し各言語ごとに保存。
-            if (Settings.Default.InputLanguage == (int)Languages.JAPANESE)
+            if (Settings.Default.InputLanguage == (int)Commons.Types.LanguageType.Japanese)
             {
                 // Only the slot for the current InputLanguage is updated. Every language other
                 // than Japanese and Arabic shares the _En slot.
                 Settings.Default.PdfViewerOcrTextLanguage_Ja = Settings.Default.PdfViewerOcrTextLanguage;
             }
-            else if (Settings.Default.InputLanguage == (int)Languages.ARABIC)
+            else if (Settings.Default.InputLanguage == (int)Commons.Types.LanguageType.Arabic)
             {
                 Settings.Default.PdfViewerOcrTextLanguage_Ar = Settings.Default.PdfViewerOcrTextLanguage;
             }

@@ -652,7 +652,7 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
       }
       catch (Exception exc)
       {
-        Commons.MessageManager.Error(exc.Message);
+        MessageManager.Error(exc.Message);
         return new List<int>();
       }
     }

@@ -26,12 +26,12 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
         {
             // The Japanese control from the XAML is the default. English and Arabic replace it,
             // and any other language keeps it.
-            if(Settings.Default.InputLanguage == (int)InputLanguage.ENGLISH)
+            if(Settings.Default.InputLanguage == (int)Commons.Types.LanguageType.English)
             {
                 this.docPanel.Children.Remove(this.JapaneseCharacter);
                 this.docPanel.Children.Add(new DialogWindows.SeparateEnglishCharUserControl());
             }
-            else if(Settings.Default.InputLanguage == (int)InputLanguage.ARABIC)
+            else if(Settings.Default.InputLanguage == (int)Commons.Types.LanguageType.Arabic)
             {
                 this.docPanel.Children.Remove(this.JapaneseCharacter);
                 this.docPanel.Children.Add(new DialogWindows.SeparateArabicCharUserControl());
@@ -39,7 +39,7 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
 
             // On a non-Japanese Windows UI the dialog is widened to 620. A Japanese UI keeps the
             // XAML width.
-            if (Settings.Default.WindowsLanguage != (int)WindowsLanguage.Japanese)
+            if (Settings.Default.WindowsLanguage != (int)Commons.Types.LanguageType.Japanese)
             {
                 this.Width = 620;
             }

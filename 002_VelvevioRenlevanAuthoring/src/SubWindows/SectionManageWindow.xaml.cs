@@ -70,18 +70,18 @@ namespace Velvevio.Renlevan.Authoring.SubWindows
 			var listView = (ListView)sender;
 			if (listView.SelectedItem != null)
 			{
-				if (Settings.Default.InputLanguage == (int)InputLanguage.Japanese)
+				if (Settings.Default.InputLanguage == (int)Commons.Types.LanguageType.Japanese)
 				{
 					WindowStateManager.MainHeaderHomeViewModel.IsVerticalMode = ((SectionViewModel.ViewModelItem)listView.SelectedItem).VerticalWrite;
 
 					var control = WindowStateManager.SentenceEditViewModel.BrowserControl;
 					if (WindowStateManager.MainHeaderHomeViewModel.IsVerticalMode)
 					{					
-						control.WritingMode = Velvevio.Controls.Browser.WriteingModeEnum.VerticalRight;
+						control.WritingMode = Velvevio.Controls.Browser.WriteingModeEnum.Vertical;
 					}
 					else
 					{
-						control.WritingMode = Velvevio.Controls.Browser.WriteingModeEnum.Horizontal;
+						control.WritingMode = Velvevio.Controls.Browser.WriteingModeEnum.Horizontal_ltr;
 					}
 				}
 				else
@@ -91,11 +91,11 @@ namespace Velvevio.Renlevan.Authoring.SubWindows
 					var control = WindowStateManager.SentenceEditViewModel.BrowserControl;
 					if (WindowStateManager.MainHeaderHomeViewModel.IsRightToLeftMode)
 					{
-						control.WritingMode = Velvevio.Controls.Browser.WriteingModeEnum.RTL;
+						control.WritingMode = Velvevio.Controls.Browser.WriteingModeEnum.Horizontal_rtl;
 					}
 					else
 					{
-						control.WritingMode = Velvevio.Controls.Browser.WriteingModeEnum.Horizontal;
+						control.WritingMode = Velvevio.Controls.Browser.WriteingModeEnum.Horizontal_ltr;
 					}
 				}
 			}

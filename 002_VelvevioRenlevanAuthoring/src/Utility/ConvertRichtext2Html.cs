@@ -91,11 +91,16 @@ namespace Velvevio.Renlevan.Authoring.Utility
         protected const double RUBY_FONT_RATIO_RANGE = 1.0;
 
         /// <summary>
-        /// In DualBrackets mode this marks where an explicit ruby base starts; it is removed from
+        /// In DoubleParentheses mode this marks where an explicit ruby base starts; it is removed from
         /// the output.
         /// </summary>
         protected const string RUBY_BASE_START_SYMBOL = @"｜";
         #endregion
+
+        /// <summary>
+        /// モノルビ分解関数 (StyleCommands.GetMonoRuby): the readings of one ruby, one per base character.
+        /// </summary>
+        private delegate string[] GetMonoRubyDelegate(string rubyText, string baseText);
 
         static private GetMonoRubyDelegate getMonoRuby = null;
         private int cellCnt = 0;
@@ -549,13 +554,13 @@ namespace Velvevio.Renlevan.Authoring.Utility
             {
                 CheckFontSizeRuby();
 
-                if (RubyExtensions.RubyTextType != ImportRubyTextTypeEnum.NoBrackets)
+                if (RubyExtensions.RubyTextType != ImportRubyTextTypeEnum.None)
                 {
                     CheckBracketsRuby();
                 }
                 RubySpaceCheck();
                 RubyCheck();
-                if (RubyExtensions.IsMonoRuby && RubyExtensions.RubyTextType != ImportRubyTextTypeEnum.NoBrackets)
+                if (RubyExtensions.IsMonoRuby && RubyExtensions.RubyTextType != ImportRubyTextTypeEnum.None)
                 {
                     MonoRubyCheck();
                 }
@@ -1267,7 +1272,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
                         if (!string.IsNullOrEmpty(rubyNodedataG.WordData))
                         {
                             {
-                                if (RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.Brackets)
+                                if (RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.Parentheses)
                                 {
                                     if (rubyNodedataG.WordData.IndexOf("(") >= 0)
                                     {
@@ -1276,7 +1281,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
                                         cnt = CheckBrackets(cnt);
                                     }
                                 }
-                                else if (RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.DualBrackets)
+                                else if (RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.DoubleParentheses)
                                 {
                                     if (rubyNodedataG.WordData.IndexOf("《") >= 0)
                                     {
@@ -1314,7 +1319,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
                             // Walking back from the opening bracket, contiguous reading-flagged
                             // characters become base. The walk stops at the first character that
                             // is not flagged as a reading.
-                            if ((rubyNodedataG.WordData == "(" && RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.Brackets) || ( rubyNodedataG.WordData=="《"&&RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.DualBrackets)){
+                            if ((rubyNodedataG.WordData == "(" && RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.Parentheses) || ( rubyNodedataG.WordData=="《"&&RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.DoubleParentheses)){
                                 bool endChData = false;
                                 for (int cntRub = (cnt - 1); cntRub >= 0; cntRub--)
                                 {
@@ -1374,12 +1379,12 @@ namespace Velvevio.Renlevan.Authoring.Utility
                         // count tracks nesting, and beginData is the last opening bracket seen.
                         // With nested brackets, therefore, only the range from the innermost
                         // opening bracket to the first closing bracket is marked.
-                        if ((RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.Brackets && rubyNodedataG.WordData.IndexOf("(") >= 0) ||(RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.DualBrackets && rubyNodedataG.WordData.IndexOf("《") >= 0))
+                        if ((RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.Parentheses && rubyNodedataG.WordData.IndexOf("(") >= 0) ||(RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.DoubleParentheses && rubyNodedataG.WordData.IndexOf("《") >= 0))
                         {
                             beginData = cnt;
                             count++;
                         }
-                        else if ((RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.Brackets && rubyNodedataG.WordData.IndexOf(")") >= 0) || (RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.DualBrackets && rubyNodedataG.WordData.IndexOf("》") >= 0))
+                        else if ((RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.Parentheses && rubyNodedataG.WordData.IndexOf(")") >= 0) || (RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.DoubleParentheses && rubyNodedataG.WordData.IndexOf("》") >= 0))
                         {
                             count--;
                             if (count < 0)
@@ -1484,12 +1489,12 @@ namespace Velvevio.Renlevan.Authoring.Utility
             orgData.Replace(TrgMakeHalfSpace, string.Empty);
             orgData.Replace(TrgMakefSpace, string.Empty);
             orgData.Replace("\t", string.Empty);
-            if (RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.Brackets)
+            if (RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.Parentheses)
             {
                 orgData.Replace("(", string.Empty);
                 orgData.Replace(")", string.Empty);
             }
-            else if (RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.DualBrackets)
+            else if (RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.DoubleParentheses)
             {
                 orgData.Replace("《", string.Empty);
                 orgData.Replace("》", string.Empty);
@@ -1583,10 +1588,10 @@ namespace Velvevio.Renlevan.Authoring.Utility
                             }
                             bool itaEndKey = false;
 
-                            // In DualBrackets mode, a ｜ earlier in the same sentence marks where
+                            // In DoubleParentheses mode, a ｜ earlier in the same sentence marks where
                             // the base starts explicitly. Every character back to it becomes base,
                             // and the ｜ itself is queued for deletion.
-                            if (RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.DualBrackets)
+                            if (RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.DoubleParentheses)
                             {
                                 if(TrgData.Contains(RUBY_BASE_START_SYMBOL))
                                 {
@@ -1821,12 +1826,12 @@ namespace Velvevio.Renlevan.Authoring.Utility
                                 string value = TgrData.ToString();
                                 if (value.Length > 1)
                                 {
-                                    if (RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.Brackets)
+                                    if (RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.Parentheses)
                                     {
                                         rubyData.Replace("(", string.Empty);
                                         rubyData.Replace(")", string.Empty);
                                     }
-                                    else if (RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.DualBrackets)
+                                    else if (RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.DoubleParentheses)
                                     {
                                         rubyData.Replace("《", string.Empty);
                                         rubyData.Replace("》", string.Empty);
@@ -1876,12 +1881,12 @@ namespace Velvevio.Renlevan.Authoring.Utility
             if (TgrData.Length > 0 && rubyData.Length > 0)
             {
                 string value = TgrData.ToString();
-                if (RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.Brackets)
+                if (RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.Parentheses)
                 {
                     rubyData.Replace("(", string.Empty);
                     rubyData.Replace(")", string.Empty);
                 }
-                else if (RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.DualBrackets)
+                else if (RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.DoubleParentheses)
                 {
                     rubyData.Replace("《", string.Empty);
                     rubyData.Replace("》", string.Empty);
@@ -2902,16 +2907,16 @@ namespace Velvevio.Renlevan.Authoring.Utility
         /// <returns></returns>
         private bool CheckMakeRubyData(string tergetText)
         {
-            // True for either bracket of the current mode; NoBrackets mode always gives false.
+            // True for either bracket of the current mode; None mode always gives false.
             bool retData = false;
 
-            if ((RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.Brackets && tergetText.IndexOf("(") >= 0) ||
-                (RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.Brackets && tergetText.IndexOf(")") >= 0))
+            if ((RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.Parentheses && tergetText.IndexOf("(") >= 0) ||
+                (RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.Parentheses && tergetText.IndexOf(")") >= 0))
             {
                 retData = true;
             }
-            else if ((RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.DualBrackets && tergetText.IndexOf("《") >= 0) ||
-                (RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.DualBrackets && tergetText.IndexOf("》") >= 0))
+            else if ((RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.DoubleParentheses && tergetText.IndexOf("《") >= 0) ||
+                (RubyExtensions.RubyTextType == ImportRubyTextTypeEnum.DoubleParentheses && tergetText.IndexOf("》") >= 0))
             {
                 retData = true;
             }

@@ -110,7 +110,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
         public AudioElement Convert(TextElement text)
         {
             // 見出しの処理
-            if (text.TextType == ElementType.HEAD)
+            if (text.TextType == ElementType.Section)
             {
                 // A heading starts a new audio file at its first written element.
                 isMakeAudioFile = true;
@@ -287,7 +287,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
                                 // The section-end wait takes priority over the heading wait.
                                 beforeWait = (beforeWait < ttsSettings.SectionWait ? ttsSettings.SectionWait : beforeWait);
                             }
-                            else if (text.TextType == ElementType.HEAD)
+                            else if (text.TextType == ElementType.Section)
                             {
                                 beforeWait = ttsSettings.HeadLineWait;
                             }

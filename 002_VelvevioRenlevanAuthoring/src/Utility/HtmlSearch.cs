@@ -89,7 +89,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
             List<IHTMLElement> spanList = new List<IHTMLElement>();
             foreach (IHTMLElement spanElement in spanCollection)
             {
-                if (this.phraseOparator.GetPhraseType(spanElement) != PhraseTypeBase.PhraseTypes.None)
+                if (this.phraseOparator.GetPhraseType(spanElement) != PhraseTypeBase.PhraseTypes.none)
                 {
                     if (isNext)
                     {
@@ -152,7 +152,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
                     {
                         int index = -1;
                         int count = -1;
-                        if (searchElement.SearchText(searchText, startChar, isNext, isIgnoreCase, isIgnoreWidth, ref index, ref count))
+                        if (searchElement.SearchText(searchText, startChar, isNext, isIgnoreCase, isIgnoreWidth, out index, out count))
                         {
                             // findPhrase is the span id; findIndex and findCount come from
                             // SearchText for that span.
@@ -279,7 +279,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
                     {
                         int index = -1;
                         int count = -1;
-                        if (searchElement.SearchText(searchText, startChar, isNext, isIgnoreCase, isIgnoreWidth, ref index, ref count))
+                        if (searchElement.SearchText(searchText, startChar, isNext, isIgnoreCase, isIgnoreWidth, out index, out count))
                         {
                             findPhrase = spanElement.FirstAttribute.Value.ToString();
                             findIndex = index;

@@ -26,7 +26,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
 		/// Entries with no value, no "type", or an unknown type are ignored. Undo shows the
 		/// "before" state.
 		/// </summary>
-		public void UndoTextChanged(object sender, SimpleEventArgs<OperationItemText> e)
+		public void UndoTextChanged(object sender, Velvevio.Utility.Event.SimpleEventArgs<OperationItemText> e)
 		{
 			if (e.Value == null) return;
 
@@ -53,7 +53,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
         /// <summary>
         /// Mirrors UndoTextChanged with isUndo false, so the "after" state is shown.
         /// </summary>
-        public void RedoTextChanged(object sender, SimpleEventArgs<OperationItemText> e)
+        public void RedoTextChanged(object sender, Velvevio.Utility.Event.SimpleEventArgs<OperationItemText> e)
         {
 			if (e.Value == null) return;
 
@@ -82,7 +82,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
         /// File entries: undo moves files back from the backup paths or away to them, depending on
         /// which operation is being reversed.
         /// </summary>
-        public void UndoFileChanged(object sender, SimpleEventArgs<OperationItemFile> e)
+        public void UndoFileChanged(object sender, Velvevio.Utility.Event.SimpleEventArgs<OperationItemFile> e)
 		{
 			if (e.Value == null) return;
 
@@ -107,7 +107,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
 			}
 		}
 
-        public void RedoFileChanged(object sender, SimpleEventArgs<OperationItemFile> e)
+        public void RedoFileChanged(object sender, Velvevio.Utility.Event.SimpleEventArgs<OperationItemFile> e)
 		{
 			if (e.Value == null) return;
 
@@ -137,12 +137,12 @@ namespace Velvevio.Renlevan.Authoring.Utility
         /// A path that does not exist is skipped. File.Exists returns false for null, so a null
         /// value is harmless.
         /// </summary>
-        public void RemoveImage(object sender, SimpleEventArgs<string> e)
+        public void RemoveImage(object sender, Velvevio.Utility.Event.SimpleEventArgs<string> e)
         {
             RemoveFile(e.Value);
         }
 
-        public void RemoveBackupFiles(object sender, SimpleEventArgs<List<string>> e)
+        public void RemoveBackupFiles(object sender, Velvevio.Utility.Event.SimpleEventArgs<List<string>> e)
         {
             if (e.Value == null) return;
 

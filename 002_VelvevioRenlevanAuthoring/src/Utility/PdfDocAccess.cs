@@ -322,12 +322,12 @@ namespace Velvevio.Renlevan.Authoring.Utility
             catch (OutOfMemoryException ex)
             {
                 Commons.CommonFunctions.WriteLog(ex);
-                Commons.MessageManager.Error(Properties.Resources.PdfViewerOutOfMemoryErrorMessage);
+                MessageManager.Error(Properties.Resources.PdfViewerOutOfMemoryErrorMessage);
             }
             catch (Exception ex)
             {
                 Commons.CommonFunctions.WriteLog(ex);
-                Commons.MessageManager.Error(Properties.Resources.ImportOCRErrorMessage + ex.Message);
+                MessageManager.Error(Properties.Resources.ImportOCRErrorMessage + ex.Message);
             }
             finally
             {

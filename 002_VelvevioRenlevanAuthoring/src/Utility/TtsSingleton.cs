@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Text; // アプリケーション独自
 using System.Windows.Controls.Primitives; // アプリケーション独自
 using System; // アプリケーション独自
-using Velvevio.Renlevan.Data; // アプリケーション独自
 
 using Velvevio.Renlevan.Authoring.Properties;
 using Velvevio.Renlevan.Authoring.Commons;
@@ -785,7 +784,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
             return ret;
         }
 
-        public string ReplaceCCS2BCS(string src, List<string[]> list)
+        public string ReplaceCCS2BCS(string src, List<string[]> list = null)
         {
             string ret = string.Empty;
 

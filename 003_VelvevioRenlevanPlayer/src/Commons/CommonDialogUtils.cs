@@ -28,8 +28,9 @@ namespace Velvevio.Renlevan.Player.Commons
 		/// </summary>
 		/// <param name="title">タイトル</param>
 		/// <param name="filter">ファイル抽出対象文字列</param>
+		/// <param name="initdir">初期化フォルダ</param>
 		/// <returns>選択したファイルパス</returns>
-		public static string OpenFileDialog(string title, string filter)
+		public static string OpenFileDialog(string title, string filter, string initdir = null)
 		{
 			OpenFileDialog dialog = new OpenFileDialog();
 			dialog.AddExtension = false;
@@ -44,6 +45,7 @@ namespace Velvevio.Renlevan.Player.Commons
 			dialog.ShowReadOnly = false;
 			dialog.Title = title;
 			dialog.ValidateNames = true;
+			dialog.InitialDirectory = initdir;
 			DialogResult selectedResult = dialog.ShowDialog();
 			if (selectedResult != System.Windows.Forms.DialogResult.OK)
 			{
@@ -58,8 +60,9 @@ namespace Velvevio.Renlevan.Player.Commons
 		/// <param name="title">タイトル</param>
 		/// <param name="filter">ファイル抽出対象文字列</param>
 		/// <param name="initdir">初期化フォルダ</param>
+		/// <param name="overWrite">既存ファイルへの上書きを確認なしで許可する</param>
 		/// <returns>選択したファイルパス</returns>
-		public static string SaveFileDialog(string title, string filter, string initdir)
+		public static string SaveFileDialog(string title, string filter, string initdir, bool overWrite = true)
 		{
 			SaveFileDialog dialog = new SaveFileDialog();
 			dialog.AddExtension = true;
@@ -72,7 +75,7 @@ namespace Velvevio.Renlevan.Player.Commons
 			dialog.Title = title;
 			dialog.ValidateNames = true;
 			dialog.InitialDirectory = initdir;
-			dialog.OverwritePrompt = false;
+			dialog.OverwritePrompt = !overWrite;
 			DialogResult selectedResult = dialog.ShowDialog();
 			if (selectedResult != System.Windows.Forms.DialogResult.OK)
 			{

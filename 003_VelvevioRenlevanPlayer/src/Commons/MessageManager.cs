@@ -46,6 +46,16 @@ namespace Velvevio.Renlevan.Player.Commons
 		}
 
         /// <summary>
+        /// 質問(Yes/No)
+        /// </summary>
+        /// <param name="message">メッセージ</param>
+        /// <returns>Yes/No</returns>
+        public static MessageBoxResult QuestionYesNo(string message)
+        {
+            return MessageManager.Show(message, MessageBoxButton.YesNo, MessageBoxImage.Question);
+        }
+
+        /// <summary>
         /// 質問(Yes/No/Cancel)
         /// </summary>
         /// <param name="message">メッセージ</param>

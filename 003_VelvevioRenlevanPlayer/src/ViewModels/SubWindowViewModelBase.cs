@@ -45,5 +45,12 @@ namespace Velvevio.Renlevan.Player.ViewModels {
                 OnPropertyChanged("WindowVisibility");
             }
         }
+
+        /// <summary>
+        /// Moves the keyboard focus to the window (pane) that shows this view model.
+        /// </summary>
+        protected void SetForegroundWindow(UIElement pane) {
+            pane.Focus();
+        }
     }
 }

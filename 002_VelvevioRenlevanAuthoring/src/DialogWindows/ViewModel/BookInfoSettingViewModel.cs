@@ -348,7 +348,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
             {
                 // On Cancel the dialog stays open with no message. Any other failure shows an
                 // error and also keeps it open.
-                if (ex.ErrorType == CommandErrorType.Cancel)
+                if (ex.ErrorType == ExecuteErrorType.Cancel)
                 {
                     return;
                 }

@@ -47,7 +47,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
         protected bool isTextDaisy = true;
         /// <summary>分割データファイル判定</summary>
         private Velvevio.Utility.Content.Single.Convert.Core.ConvertInfo.DivTextFile divFileUnit
-            = Velvevio.Utility.Content.Single.Convert.Core.ConvertInfo.DivTextFile.Level2_Heading;
+            = Velvevio.Utility.Content.Single.Convert.Core.ConvertInfo.DivTextFile.Section;
         /// <summary>テキスト分割選択可否</summary>
         protected bool canTextDivSelect;
         /// <summary>詳細設定定義への組込みフラグ</summary>
@@ -446,7 +446,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                     // too, leaving the list without the enum's first two members.
                     comboboxItemCharSetCollection.RemoveAt(1);
 
-                    if (Properties.Settings.Default.InputLanguage != (int)Commons.Types.DtbLanguage.JPN)
+                    if (Properties.Settings.Default.InputLanguage != (int)Commons.Types.LanguageType.Japanese)
                     {
                         comboboxItemCharSetCollection.RemoveAt(0);
                     }
@@ -785,18 +785,18 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                 Velvevio.Utility.Content.Single.Convert.Core.ConvertInfo.RubyOutput rubyOutpt
                     = new Velvevio.Utility.Content.Single.Convert.Core.ConvertInfo.RubyOutput();
                 // The value starts at zero, so assigning here equals OR-ing. Choosing all ruby and
-                // no ruby yields BothLine | StringLine.
+                // no ruby yields AllRuby | NoRuby.
                 if (this.isAllRubyOutput)
                 {
-                    rubyOutpt = Velvevio.Utility.Content.Single.Convert.Core.ConvertInfo.RubyOutput.BothLine;
+                    rubyOutpt = Velvevio.Utility.Content.Single.Convert.Core.ConvertInfo.RubyOutput.AllRuby;
                 }
                 if (this.isOriginalRubyOutput)
                 {
-                    rubyOutpt |= Velvevio.Utility.Content.Single.Convert.Core.ConvertInfo.RubyOutput.OriginalLine;
+                    rubyOutpt |= Velvevio.Utility.Content.Single.Convert.Core.ConvertInfo.RubyOutput.OriginalRuby;
                 }
                 if (this.isNoRubyOutput)
                 {
-                    rubyOutpt |= Velvevio.Utility.Content.Single.Convert.Core.ConvertInfo.RubyOutput.StringLine;
+                    rubyOutpt |= Velvevio.Utility.Content.Single.Convert.Core.ConvertInfo.RubyOutput.NoRuby;
                 }
 
                 Velvevio.Utility.Content.Single.Convert.Core.ConvertInfo.DivTextFile testDivFileUnit;
@@ -805,12 +805,12 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                 if ((Commons.Types.DaisyTypes)this.selectedDaisyType == Commons.Types.DaisyTypes.Daisy2_AudioNcc)
                 {
                     // NCC分割は対象グループ単位必須
-                    testDivFileUnit = Velvevio.Utility.Content.Single.Convert.Core.ConvertInfo.DivTextFile.Level0_Group;
+                    testDivFileUnit = Velvevio.Utility.Content.Single.Convert.Core.ConvertInfo.DivTextFile.Project;
                 }
                 else if ((Commons.Types.DaisyTypes)this.selectedDaisyType == Commons.Types.DaisyTypes.EPUB3 ||
                         (Commons.Types.DaisyTypes)this.selectedDaisyType == Commons.Types.DaisyTypes.EPUB3_MediaOverlays)
                 {
-                    testDivFileUnit = Velvevio.Utility.Content.Single.Convert.Core.ConvertInfo.DivTextFile.Level2_Heading;
+                    testDivFileUnit = Velvevio.Utility.Content.Single.Convert.Core.ConvertInfo.DivTextFile.Section;
                 }
                 else
                 {
@@ -951,7 +951,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                 // with isExportSetting off. The path-taking constructor sets it true.
                 if (this.isExecQAPlayer)
                 {
-                    ApplicationCommands.StartQAPlayerForBuildbookCommand.Execute(new object[] { (Commons.Types.DaisyTypes)this.selectedDaisyType, opfFilePath });
+                    Commands.ApplicationCommands.StartQAPlayerForBuildbookCommand.Execute(new object[] { (Commons.Types.DaisyTypes)this.selectedDaisyType, opfFilePath });
                 }
             }
             finally
@@ -1142,7 +1142,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
             // uses "en" and UTF-8.
             string language = "en";
             Encoding encode = Encoding.UTF8;
-            if (Authoring.Properties.Settings.Default.InputLanguage == (int)Commons.Types.DtbLanguage.JPN)
+            if (Authoring.Properties.Settings.Default.InputLanguage == (int)Commons.Types.LanguageType.Japanese)
             {
                 language = "ja";
                 encode = Encoding.GetEncoding("shift-jis");
@@ -1326,15 +1326,15 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 
             // CharSet is filled only for Japanese, English and Arabic input; other languages leave
             // it at 0.
-            if (Properties.Settings.Default.InputLanguage == (int)Commons.Types.DtbLanguage.JPN)
+            if (Properties.Settings.Default.InputLanguage == (int)Commons.Types.LanguageType.Japanese)
             {
                 CharSet = Properties.Settings.Default.BuildBook202CharSet;
             }
-            else if (Properties.Settings.Default.InputLanguage == (int)Commons.Types.DtbLanguage.ENG)
+            else if (Properties.Settings.Default.InputLanguage == (int)Commons.Types.LanguageType.English)
             {
                 CharSet = Properties.Settings.Default.BuildBook202CharSet_En;
             }
-            else if (Properties.Settings.Default.InputLanguage == (int)Commons.Types.DtbLanguage.ARB)
+            else if (Properties.Settings.Default.InputLanguage == (int)Commons.Types.LanguageType.Arabic)
             {
                 CharSet = Properties.Settings.Default.BuildBook202CharSet_Ar;
             }
@@ -1376,7 +1376,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
             // IsDivision holds the user's choice, not the value OnStart forces for NCC and EPUB.
             Properties.Settings.Default.BuildBookDivideText = (int)IsDivision;
 
-            if (Properties.Settings.Default.InputLanguage == (int)Commons.Types.DtbLanguage.JPN)
+            if (Properties.Settings.Default.InputLanguage == (int)Commons.Types.LanguageType.Japanese)
             {
                 Properties.Settings.Default.BuildBook202CharSet = CharSet;
             }
@@ -1384,7 +1384,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
             {
                 Properties.Settings.Default.BuildBook202CharSet_En = CharSet;
             }
-            else if (Properties.Settings.Default.InputLanguage == (int)Commons.Types.DtbLanguage.ARB)
+            else if (Properties.Settings.Default.InputLanguage == (int)Commons.Types.LanguageType.Arabic)
             {
                 Properties.Settings.Default.BuildBook202CharSet_Ar = CharSet;
             }

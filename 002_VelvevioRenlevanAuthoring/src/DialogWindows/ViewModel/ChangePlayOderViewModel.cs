@@ -177,7 +177,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                 // The SyncID is read after any conversion. Index was taken before it; for example
                 // original 4 and target 9 give an offset of 5.
                 var syncId = phraseViewModel.Items[phraseViewModel.ListViewControl.SelectedIndex].Model.SyncID;
-                PhraseCommands.MoveDirectCommand.ExecuteWithCan(syncId, index - this.selectedPhraseIndex, ((BaseElement) this.element).SyncID);
+                PhraseCommands.MoveDirectCommand.ExecuteWithCan(new object[] { syncId, index - this.selectedPhraseIndex, ((BaseElement) this.element).SyncID });
             }
 			catch
 			{

@@ -213,7 +213,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 
                 // セクション選択IDの取得
                 string[] selectIds = null;
-                if (this.exportType == (int)ExportTypes.Select)
+                if (this.exportType == (int)ExportTypes.Section)
                 {
                     var sectionViewModel = WindowStateManager.SectionViewModel;
                     // The array has one entry per selected section, in selection order. An empty
@@ -230,7 +230,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                 string importFolder = CommonFunctions.GetTempPath();
 
                 // 言語によって方法を変える
-                if (Settings.Default.InputLanguage == (int)InputLanguages.Japanese)
+                if (Settings.Default.InputLanguage == (int)LanguageType.Japanese)
                 {
                     // 保存しているかもしれないタブをすべて保存
                     TextEditCommands.SaveAllCommand.Execute();
@@ -261,7 +261,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
             {
                 // A cancelled export returns without setting DialogResult. Every other failure
                 // falls through and closes the dialog after the error is shown.
-                if (exception.ErrorType == CommandExecuteExceptionTypes.Cancel)
+                if (exception.ErrorType == ExecuteErrorType.Cancel)
                 {
                     return;
                 }

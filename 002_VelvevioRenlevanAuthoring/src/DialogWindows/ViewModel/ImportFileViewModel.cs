@@ -46,7 +46,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 		/// <summary>
 		/// テキスト内ルビ読み取り
 		/// </summary>
-		protected Velvevio.Utility.Content.Single.Authoring.Html.RubyExtensions.ImportRubyTextTypeEnum selectedRubyTextType = Velvevio.Utility.Content.Single.Authoring.Html.RubyExtensions.ImportRubyTextTypeEnum.Avoidance;
+		protected Velvevio.Utility.Content.Single.Authoring.Html.RubyExtensions.ImportRubyTextTypeEnum selectedRubyTextType = Velvevio.Utility.Content.Single.Authoring.Html.RubyExtensions.ImportRubyTextTypeEnum.None;
 
 		/// <summary>
 		/// 取得したルビ読み取り設定
@@ -296,7 +296,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 			{
 				// 当該プロパティ使わず、ルビ読み取り＝しない（RT要素作らない）の場合は
 				// 単文節化や、元ルビを残す　は無関係
-				if (selectedRubyTextType == RubyExtensions.ImportRubyTextTypeEnum.Avoidance)
+				if (selectedRubyTextType == RubyExtensions.ImportRubyTextTypeEnum.None)
 				{
 					return false;
 				}
@@ -443,7 +443,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                 }
 
                 // RubyExtensions holds these as static state for the import. The finally resets
-                // RubyTextType to Avoidance after every attempt. IsOriginalRuby, IsMonoRuby and
+                // RubyTextType to None after every attempt. IsOriginalRuby, IsMonoRuby and
                 // GetMonoRuby stay as set here.
                 RubyExtensions.RubyTextType = this.SelectedRubyTextType;
                 RubyExtensions.IsOriginalRuby = this.IsOriginalRuby;
@@ -465,7 +465,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
             }
             catch (CommandExecuteException error)
             {
-                Velvevio.Utility.Content.Single.Authoring.Html.RubyExtensions.RubyTextType = Velvevio.Utility.Content.Single.Authoring.Html.RubyExtensions.ImportRubyTextTypeEnum.Avoidance;
+                Velvevio.Utility.Content.Single.Authoring.Html.RubyExtensions.RubyTextType = Velvevio.Utility.Content.Single.Authoring.Html.RubyExtensions.ImportRubyTextTypeEnum.None;
 
                 // NoError shows nothing and keeps the dialog open.
                 if (error.ErrorType == ExecuteErrorType.NoError)
@@ -501,14 +501,14 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
             }
             catch (Exception exc)
             {
-                Velvevio.Utility.Content.Single.Authoring.Html.RubyExtensions.RubyTextType = Velvevio.Utility.Content.Single.Authoring.Html.RubyExtensions.ImportRubyTextTypeEnum.Avoidance;
+                Velvevio.Utility.Content.Single.Authoring.Html.RubyExtensions.RubyTextType = Velvevio.Utility.Content.Single.Authoring.Html.RubyExtensions.ImportRubyTextTypeEnum.None;
                 CommonFunctions.WriteLog(exc);
                 MessageManager.Error(Resources.MessageErrorImportFile);
                 return;
             }
             finally
             {
-                Velvevio.Utility.Content.Single.Authoring.Html.RubyExtensions.RubyTextType = Velvevio.Utility.Content.Single.Authoring.Html.RubyExtensions.ImportRubyTextTypeEnum.Avoidance;
+                Velvevio.Utility.Content.Single.Authoring.Html.RubyExtensions.RubyTextType = Velvevio.Utility.Content.Single.Authoring.Html.RubyExtensions.ImportRubyTextTypeEnum.None;
                 IsDialogEnable = true;
             }
 

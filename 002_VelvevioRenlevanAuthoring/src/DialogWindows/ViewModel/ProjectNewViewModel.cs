@@ -755,7 +755,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                 // EPUB; anything else is refused.
                 if (Path.GetFileName(this.filePath).Equals("ncc.html"))
                 {
-                    version = DaisyVersion.DAISY202;
+                    version = DaisyVersion.Daisy2;
                 }
                 else
                 {
@@ -768,11 +768,11 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                     }
                     else if (fileExtension.Equals(".opf", StringComparison.OrdinalIgnoreCase))
                     {
-                        version = DaisyVersion.DAISY30;
+                        version = DaisyVersion.Daisy3;
                     }
                     else if (fileExtension.Equals(".epub", StringComparison.OrdinalIgnoreCase))
                     {
-                        version = DaisyVersion.EPUB;
+                        version = DaisyVersion.EPUB3;
                     }
                     else
                     {
@@ -808,7 +808,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 
 
                 // DAISY2.02・3.0の場合
-                if (version == DaisyVersion.DAISY202 || version == DaisyVersion.DAISY30)
+                if (version == DaisyVersion.Daisy2 || version == DaisyVersion.Daisy3)
                 {
                     ApplicationCommands.ImportDaisyFileCommand.Execute(cmdParameter);
                 }

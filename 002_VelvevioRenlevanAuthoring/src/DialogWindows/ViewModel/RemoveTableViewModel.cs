@@ -1,4 +1,5 @@
 using Velvevio.Renlevan.Authoring.Commands;
+using Velvevio.Renlevan.Authoring.Commons;
 
 namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 {

@@ -210,10 +210,10 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                            ImeConversionModeValues.Native | ImeConversionModeValues.FullShape;
                         break;
 
-                    case VoiceTypes.Kana_U:
-                    case VoiceTypes.Kana_Y:
-                    case VoiceTypes.Kana_N:
-                    case VoiceTypes.Kana_C:
+                    case VoiceTypes.Voice1:
+                    case VoiceTypes.Voice2:
+                    case VoiceTypes.Voice3:
+                    case VoiceTypes.Voice4:
                         InputMethod.Current.ImeState = InputMethodState.On;
                         InputMethod.Current.ImeConversionMode =
                           ImeConversionModeValues.Native | ImeConversionModeValues.Katakana;

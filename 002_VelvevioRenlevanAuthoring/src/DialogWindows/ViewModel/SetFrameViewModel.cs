@@ -38,8 +38,8 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 		protected double					paddingDown;
 		protected double					paddingLeft;
 		protected double					paddingRight;
-		protected FrameLineAttrEnum			selectedLineType		= FrameLineAttrEnum.Single;
-		protected FloatEnum					selectedRotateType		= FloatEnum.NoWrap;
+		protected FrameLineAttrEnum			selectedLineType		= FrameLineAttrEnum.Solid;
+		protected FloatEnum					selectedRotateType		= FloatEnum.None;
 		protected SolidColorBrush			frameBorderColor		= new SolidColorBrush();
 
 		protected ObservableCollection<ComboBoxItem>	comboItemLineTypeCollection;
@@ -165,25 +165,25 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 				if ( this.isVertical )
 				{
 					// [回り込みタイプ]Item作成 「回り込み無し」「下へ回り込み」「上へ回り込み」
-					ComboBoxItem item = new ComboBoxItem((int)Velvevio.Controls.Browser.FloatEnum.NoWrap, Velvevio.Controls.Browser.FloatEnum.NoWrap.ToString(), Resources.SetImageDialogNoWrap);
+					ComboBoxItem item = new ComboBoxItem((int)Velvevio.Controls.Browser.FloatEnum.None, Velvevio.Controls.Browser.FloatEnum.None.ToString(), Resources.SetImageDialogNoWrap);
 					comboItemRotateTypeCollection.Add(item);
 
-					item = new ComboBoxItem((int)Velvevio.Controls.Browser.FloatEnum.WrapTheBottom, Velvevio.Controls.Browser.FloatEnum.WrapTheBottom.ToString(), Resources.SetImageDialogWrapTheBottom);
+					item = new ComboBoxItem((int)Velvevio.Controls.Browser.FloatEnum.Left, Velvevio.Controls.Browser.FloatEnum.Left.ToString(), Resources.SetImageDialogWrapTheBottom);
 					comboItemRotateTypeCollection.Add(item);
 
-					item = new ComboBoxItem((int)Velvevio.Controls.Browser.FloatEnum.GoesAroundTheUpper, Velvevio.Controls.Browser.FloatEnum.GoesAroundTheUpper.ToString(), Resources.SetImageDialogGoesAroundTheUpper);
+					item = new ComboBoxItem((int)Velvevio.Controls.Browser.FloatEnum.Right, Velvevio.Controls.Browser.FloatEnum.Right.ToString(), Resources.SetImageDialogGoesAroundTheUpper);
 					comboItemRotateTypeCollection.Add(item);
 				}
 				else
 				{
 					// [回り込みタイプ]Item作成 「回り込み無し」「右へ回り込み」「左へ回り込み」
-					ComboBoxItem item = new ComboBoxItem((int)Velvevio.Controls.Browser.FloatEnum.NoWrap, Velvevio.Controls.Browser.FloatEnum.NoWrap.ToString(), Resources.SetImageDialogNoWrap);
+					ComboBoxItem item = new ComboBoxItem((int)Velvevio.Controls.Browser.FloatEnum.None, Velvevio.Controls.Browser.FloatEnum.None.ToString(), Resources.SetImageDialogNoWrap);
 					comboItemRotateTypeCollection.Add(item);
 
-					item = new ComboBoxItem((int)Velvevio.Controls.Browser.FloatEnum.WrapAroundToTheRight, Velvevio.Controls.Browser.FloatEnum.WrapAroundToTheRight.ToString(), Resources.SetImageDialogWrapAroundToTheRight);
+					item = new ComboBoxItem((int)Velvevio.Controls.Browser.FloatEnum.Left, Velvevio.Controls.Browser.FloatEnum.Left.ToString(), Resources.SetImageDialogWrapAroundToTheRight);
 					comboItemRotateTypeCollection.Add(item);
 
-					item = new ComboBoxItem((int)Velvevio.Controls.Browser.FloatEnum.WrapAroundToTheLeft, Velvevio.Controls.Browser.FloatEnum.WrapAroundToTheLeft.ToString(), Resources.SetImageDialogWrapAroundToTheLeft);
+					item = new ComboBoxItem((int)Velvevio.Controls.Browser.FloatEnum.Right, Velvevio.Controls.Browser.FloatEnum.Right.ToString(), Resources.SetImageDialogWrapAroundToTheLeft);
 					comboItemRotateTypeCollection.Add(item);
 				}
 

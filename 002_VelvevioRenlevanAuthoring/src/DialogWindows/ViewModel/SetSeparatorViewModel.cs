@@ -19,7 +19,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 		// インスタンス変数
 		protected int						lineThick				= 1;
 
-		protected SeparatorAttrEnum			selectedSeparatorType	= SeparatorAttrEnum.Line;
+		protected SeparatorAttrEnum			selectedSeparatorType	= SeparatorAttrEnum.Single;
 
 		protected ObservableCollection<ComboBoxItem>	comboItemSeparatorTypeCollection;
 

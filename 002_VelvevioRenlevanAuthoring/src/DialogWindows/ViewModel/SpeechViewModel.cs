@@ -102,10 +102,12 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                 // the IME untouched.
                 switch (Voice)
                 {
-                    case VoiceTypes.Frasia:
+                    case VoiceTypes.Voice1:
+                    case VoiceTypes.Voice2:
                     case VoiceTypes.Short:
                     case VoiceTypes.Long:
-                    case VoiceTypes.Pronouncable:
+                    case VoiceTypes.Voice3:
+                    case VoiceTypes.Voice4:
                         InputMethod.Current.ImeState = System.Windows.Input.InputMethodState.On;
                         InputMethod.Current.ImeConversionMode = (System.Windows.Input.ImeConversionModeValues.Native | System.Windows.Input.ImeConversionModeValues.Katakana);
                         break;

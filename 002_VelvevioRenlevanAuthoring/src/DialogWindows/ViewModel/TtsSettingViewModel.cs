@@ -77,8 +77,8 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                     else
                     {
                         // A stored SAPI voice name that is no longer in SapiVoices falls back to
-                        // Sommelier.
-                        ret = (int)VoiceTypes.Sommelier;
+                        // Voice1, the first voice of the built-in (Sommelier) engine.
+                        ret = (int)VoiceTypes.Voice1;
                     }
                 }
                 return ret;
@@ -126,7 +126,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                     }
                     else
                     {
-                        ret = (int)VoiceTypes.Sommelier;
+                        ret = (int)VoiceTypes.Voice1;
                     }
                 }
                 return ret;

@@ -223,12 +223,12 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
             // The getter reads the saved style, so it reports true only when the saved value
             // matches. A false set only raises the notification. The command runs only for the
             // button being turned on.
-            get { return Properties.Settings.Default.UserUnderLineStyle == DecorationEnum.Solid; }
+            get { return Properties.Settings.Default.UserUnderLineStyle == DecorationEnum.UnderLineSolid; }
             set
             {
                 if (value)
                 {
-                    StyleCommands.UnderlineStyleChangeCommand.Execute(DecorationEnum.Solid);
+                    StyleCommands.UnderlineStyleChangeCommand.Execute(DecorationEnum.UnderLineSolid);
                 }
                 this.OnPropertyChanged("IsUnderLineSolid");
             }
@@ -238,12 +238,12 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
         /// </summary>
         public bool IsUnderLineDot
         {
-            get { return Properties.Settings.Default.UserUnderLineStyle == DecorationEnum.Dot; }
+            get { return Properties.Settings.Default.UserUnderLineStyle == DecorationEnum.UnderLineDotted; }
             set
             {
                 if (value)
                 {
-                    StyleCommands.UnderlineStyleChangeCommand.Execute(DecorationEnum.Dot);
+                    StyleCommands.UnderlineStyleChangeCommand.Execute(DecorationEnum.UnderLineDotted);
                 }
                 this.OnPropertyChanged("IsUnderLineDot");
             }
@@ -253,12 +253,12 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
         /// </summary>
         public bool IsUnderLineDash
         {
-            get { return Properties.Settings.Default.UserUnderLineStyle == DecorationEnum.Dash; }
+            get { return Properties.Settings.Default.UserUnderLineStyle == DecorationEnum.UnderLineDashed; }
             set
             {
                 if (value)
                 {
-                    StyleCommands.UnderlineStyleChangeCommand.Execute(DecorationEnum.Dash);
+                    StyleCommands.UnderlineStyleChangeCommand.Execute(DecorationEnum.UnderLineDashed);
                 }
                 this.OnPropertyChanged("IsUnderLineDash");
             }
@@ -268,12 +268,12 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
         /// </summary>
         public bool IsUnderLineDouble
         {
-            get { return Properties.Settings.Default.UserUnderLineStyle == DecorationEnum.Double; }
+            get { return Properties.Settings.Default.UserUnderLineStyle == DecorationEnum.UnderLineDouble; }
             set
             {
                 if (value)
                 {
-                    StyleCommands.UnderlineStyleChangeCommand.Execute(DecorationEnum.Double);
+                    StyleCommands.UnderlineStyleChangeCommand.Execute(DecorationEnum.UnderLineDouble);
                 }
                 this.OnPropertyChanged("IsUnderLineDouble");
             }
@@ -317,7 +317,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
             {
                 // Every read overwrites the field from the saved emphasis type, so the field
                 // matters only between a set and the next read.
-                if (Properties.Settings.Default.UserEmphasisType.Equals(DecorationEnum.DotAbove))
+                if (Properties.Settings.Default.UserEmphasisType.Equals(DecorationEnum.EmphasisDot))
                 {
                     isEmphasisDot = true;
                 }
@@ -338,7 +338,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
                 // command.
                 if (isEmphasisDot == true)
                 {
-                    StyleCommands.EmphasisStyleChangeCommand.Execute(DecorationEnum.DotAbove);
+                    StyleCommands.EmphasisStyleChangeCommand.Execute(DecorationEnum.EmphasisDot);
                 }
             }
         }
@@ -349,7 +349,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
         {
             get
             {
-                if (Properties.Settings.Default.UserEmphasisType.Equals(DecorationEnum.CircleAbove))
+                if (Properties.Settings.Default.UserEmphasisType.Equals(DecorationEnum.EmphasisCircle))
                 {
                     isEmphasisCircle = true;
                 }
@@ -367,7 +367,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
 
                 if (isEmphasisCircle == true)
                 {
-                    StyleCommands.EmphasisStyleChangeCommand.Execute(DecorationEnum.CircleAbove);
+                    StyleCommands.EmphasisStyleChangeCommand.Execute(DecorationEnum.EmphasisCircle);
                 }
             }
         }
@@ -378,7 +378,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
         {
             get
             {
-                if (Properties.Settings.Default.UserEmphasisType.Equals(DecorationEnum.SesameAbove))
+                if (Properties.Settings.Default.UserEmphasisType.Equals(DecorationEnum.EmphasisSesame))
                 {
                     isEmphasisSesame = true;
                 }
@@ -396,7 +396,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
 
                 if (isEmphasisSesame == true)
                 {
-                    StyleCommands.EmphasisStyleChangeCommand.Execute(DecorationEnum.SesameAbove);
+                    StyleCommands.EmphasisStyleChangeCommand.Execute(DecorationEnum.EmphasisSesame);
                 }
             }
         }
@@ -407,7 +407,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
         {
             get
             {
-                if (Properties.Settings.Default.UserEmphasisType.Equals(DecorationEnum.DoubleCircleAbove))
+                if (Properties.Settings.Default.UserEmphasisType.Equals(DecorationEnum.EmphasisDoubleCircle))
                 {
                     isEmphasisDoubleCircle = true;
                 }
@@ -425,7 +425,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
 
                 if (isEmphasisDoubleCircle == true)
                 {
-                    StyleCommands.EmphasisStyleChangeCommand.Execute(DecorationEnum.DoubleCircleAbove);
+                    StyleCommands.EmphasisStyleChangeCommand.Execute(DecorationEnum.EmphasisDoubleCircle);
                 }
             }
         }
@@ -436,7 +436,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
         {
             get
             {
-                if (Properties.Settings.Default.UserEmphasisType.Equals(DecorationEnum.TriangleAbove))
+                if (Properties.Settings.Default.UserEmphasisType.Equals(DecorationEnum.EmphasisTriangle))
                 {
                     isEmphasisTriangle = true;
                 }
@@ -454,7 +454,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
 
                 if (isEmphasisTriangle == true)
                 {
-                    StyleCommands.EmphasisStyleChangeCommand.Execute(DecorationEnum.TriangleAbove);
+                    StyleCommands.EmphasisStyleChangeCommand.Execute(DecorationEnum.EmphasisTriangle);
                 }
             }
         }
@@ -668,7 +668,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
             {
                 // Like the emphasis options, the field is refreshed from the saved list type on
                 // every read. Only the button turned on runs the list command.
-                if (Properties.Settings.Default.UserItemizationType.Equals(ListEnum.None))
+                if (Properties.Settings.Default.UserItemizationType.Equals(ListEnum.UL_NONE))
                 {
                     isItemizationNone = true;
                 }
@@ -686,7 +686,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
 
                 if (isItemizationNone == true)
                 {
-                    StyleCommands.ItemizationStyleChangeCommand.Execute(ListEnum.None);
+                    StyleCommands.ItemizationStyleChangeCommand.Execute(ListEnum.UL_NONE);
                 }
             }
         }
@@ -697,7 +697,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
         {
             get
             {
-                if (Properties.Settings.Default.UserItemizationType.Equals(ListEnum.Disc))
+                if (Properties.Settings.Default.UserItemizationType.Equals(ListEnum.UL_DISC))
                 {
                     isItemizationDisc = true;
                 }
@@ -715,7 +715,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
 
                 if (isItemizationDisc == true)
                 {
-                    StyleCommands.ItemizationStyleChangeCommand.Execute(ListEnum.Disc);
+                    StyleCommands.ItemizationStyleChangeCommand.Execute(ListEnum.UL_DISC);
                 }
             }
         }
@@ -726,7 +726,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
         {
             get
             {
-                if (Properties.Settings.Default.UserItemizationType.Equals(ListEnum.Square))
+                if (Properties.Settings.Default.UserItemizationType.Equals(ListEnum.UL_SQUARE))
                 {
                     isItemizationSquare = true;
                 }
@@ -744,7 +744,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
 
                 if (isItemizationSquare == true)
                 {
-                    StyleCommands.ItemizationStyleChangeCommand.Execute(ListEnum.Square);
+                    StyleCommands.ItemizationStyleChangeCommand.Execute(ListEnum.UL_SQUARE);
                 }
             }
         }
@@ -755,7 +755,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
         {
             get
             {
-                if (Properties.Settings.Default.UserItemizationType.Equals(ListEnum.Circle))
+                if (Properties.Settings.Default.UserItemizationType.Equals(ListEnum.UL_CIRCLE))
                 {
                     isItemizationCircle = true;
                 }
@@ -773,7 +773,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
 
                 if (isItemizationCircle == true)
                 {
-                    StyleCommands.ItemizationStyleChangeCommand.Execute(ListEnum.Circle);
+                    StyleCommands.ItemizationStyleChangeCommand.Execute(ListEnum.UL_CIRCLE);
                 }
             }
         }
@@ -786,7 +786,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
             {
                 // The column options follow the same rule: the getter reads the saved column type,
                 // and only a true set runs the column command.
-                if (Properties.Settings.Default.UserColumnType.Equals(ColumnEnum.Two))
+                if (Properties.Settings.Default.UserColumnType.Equals(ColumnEnum.CL_TWO))
                 {
                     isColumnTwo = true;
                 }
@@ -804,7 +804,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
 
                 if (isColumnTwo == true)
                 {
-                    StyleCommands.ColumnStyleChangeCommand.Execute(ColumnEnum.Two);
+                    StyleCommands.ColumnStyleChangeCommand.Execute(ColumnEnum.CL_TWO);
                 }
             }
         }
@@ -815,7 +815,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
         {
             get
             {
-                if (Properties.Settings.Default.UserColumnType.Equals(ColumnEnum.Three))
+                if (Properties.Settings.Default.UserColumnType.Equals(ColumnEnum.CL_THREE))
                 {
                     isColumnThree = true;
                 }
@@ -833,7 +833,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
 
                 if (isColumnThree == true)
                 {
-                    StyleCommands.ColumnStyleChangeCommand.Execute(ColumnEnum.Three);
+                    StyleCommands.ColumnStyleChangeCommand.Execute(ColumnEnum.CL_THREE);
                 }
             }
         }
@@ -843,7 +843,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
         public bool IsColumnFour
         {
             get { 
-                if (Properties.Settings.Default.UserColumnType.Equals(ColumnEnum.Four))
+                if (Properties.Settings.Default.UserColumnType.Equals(ColumnEnum.CL_FOUR))
                 {
                     isColumnFour = true;
                 }
@@ -860,7 +860,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
 
                 if (isColumnFour == true)
                 {
-                    StyleCommands.ColumnStyleChangeCommand.Execute(ColumnEnum.Four);
+                    StyleCommands.ColumnStyleChangeCommand.Execute(ColumnEnum.CL_FOUR);
                 }
             }
         }
@@ -900,7 +900,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
             // not clear the other column fields. The getters recompute those from the settings
             // anyway.
             isColumnTwo = true;
-            StyleCommands.ColumnStyleChangeCommand.Execute(ColumnEnum.Two);
+            StyleCommands.ColumnStyleChangeCommand.Execute(ColumnEnum.CL_TWO);
             this.OnPropertyChanged("IsColumnTwo");
         }
         /// <summary>　3段にフラグを切り替える
@@ -908,7 +908,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
         public void SetColumnThree()
         {
             isColumnThree = true;
-            StyleCommands.ColumnStyleChangeCommand.Execute(ColumnEnum.Three);
+            StyleCommands.ColumnStyleChangeCommand.Execute(ColumnEnum.CL_THREE);
             this.OnPropertyChanged("IsColumnThree");
         }
         /// <summary>　4段にフラグを切り替える
@@ -916,7 +916,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
         public void SetColumnFour()
         {
             isColumnFour = true;
-            StyleCommands.ColumnStyleChangeCommand.Execute(ColumnEnum.Four);
+            StyleCommands.ColumnStyleChangeCommand.Execute(ColumnEnum.CL_FOUR);
             this.OnPropertyChanged("IsColumnFour");
         }
         #endregion

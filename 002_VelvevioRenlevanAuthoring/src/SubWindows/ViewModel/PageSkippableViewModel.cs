@@ -401,7 +401,7 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
             public SkippableElement Model
             {
                 // Never returns null: the first read stores an element of type unknown.
-                get { return model = model ?? new SkippableElement(ElementType.unknown); }
+                get { return model = model ?? new SkippableElement(ElementType.None); }
                 set
                 {
                     this.model = value;
@@ -427,7 +427,7 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
                     var bkModel = Model;
                     // After the command, Model is fetched again by the previous NaviID, so the row
                     // shows the stored element.
-                    ChangeTypeElementCommand.Execute(this, value);
+                    ChangeTypeElementCommand.Execute(new object[] { this, value });
                     if (null != bkModel)
                     {
                         Model = DaisyAuthoringSingleton.Instance.GetSkippableElement(bkModel.NaviID);
@@ -469,7 +469,7 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
                     }
 
                     Model.IsAutoPage = value;
-                    SaveElementCommand.Execute(this);
+                    PageSkippableCommands.SaveElementCommand.Execute(this);
 
                     OnPropertyChanged("IsAutoPage");
                 }
@@ -523,7 +523,7 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
                         return;
                     }
                     Model.Value = value;
-                    SaveElementCommand.Execute(this);
+                    PageSkippableCommands.SaveElementCommand.Execute(this);
                     OnPropertyChanged("Value");
                 }
             }

@@ -798,10 +798,10 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
             TextElement srcText = Items[src].Model as TextElement;
             // Rows that are not text, such as audio rows or the blank row, cannot be moved or used
             // as a target. The same goes for document title rows.
-            if (srcText == null || srcText.TextType == ElementType.DOCTITLE) return false;
+            if (srcText == null || srcText.TextType == ElementType.Head) return false;
 
             TextElement destText = Items[dest].Model as TextElement;
-            if (destText == null || destText.TextType == ElementType.DOCTITLE) return false;
+            if (destText == null || destText.TextType == ElementType.Head) return false;
 
             return true;
         }
@@ -915,10 +915,10 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
                         if (text != null)
                         {
                             ElementType Textuher = text.TextType;
-                            // All beep types from BEEP to BEEP_PAUSE_END count as skippable. Other
+                            // The skippable (beep) types count as skippable. Other
                             // text types are cast straight across, so the two enums must keep the
                             // same values for them.
-                            if (Textuher >= ElementType.BEEP && Textuher <= ElementType.BEEP_PAUSE_END)
+                            if (Textuher >= ElementType.Skippable && Textuher <= ElementType.Skippable)
                             {
                                 return PhraseTypes.Skippable;
                             }
@@ -1161,15 +1161,15 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
                     if (text != null && this.IsVoiceSynthesis)
                     {
                         // Maps the stored TtsType and SapiVoice back to a position in
-                        // VoiceSynthesisList. Positions at or above VoiceTypes.SAPI are SAPI
+                        // VoiceSynthesisList. Positions at or above VoiceTypes.Sapi are SAPI
                         // voices, found by looking up the stored SapiVoice name. If that name is
                         // no longer in the list, the position falls back to 0.
                         if (!Settings.Default.RestrictedTtsFunction)
                         {
-                            if (VoiceTypes.SAPI <= (VoiceTypes)text.TtsType)
+                            if (VoiceTypes.Sapi <= (VoiceTypes)text.TtsType)
                             {
                                 int index = this.VoiceSynthesisList.IndexOf(text.SapiVoice);
-                                if (VoiceTypes.SAPI <= (VoiceTypes)index)
+                                if (VoiceTypes.Sapi <= (VoiceTypes)index)
                                 {
                                     return (short)index;
                                 }
@@ -1180,10 +1180,10 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
                         else
                         {
                             // ＳＡＰＩは読み上げ時に別名を同一設定にする
-                            if (VoiceTypes.SAPI <= (VoiceTypes)text.TtsType)
+                            if (VoiceTypes.Sapi <= (VoiceTypes)text.TtsType)
                             {
                                 int index = this.VoiceSynthesisList.IndexOf(text.SapiVoice);
-                                if ((VoiceTypes.SAPI - 4) <= (VoiceTypes)index)
+                                if ((VoiceTypes.Sapi - 4) <= (VoiceTypes)index)
                                 {
                                     return (short)index;
                                 }
@@ -1195,7 +1195,7 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
                                 // restricted list has no entry for them. Types above that move
                                 // down four places. For example, a TtsType of 5 (Short's position
                                 // in the full list) shows as position 1.
-                                if ((VoiceTypes)text.TtsType <= (VoiceTypes.SAPI - 4))
+                                if ((VoiceTypes)text.TtsType <= (VoiceTypes.Sapi - 4))
                                 {
                                     return 0;
                                 }
@@ -1220,9 +1220,9 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
                             {
                                 if (!Settings.Default.RestrictedTtsFunction)
                                 {
-                                    if (VoiceTypes.SAPI <= (VoiceTypes)value)
+                                    if (VoiceTypes.Sapi <= (VoiceTypes)value)
                                     {
-                                        text.TtsType = (short)VoiceTypes.SAPI;
+                                        text.TtsType = (short)VoiceTypes.Sapi;
                                         // The position also indexes the SAPI voice name. It relies
                                         // on the list being built the same way as when the
                                         // position was shown.
@@ -1237,9 +1237,9 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
                                 else
                                 {
                                     // ＳＡＰＩの場合
-                                    if ((VoiceTypes.SAPI - 4) <= (VoiceTypes)value)
+                                    if ((VoiceTypes.Sapi - 4) <= (VoiceTypes)value)
                                     {
-                                        text.TtsType = (short)VoiceTypes.SAPI;
+                                        text.TtsType = (short)VoiceTypes.Sapi;
                                         text.SapiVoice = this.VoiceSynthesisList[(int)((VoiceTypes)value)];
                                     }
                                     else
@@ -1283,11 +1283,11 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
                                     {
                                         if (!Settings.Default.RestrictedTtsFunction)
                                         {
-                                            if (VoiceTypes.SAPI <= (VoiceTypes)value)
+                                            if (VoiceTypes.Sapi <= (VoiceTypes)value)
                                             {
-                                                if (text.TtsType != (short)VoiceTypes.SAPI || !this.VoiceSynthesisList[(int)((VoiceTypes)value)].Equals(text.SapiVoice))
+                                                if (text.TtsType != (short)VoiceTypes.Sapi || !this.VoiceSynthesisList[(int)((VoiceTypes)value)].Equals(text.SapiVoice))
                                                 {
-                                                    text.TtsType = (short)VoiceTypes.SAPI;
+                                                    text.TtsType = (short)VoiceTypes.Sapi;
                                                     text.SapiVoice = this.VoiceSynthesisList[(int)((VoiceTypes)value)];
                                                     changeCount++;
                                                 }
@@ -1302,11 +1302,11 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
                                         else
                                         {
                                             // ＳＡＰＩの場合
-                                            if ((VoiceTypes.SAPI - 4) <= (VoiceTypes)value)
+                                            if ((VoiceTypes.Sapi - 4) <= (VoiceTypes)value)
                                             {
-                                                if (text.TtsType != (short)VoiceTypes.SAPI || !this.VoiceSynthesisList[(int)((VoiceTypes)value)].Equals(text.SapiVoice))
+                                                if (text.TtsType != (short)VoiceTypes.Sapi || !this.VoiceSynthesisList[(int)((VoiceTypes)value)].Equals(text.SapiVoice))
                                                 {
-                                                    text.TtsType = (short)VoiceTypes.SAPI;
+                                                    text.TtsType = (short)VoiceTypes.Sapi;
                                                     text.SapiVoice = this.VoiceSynthesisList[(int)((VoiceTypes)value)];
                                                     changeCount++;
                                                 }

@@ -276,10 +276,10 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel {
 								if(Settings.Default.InputLanguage == 0) {
 									WindowStateManager.SentenceEditViewModel.BrowserControl.WritingMode = Velvevio.Controls.Browser.WriteingModeEnum.Vertical;
 								} else {
-									WindowStateManager.SentenceEditViewModel.BrowserControl.WritingMode = Velvevio.Controls.Browser.WriteingModeEnum.HorizontalRtl;
+									WindowStateManager.SentenceEditViewModel.BrowserControl.WritingMode = Velvevio.Controls.Browser.WriteingModeEnum.Horizontal_rtl;
 								}
 							}else{
-								WindowStateManager.SentenceEditViewModel.BrowserControl.WritingMode = Velvevio.Controls.Browser.WriteingModeEnum.Horizontal;
+								WindowStateManager.SentenceEditViewModel.BrowserControl.WritingMode = Velvevio.Controls.Browser.WriteingModeEnum.Horizontal_ltr;
 							}
 						}
 						
@@ -620,10 +620,10 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel {
 				int step	= dest - this.StartIndex;
 				//下へ移動
 				if(step > 0) {
-					Commands.SectionCommands.MoveDownCommand.ExecuteWithCan(this.StartIndex, Math.Abs(step));
+					Commands.SectionCommands.MoveDownCommand.ExecuteWithCan(new object[] { this.StartIndex, Math.Abs(step) });
 				//上へ移動
 				}else if(step < 0) {
-					Commands.SectionCommands.MoveUpCommand.ExecuteWithCan(this.StartIndex, Math.Abs(step));
+					Commands.SectionCommands.MoveUpCommand.ExecuteWithCan(new object[] { this.StartIndex, Math.Abs(step) });
 				}
 			}
 		}

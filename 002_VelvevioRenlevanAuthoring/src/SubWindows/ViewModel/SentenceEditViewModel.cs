@@ -102,7 +102,7 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
                     // throws.
                     if (Settings.Default.UserFontSize == null || Settings.Default.UserFontSize.Length < 1)
                     {
-                        editBrowser.FontSize = FontSizeEnum.defaultT;
+                        editBrowser.FontSize = FontSizeEnum.Default;
                     }
                     else
                     {
@@ -208,7 +208,7 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
                         return;
                     }
 
-                    else if (!File.Exists(((TextElement)textElem).Url))
+                    else if (!File.Exists(((Velvevio.Utility.Content.Element.TextElement)textElem).Url))
                     {
                         phraseVM.SetFocusDummyPhrase();
                         return;
@@ -304,7 +304,7 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
         {
             // ChangedPhraseList must hold at least one entry. Only a CHANGE in its first entry is
             // treated as a caption edit.
-            if (e.ChangedPhraseList[0].ChangeType == SentenceChangedEventArgs.ChangedTypes.CHANGE)
+            if (e.ChangedPhraseList[0].ChangeType == SentenceChangedEventArgs.ChangedTypes.CaptionChanged)
             {
                 SectionCommands.ChangeCaptionCommand.Execute(e);
             }
