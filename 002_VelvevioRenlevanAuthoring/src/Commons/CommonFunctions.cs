@@ -409,7 +409,7 @@ namespace Velvevio.Renlevan.Authoring.Commons
         /// </summary>
         /// <param name="path">パス</param>
         /// <returns>バックアップ名</returns>
-        public static string GetNewBackupFileName(string path)
+        public static string GetNewBackupFileName(this string path)
         {
             // Spins until Ticks changes, so the returned value is always later than the tick seen
             // on entry. The result is a full path named by ticks plus .bak.

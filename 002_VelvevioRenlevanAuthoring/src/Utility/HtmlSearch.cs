@@ -102,7 +102,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
                     }
                 }
 
-                if ( CancelCheckEvent != null && CancelCheckEvent(this, EventArgs.Empty) )
+                if ( CancelCheckEvent != null && (bool)CancelCheckEvent(this, EventArgs.Empty) )
                 {
                     return false;   // 処理をキャンセルする場合は、falseを返す.
                 }
@@ -129,7 +129,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
             int startChar = startIndex;
             foreach (IHTMLElement spanElement in spanList)
             {
-                if (CancelCheckEvent != null && CancelCheckEvent(this, EventArgs.Empty) )
+                if (CancelCheckEvent != null && (bool)CancelCheckEvent(this, EventArgs.Empty) )
                 {
                     return false;   // 処理をキャンセルする場合は、falseを返す.
                 }
@@ -219,7 +219,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
                     startElement = spanElement;
                 }
 
-                if (CancelCheckEvent != null && CancelCheckEvent(this, EventArgs.Empty))
+                if (CancelCheckEvent != null && (bool)CancelCheckEvent(this, EventArgs.Empty))
                 {
                     return false;   // 処理をキャンセルする場合は、falseを返す.
                 }
@@ -240,7 +240,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
             int startChar = startIndex;
             foreach (XElement spanElement in spanList)
             {
-                if (CancelCheckEvent != null && CancelCheckEvent(this, EventArgs.Empty))
+                if (CancelCheckEvent != null && (bool)CancelCheckEvent(this, EventArgs.Empty))
                 {
                     return false;   // 処理をキャンセルする場合は、falseを返す.
                 }

@@ -47,6 +47,13 @@ namespace Velvevio.Renlevan.Player.ViewModels {
         }
 
         /// <summary>
+        /// Tells the bindings that every property may have changed.
+        /// </summary>
+        public void OnPropertyChanged() {
+            OnPropertyChanged(string.Empty);
+        }
+
+        /// <summary>
         /// Moves the keyboard focus to the window (pane) that shows this view model.
         /// </summary>
         protected void SetForegroundWindow(UIElement pane) {
