@@ -90,7 +90,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
             List<IHTMLElement> spanList = new List<IHTMLElement>();
             foreach (IHTMLElement spanElement in spanCollection)
             {
-                if (this.phraseOparator.GetPhraseType(spanElement) != PhraseTypeBase.PhraseTypes.None)
+                if (this.phraseOparator.GetPhraseType(spanElement) != PhraseTypeBase.PhraseTypes.none)
                 {
                     if (isNext)
                     {
@@ -102,7 +102,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
                     }
                 }
 
-                if ( CancelCheckEvent != null && CancelCheckEvent(this, EventArgs.Empty) )
+                if ( CancelCheckEvent != null && (bool)CancelCheckEvent(this, EventArgs.Empty) )
                 {
                     return false;   // 処理をキャンセルする場合は、falseを返す.
                 }
@@ -129,7 +129,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
             int startChar = startIndex;
             foreach (IHTMLElement spanElement in spanList)
             {
-                if (CancelCheckEvent != null && CancelCheckEvent(this, EventArgs.Empty) )
+                if (CancelCheckEvent != null && (bool)CancelCheckEvent(this, EventArgs.Empty) )
                 {
                     return false;   // 処理をキャンセルする場合は、falseを返す.
                 }
@@ -153,7 +153,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
                     {
                         int index = -1;
                         int count = -1;
-                        if (searchElement.SearchText(searchText, startChar, isNext, isIgnoreCase, isIgnoreWidth, ref index, ref count))
+                        if (searchElement.SearchText(searchText, startChar, isNext, isIgnoreCase, isIgnoreWidth, out index, out count))
                         {
                             // findPhrase is the span id; findIndex and findCount come from
                             // SearchText for that span.
@@ -219,7 +219,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
                     startElement = spanElement;
                 }
 
-                if (CancelCheckEvent != null && CancelCheckEvent(this, EventArgs.Empty))
+                if (CancelCheckEvent != null && (bool)CancelCheckEvent(this, EventArgs.Empty))
                 {
                     return false;   // 処理をキャンセルする場合は、falseを返す.
                 }
@@ -240,7 +240,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
             int startChar = startIndex;
             foreach (XElement spanElement in spanList)
             {
-                if (CancelCheckEvent != null && CancelCheckEvent(this, EventArgs.Empty))
+                if (CancelCheckEvent != null && (bool)CancelCheckEvent(this, EventArgs.Empty))
                 {
                     return false;   // 処理をキャンセルする場合は、falseを返す.
                 }
@@ -280,7 +280,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
                     {
                         int index = -1;
                         int count = -1;
-                        if (searchElement.SearchText(searchText, startChar, isNext, isIgnoreCase, isIgnoreWidth, ref index, ref count))
+                        if (searchElement.SearchText(searchText, startChar, isNext, isIgnoreCase, isIgnoreWidth, out index, out count))
                         {
                             findPhrase = spanElement.FirstAttribute.Value.ToString();
                             findIndex = index;

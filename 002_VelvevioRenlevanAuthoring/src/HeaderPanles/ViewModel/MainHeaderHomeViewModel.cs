@@ -231,12 +231,12 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
             // The getter reads the saved style, so it reports true only when the saved value
             // matches. A false set only raises the notification. The command runs only for the
             // button being turned on.
-            get { return Properties.Settings.Default.UserUnderLineStyle == DecorationEnum.Solid; }
+            get { return Properties.Settings.Default.UserUnderLineStyle == DecorationEnum.UnderLineSolid; }
             set
             {
                 if (value)
                 {
-                    StyleCommands.UnderlineStyleChangeCommand.Execute(DecorationEnum.Solid);
+                    StyleCommands.UnderlineStyleChangeCommand.Execute(DecorationEnum.UnderLineSolid);
                 }
                 this.OnPropertyChanged("IsUnderLineSolid");
             }
@@ -246,12 +246,12 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
         /// </summary>
         public bool IsUnderLineDot
         {
-            get { return Properties.Settings.Default.UserUnderLineStyle == DecorationEnum.Dot; }
+            get { return Properties.Settings.Default.UserUnderLineStyle == DecorationEnum.UnderLineDotted; }
             set
             {
                 if (value)
                 {
-                    StyleCommands.UnderlineStyleChangeCommand.Execute(DecorationEnum.Dot);
+                    StyleCommands.UnderlineStyleChangeCommand.Execute(DecorationEnum.UnderLineDotted);
                 }
                 this.OnPropertyChanged("IsUnderLineDot");
             }
@@ -261,12 +261,12 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
         /// </summary>
         public bool IsUnderLineDash
         {
-            get { return Properties.Settings.Default.UserUnderLineStyle == DecorationEnum.Dash; }
+            get { return Properties.Settings.Default.UserUnderLineStyle == DecorationEnum.UnderLineDashed; }
             set
             {
                 if (value)
                 {
-                    StyleCommands.UnderlineStyleChangeCommand.Execute(DecorationEnum.Dash);
+                    StyleCommands.UnderlineStyleChangeCommand.Execute(DecorationEnum.UnderLineDashed);
                 }
                 this.OnPropertyChanged("IsUnderLineDash");
             }
@@ -276,12 +276,12 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
         /// </summary>
         public bool IsUnderLineDouble
         {
-            get { return Properties.Settings.Default.UserUnderLineStyle == DecorationEnum.Double; }
+            get { return Properties.Settings.Default.UserUnderLineStyle == DecorationEnum.UnderLineDouble; }
             set
             {
                 if (value)
                 {
-                    StyleCommands.UnderlineStyleChangeCommand.Execute(DecorationEnum.Double);
+                    StyleCommands.UnderlineStyleChangeCommand.Execute(DecorationEnum.UnderLineDouble);
                 }
                 this.OnPropertyChanged("IsUnderLineDouble");
             }
@@ -325,7 +325,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
             {
                 // Every read overwrites the field from the saved emphasis type, so the field
                 // matters only between a set and the next read.
-                if (Properties.Settings.Default.UserEmphasisType.Equals(DecorationEnum.DotAbove))
+                if (Properties.Settings.Default.UserEmphasisType.Equals(DecorationEnum.EmphasisDot))
                 {
                     isEmphasisDot = true;
                 }
@@ -346,7 +346,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
                 // command.
                 if (isEmphasisDot == true)
                 {
-                    StyleCommands.EmphasisStyleChangeCommand.Execute(DecorationEnum.DotAbove);
+                    StyleCommands.EmphasisStyleChangeCommand.Execute(DecorationEnum.EmphasisDot);
                 }
             }
         }
@@ -357,7 +357,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
         {
             get
             {
-                if (Properties.Settings.Default.UserEmphasisType.Equals(DecorationEnum.CircleAbove))
+                if (Properties.Settings.Default.UserEmphasisType.Equals(DecorationEnum.EmphasisCircle))
                 {
                     isEmphasisCircle = true;
                 }
@@ -375,7 +375,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
 
                 if (isEmphasisCircle == true)
                 {
-                    StyleCommands.EmphasisStyleChangeCommand.Execute(DecorationEnum.CircleAbove);
+                    StyleCommands.EmphasisStyleChangeCommand.Execute(DecorationEnum.EmphasisCircle);
                 }
             }
         }
@@ -386,7 +386,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
         {
             get
             {
-                if (Properties.Settings.Default.UserEmphasisType.Equals(DecorationEnum.SesameAbove))
+                if (Properties.Settings.Default.UserEmphasisType.Equals(DecorationEnum.EmphasisSesame))
                 {
                     isEmphasisSesame = true;
                 }
@@ -404,7 +404,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
 
                 if (isEmphasisSesame == true)
                 {
-                    StyleCommands.EmphasisStyleChangeCommand.Execute(DecorationEnum.SesameAbove);
+                    StyleCommands.EmphasisStyleChangeCommand.Execute(DecorationEnum.EmphasisSesame);
                 }
             }
         }
@@ -415,7 +415,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
         {
             get
             {
-                if (Properties.Settings.Default.UserEmphasisType.Equals(DecorationEnum.DoubleCircleAbove))
+                if (Properties.Settings.Default.UserEmphasisType.Equals(DecorationEnum.EmphasisDoubleCircle))
                 {
                     isEmphasisDoubleCircle = true;
                 }
@@ -433,7 +433,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
 
                 if (isEmphasisDoubleCircle == true)
                 {
-                    StyleCommands.EmphasisStyleChangeCommand.Execute(DecorationEnum.DoubleCircleAbove);
+                    StyleCommands.EmphasisStyleChangeCommand.Execute(DecorationEnum.EmphasisDoubleCircle);
                 }
             }
         }
@@ -444,7 +444,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
         {
             get
             {
-                if (Properties.Settings.Default.UserEmphasisType.Equals(DecorationEnum.TriangleAbove))
+                if (Properties.Settings.Default.UserEmphasisType.Equals(DecorationEnum.EmphasisTriangle))
                 {
                     isEmphasisTriangle = true;
                 }
@@ -462,7 +462,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
 
                 if (isEmphasisTriangle == true)
                 {
-                    StyleCommands.EmphasisStyleChangeCommand.Execute(DecorationEnum.TriangleAbove);
+                    StyleCommands.EmphasisStyleChangeCommand.Execute(DecorationEnum.EmphasisTriangle);
                 }
             }
         }
@@ -676,7 +676,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
             {
                 // Like the emphasis options, the field is refreshed from the saved list type on
                 // every read. Only the button turned on runs the list command.
-                if (Properties.Settings.Default.UserItemizationType.Equals(ListEnum.None))
+                if (Properties.Settings.Default.UserItemizationType.Equals(ListEnum.UL_NONE))
                 {
                     isItemizationNone = true;
                 }
@@ -694,7 +694,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
 
                 if (isItemizationNone == true)
                 {
-                    StyleCommands.ItemizationStyleChangeCommand.Execute(ListEnum.None);
+                    StyleCommands.ItemizationStyleChangeCommand.Execute(ListEnum.UL_NONE);
                 }
             }
         }
@@ -705,7 +705,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
         {
             get
             {
-                if (Properties.Settings.Default.UserItemizationType.Equals(ListEnum.Disc))
+                if (Properties.Settings.Default.UserItemizationType.Equals(ListEnum.UL_DISC))
                 {
                     isItemizationDisc = true;
                 }
@@ -723,7 +723,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
 
                 if (isItemizationDisc == true)
                 {
-                    StyleCommands.ItemizationStyleChangeCommand.Execute(ListEnum.Disc);
+                    StyleCommands.ItemizationStyleChangeCommand.Execute(ListEnum.UL_DISC);
                 }
             }
         }
@@ -734,7 +734,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
         {
             get
             {
-                if (Properties.Settings.Default.UserItemizationType.Equals(ListEnum.Square))
+                if (Properties.Settings.Default.UserItemizationType.Equals(ListEnum.UL_SQUARE))
                 {
                     isItemizationSquare = true;
                 }
@@ -752,7 +752,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
 
                 if (isItemizationSquare == true)
                 {
-                    StyleCommands.ItemizationStyleChangeCommand.Execute(ListEnum.Square);
+                    StyleCommands.ItemizationStyleChangeCommand.Execute(ListEnum.UL_SQUARE);
                 }
             }
         }
@@ -763,7 +763,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
         {
             get
             {
-                if (Properties.Settings.Default.UserItemizationType.Equals(ListEnum.Circle))
+                if (Properties.Settings.Default.UserItemizationType.Equals(ListEnum.UL_CIRCLE))
                 {
                     isItemizationCircle = true;
                 }
@@ -781,7 +781,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
 
                 if (isItemizationCircle == true)
                 {
-                    StyleCommands.ItemizationStyleChangeCommand.Execute(ListEnum.Circle);
+                    StyleCommands.ItemizationStyleChangeCommand.Execute(ListEnum.UL_CIRCLE);
                 }
             }
         }
@@ -794,7 +794,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
             {
                 // The column options follow the same rule: the getter reads the saved column type,
                 // and only a true set runs the column command.
-                if (Properties.Settings.Default.UserColumnType.Equals(ColumnEnum.Two))
+                if (Properties.Settings.Default.UserColumnType.Equals(ColumnEnum.CL_TWO))
                 {
                     isColumnTwo = true;
                 }
@@ -812,7 +812,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
 
                 if (isColumnTwo == true)
                 {
-                    StyleCommands.ColumnStyleChangeCommand.Execute(ColumnEnum.Two);
+                    StyleCommands.ColumnStyleChangeCommand.Execute(ColumnEnum.CL_TWO);
                 }
             }
         }
@@ -823,7 +823,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
         {
             get
             {
-                if (Properties.Settings.Default.UserColumnType.Equals(ColumnEnum.Three))
+                if (Properties.Settings.Default.UserColumnType.Equals(ColumnEnum.CL_THREE))
                 {
                     isColumnThree = true;
                 }
@@ -841,7 +841,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
 
                 if (isColumnThree == true)
                 {
-                    StyleCommands.ColumnStyleChangeCommand.Execute(ColumnEnum.Three);
+                    StyleCommands.ColumnStyleChangeCommand.Execute(ColumnEnum.CL_THREE);
                 }
             }
         }
@@ -851,7 +851,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
         public bool IsColumnFour
         {
             get { 
-                if (Properties.Settings.Default.UserColumnType.Equals(ColumnEnum.Four))
+                if (Properties.Settings.Default.UserColumnType.Equals(ColumnEnum.CL_FOUR))
                 {
                     isColumnFour = true;
                 }
@@ -868,7 +868,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
 
                 if (isColumnFour == true)
                 {
-                    StyleCommands.ColumnStyleChangeCommand.Execute(ColumnEnum.Four);
+                    StyleCommands.ColumnStyleChangeCommand.Execute(ColumnEnum.CL_FOUR);
                 }
             }
         }
@@ -908,7 +908,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
             // not clear the other column fields. The getters recompute those from the settings
             // anyway.
             isColumnTwo = true;
-            StyleCommands.ColumnStyleChangeCommand.Execute(ColumnEnum.Two);
+            StyleCommands.ColumnStyleChangeCommand.Execute(ColumnEnum.CL_TWO);
             this.OnPropertyChanged("IsColumnTwo");
         }
         /// <summary>　3段にフラグを切り替える
@@ -916,7 +916,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
         public void SetColumnThree()
         {
             isColumnThree = true;
-            StyleCommands.ColumnStyleChangeCommand.Execute(ColumnEnum.Three);
+            StyleCommands.ColumnStyleChangeCommand.Execute(ColumnEnum.CL_THREE);
             this.OnPropertyChanged("IsColumnThree");
         }
         /// <summary>　4段にフラグを切り替える
@@ -924,7 +924,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
         public void SetColumnFour()
         {
             isColumnFour = true;
-            StyleCommands.ColumnStyleChangeCommand.Execute(ColumnEnum.Four);
+            StyleCommands.ColumnStyleChangeCommand.Execute(ColumnEnum.CL_FOUR);
             this.OnPropertyChanged("IsColumnFour");
         }
         #endregion
