@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Controls;
 using System.Windows;
 using Awesomium.Core;
-using DaisyPlayer.Utils.UIConvert;
 
 namespace Velvevio.Controls.Browser
 {
@@ -319,7 +318,7 @@ namespace Velvevio.Controls.Browser
 		/// are lowered before comparison. With no ids, the span ids inside the current selection
 		/// are used.
 		/// </summary>
-		public bool IsCrossElementInSelection(string tagName, string[] ids)
+		public bool IsCrossElementInSelection(string tagName, string[] ids = null)
 		{
 			slimLock.EnterReadLock();
 			try

@@ -10,7 +10,6 @@ using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Threading;
 using System.Windows.Input;
-using ViewBrowser;
 
 /// <summary>
 /// 編集ブラウザ
@@ -174,7 +173,7 @@ namespace Velvevio.Controls.Browser
                         windowQuerySelector(new JSValue(this.beforeHtml));
                         // Replacing innerHTML rebuilds the DOM, so pronunciations and images are
                         // refreshed afterwards.
-                        this.pronManager.UpdatePron();
+                        ((PronEditManager)this.pronManager).UpdatePron();
                         this.imageManager.Update(true);
                         return true;
                     }
@@ -504,7 +503,7 @@ namespace Velvevio.Controls.Browser
                     if (value.Method.Name.Equals("SetPronText") || value.Method.Name.Equals("DeletePronText") || 
                         value.Method.Name.Equals("TextPaste") || value.Method.Name.Equals("OnPreviewKeyDown"))
                     {
-                        this.pronManager.UpdatePron();
+                        ((PronEditManager)this.pronManager).UpdatePron();
                     }
                 }
             };
@@ -517,7 +516,7 @@ namespace Velvevio.Controls.Browser
                         if (value.Method.Name.Equals("SetPronText") || value.Method.Name.Equals("DeletePronText") || 
                             value.Method.Name.Equals("TextPaste") || value.Method.Name.Equals("OnPreviewKeyDown"))
                         {
-                            this.pronManager.UpdatePron();
+                            ((PronEditManager)this.pronManager).UpdatePron();
                         }
                     }
                 };
