@@ -1,5 +1,6 @@
 using Velvevio.Renlevan.Authoring.Commons.Types;
 using Velvevio.Renlevan.Authoring.Utility;
+using Velvevio.Utility.Audio;
 
 namespace Velvevio.Renlevan.Authoring.Commons
 {

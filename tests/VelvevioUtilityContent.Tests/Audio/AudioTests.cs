@@ -92,7 +92,7 @@ namespace VelvevioUtilityContent.Tests.Audio
             recorder.SetDetectEvent((start, end, state) => notices.Add(new[] { start, end, state }));
             recorder.SetDetectParam(new VoiceLessInfo { Decibel = -28.0f, Mills = 300 });
             recorder.SetPhraseTailMargin(100);
-            recorder.SetNonVoiceNoticeMills(0);
+            recorder.SetNonVoiceNoticeMills(1000);
             string path = Path.Combine(this.dir, "rec.wav");
 
             Assert.Equal(1, recorder.InitFeedData(path, new SoundInfo { Frequency = 44100, Channels = 1, QuantumBytes = 2 }, 8192, false));
@@ -107,6 +107,9 @@ namespace VelvevioUtilityContent.Tests.Audio
             Assert.Equal(2, detected.Count);
             Assert.Equal(new[] { 500, 1550, 1 }, detected[0]);
             Assert.Equal(new[] { 2100, 2950, 1 }, detected[1]);
+            // Silence is reported from where the voice stopped, then once a second while it lasts.
+            Assert.Contains(notices, n => n[0] == 1450 && n[1] == 1450 && n[2] == 2);
+            Assert.Contains(notices, n => n[0] == 2850 && n[1] == 3850 && n[2] == 3);
             Assert.Equal(new[] { 0, 0, 0 }, notices[0]);
             Assert.Equal(new[] { 0, 4000, -1 }, notices[notices.Count - 1]);
             Assert.Equal(bytes.Length + 44, new FileInfo(path).Length);

@@ -145,9 +145,10 @@ namespace Velvevio.Utility.Audio
                 this.beginTime = start;
                 this.endCallBack = endCallBack;
                 this.stream = new PlayStream(this, new DecoderWaveProvider(this.current, info.ToWaveFormat()));
-                player = this.output = this.CreateOutput();
+                player = this.CreateOutput();
                 player.PlaybackStopped += this.OnPlaybackStopped;
                 player.Init(this.stream);
+                this.output = player;
             }
             player.Play();
             return true;
