@@ -3,6 +3,9 @@
  * (no registry serves it). 001_VSDictionary/VSDictionary.csproj builds this file with gcc into
  * a shared object named VST.dll beside VSDictionary.exe, where mono loads it.
  *
+ * 004's Velvevio.Utility.Tts.Draviria.VelvevioVoiceSommelier (and the audio library's SommelierDecoder
+ * over it) calls the same engine; its entry points are here too.
+ *
  * The engine is not rebuilt. Its licence check stays in force: no key is made, so VST_InitTTS
  * refuses every key (VS_ErrorInvalidSoftKey), and every call that needs the engine answers
  * VS_ErrorNotInitialized. Only the text helper vs_lib_get_accent_infoW, which needs no engine,
@@ -54,6 +57,86 @@ VS_API int VSTV_GetPronunciation(void *iTTSVoice, const char *iText, int iBufLen
   return VS_ErrorNotInitialized;
 }
 
+VS_API int VST_CloseVoice(void **ioTTSVoice)
+{
+  (void)ioTTSVoice;
+  return VS_ErrorNotInitialized;
+}
+
+VS_API int VSTV_GetOption(void *iTTSVoice, int iOption, int *oValue)
+{
+  (void)iTTSVoice; (void)iOption;
+  if (oValue != 0)
+    *oValue = 0;
+  return VS_ErrorNotInitialized;
+}
+
+VS_API int VSTV_TextToPron(void *iTTSVoice, const char *iText, int iPronLen, char *oPron)
+{
+  (void)iTTSVoice; (void)iText;
+  if (oPron != 0 && iPronLen > 0)
+    oPron[0] = '\0';
+  return VS_ErrorNotInitialized;
+}
+
+/* Text or pronunciation to PCM: no engine, so no buffer is made. */
+static int no_pcm(int *ioLength, void **ioBuf)
+{
+  if (ioLength != 0)
+    *ioLength = 0;
+  if (ioBuf != 0)
+    *ioBuf = 0;
+  return VS_ErrorNotInitialized;
+}
+
+VS_API int VSTV_TextToPcm16(void *iTTSVoice, const char *iText, int *ioLength, void **ioBuf)
+{
+  (void)iTTSVoice; (void)iText;
+  return no_pcm(ioLength, ioBuf);
+}
+
+VS_API int VSTV_TextToPcm08(void *iTTSVoice, const char *iText, int *ioLength, void **ioBuf)
+{
+  (void)iTTSVoice; (void)iText;
+  return no_pcm(ioLength, ioBuf);
+}
+
+VS_API int VSTV_PronToPcm16(void *iTTSVoice, const char *iPron, int *ioLength, void **ioBuf)
+{
+  (void)iTTSVoice; (void)iPron;
+  return no_pcm(ioLength, ioBuf);
+}
+
+VS_API int VSTV_FreePcmBuffer16(void *iTTSVoice, void *iBuf)
+{
+  (void)iTTSVoice; (void)iBuf;
+  return VS_ErrorNotInitialized;
+}
+
+VS_API int VSTV_FreePcmBuffer08(void *iTTSVoice, void *iBuf)
+{
+  (void)iTTSVoice; (void)iBuf;
+  return VS_ErrorNotInitialized;
+}
+
+VS_API int VSTV_GetSoundFormat(void *iTTSVoice, int *oRate, int *oFormat, short *oChannels)
+{
+  (void)iTTSVoice; (void)oRate; (void)oFormat; (void)oChannels;
+  return VS_ErrorNotInitialized;
+}
+
+VS_API int VSTV_SetSoundFormat(void *iTTSVoice, int iRate, int iFormat, short iChannels)
+{
+  (void)iTTSVoice; (void)iRate; (void)iFormat; (void)iChannels;
+  return VS_ErrorNotInitialized;
+}
+
+VS_API int VSTV_ChangeUserDic(void *iTTSVoice, const char *iUserDicPath)
+{
+  (void)iTTSVoice; (void)iUserDicPath;
+  return VS_ErrorNotInitialized;
+}
+
 /* ---- User dictionary (VSD_) ---- */
 
 VS_API int VSD_ConvertUserDic(const char *iDicFilePath, const char *iSrcFilePath)
@@ -86,6 +169,33 @@ VS_API int VSTU_TextTalker(void *iUtil, void *iTTSVoice, const char *iText, void
                            int iParam, short iSync)
 {
   (void)iUtil; (void)iTTSVoice; (void)iText; (void)iWndHandle; (void)iParam; (void)iSync;
+  return VS_ErrorNotInitialized;
+}
+
+VS_API int VSTU_StopTalker(void *iUtil)
+{
+  (void)iUtil;
+  return VS_ErrorNotInitialized;
+}
+
+VS_API int VSTU_PauseTalker(void *iUtil)
+{
+  (void)iUtil;
+  return VS_ErrorNotInitialized;
+}
+
+VS_API int VSTU_RestartTalker(void *iUtil)
+{
+  (void)iUtil;
+  return VS_ErrorNotInitialized;
+}
+
+VS_API int VSTU_TextToWordPron(void *iUtil, void *iTTSVoice, const char *iText, int iWordPronLen,
+                               char *oWordPron)
+{
+  (void)iUtil; (void)iTTSVoice; (void)iText;
+  if (oWordPron != 0 && iWordPronLen > 0)
+    oWordPron[0] = '\0';
   return VS_ErrorNotInitialized;
 }
 
