@@ -507,7 +507,7 @@ namespace Velvevio.Renlevan.Authoring.Commons
 
             // Walks down through each window's first owned window for as long as it is a
             // BaseDialog. Any error returns the deepest window reached.
-            var window = WindowStateManager.MainWindow;
+            Window window = WindowStateManager.MainWindow;
             try
             {
 

@@ -23,6 +23,8 @@ namespace Velvevio.Renlevan.Authoring.CustomTool
         private int rubySetSelectionIndex = 0;
         /// <summary>ルビ文字選択長さ</summary>
         private int rubySetBaseTextCount = 0;
+        /// <summary>IME入力フラグ</summary>
+        private bool isImeInput = false;
         #endregion
         /// <summary>
         /// Initializes a new instance of the <see cref="PhraseEditBrowser"/> class.

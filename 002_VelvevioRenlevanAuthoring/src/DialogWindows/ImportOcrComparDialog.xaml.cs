@@ -179,7 +179,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
 
             // The caption doubles as the playback state: the play caption means stopped.
             // PlayStopProc and StopDuringPlayback compare against it.
-            WindowStateManager.ImportOCRViewModel.PlaybackBtnCaption = Resources.PdfViewerPlayButtonCaption;
+            WindowStateManager.ImportOCRViewModel.PlaybackBtnCaption = Properties.Resources.PdfViewerPlayButtonCaption;
 
             //ルビ記号挿入ボタンの表示非表示設定
             if (Settings.Default.RestrictedTtsFunction)
@@ -298,7 +298,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
             // Empty text keeps the dialog open with OkCancel false.
             if (this.TextView.Text.Length == 0)
             {
-                MessageManager.Error(Resources.OcrimportEmptyErrorMessage);
+                MessageManager.Error(Properties.Resources.OcrimportEmptyErrorMessage);
                 this.TextView.Focus();
 
                 return;
@@ -503,7 +503,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
             var dialog = new ProcessingDialog();
 
             dialog.DoWork += this.ReTry_DoWork;
-            if (!dialog.ShowDialog(Resources.OcrComparDialogTitle, Resources.RecognizingTextProgressMessage, null))
+            if (!dialog.ShowDialog(Properties.Resources.OcrComparDialogTitle, Properties.Resources.RecognizingTextProgressMessage, null))
             {
                 // On Abort, ResultArgument holds the exception from the work and it is rethrown
                 // here. Other failures fall through, and the text dialog is still shown.
@@ -638,9 +638,9 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
 
             // Selected text is played if there is any, otherwise the whole text. The caption
             // switches to stop before PlayCommand runs.
-            if (vm.PlaybackBtnCaption == Resources.PdfViewerPlayButtonCaption)
+            if (vm.PlaybackBtnCaption == Properties.Resources.PdfViewerPlayButtonCaption)
             {
-                vm.PlaybackBtnCaption = Resources.PdfViewerStopButtonCaption;
+                vm.PlaybackBtnCaption = Properties.Resources.PdfViewerStopButtonCaption;
                 if (this.TextView.SelectedText.Length > 0)
                 {
                     vm.PlayBackText = this.TextView.SelectedText;
@@ -678,7 +678,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
             var vm = WindowStateManager.ImportOCRViewModel;
 
             // Any caption other than the play caption counts as playing.
-            if (vm.PlaybackBtnCaption != Resources.PdfViewerPlayButtonCaption)
+            if (vm.PlaybackBtnCaption != Properties.Resources.PdfViewerPlayButtonCaption)
             {
                 vm.StopCommand.Execute();
             }

@@ -123,11 +123,11 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
             {
                 // Only failures in starting the task reach these handlers. Errors inside
                 // recognition are caught in OCRImage2TextRun.
-                MessageManager.Error(Resources.ImportOCRErrorMessage + ex.InnerExceptions[0].Message);
+                MessageManager.Error(Properties.Resources.ImportOCRErrorMessage + ex.InnerExceptions[0].Message);
             }
             catch
             {
-                MessageManager.Error(Resources.ImportOCRErrorMessage);
+                MessageManager.Error(Properties.Resources.ImportOCRErrorMessage);
             }
         }
 
@@ -154,7 +154,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
             catch (Exception ex)
             {
                 // isCancel stays true here, and image2TextData keeps its earlier value.
-                this.ocrErrorMessage = Resources.ImportOCRErrorMessage + ex.Message;
+                this.ocrErrorMessage = Properties.Resources.ImportOCRErrorMessage + ex.Message;
             }
         }
 

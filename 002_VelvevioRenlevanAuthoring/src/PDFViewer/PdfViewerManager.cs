@@ -910,7 +910,7 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
         {
             currentPreNum = string.Empty;
         }
-        System.Windows.Point mp = viewmodel.FileViewWiondowViewModel.FileView.MousePoint;
+        System.Drawing.Point mp = viewmodel.FileViewWiondowViewModel.FileView.MousePoint;
         viewmodel.StatusBarPageNum = Properties.Resources.PdfViewerStatusPage 
             + pageNumber.ToString()
             + Properties.Resources.PdfViewerStatusEnd 

@@ -1,4 +1,3 @@
-using Microsoft.InternationalSettings.Commands;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -23,16 +22,15 @@ namespace Velvevio.Renlevan.Authoring.Utility
             // one language.
             string langID = string.Empty;
             string ret    = string.Empty;
-            List<WinUserLanguage> winUserLanguageList = new List<WinUserLanguage>();
-            WinUserLanguage langinfo = null;
+            List<dynamic> winUserLanguageList = new List<dynamic>();
+            dynamic langinfo = null;
             Collection<PSObject>    psCmdResult = new Collection<PSObject>();
 
             // 言語・入力関連のオブジェクトを取得する
             foreach (PSObject wuli in PSCommandLet.ExcePS("Get-WinUserLanguageList"))
             {
-                // Only the last returned object is kept. Its BaseObject must be a
-                // List<WinUserLanguage>, or the cast throws InvalidCastException.
-                winUserLanguageList = (List<WinUserLanguage>)wuli.BaseObject;
+                // Only the last returned object is kept (a list of WinUserLanguage, read through its properties).
+                winUserLanguageList = ((System.Collections.IEnumerable)wuli.BaseObject).Cast<dynamic>().ToList();
             }
 
             // 現在使用中の言語を取得する
@@ -65,7 +63,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
                     langID = langID.Substring(0, 4);
 
                     //    -- 4文字マッチする項目があるか検索
-                    IEnumerable<WinUserLanguage> wuoSelected = winUserLanguageList.Where(x => x.InputMethodTips[0].StartsWith(langID));
+                    IEnumerable<dynamic> wuoSelected = winUserLanguageList.Where(x => x.InputMethodTips[0].StartsWith(langID));
                     if (wuoSelected.Count() > 0)
                     {
                         // あったら設定する(マッチする言語IDを持つ言語タグのリストが２つ以上なら先頭をとる)
