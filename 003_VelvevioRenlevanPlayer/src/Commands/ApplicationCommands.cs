@@ -5,7 +5,7 @@ using Velvevio.Renlevan.Player.ViewModels;
 using System.Windows;
 using Velvevio.Utility.Content;
 using System.IO;
-using Velvevio.LibXML.Helper;
+using Velvevio.Renlevan.Player.Commons;
 
 namespace Velvevio.Renlevan.Player.Commands
 {

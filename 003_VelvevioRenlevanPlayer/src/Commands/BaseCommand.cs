@@ -20,7 +20,7 @@ namespace Velvevio.Renlevan.Player.Commands
         /// </summary>
         /// <param name="execute">実行アクション</param>
         /// <param name="can">実行可否</param>
-        public BaseCommand(SimpleAction execute, Predicate<object> can)
+        public BaseCommand(SimpleAction execute, Predicate<object> can = null)
 		{
 			if (execute != null)
 			{

@@ -12,7 +12,7 @@ namespace Velvevio.Renlevan.Player.Commands
         {
         }
 
-        public BaseCommandGenericArg(Action<T> execute, Predicate<T> can)
+        public BaseCommandGenericArg(Action<T> execute, Predicate<T> can = null)
 		{
 			if (execute != null)
 			{

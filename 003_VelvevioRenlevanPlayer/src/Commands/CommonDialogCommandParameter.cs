@@ -23,7 +23,7 @@ namespace Velvevio.Renlevan.Player.Commands
             "DialogType",
             typeof(DialogTypes),
             typeof(CommonDialogCommandParameter),
-            new PropertyMetadata(null));
+            new PropertyMetadata(DialogTypes.File));
 
         public DialogTypes DialogType
         {

@@ -1,14 +1,8 @@
 using Infragistics.Windows.Helpers;
-using Velvevio.Renlevan.Player.Commons.Consts;
-using Velvevio.Renlevan.Player.Commons.Constsntes;
 using Velvevio.Renlevan.Player.Commons.Types;
 using Velvevio.Renlevan.Player.Models;
 using Velvevio.Renlevan.Player.ViewModels;
 using Velvevio.Renlevan.Player.Views;
-using Velvevio.Models;
-using Velvevio.RdtProducer.Library.Models;
-using Velvevio.Utilities;
-using Velvevio.Windows.Controls.Wpf;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -23,7 +17,7 @@ namespace Velvevio.Renlevan.Player.Commands
         /// <summary>
         /// The action takes no arguments, so the command parameter never reaches it.
         /// </summary>
-        public PlayStopBaseCommand(SimpleAction execute, Predicate<object> can) : base(execute, can) { }
+        public PlayStopBaseCommand(SimpleAction execute, Predicate<object> can = null) : base(execute, can) { }
 
         /// <summary>
         /// Playback is stopped before the base action runs, so the action never starts while audio

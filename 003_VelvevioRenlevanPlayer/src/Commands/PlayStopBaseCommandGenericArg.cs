@@ -1,14 +1,8 @@
 using Infragistics.Windows.Helpers;
-using Velvevio.Renlevan.Player.Commons.Consts;
-using Velvevio.Renlevan.Player.Commons.Constsntes;
 using Velvevio.Renlevan.Player.Commons.Types;
 using Velvevio.Renlevan.Player.Models;
 using Velvevio.Renlevan.Player.ViewModels;
 using Velvevio.Renlevan.Player.Views;
-using Velvevio.Models;
-using Velvevio.RdtProducer.Library.Models;
-using Velvevio.Utilities;
-using Velvevio.Windows.Controls.Wpf;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -25,7 +19,7 @@ namespace Velvevio.Renlevan.Player.Commands
         /// </summary>
         public PlayStopBaseCommandGenericArg() : this(null, null) { }
 
-        public PlayStopBaseCommandGenericArg(Action<T> execute, Predicate<T> can)
+        public PlayStopBaseCommandGenericArg(Action<T> execute, Predicate<T> can = null)
             : base(execute, can) { }
 
         /// <summary>

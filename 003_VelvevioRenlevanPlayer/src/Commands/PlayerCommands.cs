@@ -11,7 +11,7 @@ using Velvevio.Utility.Content;
 using Velvevio.Utility.Audio;
 using Velvevio.Utility.Event;
 using Velvevio.Utility.Content.Element;
-using Velvevio.Utility.Content.Single.ContentInfo;
+using static Velvevio.Utility.Content.Single.ContentInfo;
 using Velvevio.Renlevan.Player.ViewModels;
 using Velvevio.Renlevan.Player.Properties;
 
@@ -373,9 +373,9 @@ namespace Velvevio.Renlevan.Player.Commands
 
     public static void Instance_PlayText(object sender, SimpleEventArgs<DaisyPlayer.PlayTextArgs> e)
     {
-      // Phrase and Text modes speak on text events. Audio and Text modes speak on audio events, so
-      // in Text mode both can trigger a speak. Nothing is spoken unless IsPlaying is true.
-      if (DaisyPlayerSingleton.Instance.PlayMode == DaisyPlayer.PLAY_MODE.Phrase || DaisyPlayerSingleton.Instance.PlayMode == DaisyPlayer.PLAY_MODE.Text)
+      // Text and TextAndAudio modes speak on text events. Audio and TextAndAudio modes speak on audio
+      // events, so in TextAndAudio mode both can trigger a speak. Nothing is spoken unless IsPlaying is true.
+      if (DaisyPlayerSingleton.Instance.PlayMode == DaisyPlayer.PLAY_MODE.Text || DaisyPlayerSingleton.Instance.PlayMode == DaisyPlayer.PLAY_MODE.TextAndAudio)
       {
         // 再生中の場合は自動で発声ストーリームが更新される。
         // ただし再生以外の場合は発声するためのストリームを取得する（発声はしない）
@@ -399,7 +399,7 @@ namespace Velvevio.Renlevan.Player.Commands
       BeginPos = (uint)e.Value.AudioElement.MillsBegin;
       EndPos = (uint)e.Value.AudioElement.MillsEnd;
 
-      if (DaisyPlayerSingleton.Instance.PlayMode == DaisyPlayer.PLAY_MODE.Audio || DaisyPlayerSingleton.Instance.PlayMode == DaisyPlayer.PLAY_MODE.Text)
+      if (DaisyPlayerSingleton.Instance.PlayMode == DaisyPlayer.PLAY_MODE.Audio || DaisyPlayerSingleton.Instance.PlayMode == DaisyPlayer.PLAY_MODE.TextAndAudio)
       {
         // 再生中の場合は自動で発声ストーリームが更新される。
         // ただし再生以外の場合は発声するためのストリームを取得する（発声はしない）
@@ -892,7 +892,7 @@ namespace Velvevio.Renlevan.Player.Commands
       {
         switch(data.SkippableType)
         {
-          case ElementType.CustomTest:
+          case ElementType.Page:
             switch (data.Value)
             {
               case "normal":
@@ -906,22 +906,22 @@ namespace Velvevio.Renlevan.Player.Commands
                 break;
             }
             break;
-          case ElementType.NormalPage:
+          case ElementType.PageNormal:
             data.IsSkip = Settings.Default.IsNormalPageSkip;
             break;
-          case ElementType.FrontPage:
+          case ElementType.PageFront:
             data.IsSkip = Settings.Default.IsFrontPageSkip;
             break;
-          case ElementType.SpecialPage:
+          case ElementType.PageSpecial:
             data.IsSkip = Settings.Default.IsSpecialPageSkip;
             break;
           case ElementType.Note:
             data.IsSkip = Settings.Default.IsNoteSkip;
             break;
-          case ElementType.ReferetNote:
+          case ElementType.Noteref:
             data.IsSkip = Settings.Default.IsReferenceNoteSkip;
             break;
-          case ElementType.ProdNote:
+          case ElementType.Prodnote:
             data.IsSkip = Settings.Default.IsProdNoteSkip;
             break;
           case ElementType.Sidebar:
@@ -930,7 +930,7 @@ namespace Velvevio.Renlevan.Player.Commands
           case ElementType.Annotation:
             data.IsSkip = Settings.Default.IsAnnotationSkip;
             break;
-          case ElementType.LineNum:
+          case ElementType.LineNumber:
             data.IsSkip = Settings.Default.IsLineNoSkip;
             break;
         }

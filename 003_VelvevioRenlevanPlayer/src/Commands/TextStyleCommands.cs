@@ -92,14 +92,14 @@ namespace Velvevio.Renlevan.Player.Commands
 
             if (mode.Equals("larger"))
             {
-                if (vm.BrowserControl.FontSize == Velvevio.Controls.Browser.FontSizeEnum.Largest)
+                if (vm.BrowserControl.FontSize == Velvevio.Controls.Browser.FontSizeEnum.XXLarge)
                 {
                     return false;
                 }
             }
             else if (mode.Equals("smaller"))
             {
-                if (vm.BrowserControl.FontSize == Velvevio.Controls.Browser.FontSizeEnum.Smallest)
+                if (vm.BrowserControl.FontSize == Velvevio.Controls.Browser.FontSizeEnum.XXSmall)
                 {
                     return false;
                 }
@@ -129,22 +129,22 @@ namespace Velvevio.Renlevan.Player.Commands
             var vb = WindowStateManager.TextViewModel.BrowserControl;
             if (mode.Equals("larger"))
             {
-                // WindowSize is never stepped with ++ or --: "larger" moves it to Large and
+                // Default is never stepped with ++ or --: "larger" moves it to Large and
                 // "smaller" moves it to Small.
-                if (vb.FontSize == Velvevio.Controls.Browser.FontSizeEnum.WindowSize)
+                if (vb.FontSize == Velvevio.Controls.Browser.FontSizeEnum.Default)
                 {
                     vb.FontSize = Velvevio.Controls.Browser.FontSizeEnum.Large;
                 }
                 else
                 {
-                    // ++ and -- step through the numeric values, so the members from Smallest to
-                    // Largest must stay consecutive. The can-check stops stepping at either end.
+                    // ++ and -- step through the numeric values, so the members from XXSmall to
+                    // XXLarge must stay consecutive. The can-check stops stepping at either end.
                     vb.FontSize++;
                 }
             }
             else if (mode.Equals("smaller"))
             {
-                if (vb.FontSize == Velvevio.Controls.Browser.FontSizeEnum.WindowSize)
+                if (vb.FontSize == Velvevio.Controls.Browser.FontSizeEnum.Default)
                 {
                     vb.FontSize = Velvevio.Controls.Browser.FontSizeEnum.Small;
                 }
@@ -158,9 +158,9 @@ namespace Velvevio.Renlevan.Player.Commands
                 vb.FontSize = (Velvevio.Controls.Browser.FontSizeEnum)Enum.Parse(typeof(Velvevio.Controls.Browser.FontSizeEnum), mode);
             }
 
-            // WindowSize is stored as null, so no user size is kept. Any other size is stored by
+            // Default is stored as null, so no user size is kept. Any other size is stored by
             // member name, which the Enum.Parse branch can read back.
-            if (vb.FontSize == Velvevio.Controls.Browser.FontSizeEnum.WindowSize)
+            if (vb.FontSize == Velvevio.Controls.Browser.FontSizeEnum.Default)
             {
                 // Assigning a setting only changes it in memory; it persists once
                 // Settings.Default.Save is called.

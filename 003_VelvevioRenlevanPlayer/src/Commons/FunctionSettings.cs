@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using Microsoft.Win32;
 using Velvevio.Renlevan.Player.Commons;
+using Velvevio.Renlevan.Player.Commons.Types;
 using Velvevio.Renlevan.Player.Models;
 
 namespace Velvevio.Renlevan.Player.Commons
@@ -276,15 +277,15 @@ namespace Velvevio.Renlevan.Player.Commons
 			}
 
 			//Font
-			if (Velvevio.Renlevan.Player.Properties.Settings.Default.InputLanguage == (int)Velvevio.Renlevan.Player.Commons.InputLanguages.Japanese)
+			if (Velvevio.Renlevan.Player.Properties.Settings.Default.InputLanguage == (int)Velvevio.Renlevan.Player.Commons.Types.InputLanguages.Japanese)
 			{
 				Velvevio.Renlevan.Player.Properties.Settings.Default.DefaultFontFamily = "ＭＳ ゴシック";
 			}
-			else if (Velvevio.Renlevan.Player.Properties.Settings.Default.InputLanguage == (int)Velvevio.Renlevan.Player.Commons.InputLanguages.Other)
+			else if (Velvevio.Renlevan.Player.Properties.Settings.Default.InputLanguage == (int)Velvevio.Renlevan.Player.Commons.Types.InputLanguages.Other)
 			{
 				Velvevio.Renlevan.Player.Properties.Settings.Default.DefaultFontFamily = "'Times New Roman','ＭＳ ゴシック'";
 			}
-			else if (Velvevio.Renlevan.Player.Properties.Settings.Default.InputLanguage == (int)Velvevio.Renlevan.Player.Commons.InputLanguages.Arabic)
+			else if (Velvevio.Renlevan.Player.Properties.Settings.Default.InputLanguage == (int)Velvevio.Renlevan.Player.Commons.Types.InputLanguages.Arabic)
 			{
 				Velvevio.Renlevan.Player.Properties.Settings.Default.DefaultFontFamily = "'Times New Roman'";
 			}

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Management.Automation;
 using System.Management.Automation.Runspaces;
-using Microsoft.InternationalSettings.Commands;
 
 namespace Velvevio.Renlevan.Player.Commons
 {
@@ -20,11 +19,11 @@ namespace Velvevio.Renlevan.Player.Commons
 		{
 			string langID = string.Empty;
 			string retStr = string.Empty;
-			List<Microsoft.InternationalSettings.Commands.WinUserLanguage> winUserLanguageList = new List<WinUserLanguage>();
-			Microsoft.InternationalSettings.Commands.WinUserLanguage winLanguage = null;
+			List<dynamic> winUserLanguageList = new List<dynamic>();
+			dynamic winLanguage = null;
 			foreach (PSObject psObj in ExcePS("Get-WinUserLanguageList"))
 			{
-				winUserLanguageList = (List<Microsoft.InternationalSettings.Commands.WinUserLanguage>)psObj.BaseObject;
+				winUserLanguageList = ((System.Collections.IEnumerable)psObj.BaseObject).Cast<dynamic>().ToList();
 			}
 			Collection<PSObject> psObjLang = null;
 			psObjLang = ExcePS("Get-WinDefaultInputMethodOverride");
@@ -42,7 +41,7 @@ namespace Velvevio.Renlevan.Player.Commons
 				if (langID.Length >= 4)
 				{
 					langID = langID.Substring(0, 4);
-					IEnumerable<Microsoft.InternationalSettings.Commands.WinUserLanguage> q = from x in winUserLanguageList where x.InputMethodTips[0].StartsWith(langID) select x;
+					IEnumerable<dynamic> q = from x in winUserLanguageList where x.InputMethodTips[0].StartsWith(langID) select x;
 					if (q.Count() > 0)
 					{
 						winLanguage = q.First();

@@ -144,12 +144,12 @@ namespace Velvevio.Renlevan.Player.ViewModels
 				{
 					switch (sd.SkippableType)
 					{
-						case ElementType.PAGE_NORMAL:
+						case ElementType.PageNormal:
 							// まず単体のスキップフラグを評価
 							sd.IsSkip = value;
 							break;
 
-						case ElementType.PAGE_PAGEBREAK:
+						case ElementType.Page:
 							if (sd.Value == "normal")
 								// まとめられている場合、その中も
 								sd.IsSkip = value;
@@ -183,12 +183,12 @@ namespace Velvevio.Renlevan.Player.ViewModels
 				{
 					switch (sd.SkippableType)
 					{
-						case ElementType.PAGE_FRONT:
+						case ElementType.PageFront:
 							// まず単体のスキップフラグを評価
 							sd.IsSkip = value;
 							break;
 
-						case ElementType.PAGE_PAGEBREAK:
+						case ElementType.Page:
 							if (sd.Value == "front")
 								// まとめられている場合、その中も
 								sd.IsSkip = value;
@@ -222,12 +222,12 @@ namespace Velvevio.Renlevan.Player.ViewModels
 				{
 					switch (sd.SkippableType)
 					{
-						case ElementType.PAGE_SPECIAL:
+						case ElementType.PageSpecial:
 							// まず単体のスキップフラグを評価
 							sd.IsSkip = value;
 							break;
 
-						case ElementType.PAGE_PAGEBREAK:
+						case ElementType.Page:
 							if (sd.Value == "special")
 								// まとめられている場合、その中も
 								sd.IsSkip = value;
@@ -257,7 +257,7 @@ namespace Velvevio.Renlevan.Player.ViewModels
 			{
 				foreach (var sd in DaisyPlayerSingleton.Instance.SkippableData)
 				{
-					if (sd.SkippableType == ElementType.NOTE)
+					if (sd.SkippableType == ElementType.Note)
 					{
 						sd.IsSkip = value;
 					}
@@ -281,7 +281,7 @@ namespace Velvevio.Renlevan.Player.ViewModels
 			{
 				foreach (var sd in DaisyPlayerSingleton.Instance.SkippableData)
 				{
-					if (sd.SkippableType == ElementType.REF)
+					if (sd.SkippableType == ElementType.Noteref)
 					{
 						sd.IsSkip = value;
 					}
@@ -305,7 +305,7 @@ namespace Velvevio.Renlevan.Player.ViewModels
 			{
 				foreach (var sd in DaisyPlayerSingleton.Instance.SkippableData)
 				{
-					if (sd.SkippableType == ElementType.NOTE_OPTIONAL)
+					if (sd.SkippableType == ElementType.Prodnote)
 					{
 						sd.IsSkip = value;
 					}
@@ -329,7 +329,7 @@ namespace Velvevio.Renlevan.Player.ViewModels
 			{
 				foreach (var sd in DaisyPlayerSingleton.Instance.SkippableData)
 				{
-					if (sd.SkippableType == ElementType.SIDEBAR)
+					if (sd.SkippableType == ElementType.Sidebar)
 					{
 						sd.IsSkip = value;
 					}
@@ -353,7 +353,7 @@ namespace Velvevio.Renlevan.Player.ViewModels
 			{
 				foreach (var sd in DaisyPlayerSingleton.Instance.SkippableData)
 				{
-					if (sd.SkippableType == ElementType.ANNOTATION)
+					if (sd.SkippableType == ElementType.Annotation)
 					{
 						sd.IsSkip = value;
 					}
@@ -377,7 +377,7 @@ namespace Velvevio.Renlevan.Player.ViewModels
 			{
 				foreach (var sd in DaisyPlayerSingleton.Instance.SkippableData)
 				{
-					if (sd.SkippableType == ElementType.BR)
+					if (sd.SkippableType == ElementType.LineNumber)
 					{
 						sd.IsSkip = value;
 					}
@@ -657,16 +657,16 @@ namespace Velvevio.Renlevan.Player.ViewModels
 				{
 					switch (baseData.SkippableType)
 					{
-						case ElementType.PAGE_NORMAL:
+						case ElementType.PageNormal:
 							IsNormalPageSkip = baseData.IsSkip;
 							break;
-						case ElementType.PAGE_FRONT:
+						case ElementType.PageFront:
 							IsFrontPageSkip = baseData.IsSkip;
 							break;
-						case ElementType.PAGE_SPECIAL:
+						case ElementType.PageSpecial:
 							IsSpecialPageSkip = baseData.IsSkip;
 							break;
-						case ElementType.PAGE_PAGEBREAK:
+						case ElementType.Page:
 							// A "pagebreak" value sets all three page kinds. Entries are applied
 							// in list order, so a later entry overrides an earlier one for the
 							// same flag.
@@ -688,22 +688,22 @@ namespace Velvevio.Renlevan.Player.ViewModels
 									break;
 							}
 							break;
-						case ElementType.NOTE:
+						case ElementType.Note:
 							IsNoteSkip = baseData.IsSkip;
 							break;
-						case ElementType.NOTE_OPTIONAL:
+						case ElementType.Prodnote:
 							IsProdNoteSkip = baseData.IsSkip;
 							break;
-						case ElementType.SIDEBAR:
+						case ElementType.Sidebar:
 							IsSidebarSkip = baseData.IsSkip;
 							break;
-						case ElementType.BR:
+						case ElementType.LineNumber:
 							IsLineNoSkip = baseData.IsSkip;
 							break;
-						case ElementType.REF:
+						case ElementType.Noteref:
 							IsReferenceNoteSkip = baseData.IsSkip;
 							break;
-						case ElementType.ANNOTATION:
+						case ElementType.Annotation:
 							IsAnnotationSkip = baseData.IsSkip;
 							break;
 					}

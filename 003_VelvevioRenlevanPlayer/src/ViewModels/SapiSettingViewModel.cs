@@ -5,7 +5,6 @@ namespace Velvevio.Renlevan.Player.ViewModels {
     using System.Windows;
 
 
-    using Velvevio.Utility.Logger;
     using Velvevio.Renlevan.Player.Commands;
     using Velvevio.Renlevan.Player.Models;
     using Velvevio.Renlevan.Player.Commons;

@@ -5,13 +5,11 @@ namespace Velvevio.Renlevan.Player.ViewModels {
     using System.Windows;
     using System.Windows.Controls;
 
-    using Velvevio.Utility.Logger;
     using Velvevio.Utility.Content;
     using Velvevio.Utility.Content.Element;
     using Velvevio.Renlevan.Player.Commands;
     using Velvevio.Renlevan.Player.Models;
 
-    using Velvevio.Controls.Media;
 
     #endregion
 

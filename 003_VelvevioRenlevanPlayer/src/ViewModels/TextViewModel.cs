@@ -3,8 +3,6 @@ namespace Velvevio.Renlevan.Player.ViewModels {
     using System;
     using System.Windows;
 
-    using Velvevio.Utility.Logger;
-    using Velvevio.Utility.Accessibility.Sapi;
     using Velvevio.Utility.Content;
     using Velvevio.Utility.Content.Element;
 
@@ -78,10 +76,10 @@ namespace Velvevio.Renlevan.Player.ViewModels {
 
                     //保存データから読み込み
                     this.webBrowser.FontFamily = Settings.Default.DefaultFontFamily;
-                    // A missing or empty saved size falls back to Normal. Otherwise the text must
+                    // A missing or empty saved size falls back to Default. Otherwise the text must
                     // name a FontSizeEnum member, or Enum.Parse throws.
                     if (Settings.Default.UserFontSize == null || Settings.Default.UserFontSize.Length < 1) {
-                        this.webBrowser.FontSize = FontSizeEnum.Normal;
+                        this.webBrowser.FontSize = FontSizeEnum.Default;
                     } else {
                         this.webBrowser.FontSize = (FontSizeEnum)Enum.Parse(typeof(FontSizeEnum), Settings.Default.UserFontSize);
                     }

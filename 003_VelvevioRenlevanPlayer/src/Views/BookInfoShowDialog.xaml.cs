@@ -5,19 +5,14 @@ namespace Velvevio.Renlevan.Player.Views {
 
 
 
-    using Velvevio.Controls.Dialog;
 
     using Velvevio.Renlevan.Player.Properties;
     using Velvevio.Renlevan.Player.Models;
     using Velvevio.Renlevan.Player.Commands;
 
-    using Velvevio.Utility.DAISY;
-    using Velvevio.Utility.DAISY.Narration;
-    using Velvevio.Utility.DAISY.Component;
 
     using Velvevio.Utility.Content;
 
-    using Velvevio.Utility.Logger;
 
     public partial class BookInfoShowDialog:Models.BaseDialog {
 

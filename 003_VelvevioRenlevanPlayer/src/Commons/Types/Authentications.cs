@@ -3,10 +3,10 @@ namespace Velvevio.Renlevan.Player.Commons.Types
     /// <summary>
     /// No explicit values are set, so member order fixes the stored numbers.
     /// </summary>
-    public enum AuthenticationTypes
+    public enum Authentications
     {
         Authente,
-        NoAuthente,
+        NoAuthentication,
         NoAuthenteNoOption,
     }
 }
