@@ -5,6 +5,7 @@ using System.Threading;
 using System.Windows;
 using Velvevio.Renlevan.Player.Commands;
 using Velvevio.Renlevan.Player.Models;
+using Velvevio.Renlevan.Player.Commons;
 using Velvevio.Renlevan.Player.Properties;
 
 namespace Velvevio.Renlevan.Player
@@ -30,7 +31,7 @@ namespace Velvevio.Renlevan.Player
             this.startupMutex = new Mutex(true, "VelvevioRenlevanPlayer", out createdNew);
             if (!createdNew)
             {
-                MessageBox.Show(Resources.MessageErrorDuplicateStartup, Resources.MessageTitleError, MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(Player.Properties.Resources.MessageErrorDuplicateStartup, Player.Properties.Resources.MessageTitleError, MessageBoxButton.OK, MessageBoxImage.Error);
                 this.Shutdown();
                 return;
             }
@@ -42,7 +43,7 @@ namespace Velvevio.Renlevan.Player
             }
             catch (ConfigurationErrorsException ex)
             {
-                MessageBox.Show(Resources.SettingFileErrorMessage, Resources.MessageTitleError, MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(Player.Properties.Resources.SettingFileErrorMessage, Player.Properties.Resources.MessageTitleError, MessageBoxButton.OK, MessageBoxImage.Error);
                 File.Delete(ex.Filename);
                 Settings.Default.Reload();
             }
@@ -55,8 +56,8 @@ namespace Velvevio.Renlevan.Player
             catch (Exception)
             {
                 ApplicationCommands.IsStartupError = true;
-                ApplicationCommands.StartupErrorMessage = Resources.SettingGroupNameErrorMessage;
-                ApplicationCommands.StartupErrorTitle = Resources.MessageTitleError;
+                ApplicationCommands.StartupErrorMessage = Player.Properties.Resources.SettingGroupNameErrorMessage;
+                ApplicationCommands.StartupErrorTitle = Player.Properties.Resources.MessageTitleError;
             }
 
             // 起動引数の本

@@ -1,5 +1,4 @@
 using Infragistics.Windows.Controls;
-using Infragistics.Windows.Helpers;
 using Velvevio.Renlevan.Player.Commons.Types;
 using Velvevio.Renlevan.Player.Models;
 using Velvevio.Renlevan.Player.ViewModels;

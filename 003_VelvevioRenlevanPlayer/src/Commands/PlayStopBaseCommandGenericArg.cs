@@ -1,4 +1,3 @@
-using Infragistics.Windows.Helpers;
 using Velvevio.Renlevan.Player.Commons.Types;
 using Velvevio.Renlevan.Player.Models;
 using Velvevio.Renlevan.Player.ViewModels;

@@ -54,7 +54,7 @@ namespace Velvevio.Renlevan.Player.Properties
 
 		[global::System.Configuration.ApplicationScopedSettingAttribute()]
 		[global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-		[global::System.Configuration.DefaultSettingValueAttribute(@"")]
+		[global::System.Configuration.DefaultSettingValueAttribute(@"<layout><splitPane location=""DockedLeft"" width=""300"" height=""NaN""><contentPane name=""sectionWindow"" visibility=""Visible"" /><contentPane name=""pageWindow"" visibility=""Visible"" /><contentPane name=""skippableWindow"" visibility=""Visible"" /></splitPane><splitPane location=""DockedRight"" width=""160"" height=""NaN""><contentPane name=""levelMeterWindow"" visibility=""Visible"" /></splitPane></layout>")]
 		public string DefaultWindowSetting
 		{
 			get
@@ -563,7 +563,7 @@ namespace Velvevio.Renlevan.Player.Properties
 
 		[global::System.Configuration.UserScopedSettingAttribute()]
 		[global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-		[global::System.Configuration.DefaultSettingValueAttribute(@"0")]
+		[global::System.Configuration.DefaultSettingValueAttribute(@"2")]
 		public int UserSpeedValue
 		{
 			get
