@@ -473,7 +473,7 @@ namespace Velvevio.Renlevan.Player.Properties
 
 		[global::System.Configuration.UserScopedSettingAttribute()]
 		[global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-		[global::System.Configuration.DefaultSettingValueAttribute(@"100")]
+		[global::System.Configuration.DefaultSettingValueAttribute(@"5")]
 		public int OriginalVolume
 		{
 			get
