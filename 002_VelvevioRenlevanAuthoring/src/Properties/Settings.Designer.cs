@@ -24,7 +24,7 @@ namespace Velvevio.Renlevan.Authoring.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        [global::System.Configuration.DefaultSettingValueAttribute("1")]
         public int Authentication {
             get {
                 return ((int)(this["Authentication"]));
