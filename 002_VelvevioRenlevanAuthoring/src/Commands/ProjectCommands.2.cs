@@ -177,18 +177,21 @@ namespace Velvevio.Renlevan.Authoring.Commands
                             RemakeDirectory(new DirectoryInfo(exportDirectory + Resources.SuffixAllRuby));
                             BuildBook(Path.Combine(exportDirectory + Resources.SuffixAllRuby, fileName), outputOption, skipFlags, daisyType, audioType, divTextFile, encoding,
                                       (bool)parameters[8], (bool)parameters[9], ConvertInfo.RubyOutput.AllRuby, contentInfo, baseDirectory, ref outputFlag);
+                            FileTransferring(parameters, exportDirectory + Resources.SuffixAllRuby, fileName);
                         }
                         if ((rubyOutput & ConvertInfo.RubyOutput.OriginalRuby) > 0)
                         {
                             RemakeDirectory(new DirectoryInfo(exportDirectory + Resources.SuffixOriginalRuby));
                             BuildBook(Path.Combine(exportDirectory + Resources.SuffixOriginalRuby, fileName), outputOption, skipFlags, daisyType, audioType, divTextFile, encoding,
                                       (bool)parameters[8], (bool)parameters[9], ConvertInfo.RubyOutput.OriginalRuby, contentInfo, baseDirectory, ref outputFlag);
+                            FileTransferring(parameters, exportDirectory + Resources.SuffixOriginalRuby, fileName);
                         }
                         if ((rubyOutput & ConvertInfo.RubyOutput.NoRuby) > 0)
                         {
                             RemakeDirectory(new DirectoryInfo(exportDirectory + Resources.SuffixNoRuby));
                             BuildBook(Path.Combine(exportDirectory + Resources.SuffixNoRuby, fileName), outputOption, skipFlags, daisyType, audioType, divTextFile, encoding,
                                       (bool)parameters[8], (bool)parameters[9], ConvertInfo.RubyOutput.NoRuby, contentInfo, baseDirectory, ref outputFlag);
+                            FileTransferring(parameters, exportDirectory + Resources.SuffixNoRuby, fileName);
                         }
                     }
                     else
@@ -197,6 +200,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                         // CheckBeforeBuildBook has already prepared.
                         BuildBook(Path.Combine(exportDirectory, fileName), outputOption, skipFlags, daisyType, audioType, divTextFile, encoding,
                                   (bool)parameters[8], (bool)parameters[9], ConvertInfo.RubyOutput.NoRuby, contentInfo, baseDirectory, ref outputFlag);
+                        FileTransferring(parameters, exportDirectory, fileName);
                     }
                 }
 

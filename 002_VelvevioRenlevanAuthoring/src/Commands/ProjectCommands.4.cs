@@ -440,6 +440,12 @@ namespace Velvevio.Renlevan.Authoring.Commands
                         using (XhtmlParser htmlparser = new XhtmlParser())
                         {
                             htmlparser.Parse(section.TextPath);
+                            // 空フレーズとHTML・DBの不一致を調べる（照合したフレーズはリストから除かれるので写しを渡す）
+                            if (!CheckTextDBMismatch(new List<BaseElement>(phraseElements), htmlparser, (BackgroundWorker)sender, false))
+                            {
+                                checkBookEditErrorSectionID = sid;
+                                return;
+                            }
                             // 再生時間が0.1秒以下のフレーズ（空フレーズ、prod対象）が存在するかを調べる
                             if (!CheckAudioLength(phraseElements))
                             {
