@@ -22,6 +22,7 @@ using Velvevio.Renlevan.Authoring.SubWindows.ViewModel;
 using Velvevio.Renlevan.Authoring.Utility;
 using Velvevio.Utility.Content;
 using Velvevio.Utility.Content.Element;
+using Velvevio.Utility.Content.Operation;
 using Velvevio.Utility.Content.Single.Authoring;
 using Velvevio.Utility.Content.Single.Authoring.Html;
 using Velvevio.Utility.Event;
@@ -163,6 +164,16 @@ namespace Velvevio.Renlevan.Authoring.Commands
         {
             // イベントを追加
             DaisyAuthoringSingleton.Instance.RestoreSelectionTextEvent += new EventHandler(Instance_RestoreSelectionTextEvent);
+
+            // 本文・ファイルの戻す／やり直すを反映する
+            HtmlUndoRedo htmlUndoRedo = new HtmlUndoRedo();
+            DaisyAuthoringSingleton.Instance.UndoTextChangedEvent += htmlUndoRedo.UndoTextChanged;
+            DaisyAuthoringSingleton.Instance.RedoTextChangedEvent += htmlUndoRedo.RedoTextChanged;
+            DaisyAuthoringSingleton.Instance.UndoFileChangedEvent += htmlUndoRedo.UndoFileChanged;
+            DaisyAuthoringSingleton.Instance.RedoFileChangedEvent += htmlUndoRedo.RedoFileChanged;
+            OperationItemFile.RemoveImage += htmlUndoRedo.RemoveImage;
+            OperationItemFile.RemoveBackupFiles += htmlUndoRedo.RemoveBackupFiles;
+            OperationItemText.RemoveBackupFiles += htmlUndoRedo.RemoveBackupFiles;
 
             // The relative path is resolved against the process's current directory when the class
             // is first touched, and is checked only once. While it is false, CanUndo and CanRedo

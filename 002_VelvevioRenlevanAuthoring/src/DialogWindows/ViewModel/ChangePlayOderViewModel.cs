@@ -158,7 +158,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 								// IsCommitLock is held only during the conversion and cleared in
 								// finally, even if the conversion throws.
 								DaisyAuthoringSingleton.Instance.IsCommitLock = true;
-								Commands.PageSkippableCommands.SetSkippableDirectCommand.Execute(ElementType.Note);
+								Commands.PageSkippableCommands.SetSkippableDirectCommand.Execute(new Object[] { ElementType.Note });
 							}
 							catch
 							{
