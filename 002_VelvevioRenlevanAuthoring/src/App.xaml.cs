@@ -39,6 +39,12 @@ namespace Velvevio.Renlevan.Authoring
             {
                 CallWindowCommands.CallLicenceActivationTrialCommand.Execute(null);
             }
+
+            // 起動時にプロジェクト管理を開く（プロジェクト管理ダイアログの「起動時に開く」）
+            if (!ApplicationCommands.IsStartupError && Velvevio.Renlevan.Authoring.Properties.Settings.Default.IsProjectManagerOpen)
+            {
+                ProjectCommands.ManageProjectCommand.ExecuteWithCan(null);
+            }
         }
 
         protected override void OnExit(ExitEventArgs e)

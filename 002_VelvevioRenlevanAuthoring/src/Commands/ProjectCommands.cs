@@ -470,8 +470,9 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 }
                 ProjectCommands.LoadItemsCommand.Execute(null);
             }
-
-            if (DaisyAuthoringSingleton.Instance.CloseProject() == false)
+            // Only a record that was not reopened above is closed again: SetProjectElement left it
+            // cached as the current project.
+            else if (DaisyAuthoringSingleton.Instance.CloseProject() == false)
             {
                 throw new CommandExecuteException(ExecuteErrorType.DBAccess, "CloseProject");
             }
