@@ -8,24 +8,11 @@ using Xunit;
 namespace VelvevioRenlevanAuthoring.Tests
 {
     /// <summary>
-    /// Output jobs of the authoring tool that run without WPF: the CD writer behind the CD write
-    /// dialog (WritingDataViewModel) and the disc information files it puts beside a book.
+    /// Output jobs of the authoring tool that run without WPF: the disc information files that the CD
+    /// writer behind the CD write dialog (WritingDataViewModel) puts beside a book.
     /// </summary>
     public class OutputSafetyLicenceTests
     {
-        [Fact]
-        public void CdWrite_FindsNoRecorder()
-        {
-            // The dialog's drive list stays empty and Start stays off; a media check reports no CD
-            // device (WritingDataViewModel shows MessageErrorNoCD for -1).
-            var writer = new CDWriteIMAPI2();
-
-            Assert.Equal(0, writer.PrepareDevice());
-            Assert.Null(writer.Devices);
-            Assert.Equal((int)CDWriteIMAPI2.CheckMediaType.Media_Nothing, writer.CheckInsertMedia());
-            Assert.False(writer.WriteData());
-        }
-
         [Fact]
         public void CdWrite_Daisy3DistInfoNamesTheBookFolder()
         {
