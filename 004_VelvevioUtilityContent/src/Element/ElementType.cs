@@ -78,6 +78,8 @@ namespace Velvevio.Utility.Content.Element
         PageExtendElement = Page,
         NaviGroup = Page,
         NaviBlock = Section | Block | Page,
+        // A paragraph whose skippable type is not classified yet (Epub3Analyzer).
+        Abstract = None,
 
         // XML の構造
         HeaderConstractor = Table | Tr | Td,

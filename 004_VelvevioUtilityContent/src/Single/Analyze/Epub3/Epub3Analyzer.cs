@@ -76,16 +76,16 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3 {
                 BaseElement retElem = this.syncAnalyzer.Current;
 
                 //	パラグラフエレメントに対して、スキップ可能エレメントの設定を行う
-                if (retElem is ParElement && ((ParElement)retElem).SkippableType == ElementType.None)
+                if (retElem is ParElement && ((ParElement)retElem).SkippableType == ElementType.Abstract)
                 {
                     //	スキップ可能エレメント取得
                     ParElement parElm = (ParElement)retElem;
 
                     //	スキップ可能エレメント
-                    if ((parElm.IsSkippable) && (parElm.SkippableType == ElementType.None))
+                    if ((parElm.IsSkippable) && (parElm.SkippableType == ElementType.Abstract))
                     {
                         // The type is resolved from the paragraph value only while it is still
-                        // None, so each paragraph is classified once.
+                        // Abstract, so each paragraph is classified once.
                         parElm.SkippableType = this.GetSkippableType(parElm.Value);
                     }
                 }
