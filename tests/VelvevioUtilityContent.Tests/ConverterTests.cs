@@ -220,5 +220,20 @@ namespace VelvevioUtilityContent.Tests
             Assert.Equal("Chapter one", heading.Value);
             Assert.Equal("one", heading.Elements(Xhtml + "span").Single(x => (string)x.Attribute("class") == "em_1").Value);
         }
+
+        [Fact]
+        public void Epub3Package_GivesContentXhtmlItsMediaTypeWithoutTheRegistry()
+        {
+            // The EPUB3 export's package lists each book file; mono's registry has no media types.
+            string dir = Books.NewFolder();
+            Directory.CreateDirectory(Path.Combine(dir, "OEBPS"));
+            var opf = new Velvevio.Utility.Content.Single.Convert.EPUB3.OpfCreator();
+            Assert.True(opf.CreateFile(Path.Combine(dir, "package.opf")) && opf.SetStructure());
+            opf.SetContentInfo(new ContentInfo { ContentID = "id1", Title = "Book", Language = "ja" });
+            Assert.True(opf.SetContentFile("text1.xhtml", 0) && opf.CloseFile());
+            XNamespace opfNs = "http://www.idpf.org/2007/opf";
+            var item = XDocument.Load(Path.Combine(dir, "OEBPS", "package.opf")).Descendants(opfNs + "item").Single();
+            Assert.Equal("application/xhtml+xml", (string)item.Attribute("media-type"));
+        }
     }
 }

@@ -364,6 +364,8 @@ namespace Velvevio.Utility.Content.Single.Convert.EPUB3
 				return "application/xslt+xml";
 			case ".css":
 				return "text/css";
+			case ".xhtml":
+				return "application/xhtml+xml";
 			case ".smil":
 				return "application/smil+xml";
 			case ".opf":
