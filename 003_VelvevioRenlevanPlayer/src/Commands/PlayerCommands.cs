@@ -309,8 +309,8 @@ namespace Velvevio.Renlevan.Player.Commands
         // unsupported file type.
         if (DaisyPlayerSingleton.Instance.Open(CommonFunctions.DaisyBookPath, CommonFunctions.GetAppDataPath(), CommonFunctions.IsClearBook))
         {
-          // PLEXTALK以外のgeneratorは再生させない
-          if (!Regex.IsMatch(DaisyPlayerSingleton.Instance.ContentInfo.Generator, "^PLEXTALK.*Producer.*"))
+          // オーサリングツール以外のgeneratorは再生させない
+          if (!Regex.IsMatch(DaisyPlayerSingleton.Instance.ContentInfo.Generator, "^Velvevio Renlevan Authoring ver .*"))
           {
             // セッションを終了
             Close();
