@@ -65,6 +65,8 @@ namespace Velvevio.Renlevan.Player
             {
                 CommonFunctions.DaisyBookPath = e.Args[0];
             }
+            // 第二引数 "True" はオーサリングツールが一時フォルダへ複製した本。終了時に消す
+            CommonFunctions.IsClearBook = e.Args.Length > 1 && e.Args[1] == bool.TrueString;
 
             MainWindow window = new MainWindow();
             this.MainWindow = window;
