@@ -39,7 +39,7 @@ namespace Velvevio.Renlevan.Player.Commands
             switch (param.DialogType)
             {
                 case CommonDialogCommandParameter.DialogTypes.File:
-                    fileOrFolderName = CommonDialogUtils.OpenFileDialog(param.DialogTitleOrMessage, param.DialogFileFilter);
+                    fileOrFolderName = CommonDialogUtils.OpenFileDialog(param.DialogTitleOrMessage, param.DialogFileFilter, param.BindInitDirectoryName);
                     break;
                 case CommonDialogCommandParameter.DialogTypes.SaveFile:
                     fileOrFolderName = CommonDialogUtils.SaveFileDialog(param.DialogTitleOrMessage, param.DialogFileFilter, param.BindInitDirectoryName);
