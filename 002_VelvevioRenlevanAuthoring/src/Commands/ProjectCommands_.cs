@@ -186,9 +186,9 @@ namespace Velvevio.Renlevan.Authoring.Commands
             // The skippables indexes do not follow the order of the entries added here: Sidebar
             // reads [6] and Prodnote reads [5]. Indexes 0 to 8 are all read, so the array needs at
             // least nine elements.
-            setting.Info.SkippableDataList.Add(new ContentInfo.SkippableData(ElementType.Normal, "normal", skippables[0], true));
-            setting.Info.SkippableDataList.Add(new ContentInfo.SkippableData(ElementType.Front, "front", skippables[1], true));
-            setting.Info.SkippableDataList.Add(new ContentInfo.SkippableData(ElementType.Special, "special", skippables[2], true));
+            setting.Info.SkippableDataList.Add(new ContentInfo.SkippableData(ElementType.PageNormal, "normal", skippables[0], true));
+            setting.Info.SkippableDataList.Add(new ContentInfo.SkippableData(ElementType.PageFront, "front", skippables[1], true));
+            setting.Info.SkippableDataList.Add(new ContentInfo.SkippableData(ElementType.PageSpecial, "special", skippables[2], true));
             setting.Info.SkippableDataList.Add(new ContentInfo.SkippableData(ElementType.Note, "note", skippables[3], true));  // ENCORE 脚注を追加
             setting.Info.SkippableDataList.Add(new ContentInfo.SkippableData(ElementType.Noteref, "noteref", skippables[4], true));   // ENCORE 参照脚注を追加
             setting.Info.SkippableDataList.Add(new ContentInfo.SkippableData(ElementType.Annotation, "annotation", skippables[7], true));
