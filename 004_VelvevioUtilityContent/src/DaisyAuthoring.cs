@@ -12,6 +12,15 @@ namespace Velvevio.Utility.Content {
 	/// </summary>
 	public class DaisyAuthoring {
 		/// <summary>
+		/// The kind of book: 0 STANDARD, 1 DAISY2, 2 DAISY3.
+		/// </summary>
+		public enum EnumDaisyAuthoring {
+			STANDARD,
+			DAISY2,
+			DAISY3
+		}
+
+		/// <summary>
 		/// IAuthoring
 		/// </summary>
 		protected IAuthoring		authoring;

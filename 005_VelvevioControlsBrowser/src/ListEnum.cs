@@ -23,6 +23,6 @@ namespace Velvevio.Controls.Browser
 		UL_CIRCLE,	// <ul style="list-style-type: circle;">
 		[Name("ul")]
 		[StyleAttribute("list-style-type: decimal;")]
-		UL_DECIMAL,	// <ul style="list-style-type: decimal;">
+		DECIMAL,	// <ul style="list-style-type: decimal;">
 	}
 }

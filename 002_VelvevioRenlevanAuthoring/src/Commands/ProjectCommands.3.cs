@@ -402,13 +402,13 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// <summary>
         /// This procedure checks whether Skippable is in the case of DAISY2 and DAISY3.
         /// </summary>
-        /// <param name="daisyType">DAISY version (ConvertInfo.DaisyVersion).</param>
+        /// <param name="daisyType">DaisyAuthoring type of values(0:STANDARD 1:DAISY2 2:DAISY3).</param>
         private static void CheckSkippableTag(int daisyType)
         {
-            // EPUB3 books skip this check entirely. Only DAISY2 and DAISY3 ask about skippable
+            // STANDARD books skip this check entirely. Only DAISY2 and DAISY3 ask about skippable
             // elements.
-            if (daisyType == (int)Velvevio.Utility.Content.Single.Convert.Core.ConvertInfo.DaisyVersion.Daisy2 ||
-                daisyType == (int)Velvevio.Utility.Content.Single.Convert.Core.ConvertInfo.DaisyVersion.Daisy3)
+            if (daisyType == (int)DaisyAuthoring.EnumDaisyAuthoring.DAISY2 ||
+                daisyType == (int)DaisyAuthoring.EnumDaisyAuthoring.DAISY3)
             {
                 if (DaisyAuthoringSingleton.Instance.GetSkippableElements().Count > 0)
                 {

@@ -733,9 +733,9 @@ namespace Velvevio.Renlevan.Authoring.Commands
         private static BaseCommandGenericArg<ListEnum> itemizationStyleChangeCommand;
         /// <summary>
         /// This is the list style held before any itemization style change has run. It starts as
-        /// UL_DECIMAL.
+        /// DECIMAL.
         /// </summary>
-        private static ListEnum itemization = ListEnum.UL_DECIMAL;
+        private static ListEnum itemization = ListEnum.DECIMAL;
 
         #endregion
 
