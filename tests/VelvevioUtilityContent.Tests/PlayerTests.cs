@@ -66,6 +66,7 @@ namespace VelvevioUtilityContent.Tests
                 Assert.True(player.Open(Books.Daisy3(dir), dir, true));
                 Assert.Equal("Chapter 1,Chapter 2", Names(player.GetSections()));
                 Assert.Equal("1,2", Names(player.GetPages()));
+                Assert.Equal("PageNormal", player.GetPages()[0].Type.ToString());     // the player's page list names the type by it
                 player.NextPhrase(false);
                 player.NextSection(false);
                 player.PrevSection(false);

@@ -8,8 +8,8 @@ namespace Velvevio.Utility.Content.Element
     /// Each kind has a bit of its own, and the masks are ORs of those bits. Section and Block carry
     /// one more bit each, so that they differ from SectionBit and BlockBit: their names are written
     /// to files with ToString. Bit 31 is kept for File and Head, which are only written as names.
+    /// No [Flags]: Abstract shares None's 0, and a flags name would carry it ("Abstract, Section").
     /// </summary>
-    [Flags]
     public enum ElementType
     {
         None = 0,
