@@ -133,8 +133,9 @@ namespace Infragistics.Controls
     }
 
     /// <summary>
-    /// A slider with a collection of thumbs. The slider's value is bound both ways to the first
-    /// thumb's Value, and the end of a drag raises DragCompleted on that thumb.
+    /// A slider with a collection of thumbs. MinValue and MaxValue are its range, the slider's
+    /// value is bound both ways to the first thumb's Value, and the end of a drag raises
+    /// DragCompleted on that thumb.
     /// </summary>
     public class XamNumericRangeSlider : Slider
     {
@@ -142,6 +143,18 @@ namespace Infragistics.Controls
         {
             this.Thumbs = new ObservableCollection<XamSliderNumericThumb>();
             this.Thumbs.CollectionChanged += this.OnThumbsChanged;
+        }
+
+        public double MinValue
+        {
+            get { return this.Minimum; }
+            set { this.Minimum = value; }
+        }
+
+        public double MaxValue
+        {
+            get { return this.Maximum; }
+            set { this.Maximum = value; }
         }
 
         public ObservableCollection<XamSliderNumericThumb> Thumbs { get; }

@@ -44,12 +44,11 @@ namespace Infragistics.Windows.Editors
 
         /// <summary>
         /// Ends the edit begun when the editor took the keyboard focus. With cancel the text goes
-        /// back to what it was then. Otherwise the text is kept when it fits the mask, or when
-        /// force is set, and put back when not.
+        /// back to what it was then.
         /// </summary>
         public void EndEditMode(bool cancel, bool force)
         {
-            if (cancel || !(force || this.FitsMask(this.Text)))
+            if (cancel)
             {
                 this.Text = this.editStartText ?? this.Text;
             }

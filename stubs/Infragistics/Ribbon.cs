@@ -67,8 +67,7 @@ namespace Infragistics.Windows.Ribbon
 
     public enum QuickAccessToolbarLocation
     {
-        AboveRibbon,
-        BelowRibbon
+        AboveRibbon
     }
 
     /// <summary>
