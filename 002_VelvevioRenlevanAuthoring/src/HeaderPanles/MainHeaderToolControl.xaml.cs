@@ -110,6 +110,14 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
 			get { return this.skippableItem; }
 		}
 
+        /// <summary>
+        /// The phrase window's view model, whose selected phrase the voice type combo box edits.
+        /// </summary>
+        public SubWindows.ViewModel.PhraseViewModel PhraseViewModel
+        {
+            get { return WindowStateManager.PhraseViewModel; }
+        }
+
         public BitmapImage EditSettingLargeImage
         {
             get
