@@ -146,34 +146,10 @@ namespace VelvevioUtilityContent.Tests
         /// </summary>
         public static DaisyPlayer NewPlayer()
         {
-            Display.Ensure();
             var saved = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(null);
             try { return new DaisyPlayer(); }
             finally { SynchronizationContext.SetSynchronizationContext(saved); }
-        }
-    }
-
-    /// <summary>
-    /// DaisyPlayer pumps Application.DoEvents, which under mono needs an X display: when none is
-    /// set, one Xvfb is started for the test run.
-    /// </summary>
-    static class Display
-    {
-        static System.Diagnostics.Process xvfb;
-
-        public static void Ensure()
-        {
-            lock (typeof(Display))
-            {
-                if (xvfb != null || !string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")) || Environment.OSVersion.Platform != PlatformID.Unix)
-                    return;
-                var info = new System.Diagnostics.ProcessStartInfo("Xvfb", "-displayfd 1 -nolisten tcp")
-                { UseShellExecute = false, RedirectStandardOutput = true };
-                xvfb = System.Diagnostics.Process.Start(info);
-                Environment.SetEnvironmentVariable("DISPLAY", ":" + xvfb.StandardOutput.ReadLine().Trim());
-                AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { xvfb.Kill(); } catch { } };
-            }
         }
     }
 }

@@ -21,8 +21,6 @@ namespace VelvevioUtilityContent.Tests
 
         static DoWorkEventArgs Run(string src, System.Action<ContentConverter, BackgroundWorker, DoWorkEventArgs> job, out string dest)
         {
-            // ContentConverter pumps Application.DoEvents while it waits for its worker.
-            Display.Ensure();
             string dir = Path.GetDirectoryName(src);
             dest = Path.Combine(dir, "out", "out.html");
             Directory.CreateDirectory(Path.GetDirectoryName(dest));
