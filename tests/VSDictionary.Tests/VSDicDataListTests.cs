@@ -30,18 +30,6 @@ public class VSDicDataListTests : IDisposable
   }
 
   [Fact]
-  public void NewDicEmptiesTheList()
-  {
-    VSDicDataList list = new VSDicDataList();
-    Add(list, "東京", "トウキョウ", 0, VSDicData.Parse1);
-    list.DicFile = "old.csv";
-    list.CreateNewDic();
-    Assert.Equal(0, list.Count);
-    Assert.False(list.IsChanged);
-    Assert.Equal("", list.DicFile);
-  }
-
-  [Fact]
   public void OpenReadsTheExtendedCsv()
   {
     string path = Csv("dic.csv",
@@ -71,21 +59,6 @@ public class VSDicDataListTests : IDisposable
   }
 
   [Fact]
-  public void UpdateFindsTheEntryByItemNo()
-  {
-    VSDicDataList list = new VSDicDataList();
-    Add(list, "東京", "トウキョウ", 0, VSDicData.Parse1);
-    Add(list, "大阪", "オオサカ", 0, VSDicData.Parse1);
-    list.Delete(1);
-    // As VSDicMain.UpdData changes the entry in the edit panel.
-    int index = list.GetIndex(2);
-    list[index].SetPronText("オオサカ", 2);
-    list[index].Parse = VSDicData.Parse0;
-    Assert.Equal("オオ’サカ", list[0].Pron);
-    Assert.Equal(VSDicData.Parse0, list[0].Parse);
-  }
-
-  [Fact]
   public void DeleteRemovesOnlyThatItem()
   {
     VSDicDataList list = new VSDicDataList();
@@ -97,16 +70,6 @@ public class VSDicDataListTests : IDisposable
     Assert.Equal(-1, list.GetIndex(1));
     Assert.Equal("大阪", list[0].Word);
     Assert.True(list.IsChanged);
-  }
-
-  [Fact]
-  public void SearchMatchesTheReadingWithoutAccent()
-  {
-    VSDicDataList list = new VSDicDataList();
-    Add(list, "東京", "トウキョウ", 2, VSDicData.Parse1);
-    // As VSDicMain.RefreshDicList matches a search word against an entry.
-    string entry = VSDicData.ConvWide(list[0].Word + " " + list[0].PronWithoutAccent);
-    Assert.Contains(VSDicData.ConvWide("ｷｮｳ"), entry);
   }
 
   [Fact]

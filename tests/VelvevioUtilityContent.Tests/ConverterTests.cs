@@ -72,11 +72,16 @@ namespace VelvevioUtilityContent.Tests
             string src = Path.Combine(Books.NewFolder(), "a.txt");
             File.WriteAllText(src, "Chapter one\nFirst text.\n");
             string dest;
-            var e = Run(src, (c, w, a) => c.TextFile2HtmlConverter(w, a), out dest);
+            // The import's line-break separator: the first line heads the section, each further line is a paragraph.
+            var e = Run(src, (c, w, a) =>
+            {
+                ((ContentConverter.ContentConverterArgs)a.Argument).SentenceSeparate.Add("\r\n");
+                c.TextFile2HtmlConverter(w, a);
+            }, out dest);
             Assert.Equal(true, e.Result);
-            string html = File.ReadAllText(dest);
-            Assert.Contains("<html", html);
-            Assert.Contains("First text.", html);
+            var html = Load(dest);
+            Assert.Equal("Chapter one", Text(html, Xhtml + "h1"));
+            Assert.Equal("First text.", Text(html, Xhtml + "p"));
         }
 
         [Fact]

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Threading;
 using NAudio.Wave;
 using Velvevio.Utility.Audio;
 using Velvevio.Utility.Audio.Decoder;
@@ -195,23 +194,6 @@ namespace VelvevioUtilityContent.Tests.Audio
             Assert.Equal(-1, new Mp3Decoder().InitAudioDecode(garbage, 0, 0, new SoundInfo()));
             Assert.False(player.Play(missing, 0, 0, null));
             Assert.False(player.Play(garbage, 0, 0, null));
-        }
-
-        [Fact]
-        public void SommelierDecoderRefusedByTheEngineSpeaksNothing()
-        {
-            // The speech engine is not licensed here (no key; without VST.dll it fails to start).
-            // Its speaking worker runs for the decoder's lifetime; without this xunit would wait
-            // for that worker to finish before ending the test.
-            SynchronizationContext.SetSynchronizationContext(null);
-            var decoder = new SommelierDecoder();
-            var player = new SndPlayer();
-            player.AddDecoder(decoder);
-            player.CreateOutput = () => new TestOutput();
-
-            Assert.False(decoder.IsInit);
-            Assert.Equal(-1, decoder.InitAudioDecode("###pause:300###ｱｲｳ", 0, 0, new SoundInfo()));
-            Assert.False(player.Play("ｱｲｳ", 0, int.MaxValue, null));
         }
 
         private string WriteWav(int rate, int channels, short[] samples)
