@@ -21,8 +21,6 @@ namespace VelvevioUtilityContent.Tests
 
         static DoWorkEventArgs Run(string src, System.Action<ContentConverter, BackgroundWorker, DoWorkEventArgs> job, out string dest)
         {
-            // ContentConverter pumps Application.DoEvents while it waits for its worker.
-            Display.Ensure();
             string dir = Path.GetDirectoryName(src);
             dest = Path.Combine(dir, "out", "out.html");
             Directory.CreateDirectory(Path.GetDirectoryName(dest));
@@ -74,11 +72,16 @@ namespace VelvevioUtilityContent.Tests
             string src = Path.Combine(Books.NewFolder(), "a.txt");
             File.WriteAllText(src, "Chapter one\nFirst text.\n");
             string dest;
-            var e = Run(src, (c, w, a) => c.TextFile2HtmlConverter(w, a), out dest);
+            // The import's line-break separator: the first line heads the section, each further line is a paragraph.
+            var e = Run(src, (c, w, a) =>
+            {
+                ((ContentConverter.ContentConverterArgs)a.Argument).SentenceSeparate.Add("\r\n");
+                c.TextFile2HtmlConverter(w, a);
+            }, out dest);
             Assert.Equal(true, e.Result);
-            string html = File.ReadAllText(dest);
-            Assert.Contains("<html", html);
-            Assert.Contains("First text.", html);
+            var html = Load(dest);
+            Assert.Equal("Chapter one", Text(html, Xhtml + "h1"));
+            Assert.Equal("First text.", Text(html, Xhtml + "p"));
         }
 
         [Fact]
