@@ -9,7 +9,8 @@
  * The engine is not rebuilt. Its licence check stays in force: no key is made, so VST_InitTTS
  * refuses every key (VS_ErrorInvalidSoftKey), and every call that needs the engine answers
  * VS_ErrorNotInitialized. Only the text helper vs_lib_get_accent_infoW, which needs no engine,
- * does its work. Strings come in as the callers marshal them (no CharSet: UTF-8 under mono).
+ * does its work. Strings come in as the callers marshal them (no CharSet: UTF-8 under mono;
+ * vs_lib_get_accent_infoW's CharSet.Unicode: UTF-16).
  *
  * Only the entry points that callers use are exported, grouped by the part of the API they
  * belong to; add new ones in their group.
@@ -201,20 +202,6 @@ VS_API int VSTU_TextToWordPron(void *iUtil, void *iTTSVoice, const char *iText, 
 
 /* ---- Text library (vs_lib_): needs no engine ---- */
 
-/* Reads one UTF-8 character at *s into *cp and returns the bytes it takes. */
-static int utf8_char(const unsigned char *s, unsigned int *cp)
-{
-  if (s[0] < 0x80) { *cp = s[0]; return 1; }
-  if ((s[0] & 0xE0) == 0xC0 && s[1]) { *cp = ((s[0] & 0x1Fu) << 6) | (s[1] & 0x3Fu); return 2; }
-  if ((s[0] & 0xF0) == 0xE0 && s[1] && s[2])
-  {
-    *cp = ((s[0] & 0x0Fu) << 12) | ((s[1] & 0x3Fu) << 6) | (s[2] & 0x3Fu);
-    return 3;
-  }
-  *cp = s[0];
-  return 1;
-}
-
 /* Small kana (ァィゥェォャュョヮ and their hiragana) sound with the kana before them. */
 static int is_small_kana(unsigned int cp)
 {
@@ -236,10 +223,10 @@ static int is_small_kana(unsigned int cp)
  * goes after the part, at oAccPosText + oAccLenText - 1. An accent outside the reading gives
  * zeros and VS_ErrorInvalidParameter.
  */
-VS_API int vs_lib_get_accent_infoW(const char *iPronText, int iTryAccPos, int *oAccPosPron,
+VS_API int vs_lib_get_accent_infoW(const unsigned short *iPronText, int iTryAccPos, int *oAccPosPron,
                                    int *oAccPosText, int *oAccLenText)
 {
-  const unsigned char *s = (const unsigned char *)iPronText;
+  const unsigned short *s = iPronText;
   unsigned int cp;
   int index = 0, mora = 0, len = 0;
 
@@ -248,7 +235,7 @@ VS_API int vs_lib_get_accent_infoW(const char *iPronText, int iTryAccPos, int *o
     return VS_ErrorInvalidParameter;
   while (*s)
   {
-    s += utf8_char(s, &cp);
+    cp = *s++;
     index++;
     if (index < iTryAccPos)
     {

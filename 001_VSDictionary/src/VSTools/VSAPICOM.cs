@@ -13,7 +13,7 @@ namespace VSTools
         /// iTryAccPos goes in. The three positions come back through out parameters filled by
         /// native code.
         /// </summary>
-        [DllImport("VST.dll", EntryPoint = "vs_lib_get_accent_infoW")]
+        [DllImport("VST.dll", EntryPoint = "vs_lib_get_accent_infoW", CharSet = CharSet.Unicode)]
         public static extern int vs_lib_get_accent_infoW(string iPronText, 
             int iTryAccPos, out int oAccPosPron, out int oAccPosText, out int oAccLenText);
         #endregion
