@@ -109,6 +109,10 @@ namespace VSTools
         public static string GetOptionRegPath()
         {
             RegistryKey rk = _regkey.OpenSubKey(VS_REG_KEY);
+            if (rk == null)
+            {
+                return "";
+            }
             string[] values = rk.GetValueNames();
             rk.Close();
             foreach (string v in values)
