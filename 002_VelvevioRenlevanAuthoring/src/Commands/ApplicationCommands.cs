@@ -1997,8 +1997,8 @@ namespace Velvevio.Renlevan.Authoring.Commands
 		/// </summary>
 		private static bool workerIoError = false;
 		/// <summary>
-		/// The worker swallows every exception; only a missing directory or file is flagged for the
-		/// caller.
+		/// The worker swallows a missing directory or file and flags it for the caller; any other
+		/// exception is passed on.
 		/// </summary>
 		private static void ImportEpubFileSet(object sender, DoWorkEventArgs args)
 		{
@@ -2074,7 +2074,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
 				workerIoError = true;
 			}
 			catch (Exception)
-			{ }
+			{ throw; }
         }
 
         private static void ImportEpubTextSet(object sender, DoWorkEventArgs args)
@@ -2226,7 +2226,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 workerIoError = true;
             }
             catch (Exception)
-            { }
+            { throw; }
         }
 
 		/// <summary>
