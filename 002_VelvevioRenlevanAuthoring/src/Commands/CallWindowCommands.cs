@@ -318,10 +318,10 @@ namespace Velvevio.Renlevan.Authoring.Commands
 		{
 			// Runs once, in the static constructor, so the result is fixed for the whole session.
 			// A library installed or removed while the application runs changes nothing until
-			// restart. The path is relative, so File.Exists resolves it against the process's
-			// current directory, not the folder of the executable. Every gate that reads
+			// restart. The path is resolved against the application's base directory, not the
+			// process's current directory. Every gate that reads
 			// findNativeLibrary inherits this.
-			findNativeLibrary = File.Exists("VelvevioNativeLibrary.dll");
+			findNativeLibrary = File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VelvevioNativeLibrary.dll"));
 		}
 		#endregion
 
