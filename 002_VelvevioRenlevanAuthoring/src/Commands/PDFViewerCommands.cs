@@ -869,13 +869,14 @@ namespace Velvevio.Renlevan.Authoring.Commands
                             OnFinishPdfEdit();
                         }
 
-                        // The existing copy is moved to the backup name. It is copied back in the
-                        // catch block if the replacement fails, and deleted in the finally block.
+                        // The existing copy is moved to the backup name. It is copied back if
+                        // the replacement fails, and deleted in the finally block.
                         File.Move(importedPdfPath, orgPdf);
                         if (Array.IndexOf(imageCheckExts, Strings.StrConv(Path.GetExtension(_dialogViewModel.FilePath), VbStrConv.Lowercase, lcid)) > -1)
                         {
                             if (!_pdfViewerViewModel.PdfManager.ConvertPdfSharp(_dialogViewModel.FilePath, importedPdfPath))
                             {
+                                File.Copy(orgPdf, importedPdfPath, true);
                                 MessageManager.Error(Resources.MessageErrorNotConvertPDF);
                                 return;
                             }
@@ -1232,20 +1233,30 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 insertValue.CoverAnother            = pdfVR.IsCoverAnother;
                 insertValue.RightView               = pdfVR.IsRight;
 
-                serializer.Serialize(writer, insertValue);
-                writer.Close();
+                try
+                {
+                    serializer.Serialize(writer, insertValue);
+                }
+                finally
+                {
+                    writer.Close();
+                }
             }
             catch (IOException ioE)
             {
                 CommonFunctions.WriteLog(ioE);
+                if (File.Exists(backupPdfLocate))
+                {
+                    File.Copy(backupPdfLocate, pdfLocate, true);
+                }
                 MessageManager.Error(Resources.MessageErrorSavePdfEditInfoIOException);
             }
             catch (System.Exception e)
             {
                 CommonFunctions.WriteLog(e);
-                if (File.Exists(backupPdfLocate) && File.Exists(pdfLocate))
+                if (File.Exists(backupPdfLocate))
                 {
-                    File.Move(backupPdfLocate, pdfLocate);
+                    File.Copy(backupPdfLocate, pdfLocate, true);
                 }
                 MessageManager.Error(Resources.MessageErrorSavePdfEditInfo);
             }
@@ -2532,9 +2543,9 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 viewWindowViewModel.CancelLinkSetting();
             }
 
-            viewWindowViewModel.FileView.PdfPageViewCtrl.GotoPreviousPage();
             viewWindowViewModel.SaveAreaInfoInPage();                   // エリア情報の保存
             pdfViewerViewModel.PdfManager.HilightSetting();             // 黄色蛍光の再設定
+            viewWindowViewModel.FileView.PdfPageViewCtrl.GotoPreviousPage();
             // The page number is re-read from the control after the move, and then the area list
             // is rebuilt for that page.
             pdfViewerViewModel.PdfManager.PageNumber = viewWindowViewModel.FileView.PdfPageViewCtrl.CurrentPageNumber;
@@ -2977,11 +2988,6 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 return false;
             }
 
-            if (MessageManager.QuestionOKCancel(Properties.Resources.PdfViewerQuestionMessageAreaRemove) == MessageBoxResult.Cancel)
-            {
-                return false;
-            }
-
             return true;
         }
 
@@ -2993,6 +2999,11 @@ namespace Velvevio.Renlevan.Authoring.Commands
             PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
             FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel as FileViewWindowViewModel;
             ImportAreaListWindowViewModel listViewModel = WindowStateManager.ImportAreaListWindowViewModel as ImportAreaListWindowViewModel;
+
+            if (MessageManager.QuestionOKCancel(Properties.Resources.PdfViewerQuestionMessageAreaRemove) == MessageBoxResult.Cancel)
+            {
+                return;
+            }
 
             try
             {
