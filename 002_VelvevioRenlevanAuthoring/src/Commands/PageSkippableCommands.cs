@@ -191,15 +191,19 @@ namespace Velvevio.Renlevan.Authoring.Commands {
             }
 
             PageSkippableViewModel viewModel = WindowStateManager.PageSkippableViewModel;
-            int index = viewModel.SelectedItem.SelectedIndex;
+            PageSkippableViewModel.ViewModelItem skipItem = viewModel.FindItemByNaviID(WindowStateManager.PhraseViewModel.SelectedItem.Model.SyncID);
+            if (skipItem == null) {
+                return;
+            }
+            int index = skipItem.SelectedIndex;
             index++;
-            // Wraps around. With 3 types, index 2 becomes 3 and then 0. This path needs a selected
-            // row in the skippable list.
-            if (index >= viewModel.SelectedItem.ComboBoxItems.Count) {
+            // Wraps around. With 3 types, index 2 becomes 3 and then 0. This path uses the row in
+            // the skippable list that matches the selected phrase.
+            if (index >= skipItem.ComboBoxItems.Count) {
                 index = 0;
             }
 
-            OnSetSkippableDirect(new Object[] { viewModel.SelectedItem.ComboBoxItems[index].Value });
+            OnSetSkippableDirect(new Object[] { skipItem.ComboBoxItems[index].Value });
         }
 
         // ページ位置の設定
@@ -267,7 +271,11 @@ namespace Velvevio.Renlevan.Authoring.Commands {
 
                 // An already skippable phrase only has its type updated here. This path writes
                 // nothing to the store.
-                WindowStateManager.PageSkippableViewModel.SelectedItem.Type = (Int32)skipType;
+                PageSkippableViewModel.ViewModelItem skipItem = WindowStateManager.PageSkippableViewModel.FindItemByNaviID(element.SyncID);
+                if (skipItem == null) {
+                    return;
+                }
+                skipItem.Type = (Int32)skipType;
                 TextEditCommands.PhraseTypeChangedCommand.Execute(new String[] { element.TextID, oldType.ToString() });
             }
             finally {
@@ -383,11 +391,12 @@ namespace Velvevio.Renlevan.Authoring.Commands {
                 throw new CommandExecuteException(ExecuteErrorType.DBAccess, "ChangeSkippableType");
             }
 
-            // The store change has already been written. With no phrase selected, only the
-            // phrase-side update is skipped.
+            TextEditCommands.PhraseTypeChangedCommand.Execute(new String[] { item.Model.TextID, ((SkippableTypes)parameter[1]).ToString() });
+
+            // The store and phrase type have been updated. With no phrase selected, only the
+            // phrase list refresh is skipped.
             if (WindowStateManager.PhraseViewModel.SelectedItem == null)
                 return;
-            TextEditCommands.PhraseTypeChangedCommand.Execute(new String[] { item.Model.TextID, ((SkippableTypes)parameter[1]).ToString() });
 
             // Phrase一覧リフレッシュ
             PhraseViewModel viewModel = WindowStateManager.PhraseViewModel;
