@@ -1871,10 +1871,11 @@ namespace Velvevio.Renlevan.Authoring.Commands
         private static void WaitDocumentReady()
         {
             SentenceEditViewModel vm = WindowStateManager.SentenceEditViewModel;
-            // Blocks the calling thread in 50 ms steps, with no timeout, until the browser reports
-            // that the document is ready.
+            // Processes pending dispatcher work and waits in 50 ms steps, with no timeout, until the
+            // browser reports that the document is ready.
             while (!vm.BrowserControl.IsDocumentReady)
             {
+                System.Windows.Threading.Dispatcher.CurrentDispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Background, new Action(() => { }));
                 Thread.Sleep(50);
             }
         }
@@ -3054,7 +3055,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// <returns>trueなら使用可能</returns>
         private static bool CanSerialAudioSyncPointMove(object[] parameter)
         {
-            if (3 == parameter.Length)
+            if (3 != parameter.Length)
             {
                 return false;
             }

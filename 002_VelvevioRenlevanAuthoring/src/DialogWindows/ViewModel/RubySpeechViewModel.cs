@@ -884,10 +884,11 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
         private void WaitDocumentReady()
         {
             var sentence = WindowStateManager.SentenceEditViewModel;
-            // This polls every 50 ms on the calling thread. It has no timeout and returns only
-            // once the browser reports the document as ready.
+            // This processes pending dispatcher work and polls every 50 ms. It has no timeout and
+            // returns only once the browser reports the document as ready.
             while (!sentence.BrowserControl.IsDocumentReady)
             {
+                System.Windows.Threading.Dispatcher.CurrentDispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Background, new Action(() => { }));
                 Thread.Sleep(50);
             }
         }
