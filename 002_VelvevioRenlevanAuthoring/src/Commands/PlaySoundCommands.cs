@@ -112,10 +112,14 @@ namespace Velvevio.Renlevan.Authoring.Commands {
 			OnStopPlay();
 			PlaySoundSingleton.Instance.PlayStatus = PlaySoundSingleton.PLAY_STATUS.PhrasePlay;
 
-			bool pron = false;
-			string playText = GetNowSelectionPhraseText(ref pron);
-			if (String.IsNullOrEmpty(playText) == false) {
-				Play(playText, pron);
+			try {
+				bool pron = false;
+				string playText = GetNowSelectionPhraseText(ref pron);
+				if (String.IsNullOrEmpty(playText) == false) {
+					Play(playText, pron);
+				}
+			} catch {
+				StopPlayCommand.ExecuteWithCan(null);
 			}
 		}
 
@@ -211,10 +215,14 @@ namespace Velvevio.Renlevan.Authoring.Commands {
 				StopAndWait();
 			}
 
-			bool pron = false;
-			string playText = GetBackPhraseText(ref pron);
-			if (String.IsNullOrEmpty(playText) == false) {
-				Play(playText, pron);
+			try {
+				bool pron = false;
+				string playText = GetBackPhraseText(ref pron);
+				if (String.IsNullOrEmpty(playText) == false) {
+					Play(playText, pron);
+				}
+			} catch {
+				StopPlayCommand.ExecuteWithCan(null);
 			}
 		}
 
@@ -767,10 +775,14 @@ namespace Velvevio.Renlevan.Authoring.Commands {
 			if (PlaySoundSingleton.Instance.PlayStatus != PlaySoundSingleton.PLAY_STATUS.Stop) {
 				StopAndWait();
 			}
-			bool pron = false;
-			string playText = GetNextPhraseText(false, ref pron);
-			if (String.IsNullOrEmpty(playText) == false) {
-				Play(playText, pron);
+			try {
+				bool pron = false;
+				string playText = GetNextPhraseText(false, ref pron);
+				if (String.IsNullOrEmpty(playText) == false) {
+					Play(playText, pron);
+				}
+			} catch {
+				StopPlayCommand.ExecuteWithCan(null);
 			}
 		}
 
@@ -1241,9 +1253,9 @@ namespace Velvevio.Renlevan.Authoring.Commands {
 									pron = true;
 								}
 							} else {
-								// A failed conversion is raised as an exception. OnPhrasePlay,
-								// OnSequentialPlay and the sequential completion branch catch it
-								// and run the stop command.
+								// A failed conversion is raised as an exception. The phrase, next,
+								// back and selection plays, OnSequentialPlay and the sequential
+								// completion branch catch it and run the stop command.
 								throw new Exception();
 							}
 						}
