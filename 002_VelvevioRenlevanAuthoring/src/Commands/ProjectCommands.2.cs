@@ -496,8 +496,9 @@ namespace Velvevio.Renlevan.Authoring.Commands
                     SectionElement element = DaisyAuthoringSingleton.Instance.GetSectionElement(naviID);
                     parser.Parse(element.TextPath);
 
-                    isChange = FixTagUncorrect(parser);
-                    if (isChange)
+                    bool isSectionChange = FixTagUncorrect(parser);
+                    isChange |= isSectionChange;
+                    if (isSectionChange)
                     {
                         parser.SaveXHTMLDocument(element.TextPath);
                         // 対象ファイルを開いている場合
