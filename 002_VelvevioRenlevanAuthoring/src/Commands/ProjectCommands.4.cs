@@ -543,7 +543,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
 
                                 if (el.Name.LocalName.Equals("img"))
                                 {
-                                    xmlStr = el.Attribute("alt").Value;
+                                    xmlStr = (string)el.Attribute("alt") ?? string.Empty;
                                 }
                                 else if (el.Name.LocalName.Equals("figcaption"))
                                 {
