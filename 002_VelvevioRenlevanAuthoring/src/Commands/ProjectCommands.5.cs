@@ -58,7 +58,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 if (element.Name.LocalName.Equals("img"))   // HTML "<img>" tag.
                 {
                     // For an img, the phrase text is its alt attribute.
-                    htmlText = element.Attribute("alt").Value;
+                    htmlText = (string)element.Attribute("alt") ?? string.Empty;
                 }
                 else if (element.Name.LocalName.Equals("figcaption"))   // HTML "<figcaption>" tag.
                 {
@@ -583,7 +583,11 @@ namespace Velvevio.Renlevan.Authoring.Commands
                     if (nodeName == "span" && parent.Attribute("id") != null)
                     {
                         XElement[] moveHighElement = new XElement[] { parent, baseElement };
-                        remElements.Add(moveHighElement);
+                        if (baseElement != null)
+                        {
+                            remElements.Add(moveHighElement);
+                        }
+
                         break;
                     }
 
