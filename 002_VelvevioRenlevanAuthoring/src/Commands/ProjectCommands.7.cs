@@ -48,7 +48,8 @@ namespace Velvevio.Renlevan.Authoring.Commands
             // Sorting brings equal URLs together, so each page is fetched once with all its text
             // IDs. Example: URLs u1, u2, u1 give one call for u1 with two IDs and one call for u2
             // with one ID.
-            foreach (var phrase in phraseList.OrderBy(phrase => phrase.Url))
+            var sortedPhraseList = phraseList.OrderBy(phrase => phrase.Url).ToList();
+            foreach (var phrase in sortedPhraseList)
             {
                 if (previousUrl.Equals(phrase.Url))
                 {
@@ -79,7 +80,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 for (int i = 0; i < newPhraseList.Count(); i++)
                 {
                     ((TextElement)newPhraseList[i]).Mark = true;
-                    ((TextElement)newPhraseList[i]).Comment = phraseList[i].Comment;
+                    ((TextElement)newPhraseList[i]).Comment = sortedPhraseList[i].Comment;
                 }
             }
 
