@@ -854,7 +854,7 @@ namespace Velvevio.Renlevan.Authoring.Commands {
                 // Must be a fresh list before GetSelectionPhraseList, which appends unrecordable
                 // phrases to it.
                 skippablePhraseIds = new List<string>();
-                var phrases = GetSelectionPhraseList(isSelected, true, true);
+                var phrases = GetSelectionPhraseList(isSelected, true, false);
                 if (phrases.Count == 0) {
                     MessageManager.Warning(Resources.MessageWarningNotRecordingPhrase);
                     return;
@@ -2666,6 +2666,17 @@ namespace Velvevio.Renlevan.Authoring.Commands {
                     Properties.Settings.Default.IsCleanupAll = false;
                     ProjectCommands.CleanupCommand.Execute(new object[] { false, false });
                     audioElement = null;
+                    for (int i = selectIndex; ; i++) {
+                        var item = phraseView.FindItemByIndex(i);
+                        if (item == null) {
+                            break;
+                        }
+                        var audio = (AudioElement)DaisyAuthoringSingleton.Instance.GetAudioElement(item.Model.SyncID);
+                        if (audio != null && CheckRecordingPhrase(item)) {
+                            file = audio.AudioPath;
+                            break;
+                        }
+                    }
                 }
 
                 //リスエンド範囲からスタート時間を求める
@@ -2699,8 +2710,8 @@ namespace Velvevio.Renlevan.Authoring.Commands {
 
                 var textElementList = new List<TextElement>();
                 textElementList = phraseView.GetAudioPhraseList();
-                // Playback and all new elements use the file of the first phrase with audio.
-                currentAudioFile = ((AudioElement)DaisyAuthoringSingleton.Instance.GetAudioElement(textElementList[0].SyncID)).AudioPath;
+                // Playback and all new elements use the file of the resync range.
+                currentAudioFile = file;
                 // The status changes before the highlight, so the recording commands are already
                 // disabled.
                 RecordSoundSingleton.Instance.RecordStatus = RecordSoundSingleton.REC_STATUS.ReSync;
