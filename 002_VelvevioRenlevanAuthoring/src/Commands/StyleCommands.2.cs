@@ -104,7 +104,8 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 // ruby.
                 sectionvm.Items.ToList().ForEach((item) =>
                 {
-                    count += item.Model.TextPath.GetPhraseCount();
+                    if (item.Model != null)
+                        count += item.Model.TextPath.GetPhraseCount();
                 });
                 return count;
 
@@ -855,7 +856,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
 
                 // Phrases are the span elements whose first attribute is id.
                 var spanXelements = xhtmlParser.Document.Descendants().Where(xel =>
-                    xel.Name.LocalName.Equals("span") && xel.FirstAttribute.Name.LocalName.Equals("id"));
+                    xel.Name.LocalName.Equals("span") && xel.FirstAttribute != null && xel.FirstAttribute.Name.LocalName.Equals("id"));
                 foreach (XElement xel in spanXelements)
                 {
                     //----- Progress ------//
