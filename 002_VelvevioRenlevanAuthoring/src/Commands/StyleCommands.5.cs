@@ -417,7 +417,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                         }
                         // The new type is saved on the alt phrase element, and the items are
                         // reloaded by SyncID so the phrase list shows it.
-                        if (isEditAltTtsType)
+                        if (isEditAltTtsType && itm != null)
                         {
                             (itm.Model as TextElement).TtsType = editedImage.TtsType;
                             PhraseCommands.SaveElementCommand.Execute(itm);
@@ -744,12 +744,12 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 insertImageVM.IsVertical = false;
             }
             string imagePath = CommonFunctions.GetImagePath(WindowStateManager.ProjectViewModel.SelectedItem.Workspace);
-            string[] imageFiles = Directory.GetFiles(imagePath);
             
-            if (!File.Exists(imagePath))
+            if (!Directory.Exists(imagePath))
             {
                 Directory.CreateDirectory(imagePath);
             }
+            string[] imageFiles = Directory.GetFiles(imagePath);
             // The file extension follows the clipboard format, so a DIB paste is named with .jpg.
             string extension = isPng ? ".png" : ".jpg";
             insertImageVM.FileName = CommonFunctions.GetNewImageFileName(imagePath, extension, new string[] { ".png", ".jpg" });
