@@ -26,7 +26,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// <summary>行削除</summary>
         private static void OnRemoveRow()
         {
-            // The commit lock is raised before the checks and lowered once DelRow has run.
+            // The commit lock is raised before the checks and lowered on every exit.
             DaisyAuthoringSingleton.Instance.IsCommitLock = true;
             SentenceEditViewModel sentenceEditViewModel = WindowStateManager.SentenceEditViewModel;
             // CheckRowCol comes first, so a selection outside any table is reported before the
@@ -34,6 +34,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
             if (!sentenceEditViewModel.BrowserControl.CheckRowCol())
             {
                 MessageManager.Warning(Resources.MessageWarningNotSelectedTable);
+                DaisyAuthoringSingleton.Instance.IsCommitLock = false;
                 return;
             }
 
@@ -50,6 +51,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 {
                     MessageManager.Warning(Resources.MessageWarningNotSelectedTable);
                 }
+                DaisyAuthoringSingleton.Instance.IsCommitLock = false;
                 return;
             }
 
@@ -58,6 +60,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
             MessageBoxResult result = MessageManager.QuestionOKCancel(Resources.MessageDeleteTableRow);
             if (result == MessageBoxResult.Cancel)
             {
+                DaisyAuthoringSingleton.Instance.IsCommitLock = false;
                 return;
             }
             sentenceEditViewModel.BrowserControl.DelRow();
@@ -182,6 +185,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
             if (!sentenceEditViewModel.BrowserControl.CheckRowCol())
             {
                 MessageManager.Warning(Resources.MessageWarningNotSelectedTable);
+                DaisyAuthoringSingleton.Instance.IsCommitLock = false;
                 return;
             }
 
@@ -198,6 +202,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 {
                     MessageManager.Warning(Resources.MessageWarningNotSelectedTable);
                 }
+                DaisyAuthoringSingleton.Instance.IsCommitLock = false;
                 return;
             }
 
@@ -205,6 +210,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
             MessageBoxResult result = MessageManager.QuestionOKCancel(Resources.MessageDeleteTableColumn);
             if (result == MessageBoxResult.Cancel)
             {
+                DaisyAuthoringSingleton.Instance.IsCommitLock = false;
                 return;
             }
             sentenceEditViewModel.BrowserControl.DelColum();
