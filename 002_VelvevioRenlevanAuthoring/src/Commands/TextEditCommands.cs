@@ -175,11 +175,11 @@ namespace Velvevio.Renlevan.Authoring.Commands
             OperationItemFile.RemoveBackupFiles += htmlUndoRedo.RemoveBackupFiles;
             OperationItemText.RemoveBackupFiles += htmlUndoRedo.RemoveBackupFiles;
 
-            // The relative path is resolved against the process's current directory when the class
-            // is first touched, and is checked only once. While it is false, CanUndo and CanRedo
+            // The path is resolved against the application's base directory when the class is
+            // first touched, and is checked only once. While it is false, CanUndo and CanRedo
             // always return false. The handler subscribed above stays attached for the life of the
             // process.
-            findNativeLibrary = File.Exists("VelvevioNativeLibrary.dll");
+            findNativeLibrary = File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VelvevioNativeLibrary.dll"));
 
         }
 
@@ -777,9 +777,10 @@ namespace Velvevio.Renlevan.Authoring.Commands
             
             // 以下の保存部分は重たいので別スレッドで動かす
             System.ComponentModel.BackgroundWorker worker = new System.ComponentModel.BackgroundWorker();
-            // The DOM string is captured now. The save, including XHTML conversion, runs on a
-            // thread-pool thread.
-            worker.DoWork += (s, e) => { TextEditCommands.OnSaveDocumentWithLock(document); };
+            // The DOM string and its document's Source are captured now. The save, including XHTML
+            // conversion, runs on a thread-pool thread.
+            Uri source = WindowStateManager.SentenceEditViewModel.BrowserControl.Source;
+            worker.DoWork += (s, e) => { TextEditCommands.OnSaveDocumentWithLock(document, source); };
             // BackgroundWorker catches exceptions thrown in DoWork and passes them to
             // RunWorkerCompleted. No handler is attached here, so they do not reach this caller.
             worker.RunWorkerAsync();
@@ -787,7 +788,8 @@ namespace Velvevio.Renlevan.Authoring.Commands
 
         /// <summary>文書を保存するためのメソッド</summary>
         /// <param name="document">編集画面のDOM</param>
-        private static void OnSaveDocumentWithLock(string document)
+        /// <param name="source">保存先の文書</param>
+        private static void OnSaveDocumentWithLock(string document, Uri source)
         {
             // 保存部分にロックを掛ける
             TextEditCommands.rwlock.EnterWriteLock();
@@ -801,7 +803,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                     document = xhtmlConvert.convertToXHTML(document);
                     document = document.Replace("xmlns:xml=\"urn:xml\"", string.Empty);
 
-                    OnSave(WindowStateManager.SentenceEditViewModel.BrowserControl.Source.LocalPath, document);
+                    OnSave(source.LocalPath, document);
                 }
             }
             finally
@@ -881,8 +883,8 @@ namespace Velvevio.Renlevan.Authoring.Commands
                             {
                                 document = document.Replace(styleHorizontal, string.Empty);
                                 document = document.Replace(styleVertical, string.Empty);
-                                document = document.Insert(indexVertical, styleHorizontal);
                                 document = document.Insert(indexVertical, styleVertical);
+                                document = document.Insert(indexVertical, styleHorizontal);
                             }
                         }
                     }
