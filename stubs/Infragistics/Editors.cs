@@ -43,12 +43,12 @@ namespace Infragistics.Windows.Editors
         }
 
         /// <summary>
-        /// Ends the edit begun when the editor took the keyboard focus. With cancel the text goes
-        /// back to what it was then.
+        /// Ends the edit begun when the editor took the keyboard focus. Without acceptChanges the
+        /// text goes back to what it was then.
         /// </summary>
-        public void EndEditMode(bool cancel, bool force)
+        public void EndEditMode(bool acceptChanges, bool force)
         {
-            if (cancel)
+            if (!acceptChanges)
             {
                 this.Text = this.editStartText ?? this.Text;
             }

@@ -13,9 +13,9 @@ namespace Velvevio.Renlevan.Authoring.CustomTool
         {
             if (e.Key == Key.Escape)
             {
-                //escキーの場合、キャンセルフラグをtrueにセットし編集モードを終了する。
+                //escキーの場合、変更を破棄して編集モードを終了する。
                 //これをしないとESCで値の変更がキャンセルされるが、編集が終了せずちらつきが発生するので編集終了させる
-                EndEditMode(true, false);
+                EndEditMode(false, false);
             }
 
             // The key still reaches the base editor after editing has ended, because e.Handled is
