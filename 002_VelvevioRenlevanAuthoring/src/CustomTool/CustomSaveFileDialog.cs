@@ -129,8 +129,11 @@ namespace Velvevio.Renlevan.Authoring.CustomTool
             }
 
             Marshal.FreeCoTaskMem(this.fileNameBuffer);
+            this.fileNameBuffer = IntPtr.Zero;
             Marshal.FreeCoTaskMem(this.fileTitleBuffer);
+            this.fileTitleBuffer = IntPtr.Zero;
             Marshal.FreeCoTaskMem(this.template);
+            this.template = IntPtr.Zero;
         }
 
         /// <summary>
