@@ -1570,7 +1570,7 @@ namespace Velvevio.Renlevan.Authoring.CustomTool
             if (startIndex > 0)
             {
                 // 前漢字を検索
-                for (int i = startIndex; i >= 0; i--)
+                for (int i = Math.Min(startIndex, searchString.Length - 1); i >= 0; i--)
                 {
                     if (StyleCommands.IsKanji(searchString.Substring(i, 1)) == true)
                     {
