@@ -416,17 +416,18 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
         [SuppressMessage("Microsoft.Design", "CA1062:引数 'sender' を null 参照に対して検証してください。", Justification = "要求仕様")]
         private void LayoutCheck()
         {
-            Bitmap bmp = new Bitmap(this.pictureFilePath);
-
-            // A portrait page (taller than wide) starts side by side. A square or landscape page
-            // starts stacked.
-            if (bmp.Width < bmp.Height)
+            using (Bitmap bmp = new Bitmap(this.pictureFilePath))
             {
-                this.isHorizontal = true;
-            }
-            else
-            {
-                this.isHorizontal = false;
+                // A portrait page (taller than wide) starts side by side. A square or landscape page
+                // starts stacked.
+                if (bmp.Width < bmp.Height)
+                {
+                    this.isHorizontal = true;
+                }
+                else
+                {
+                    this.isHorizontal = false;
+                }
             }
         }
 
