@@ -4,6 +4,7 @@ using Velvevio.Renlevan.Authoring.Properties;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows;
@@ -208,19 +209,19 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
             {
                 if (((ContentControl)gview.Columns[colNo].Header).Content.ToString() == Properties.Resources.ProjectManageDialogColProjectName)
                 {
-                    newWidth[0] = gview.Columns[colNo].Width.ToString(); // 名称
+                    newWidth[0] = gview.Columns[colNo].Width.ToString(CultureInfo.InvariantCulture); // 名称
                 }
                 else if (((ContentControl)gview.Columns[colNo].Header).Content.ToString() == Properties.Resources.ProjectManageDialogColWorkspace)
                 {
-                    newWidth[1] = gview.Columns[colNo].Width.ToString(); // ワークスペース
+                    newWidth[1] = gview.Columns[colNo].Width.ToString(CultureInfo.InvariantCulture); // ワークスペース
                 }
                 else if (((ContentControl)gview.Columns[colNo].Header).Content.ToString() == Properties.Resources.ProjectManageDialogColLastAccessDateTime)
                 {
-                    newWidth[2] = gview.Columns[colNo].Width.ToString(); // 編集日時
+                    newWidth[2] = gview.Columns[colNo].Width.ToString(CultureInfo.InvariantCulture); // 編集日時
                 }
                 else
                 {
-                    newWidth[3] = gview.Columns[colNo].Width.ToString(); // 編集者
+                    newWidth[3] = gview.Columns[colNo].Width.ToString(CultureInfo.InvariantCulture); // 編集者
                 }
             }
             string headerWidth = String.Join(",", newWidth);
@@ -248,9 +249,9 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
                 // "NaN" entries are skipped so that column keeps its width from XAML.
                 if (!headerWidth[colNo].Equals("NaN"))
                 {
-                    if (!Double.IsNaN(double.Parse(headerWidth[colNo])))
+                    if (!Double.IsNaN(double.Parse(headerWidth[colNo], CultureInfo.InvariantCulture)))
                     {
-                        gview.Columns[colNo].Width = double.Parse(headerWidth[colNo]);
+                        gview.Columns[colNo].Width = double.Parse(headerWidth[colNo], CultureInfo.InvariantCulture);
                     }
                 }
             }
