@@ -319,9 +319,10 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
         {
             // ふりがな指定前は、編集出来ない
             var phraseVM = WindowStateManager.PhraseViewModel;
-            // This is the same four-part "no usable synthesis" test as in SpeechEmptySetting; keep
+            // This is the same "no usable synthesis" test as in SpeechEmptySetting; keep
             // the two in step. Returning here leaves the box read-only.
-            if (!phraseVM.SelectedItem.IsVoiceSynthesis
+            if (phraseVM.SelectedItem == null
+                || !phraseVM.SelectedItem.IsVoiceSynthesis
                 || phraseVM.SelectedItem.VoiceSynthesisType == (int)VoiceTypes.None
                 || phraseVM.SelectedItem.VoiceSynthesisType == (int)VoiceTypes.Short
                 || phraseVM.SelectedItem.VoiceSynthesisType == (int)VoiceTypes.Long)
@@ -490,6 +491,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
             // Line breaks are removed before measuring, so text made only of "\r\n" counts as
             // empty.
             if (Regex.Replace(TxtPron.GetInputText(), "\r\n", "").Length == 0
+                || phraseVM.SelectedItem == null
                 || !phraseVM.SelectedItem.IsVoiceSynthesis
                 || phraseVM.SelectedItem.VoiceSynthesisType == (int)VoiceTypes.None
                 || phraseVM.SelectedItem.VoiceSynthesisType == (int)VoiceTypes.Short
@@ -527,7 +529,8 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
                 chkAutoReacquire.IsEnabled = false;
 
                 //読み下し文
-                if (!phraseVM.SelectedItem.IsVoiceSynthesis
+                if (phraseVM.SelectedItem == null
+                || !phraseVM.SelectedItem.IsVoiceSynthesis
                 || phraseVM.SelectedItem.VoiceSynthesisType == (int)VoiceTypes.None
                 || phraseVM.SelectedItem.VoiceSynthesisType == (int)VoiceTypes.Short
                 || phraseVM.SelectedItem.VoiceSynthesisType == (int)VoiceTypes.Long)
