@@ -974,9 +974,10 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
             try
             {
                 ProcessingDialog processingDialog = new ProcessingDialog();
-                // Only Daisy3_AudioFullText and Daisy3_TextNCX use the DTB checker handler. Every
-                // other type that reaches here, Daisy3_AudioNCX included, runs the EPUB handler.
+                // Only Daisy3_AudioFullText, Daisy3_AudioNCX and Daisy3_TextNCX use the DTB checker
+                // handler. Every other type that reaches here runs the EPUB handler.
                 if (type.Equals(Commons.Types.DaisyTypes.Daisy3_AudioFullText) ||
+                    type.Equals(Commons.Types.DaisyTypes.Daisy3_AudioNCX) ||
                     type.Equals(Commons.Types.DaisyTypes.Daisy3_TextNCX))
                 {
                     processingDialog.DoWork += new System.ComponentModel.DoWorkEventHandler(this.Validate_DoWork);
