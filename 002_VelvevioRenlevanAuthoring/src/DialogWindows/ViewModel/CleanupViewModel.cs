@@ -136,6 +136,8 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
             }
             catch
             {
+                MessageManager.Error(Resources.MessageErrorCleanup);
+                return;
             	
             }
             finally
@@ -144,7 +146,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                 this.IsDialogEnable = true;
             }
 
-            // The dialog closes with true even when the command threw.
+            // The dialog closes with true only when the command completed.
             this.DialogResult = true;
         }
     }
