@@ -350,10 +350,17 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                             // For a native 800x600 image, setting width 400 gives rate 50 and
                             // height 300. The result is truncated, so 801x601 at width 400 gives
                             // 300.
-                            Double rate = (value * 100.0) / _width;
-                            this.imageHeight = (int)((_height*rate)/100.0);
-                            this.OnPropertyChanged("ImageHeight");
+                            if (_width > 0)
+                            {
+                                Double rate = (value * 100.0) / _width;
+                                this.imageHeight = (int)((_height*rate)/100.0);
+                                this.OnPropertyChanged("ImageHeight");
+                            }
                         }
+                    }
+                    catch (OutOfMemoryException)
+                    {
+                        Trace.WriteLine(String.Format("画像形式非対応"));
                     }
                     catch (DivideByZeroException)
                     {
@@ -406,10 +413,17 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 
                             // For a native 800x600 image, setting height 300 gives rate 50 and
                             // width 400.
-                            Double rate = (value * 100.0) / _height;
-                            this.imageWidth = (int)((_width * rate) / 100.0);
-                            this.OnPropertyChanged("ImageWidth");
+                            if (_height > 0)
+                            {
+                                Double rate = (value * 100.0) / _height;
+                                this.imageWidth = (int)((_width * rate) / 100.0);
+                                this.OnPropertyChanged("ImageWidth");
+                            }
                         }
+                    }
+                    catch (OutOfMemoryException)
+                    {
+                        Trace.WriteLine(String.Format("画像形式非対応"));
                     }
                     catch (DivideByZeroException)
                     {
