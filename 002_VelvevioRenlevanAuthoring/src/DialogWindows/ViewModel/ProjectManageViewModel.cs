@@ -242,6 +242,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 		{
 			// バインドされたオブジェクトのitemをクリアする
 			this.Items.Clear();
+			this.SelectedProject = null;
 
 			List<ProjectElement> projectList = ((Velvevio.Utility.Content.DaisyAuthoring)DaisyAuthoringSingleton.Instance).GetProjectElements();
 			// List.Sort is unstable, so projects with equal LastAccessDate may come back in any
@@ -270,8 +271,8 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 				}
 			}
 			
-			// Clear above does not reset selectedProject. This fallback therefore runs only when
-			// nothing was selected before the refresh and no open project matched.
+			// The selection is reset after Clear above. This fallback therefore runs whenever no
+			// open project matched.
 			if(this.selectedProject == null && this.Items.Count > 0)
 			{
 				// 選択がないとき、1つ目を選択する
