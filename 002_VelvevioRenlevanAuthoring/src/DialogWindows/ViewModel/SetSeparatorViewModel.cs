@@ -25,7 +25,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 
 		/// <summary>
 		/// Starts null and is created as black on the first read of SeparatorBorderColor. The
-		/// setter writes into this brush, so the getter must have run first.
+		/// setter writes into this brush, creating it first if it does not exist yet.
 		/// </summary>
 		protected SolidColorBrush			separatorBorderColor;
 
@@ -128,6 +128,10 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 			}
 			set
 			{
+				if (this.separatorBorderColor == null)
+				{
+					this.separatorBorderColor = new System.Windows.Media.SolidColorBrush();
+				}
 				this.separatorBorderColor.Color = value;
 				string strColor = value.R.ToString("X2") + value.G.ToString("X2") + value.B.ToString("X2");
 
