@@ -508,7 +508,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                 imapi2.CancelWrite();
 
             }
-            // Set even during a burn. Writing_DoWork overwrites only None, so a burn stopped this
+            // Set even during a burn. Writing_DoWork overwrites only Writing, so a burn stopped this
             // way shows no error.
             writeStateIndex = (int)WriteState.WriteCancel;
 
@@ -597,9 +597,9 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                 // 書き込み実行
                 if (imapi2.WriteData() == false)
                 {
-                    // Only None is replaced, so a WriteCancel set by the Cancel button during the
+                    // Only Writing is replaced, so a WriteCancel set by the Cancel button during the
                     // burn is kept.
-                    if (writeStateIndex == (int)WriteState.None)
+                    if (writeStateIndex == (int)WriteState.Writing)
                     {
                         writeStateIndex = (int)WriteState.WriteNG;
                     }
