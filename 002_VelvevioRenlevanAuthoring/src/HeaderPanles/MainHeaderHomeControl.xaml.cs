@@ -59,9 +59,8 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles
 
         private void CharacterColorPicker_SelectedColorChanged(object sender, Infragistics.Controls.Editors.SelectedColorChangedEventArgs e)
         {
-            // Ignored when either colour is missing, which includes a change with no previous
-            // colour.
-            if (!e.NewColor.HasValue || !e.OriginalColor.HasValue) return;
+            // Ignored when the new colour is missing.
+            if (!e.NewColor.HasValue) return;
 
             // The picker gets the new colour first, then the view model.
             CharacterColorPicker.SelectedColor = e.NewColor.Value;
@@ -70,7 +69,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles
 
         private void UnderLineColorPicker_SelectedColorChanged(object sender, Infragistics.Controls.Editors.SelectedColorChangedEventArgs e)
         {
-            if (!e.NewColor.HasValue || !e.OriginalColor.HasValue) return;
+            if (!e.NewColor.HasValue) return;
 
             UnderLineColorPicker.SelectedColor = e.NewColor.Value;
             (this.DataContext as Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel.MainHeaderHomeViewModel).UnderLineColor = e.NewColor.Value;

@@ -304,8 +304,12 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
             }
             set
             {
-                // The setter writes into the brush that the getter creates, so the getter must
-                // have run at least once before the first set; until then the field is null.
+                // The setter writes into the brush that the getter creates, creating it first if
+                // the getter has not run yet.
+                if (this.underLineColor == null)
+                {
+                    this.underLineColor = new SolidColorBrush();
+                }
                 this.underLineColor.Color = value;
 
                 // Only red, green and blue reach the command; alpha stays on the cached brush. For
@@ -487,6 +491,10 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
             }
             set
             {
+                if (this.characterColor == null)
+                {
+                    this.characterColor = new SolidColorBrush();
+                }
                 this.characterColor.Color = value;
 
                 StyleCommands.CharacterColorChangeCommand.Execute(
