@@ -85,6 +85,8 @@ namespace Velvevio.Renlevan.Authoring
 
         protected string source = string.Empty;
         protected double scale = 1.0;
+        private IntPtr savedInputWindow = IntPtr.Zero;
+        private IntPtr savedInputContext = IntPtr.Zero;
 
         #endregion
 
@@ -801,9 +803,16 @@ namespace Velvevio.Renlevan.Authoring
             // Each ImmGetContext is paired with ImmReleaseContext. Enabling writes back the open
             // status just read, so the IME keeps its current on/off state. Disabling associates a
             // zero context with the foreground window, which removes IME input there; that handle
-            // is whichever window is in front at the time.
+            // is whichever window is in front at the time. The removed context is kept and
+            // associated again on enabling.
             if (enabled == true)
             {
+                if (savedInputContext != IntPtr.Zero)
+                {
+                    ImmAssociateContext(savedInputWindow, savedInputContext);
+                    savedInputContext = IntPtr.Zero;
+                }
+
                 //アプリケーション ハンドルからコンテキストを取得
                 IntPtr inputContext = ImmGetContext(handle);
 
@@ -825,7 +834,12 @@ namespace Velvevio.Renlevan.Authoring
             else
             {
                 //アプリケーション ハンドルから入力コンテキストを外す
-                ImmAssociateContext(handle, System.IntPtr.Zero);
+                IntPtr previousContext = ImmAssociateContext(handle, System.IntPtr.Zero);
+                if (previousContext != IntPtr.Zero)
+                {
+                    savedInputWindow = handle;
+                    savedInputContext = previousContext;
+                }
             }
         }
 
