@@ -328,6 +328,7 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
         {
             int moveX = 0;
             int moveY = 0;
+            bool wasMoving = isMoving;
 
             var relationArea = new ArrayList();
 
@@ -403,7 +404,7 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
                         #endregion
 
                         // MoveAreaMember only shifts the frame while isMoving is set; the finally
-                        // block clears it again.
+                        // block restores its earlier value.
                         isMoving = true;
 
                         //領域の移動
@@ -436,7 +437,7 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
             }
             finally
             {
-                isMoving = false;
+                isMoving = wasMoving;
             }
 
             return (int)AvsResultCode.AVSCADOC_RESULT_OK;
