@@ -2334,7 +2334,7 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
         private bool ChangeOrder(List<PdfEditInfo> oldArea, ArrayList changeList, List<PdfEditInfo> newArea)
         {
             // Moves one of the two areas being linked so the pair becomes adjacent in reading
-            // order, then renumbers OrderManagedNumber from the insertion point. Expects
+            // order, then renumbers OrderManagedNumber from the first entry that moved. Expects
             // changeList to hold exactly two OrderManagedNumbers. Expects oldArea to be ordered so
             // that each entry's OrderManagedNumber equals its index + 1, because insertion
             // positions are taken from those numbers. Returns false only for an empty changeList.
@@ -2374,6 +2374,10 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
                 {
                     newArea.Insert(changeIndex, firstArea);
                 }
+
+                // The entries between the two areas shifted up by one, so renumbering starts at
+                // the moved area's old position.
+                changeIndex = firstArea.OrderManagedNumber - 1;
             }
             else
             {
