@@ -255,9 +255,10 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
             {
                 return;
             }
-            // Any move counts as a drag, so later selection changes do not move the drag origin.
+            // A move with the left button pressed counts as a drag, so later selection changes do
+            // not move the drag origin.
             // Once isRightMouseDown is set, moves are ignored until a left release clears it.
-            if (!importAreaListWindowViewModel.IsMouseMove)
+            if (!importAreaListWindowViewModel.IsMouseMove && e.LeftButton == MouseButtonState.Pressed)
             {
                 importAreaListWindowViewModel.IsMouseMove = true;
             }
