@@ -336,8 +336,11 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
                     }
                     else
                     {
-                        newDelta--;
-                        adjustStartPoint--;
+                        if (!newAttach)
+                        {
+                            newDelta--;
+                            adjustStartPoint--;
+                        }
                     }
                 }
             }
