@@ -399,17 +399,21 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
             setArea2 = setArea;
         }
         int removeIndex = orderList.FindIndex(x => x.SelectArea == setArea1);
-        string setObjID = orderList[removeIndex].ObjectID;
-        orderList.RemoveAt(removeIndex);
-        if (orderList.Count <= viewmodel.PdfManager.OrderingIndex)
+        string setObjID = string.Empty;
+        if (removeIndex > -1)
         {
-            orderList.Add(new OrderSettingDialogViewModel.OrderSettingInfo(setArea1 , true, -1, -1, setObjID));
+            setObjID = orderList[removeIndex].ObjectID;
+            orderList.RemoveAt(removeIndex);
+            if (orderList.Count <= viewmodel.PdfManager.OrderingIndex)
+            {
+                orderList.Add(new OrderSettingDialogViewModel.OrderSettingInfo(setArea1 , true, -1, -1, setObjID));
+            }
+            else
+            {
+                orderList.Insert(viewmodel.PdfManager.OrderingIndex , new OrderSettingDialogViewModel.OrderSettingInfo(setArea1,  true, -1, -1, setObjID));
+            }
+            viewmodel.PdfManager.OrderingIndex++;
         }
-        else
-        {
-            orderList.Insert(viewmodel.PdfManager.OrderingIndex , new OrderSettingDialogViewModel.OrderSettingInfo(setArea1,  true, -1, -1, setObjID));
-        }
-        viewmodel.PdfManager.OrderingIndex++;
 
         removeIndex = orderList.FindIndex(x => x.SelectArea == setArea2);
         if (removeIndex > -1)
