@@ -46,9 +46,13 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
         {
             this.windowsFormsHost2.Child = PdfThumbnailCtrl;
 
+            this.PdfThumbnailCtrl.DocumentOpened -= new PDFThumbnailCtrl.DocumentOpenedEventHandler(PdfThumbnailCtrl_DocumentOpened);
             this.PdfThumbnailCtrl.DocumentOpened += new PDFThumbnailCtrl.DocumentOpenedEventHandler(PdfThumbnailCtrl_DocumentOpened);
+            this.PdfThumbnailCtrl.PageTurned -= new PDFThumbnailCtrl.PageTurnedEventHandler(PdfThumbnailCtrl_PageTurned);
             this.PdfThumbnailCtrl.PageTurned += new PDFThumbnailCtrl.PageTurnedEventHandler(PdfThumbnailCtrl_PageTurned);
+            this.PdfThumbnailCtrl.ContextMenuC -= new PDFThumbnailCtrl.ContextMenuCEventHandler(PdfThumbnailCtrl_ContextMenu);
             this.PdfThumbnailCtrl.ContextMenuC += new PDFThumbnailCtrl.ContextMenuCEventHandler(PdfThumbnailCtrl_ContextMenu);
+            this.PdfThumbnailCtrl.DragDropFiles -= new PDFThumbnailCtrl.DragDropFilesEventHandler(PdfPageViewCtrl_DragDropFiles);
             this.PdfThumbnailCtrl.DragDropFiles += new PDFThumbnailCtrl.DragDropFilesEventHandler(PdfPageViewCtrl_DragDropFiles);
             
             this.PdfThumbnailCtrl.CtrlStyle = (int)CtrlStyles.EnableThumbScrollbar;
