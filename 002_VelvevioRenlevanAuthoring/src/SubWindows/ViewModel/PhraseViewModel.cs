@@ -745,6 +745,7 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
             if (!IsMoveMode) return;
 
             // フォーカスのある項目から移動先を求める
+            DestIndex = StartIndex;
             for (int i = 0; i < ListViewControl.Items.Count; i++)
             {
                 // Rows without a generated container, such as rows scrolled out of view, cannot be
