@@ -1771,9 +1771,9 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
             // phrase's length.
             double dat = (this.RangeSelectLine.Value * 1000 / this.SamplingRate) * this.cullNum;
             long size = ((TextElement)phraseViewModel.SelectedItem.Model).VoiceLength;
-            long ret = (long)(dat) - this.sectionOffset;
+            long ret = (long)(dat / this.cullNum) - this.sectionOffset;
 
-            if (ret < 0 || size < ret)
+            if (ret < 0 || size < ret * cullNum)
             {
                 // 完全にフレーズ外にある場合
                 return 0;
@@ -2173,6 +2173,7 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
                 ad.SyncID = phraseViewModel.SelectedItem.Model.SyncID;
                 ad.MillsBegin = 0;
                 ad.MillsEnd = pastelength;
+                ad.Length = ad.MillsEnd;
                 ad.SyncType = (short)1;
 
                 DaisyAuthoringSingleton.Instance.SetAudioElement(ad);
