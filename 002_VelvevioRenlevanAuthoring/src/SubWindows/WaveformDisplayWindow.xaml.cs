@@ -1133,6 +1133,7 @@ namespace Velvevio.Renlevan.Authoring.SubWindows
                 {
                     //編集が許可されていない場合で終了
                     this.DataChart.IsHorizontalZoomEnabled = true;
+                    SyncCanvas.ReleaseMouseCapture();
                     return;
                 }
                 //ライン移動
