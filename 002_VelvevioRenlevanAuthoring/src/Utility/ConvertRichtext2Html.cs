@@ -348,7 +348,11 @@ namespace Velvevio.Renlevan.Authoring.Utility
                                         paragraphEl.SetAttributeValue("style", "text-indent: 1em; ");
 
                                         // 空白分を削除
-                                        firstEl.Value = firstEl.Value.Substring(1, firstEl.Value.Length - 1);
+                                        XText firstText = firstEl.DescendantNodes().OfType<XText>().FirstOrDefault(t => t.Value.Length > 0);
+                                        if (firstText != null)
+                                        {
+                                            firstText.Value = firstText.Value.Substring(1);
+                                        }
                                     }
                                 }
                             }
@@ -511,6 +515,8 @@ namespace Velvevio.Renlevan.Authoring.Utility
                 this.cellCntList.Clear();
                 this.tblcellCntList.Clear();
                 this.tblcellList.Clear();
+                this.characterInfoList.Clear();
+                this.tertgetRubyList.Clear();
 
                 for (int i = 0; i < root.ChildNodes.Count; i++)
                 {
@@ -1195,7 +1201,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
                             // a break.
                             if (rubyNodedataG.CrlfType == true)
                             {
-                                if (cnt > 0 && (cnt + 1) <= this.characterInfoList.Count)
+                                if (cnt > 0 && (cnt + 1) < this.characterInfoList.Count)
                                 {
                                     IEnumerator beforedata = this.characterInfoList.GetEnumerator(cnt - 1, 1);
 
@@ -2304,7 +2310,6 @@ namespace Velvevio.Renlevan.Authoring.Utility
                             }
                             isFistMake = false;
                         }
-                        else
                         {
                             // A delimiter item ends the sentence. Decorations close from the
                             // inside out (i, b, underline), the sentence span closes, and a new
