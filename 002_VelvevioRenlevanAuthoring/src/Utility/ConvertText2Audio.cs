@@ -302,14 +302,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
                                     if (0 < m.Length)
                                     {
                                         msAddPlay = m.Length * ttsSettings.CommaWait;
-                                        if (text.TtsType == 8)
-                                        {
-                                            say = say.Remove(m.Index, m.Length);
-                                        }
-                                        else
-                                        {
-                                            say = say.Replace(m.Value, string.Empty);
-                                        }
+                                        say = say.Remove(m.Index, m.Length);
                                     }
                                 }
 
