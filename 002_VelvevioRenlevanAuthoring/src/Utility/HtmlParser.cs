@@ -390,7 +390,9 @@ namespace Velvevio.Renlevan.Authoring.Utility
                 if (olddt.Count > 0)
                 {
                     // Four values are top, right, bottom, left. Three are top, then left and
-                    // right, then bottom. Any other count puts the first value on every side.
+                    // right, then bottom. Two are top and bottom, then left and right; one value
+                    // followed by auto centres horizontally. Any other count puts the first value
+                    // on every side.
                     // Example: " 1em 2em 3em" gives top 1em, right and left 2em, bottom 3em.
                     if (olddt.Count == 4)
                     {
@@ -398,6 +400,12 @@ namespace Velvevio.Renlevan.Authoring.Utility
                     }else if (olddt.Count == 3)
                     {
                         newtag = "margin-top:" + olddt[0] + split + "; margin-bottom:" + olddt[2] + split + "; margin-right:" + olddt[1] + split + "; margin-left:" + olddt[1] + split;
+                    }else if (olddt.Count == 2)
+                    {
+                        newtag = "margin-top:" + olddt[0] + split + "; margin-bottom:" + olddt[0] + split + "; margin-right:" + olddt[1] + split + "; margin-left:" + olddt[1] + split;
+                    }else if (olddt.Count == 1 && calctag.Trim() == "auto")
+                    {
+                        newtag = "margin-top:" + olddt[0] + split + "; margin-bottom:" + olddt[0] + split + "; margin-right: auto; margin-left: auto";
                     }else
                     {
                         newtag = "margin-top:" + olddt[0] + split + "; margin-bottom:" + olddt[0] + split + "; margin-right:" + olddt[0] + split + "; margin-left:" + olddt[0] + split;
