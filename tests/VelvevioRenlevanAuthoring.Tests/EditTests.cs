@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Xml.Linq;
 using Velvevio.Renlevan.Authoring.Utility;
 using Velvevio.Utility.Content.Operation;
 using Velvevio.Utility.Event;
@@ -9,7 +10,7 @@ namespace VelvevioRenlevanAuthoring.Tests
 {
     /// <summary>
     /// Edit jobs: undo and redo of the sentence editor's image changes, as HtmlUndoRedo applies
-    /// the file entries that the undo history hands it.
+    /// the file entries that the undo history hands it, and the text search in a section's XHTML.
     /// </summary>
     public class EditTests : IDisposable
     {
@@ -66,6 +67,20 @@ namespace VelvevioRenlevanAuthoring.Tests
             Assert.Equal("old", File.ReadAllText(image));
             Assert.Equal("new", File.ReadAllText(backup));
             Assert.False(File.Exists(image + ".bak"));
+        }
+
+        [Fact]
+        public void SearchInXhtmlPassesOverASpanWithoutAttributes()
+        {
+            var doc = XDocument.Parse("<html><body><p><span id=\"t1\">one</span><span>plain</span><span id=\"t2\">two words</span></p></body></html>");
+            string phrase;
+            int index;
+            int count;
+
+            Assert.True(new HtmlSearch(doc).ExecuteSearchX("words", string.Empty, -1, true, false, false, out phrase, out index, out count));
+            Assert.Equal("t2", phrase);
+            Assert.Equal(4, index);
+            Assert.Equal(5, count);
         }
     }
 }

@@ -191,7 +191,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
             // ノードの一覧を取得
             IEnumerable<XElement> spanCollection = from xel in searchXDocument.Descendants()
                                                    where xel.Name.LocalName.Equals("span") &&
-                                                         xel.FirstAttribute.Name.LocalName.Equals("id")
+                                                         xel.FirstAttribute != null && xel.FirstAttribute.Name.LocalName.Equals("id")
                                                    select xel;
 
             // エレメントがなければ終了
