@@ -134,12 +134,13 @@ namespace Velvevio.Renlevan.Authoring.Utility
         }
 
         /// <summary>
-        /// Dispose resets engine and comInitialized, so running it here after an explicit Dispose
-        /// does nothing.
+        /// Dispose suppresses this finalizer. This runs on the finalizer thread, so it makes no COM
+        /// calls and only drops the references.
         /// </summary>
         ~ImeLanguage()
         {
-            Dispose();
+            engine = null;
+            comInitialized = false;
         }
 
         public void Dispose()
@@ -162,6 +163,8 @@ namespace Velvevio.Renlevan.Authoring.Utility
                 CoUninitialize();
                 comInitialized = false;
             }
+
+            GC.SuppressFinalize(this);
         }
 
         /// <summary>
