@@ -122,16 +122,24 @@ namespace Velvevio.Renlevan.Authoring.Utility
                 this.converterOcr = new ConverterOCR2Text();
                 while (!this.isEnd)
                 {
-                    // エンジン初期化
-                    if (this.engineLoader == null)
+                    try
                     {
-                        // The engine is loaded once, on the first request, and only on this
-                        // thread. Every later conversion reuses it and its processing parameters.
-                        this.converterOcr.LoadEngine(ref this.engineLoader);
-                        this.documentProcessingParams = this.engineLoader.Engine.CreateDocumentProcessingParams();
+                        // エンジン初期化
+                        if (this.engineLoader == null)
+                        {
+                            // The engine is loaded once, on the first request, and only on this
+                            // thread. Every later conversion reuses it and its processing parameters.
+                            this.converterOcr.LoadEngine(ref this.engineLoader);
+                            this.documentProcessingParams = this.engineLoader.Engine.CreateDocumentProcessingParams();
+                        }
+
+                        this.resultText = this.converterOcr.Convert(this.imagePath, this.isRuby, this.documentProcessingParams);
+                    }
+                    catch (System.Exception)
+                    {
+                        this.resultText = string.Empty;
                     }
 
-                    this.resultText = this.converterOcr.Convert(this.imagePath, this.isRuby, this.documentProcessingParams);
                     // Set only after resultText is assigned, so the caller reads the finished
                     // text.
                     this.isComplete = true;
@@ -142,7 +150,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
             }
             finally
             {
-                // Runs when the loop ends or a conversion throws.
+                // Runs when the loop ends.
                 this.converterOcr.UnloadEngine();
             }
         }
