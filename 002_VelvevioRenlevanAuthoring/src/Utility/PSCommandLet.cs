@@ -102,6 +102,13 @@ namespace Velvevio.Renlevan.Authoring.Utility
                 {
                     List<PSCommand> commandQueue = new List<PSCommand>();
 
+                    // 現在の実行ポリシーを保存する
+                    ps.Runspace = rs;
+                    ps.Commands = new PSCommand().
+                        AddCommand("Get-ExecutionPolicy").
+                        AddParameter("Scope", "CurrentUser");
+                    string originalPolicy = ps.Invoke()[0].ToString();
+
                     // コマンドレットを使える状態にする
                     commandQueue.Add(new PSCommand().
                         AddCommand("Set-ExecutionPolicy").
@@ -116,7 +123,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
                     commandQueue.Add(new PSCommand().
                         AddCommand("Set-ExecutionPolicy").
                         AddParameter("Scope", "CurrentUser").
-                        AddArgument("Restricted"));
+                        AddArgument(originalPolicy));
 
 
                     // キューイングされたコマンドを実行する。
