@@ -1149,9 +1149,10 @@ namespace Velvevio.Renlevan.Authoring.Utility
 
         /// <summary>
         /// Repeats until no character straddles two lines. When a parent character does, its own
-        /// line is folded into the other one if it holds fewer straddling characters. When a ruby
-        /// character (ParentNo -1) does, its own line is folded into the other one. Each change
-        /// restarts the scan because indices have shifted.
+        /// line is folded into the other one if it holds fewer straddling characters, and the
+        /// other line into its own otherwise. When a ruby character (ParentNo -1) does, its own
+        /// line is folded into the other one. Each change restarts the scan because indices have
+        /// shifted.
         /// </summary>
         private void BaselineCorrection(List<PdfTextInfo> textList, bool land, bool isOcr, ref ArrayList baseLine)
         {
@@ -1209,6 +1210,11 @@ namespace Velvevio.Renlevan.Authoring.Utility
                                         holdLineIndex = baselineIndexs[0];
                                         deleteLineIndex = item.BaseLine;
                                     }
+                                    else
+                                    {
+                                        holdLineIndex = item.BaseLine;
+                                        deleteLineIndex = baselineIndexs[0];
+                                    }
 
                                     foreach (PdfTextInfo tmpitem in textList)
                                     {
@@ -1229,6 +1235,11 @@ namespace Velvevio.Renlevan.Authoring.Utility
                                     {
                                         holdLineIndex = baselineIndexs[1];
                                         deleteLineIndex = item.BaseLine;
+                                    }
+                                    else
+                                    {
+                                        holdLineIndex = item.BaseLine;
+                                        deleteLineIndex = baselineIndexs[1];
                                     }
 
                                     foreach (PdfTextInfo tmpitem in textList)
@@ -1336,9 +1347,10 @@ namespace Velvevio.Renlevan.Authoring.Utility
 
                 ocrFilePath = GetOcrFileName(cvrFile);
 
-                // Non-square shapes are recognised from the "_ocr" copy, where the outside of the
-                // shape may be filled with the background colour. Squares use the crop itself.
-                if (areaInfo[0].AreaShape != Velvevio.Renlevan.Authoring.PDFViewer.PdfAreaShapeEnum.Square)
+                // Non-square single areas are recognised from the "_ocr" copy, where the outside of
+                // the shape may be filled with the background colour. Squares and joined areas use
+                // the crop itself.
+                if (areaInfo[0].AreaShape != Velvevio.Renlevan.Authoring.PDFViewer.PdfAreaShapeEnum.Square && areaInfo.Count == 1)
                 {
                     OcrEngineSingleton.Instance.OcrThreadRecognit(ocrFilePath, true, out ocrFile);
                 }
@@ -1733,6 +1745,10 @@ namespace Velvevio.Renlevan.Authoring.Utility
                                     break;
                                 }
                             }
+                            else
+                            {
+                                break;
+                            }
                         }
                         // A second image that is white up to its last column is not trimmed at
                         // all.
@@ -1769,6 +1785,10 @@ namespace Velvevio.Renlevan.Authoring.Utility
                                 {
                                     break;
                                 }
+                            }
+                            else
+                            {
+                                break;
                             }
                         }
                         // A first image that is white throughout stays whole.
@@ -2313,7 +2333,12 @@ namespace Velvevio.Renlevan.Authoring.Utility
                 // instead of the box centre.
                 pTextInfo.BaseLine = text.Baseline;
 
-                if (CheckSelectArea(area, pTextInfo, loc) && CheckShape(pTextInfo, AreaShape, SelectRect, area.AreaCoordinates))
+                var shapeInfo = new PdfTextInfo();
+                shapeInfo.Left = tmpText.Left;
+                shapeInfo.Top = tmpText.Top;
+                shapeInfo.Width = pTextInfo.Width;
+                shapeInfo.Height = pTextInfo.Height;
+                if (CheckSelectArea(area, pTextInfo, loc) && CheckShape(shapeInfo, AreaShape, rect, fileVM.ChangeToOriginalPoints(area.PageNumber, area.AreaCoordinates)))
                 {
                     textList.Add(pTextInfo);
                 }
