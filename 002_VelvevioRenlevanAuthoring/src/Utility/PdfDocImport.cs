@@ -429,6 +429,7 @@ namespace Velvevio.Renlevan.Authoring.Utility {
             int pageCount = pdfViewerViewModel.PdfManager.LastPageNumber;
 
             bool combineFlag = false;
+            List<PdfEditInfo> combinedList = new List<PdfEditInfo>();//結合済みのエントリ
 
             foreach (var areaItem in areaList) {
                 // Incremented before the link search, so workCounter is also the index of the next
@@ -444,6 +445,7 @@ namespace Velvevio.Renlevan.Authoring.Utility {
                         workEntries = new List<PdfEditInfo>();//ブロック細切れにしたものを格納
                     }
                     combineFlag = false;
+                    if (combinedList.Contains(areaItem)) continue;
 
                     //見開きで挿入する場合
                     if (pdfViewerRibbonViewModel.IsDoublePage && areaItem.LinkAreaID != -1) {
@@ -466,6 +468,7 @@ namespace Velvevio.Renlevan.Authoring.Utility {
                                     break;
                                 }
                                 workEntries.Add(areaList[i]);
+                                combinedList.Add(areaList[i]);
                                 combineFlag = true;
                                 break;
                             }
