@@ -832,13 +832,29 @@ namespace Velvevio.Renlevan.Authoring.Utility
         /// <returns>再生時間</returns>
         public int GetPlayTime(string strTarget, int startTime, int endTime)
         {
-            if (!SetDecoder(strTarget))
+            // Uses its own decoders chosen by extension, so the shared sndDecoder and any decode
+            // already started from another file are left untouched.
+            SndDecoder playTimeDecoder = new SndDecoder();
+            WavDecoder playTimeWav = new WavDecoder();
+            Mp3Decoder playTimeMp3 = new Mp3Decoder();
+            try
             {
-                return 0;
+                if (Path.GetExtension(strTarget).ToLower().Equals(".mp3"))
+                {
+                    playTimeDecoder.SetDecoder(playTimeMp3);
+                }
+                else
+                {
+                    playTimeDecoder.SetDecoder(playTimeWav);
+                }
+                return playTimeDecoder.GetPlayTime(strTarget, startTime, endTime);
             }
-            // Also switches the shared sndDecoder by extension as a side effect. A decode already
-            // started from another file will then use the newly chosen decoder.
-            return sndDecoder.GetPlayTime(strTarget, startTime, endTime);
+            finally
+            {
+                playTimeDecoder.Dispose();
+                playTimeWav.Dispose();
+                playTimeMp3.Dispose();
+            }
         }
 
         /// <summary>
