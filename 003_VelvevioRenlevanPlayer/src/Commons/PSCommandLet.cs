@@ -73,10 +73,14 @@ namespace Velvevio.Renlevan.Player.Commons
 				rs.Open();
 				using (PowerShell ps = PowerShell.Create())
 				{
+					ps.Runspace = rs;
+					ps.Commands = new PSCommand().AddCommand("Get-ExecutionPolicy").AddParameter("Scope", "CurrentUser");
+					Collection<PSObject> prevPolicyResult = ps.Invoke();
+					object prevPolicy = (prevPolicyResult != null && prevPolicyResult.Count != 0 && prevPolicyResult[0] != null) ? prevPolicyResult[0].BaseObject.ToString() : "Undefined";
 					List<PSCommand> commandList = new List<PSCommand>();
 					commandList.Add(new PSCommand().AddCommand("Set-ExecutionPolicy").AddParameter("Scope", "CurrentUser").AddArgument("RemoteSigned"));
 					commandList.Add(new PSCommand().AddCommand(pscommand));
-					commandList.Add(new PSCommand().AddCommand("Set-ExecutionPolicy").AddParameter("Scope", "CurrentUser").AddArgument("Restricted"));
+					commandList.Add(new PSCommand().AddCommand("Set-ExecutionPolicy").AddParameter("Scope", "CurrentUser").AddArgument(prevPolicy));
 					foreach (PSCommand command in commandList)
 					{
 						ps.Commands = command;
