@@ -33,7 +33,8 @@ namespace Velvevio.Renlevan.Player.Models
         TtsDecoder sapiDecoder;
         /// <summary>
         /// The constructor points this at sommelierDecoder. After that, only SetOriginal and
-        /// SetSapi reassign it, always under the write lock, to one of the two decoders.
+        /// SetSapi reassign it, always under the write lock, to one of the two decoders, and
+        /// ReleaseTTS clears it.
         /// </summary>
         IAudioDecoder currentDecoder;
 
@@ -488,8 +489,25 @@ namespace Velvevio.Renlevan.Player.Models
         /// </summary>
         public void ReleaseTTS()
         {
-            sommelierDecoder = null;
-            sapiDecoder = null;
+            rwlock.EnterWriteLock();
+            try
+            {
+                if (sommelierDecoder != null)
+                {
+                    ((IAudioDecoder)sommelierDecoder).Dispose();
+                    sommelierDecoder = null;
+                }
+                if (sapiDecoder != null)
+                {
+                    ((IAudioDecoder)sapiDecoder).Dispose();
+                    sapiDecoder = null;
+                }
+                currentDecoder = null;
+            }
+            finally
+            {
+                rwlock.ExitWriteLock();
+            }
         }
 
         /// <summary>
@@ -701,14 +719,13 @@ namespace Velvevio.Renlevan.Player.Models
         {
             if (regexRuby.IsMatch(text))
             {
-                MatchCollection rubys = regexRuby.Matches(text);
                 if (isRuby)
                 {
-                    return String.Join(String.Empty, from Match ruby in rubys select ruby.Value);
+                    return text;
                 }
                 else
                 {
-                    return String.Join(String.Empty, from Match ruby in rubys select ruby.Value.Substring(0, ruby.Value.IndexOf(">") + 1));
+                    return regexRuby.Replace(text, ruby => regexRp.Replace(regexRt.Replace(ruby.Value, String.Empty), String.Empty));
                 }
             }
 
@@ -753,8 +770,8 @@ namespace Velvevio.Renlevan.Player.Models
                 {
                     if (!baseTexts[i].Equals(rubyTexts[i]))
                     {
-                        string baseOrigin = string.Empty;
-                        string rubyOrigin = string.Empty;
+                        string baseOrigin = String.Join(String.Empty, from word in ConvertTtsText(baseTexts[i]) select word[1]);
+                        string rubyOrigin = String.Join(String.Empty, from word in ConvertTtsText(rubyTexts[i]) select word[1]);
                         if (this.IsBaseText(baseOrigin, rubyOrigin))
                         {
                             sb.Append(baseTexts[i]);
