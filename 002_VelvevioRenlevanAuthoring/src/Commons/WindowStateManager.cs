@@ -217,28 +217,29 @@ namespace Velvevio.Renlevan.Authoring.Commons
 
                 // The window is clamped to the primary screen's working area and centred in it.
                 // For example, a working height of 1040 and a saved height of 800 give a top of
-                // 120.
+                // 120 below the working area's top.
+                Rect workArea = SystemParameters.WorkArea;
                 double height = Settings.Default.UserMainWindowHeight;
-                double top = 0;
-                if (System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Height < height)
+                double top = workArea.Top;
+                if (workArea.Height < height)
                 {
                     //指定された情報が大きすぎたら直す
-                    height = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Height;
+                    height = workArea.Height;
                 }
                 else
                 {
-                    top = (System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Height - height) / 2;
+                    top = workArea.Top + (workArea.Height - height) / 2;
                 }
 
                 double width = Settings.Default.UserMainWindowWidth;
-                double left = 0;
-                if (System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Width < width)
+                double left = workArea.Left;
+                if (workArea.Width < width)
                 {
-                    width = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Width;
+                    width = workArea.Width;
                 }
                 else
                 {
-                    left = (System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Width - width) / 2;
+                    left = workArea.Left + (workArea.Width - width) / 2;
                 }
 
                 mainWindow.Height = height;

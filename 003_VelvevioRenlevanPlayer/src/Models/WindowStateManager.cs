@@ -100,30 +100,31 @@ namespace Velvevio.Renlevan.Player.Models
                 //メインウィンドウの大きさの指定がされている時は変更する
                 double height = Settings.Default.UserMainWindowHeight;
                 double top = 0;
+                Rect workArea = SystemParameters.WorkArea;
                 // The window is clamped to the primary screen's working area and centred in it.
                 // For example, a working height of 1040 and a saved height of 800 give a top of
-                // 120.
-                if (System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Height < height)
+                // 120 below the working area's top.
+                if (workArea.Height < height)
                 {
                     //指定された情報が大きすぎたら直す
-                    height = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Height;
-                    top = 0;
+                    height = workArea.Height;
+                    top = workArea.Top;
                 }
                 else
                 {
-                    top = (System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Height - height) / 2;
+                    top = workArea.Top + (workArea.Height - height) / 2;
                 }
 
                 double width = Settings.Default.UserMainWindowWidth;
                 double left = 0;
-                if (System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Width < width)
+                if (workArea.Width < width)
                 {
-                    width = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Width;
-                    left = 0;
+                    width = workArea.Width;
+                    left = workArea.Left;
                 }
                 else
                 {
-                    left = (System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Width - width) / 2;
+                    left = workArea.Left + (workArea.Width - width) / 2;
                 }
 
                 mainWindow.Height = height;
