@@ -71,7 +71,7 @@ namespace Velvevio.Renlevan.Player.ViewModels.Converter {
         /// <returns>connect value</returns>
         protected virtual object ConvertToVisibility(object value, bool visibleValue) {
             //値がbool以外だった場合、非表示
-            if (!value.GetType().Equals(typeof(bool))) {
+            if (value == null || !value.GetType().Equals(typeof(bool))) {
                 // Any value that is not a bool is collapsed.
                 return Visibility.Collapsed;
             }
