@@ -131,8 +131,8 @@ namespace Velvevio.Renlevan.Player.ViewModels
 					// Row numbers start at 1.
 					Items.Add(new ViewModelItem(i + 1, elememts[i]));
 				}
-				// This re-applies a navigation id that was not found when it was last highlighted,
-				// for example before the list was filled.
+				// This re-applies the navigation id last highlighted, for example one that was not
+				// found before the list was filled.
 				OnHighlight(saveNaviID);
 			}
 			else
@@ -165,6 +165,8 @@ namespace Velvevio.Renlevan.Player.ViewModels
 				SelectedItem = null;
 				return;
 			}
+			// The id is remembered and highlighted again on the next OnLoadData.
+			saveNaviID = naviID;
 			if (SelectedItem != null)
 			{
 				if (naviID.Equals(SelectedItem.Element.NaviID))
@@ -182,8 +184,6 @@ namespace Velvevio.Renlevan.Player.ViewModels
 					return;
 				}
 			}
-			// An id that is not in the list is remembered and retried on the next OnLoadData.
-			saveNaviID = naviID;
 		}
 
 		/// <summary>

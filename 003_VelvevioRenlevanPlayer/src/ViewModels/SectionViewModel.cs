@@ -20,7 +20,7 @@ namespace Velvevio.Renlevan.Player.ViewModels {
     public class SectionViewModel : SubWindowViewModelBase {
 
         /// <summary>
-        /// NaviID that OnHighlight could not find in the list yet; OnLoadData retries it after
+        /// Last NaviID passed to OnHighlight; OnLoadData highlights it again after
         /// rebuilding the items.
         /// </summary>
         protected string saveNaviID;
@@ -85,7 +85,7 @@ namespace Velvevio.Renlevan.Player.ViewModels {
                     this.Items.Add(new ViewModelItem(i + 1, elements[i]));
                 }
 
-                // Retries the section that was requested before the list held it.
+                // Highlights the section last requested again, also one requested before the list held it.
                 this.OnHighlight(this.saveNaviID);
             } else {
                 // No sections: selection is cleared.
@@ -111,6 +111,7 @@ namespace Velvevio.Renlevan.Player.ViewModels {
                 this.SelectedItem = null;
                 return;
             }
+            this.saveNaviID = naviID;
 
             //以前に選択されていない場合、処理続行
             if (SelectedItem != null && naviID.Equals(SelectedItem.Element.NaviID)) {
@@ -127,9 +128,6 @@ namespace Velvevio.Renlevan.Player.ViewModels {
                     return;
                 }
             }
-
-            //見つからなかった場合は、該当IDの予約
-            saveNaviID = naviID;
         }
 
         public class ViewModelItem : ViewModelBase {
