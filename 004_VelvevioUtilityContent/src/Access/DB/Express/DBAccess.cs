@@ -422,6 +422,12 @@ namespace Velvevio.Utility.Content.Access.DB.Express
 					} else {
 						// Only an enabled phrase of the current project is found; otherwise the
 						// result is null.
+						DataLoadOptions loadOption = new DataLoadOptions();
+						loadOption.LoadWith<t_phrase>(phrase => phrase.t_section);
+						loadOption.LoadWith<t_phrase>(phrase => phrase.t_file);
+						loadOption.LoadWith<t_phrase>(phrase => phrase.t_skippable);
+						loadOption.LoadWith<t_phrase>(phrase => phrase.t_audio);
+						database.LoadOptions = loadOption;
 						retVal = this.GetPhraseElementByPhraseID(database, long.Parse(id));
 					}
 				}
@@ -461,6 +467,9 @@ namespace Velvevio.Utility.Content.Access.DB.Express
 							break;
 						case DBAccess.TypeSkippable:
 							// 読飛ばし一覧
+							DataLoadOptions skippableLoadOption = new DataLoadOptions();
+							skippableLoadOption.LoadWith<t_skippable>(skippable => skippable.t_phrase);
+							database.LoadOptions = skippableLoadOption;
 							retVal = this.GetSkippableElementsInProject(database);
 							break;
 						case DBAccess.TypeNavigation:
@@ -479,6 +488,9 @@ namespace Velvevio.Utility.Content.Access.DB.Express
 							break;
 						case DBAccess.TypeAudio:
 							// 音声情報
+							DataLoadOptions audioLoadOption = new DataLoadOptions();
+							audioLoadOption.LoadWith<t_audio>(audio => audio.t_phrase);
+							database.LoadOptions = audioLoadOption;
 							retVal = this.GetAudioPhraseElementsInProject(database);
 							break;
 					} // end of switch (name)
@@ -520,6 +532,9 @@ namespace Velvevio.Utility.Content.Access.DB.Express
 							break;
 						case DBAccess.TypeSecAudio:
 							// 音声情報
+							DataLoadOptions audioLoadOption = new DataLoadOptions();
+							audioLoadOption.LoadWith<t_audio>(audio => audio.t_phrase);
+							database.LoadOptions = audioLoadOption;
 							retVal = this.GetAudioPhraseElementsBySectionID(database, long.Parse(id));
 							break;
 					} // end of switch (name)
@@ -901,7 +916,7 @@ namespace Velvevio.Utility.Content.Access.DB.Express
 					orderby el.t_phrase.phraseorder
 					select el);
 
-				return query.First();
+				return query.FirstOrDefault();
 			} catch (NullReferenceException) {
 				return null;
 			}
@@ -1078,6 +1093,9 @@ namespace Velvevio.Utility.Content.Access.DB.Express
 						el.t_section != null && el.t_section.enable == true
 					orderby el.phraseorder
 					select el).ToArray();
+				if (sections.Length == 0) {
+					return null;
+				}
 				// With a single section left, the range runs to the end of the project. With
 				// section phrases at orders 5 and 12 and start 5, the range is orders 5 to 11.
 				if (sections.Length <= 1) {
@@ -1121,6 +1139,9 @@ namespace Velvevio.Utility.Content.Access.DB.Express
 					orderby el.phraseorder descending
 					select el).ToArray();
 
+				if (phrase == null || query.Length == 0) {
+					return null;
+				}
 				// Marks are sorted from the highest order down, so the first one below the current
 				// phrase is the nearest previous mark.
 				for (int i = 0; i < query.Length; i++) {
@@ -1154,6 +1175,9 @@ namespace Velvevio.Utility.Content.Access.DB.Express
 					orderby el.phraseorder
 					select el).ToArray();
 
+				if (phrase == null || query.Length == 0) {
+					return null;
+				}
 				// Marks are sorted from the lowest order up, so the first one above the current
 				// phrase is the nearest next mark.
 				for (int i = 0; i < query.Length; i++) {
@@ -1212,6 +1236,9 @@ namespace Velvevio.Utility.Content.Access.DB.Express
 					orderby el.phraseorder
 					select el).ToArray();
 
+				if (sections.Length == 0) {
+					return null;
+				}
 				if (sections.Length <= 1) {
 					return (
 						from el in database.t_audio
@@ -1278,6 +1305,9 @@ namespace Velvevio.Utility.Content.Access.DB.Express
 					select el).ToArray();
 
 				long? query = null;
+				if (sections.Length == 0) {
+					return 0;
+				}
 				if (sections.Length <= 1) {
 					query = (
 						from el in database.t_phrase
@@ -1547,7 +1577,7 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                 case AttrCreationDate:
 					return project.creationdate.ToString();
                 case AttrComment:
-					return this.GetComment(project.comment);
+					return this.GetProjectComment(project.comment);
                 case AttrResumeID:
                     return this.GetProjectResumeID(project.comment);
                 case AttrResumeLastPhraseID:
