@@ -241,8 +241,10 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                                 // The joined sections are disabled rather than deleted, and their
                                 // heading phrases become sentences. Their content then falls
                                 // inside the range of the section before them.
+                                t_section survivor = GetSectionElementBySectionID(db, long.Parse(ids[0]));
                                 foreach (t_section section in sections)
                                 {
+                                    survivor.audiolength += section.audiolength;
                                     section.enable = false;
                                     section.t_phrase.type = TypeSentence;
                                     section.t_phrase.t_file.enable = false;
