@@ -368,7 +368,7 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                         t_phrase phrase = this.GetPhraseElementByPhraseIdExceptEnableFlag( dbAccess , long.Parse( id ) );
 
                         // Section、読み飛ばし設定されている要素には利用できない
-                        if (phrase.type.Equals( TypeSection ) || phrase.type.Equals( TypeAudio ))
+                        if (phrase.type.Equals( TypeSection ) || phrase.type.Equals( TypeAudio ) || phrase.type.Equals( TypeSkippable ))
                         {
                             return false;
                         }
@@ -646,9 +646,14 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                             query.Append( "SET enable = 1 " );
                             query.Append( "WHERE projectid = {0} AND audioid IN ({1});" );
 
-                            // Only t_audio.enable changes. Phrase rows, lastupdate and section
-                            // audiolength are left as they are.
+                            // Only t_audio.enable changes, then the section audiolength is
+                            // recomputed. Phrase rows and lastupdate are left as they are.
                             dbAccess.ExecuteCommand( string.Format( query.ToString() , Project.projectid , audioIds ) );
+                            dbAccess.SubmitChanges();
+
+                            // 要素の属しているセクション情報を更新
+                            t_section section = this.GetSectionElementByPhraseID( dbAccess , long.Parse( ids[0] ) );
+                            section.audiolength = this.GetAudioPhraseElementsTotalLengthBySectionID( dbAccess , section.sectionid );
                             dbAccess.SubmitChanges();
 
                             transactionScope.Complete();
@@ -748,11 +753,23 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                         try
                         {
                             // 対象の要素をすべてSectionへと無加工で戻す
+                            t_section survivor = null;
                             foreach (string id in ids)
                             {
                                 // A missing phrase throws on the next line and rolls back every id
                                 // already changed in this loop.
                                 t_phrase phrase = this.GetPhraseElementByPhraseID( dbAccess , long.Parse( id ) );
+
+                                // The join added each section's audio length to the first one;
+                                // the first one gives them back here.
+                                if (survivor == null)
+                                {
+                                    survivor = phrase.t_section;
+                                }
+                                else
+                                {
+                                    survivor.audiolength -= phrase.t_section.audiolength;
+                                }
 
                                 // Phrase, section and file rows are restored together, with one
                                 // timestamp per phrase.
