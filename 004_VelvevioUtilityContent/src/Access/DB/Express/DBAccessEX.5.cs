@@ -365,13 +365,14 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                     #region 更迭処理
                     int startarrayindex = 0;
                     // Range pairs are sent at most 1000 per command. opetimes is the ceiling of
-                    // entries / 1000, e.g. 2500 entries give 3 commands.
+                    // ranges (entries minus one) / 1000, e.g. 2500 ranges give 3 commands.
                     int executePerTimes = 1000; // 一度のExecuteCommandで更新する件数
                     int[] opetimes = new int[]{
-                        (id_ary.Count() % executePerTimes) == 0 ? 
-                        id_ary.Count() / executePerTimes : 
-                        id_ary.Count() / executePerTimes + 1,
+                        ((id_ary.Count() - 1) % executePerTimes) == 0 ? 
+                        (id_ary.Count() - 1) / executePerTimes : 
+                        (id_ary.Count() - 1) / executePerTimes + 1,
                     }; // ExecuteCommandをこの回数繰り返す
+                    long idxStackedDistance = 0;    // これまでの乖離のスタック値
                     for (int opecount = 0; opecount < opetimes[0]; opecount++) {
                         sb = new StringBuilder();
                         // One UPDATE with a CASE for each range reads every row's original
@@ -379,7 +380,6 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                         // and be shifted twice in the same statement.
                         sb.Append("UPDATE ProjectDatabase2.dbo.t_phrase SET phraseorder = ");
                         sb.Append("CASE ");
-                        long idxStackedDistance = 0;    // これまでの乖離のスタック値
                         int realCount = ((id_ary.Count() - 1) - startarrayindex) > executePerTimes ?
                             executePerTimes : (id_ary.Count() - 1) - startarrayindex;
                         // Each range runs from just after one gap to the first missing number of
