@@ -761,6 +761,8 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                         audio.lastupdate = phrase.lastupdate;
                         phrase.lastupdate = phrase.t_audio.lastupdate;
 
+                        db.SubmitChanges();
+
                         // セクション音声長の更新
                         t_section section =
                             GetSectionElementByPhraseID(db, phrase.t_audio.audioid);
@@ -1014,7 +1016,7 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                             phrases.Add(temp);
                         }
 
-                        // Every listed audio is disabled. While offset is still 0, the audio found
+                        // Every listed audio is disabled. While name is still empty, the audio found
                         // sets the file name, start offset and end position (offset + length).
                         // After that, only lengths are added. Example: offset 1000 and length 500,
                         // then 300: the end is 1800.
@@ -1024,7 +1026,7 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                             {
                                 phrases[i].t_audio.enable = false;
 
-                                if (offset == 0)
+                                if (string.IsNullOrEmpty(name))
                                 {
                                     name = phrases[i].t_audio.name;
                                     offset = phrases[i].t_audio.offset;
@@ -1065,7 +1067,7 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                             audio.enable = true;
                             audio.name = name;
                             audio.offset = offset;
-                            audio.length = length;
+                            audio.length = length - offset;
                             phrase.t_audio = audio;
                             db.t_audio.InsertOnSubmit(audio);
                         }
