@@ -257,8 +257,9 @@ namespace Velvevio.Utility.Content.Access.DB.Express
 
         public virtual bool RemoveProjectElement(string id, bool isRemoveBackupProject)
         {
-            // An empty ID, or the ID of the open project, is refused before the lock is taken.
-            if (string.IsNullOrEmpty(id) || this.Project != null && id.Equals(this.Project.projectid.ToString()))
+            // An empty ID, the ID of the open project, or, when backups are removed, the open
+            // project's source, is refused before the lock is taken.
+            if (string.IsNullOrEmpty(id) || this.Project != null && (id.Equals(this.Project.projectid.ToString()) || (isRemoveBackupProject && this.Project.sourceid != 0 && id.Equals(this.Project.sourceid.ToString()))))
             {
                 return false;
             }
@@ -309,9 +310,9 @@ namespace Velvevio.Utility.Content.Access.DB.Express
 
         public virtual bool RemoveProjectElements(string[] ids, bool isRemoveBackupProject)
         {
-            // Refuses the whole batch if any ID matches the open project, so the open project is
-            // never deleted.
-            if (this.Project != null && (from el in ids where el.Equals(this.Project.projectid.ToString()) select el).Any<string>())
+            // Refuses the whole batch if any ID matches the open project, or, when backups are
+            // removed, the open project's source, so the open project is never deleted.
+            if (this.Project != null && (from el in ids where el.Equals(this.Project.projectid.ToString()) || (isRemoveBackupProject && this.Project.sourceid != 0 && el.Equals(this.Project.sourceid.ToString())) select el).Any<string>())
             {
                 return false;
             }
