@@ -84,6 +84,7 @@ namespace Velvevio.Utility.Content.Access.DB.Express
         private void InitParam()
         {
             phraselist.Clear();
+            audiolist.Clear();
             sectionlist.Clear();
             skippablelist.Clear();
             filelist.Clear();
@@ -91,6 +92,10 @@ namespace Velvevio.Utility.Content.Access.DB.Express
             if (!string.IsNullOrEmpty(InsertID))
             {
                 insertID = long.Parse(InsertID);
+            }
+            else
+            {
+                insertID = 0;
             }
             // Zero makes GetMaxTextID reseed from Project.maxtextid.
             TextID = 0;
