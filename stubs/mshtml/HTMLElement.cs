@@ -1,5 +1,5 @@
 // Stand-in for the MSHTML interop's node, element and collection interfaces (IHTMLDOMNode,
-// IHTMLElement, IHTMLElementCollection), on HtmlAgilityPack nodes. Only the members that the
+// IHTMLElement, IHTMLElementCollection, IHTMLDOMChildrenCollection), on HtmlAgilityPack nodes. Only the members that the
 // project's code calls are here. tagName is upper case, and outerHTML and innerHTML are written
 // as the callers match them: upper-case tags (<RT>, <SPAN style=...>), lower-case attribute
 // names, a value in quotes only when it is more than letters, digits, '-' and '_' or when the
@@ -20,7 +20,7 @@ namespace mshtml
         /// <summary>The text of a text or comment node; null for an element.</summary>
         string nodeValue { get; }
 
-        /// <summary>An IHTMLElementCollection of all child nodes, text included.</summary>
+        /// <summary>An IHTMLDOMChildrenCollection of all child nodes, text included.</summary>
         object childNodes { get; }
 
         IHTMLDOMNode firstChild { get; }
@@ -71,6 +71,25 @@ namespace mshtml
 
         /// <summary>The node at the index that name gives, or null.</summary>
         object item(object name, object index);
+    }
+
+    public interface IHTMLDOMChildrenCollection : IEnumerable
+    {
+        int length { get; }
+    }
+
+    /// <summary>A node's child nodes, text included, in document order.</summary>
+    public class HTMLDOMChildrenCollection : List<object>, IHTMLDOMChildrenCollection
+    {
+        internal HTMLDOMChildrenCollection(IEnumerable<object> items)
+            : base(items)
+        {
+        }
+
+        public int length
+        {
+            get { return this.Count; }
+        }
     }
 
     /// <summary>A snapshot of nodes in document order.</summary>
@@ -125,7 +144,7 @@ namespace mshtml
 
         public object childNodes
         {
-            get { return new HTMLElementCollection(this.Node.ChildNodes.Select(n => this.Owner.Wrap(n))); }
+            get { return new HTMLDOMChildrenCollection(this.Node.ChildNodes.Select(n => this.Owner.Wrap(n))); }
         }
 
         public IHTMLDOMNode firstChild

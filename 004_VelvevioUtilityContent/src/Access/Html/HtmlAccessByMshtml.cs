@@ -20,10 +20,10 @@ namespace Velvevio.Utility.Content.Access.Html {
             // forms need uppercase property names.
             this.regexHeight        = new Regex(@"height\s*=\s*[0-9]+");
             this.regexWidth         = new Regex(@"width\s*=\s*[0-9]+");
-            this.regexStyleHeight   = new Regex(@"HEIGHT:\s*[0-9]+px");
-            this.regexStyleWidth    = new Regex(@"WIDTH:\s*[0-9]+px");
-            this.regexStyleHeightPer= new Regex(@"HEIGHT:\s*[0-9]+%");
-            this.regexStyleWidthPer = new Regex(@"WIDTH:\s*[0-9]+%");
+            this.regexStyleHeight   = new Regex(@"(?<=^[^>]*)(?<![-\w])HEIGHT:\s*[0-9]+px");
+            this.regexStyleWidth    = new Regex(@"(?<=^[^>]*)(?<![-\w])WIDTH:\s*[0-9]+px");
+            this.regexStyleHeightPer= new Regex(@"(?<=^[^>]*)(?<![-\w])HEIGHT:\s*[0-9]+%");
+            this.regexStyleWidthPer = new Regex(@"(?<=^[^>]*)(?<![-\w])WIDTH:\s*[0-9]+%");
         }
 
         public string Path { get; protected set; }
@@ -46,9 +46,8 @@ namespace Velvevio.Utility.Content.Access.Html {
                         // COMException is retried up to 5 times, and the last failure is rethrown.
                         for ( ; loop < sum; loop++) {
                             try {
-                                // Path is assigned before loading, so it holds the new path even
-                                // when every attempt throws.
-                                this.Path = path;
+                                // Path is assigned only after loading succeeds, so a failed load
+                                // is attempted again on the next call.
                                 this.parentDocument = (HTMLDocument)Activator.CreateInstance(type);
                                 // The host document gets minimal content before it is used to
                                 // create the loaded document.
@@ -64,6 +63,7 @@ namespace Velvevio.Utility.Content.Access.Html {
                                     System.Windows.Forms.Application.DoEvents();
 
                                 this.htmlDocument = (HTMLDocument)doc;
+                                this.Path = path;
                                 break;
                             }
                             catch (COMException ex) {
@@ -178,10 +178,13 @@ namespace Velvevio.Utility.Content.Access.Html {
                 if (obj is IHTMLDOMNode) {
                     var node = (IHTMLDOMNode)obj;
                     var childNodes = new List<IHTMLElement>();
-                    // The name argument is not used.
-                    IHTMLElementCollection hte = (IHTMLElementCollection)node.childNodes;
-                    foreach (IHTMLElement ele in hte)
-                        childNodes.Add(ele);
+                    // Only element children are returned, filtered by tag name when name is given.
+                    IHTMLDOMChildrenCollection hte = (IHTMLDOMChildrenCollection)node.childNodes;
+                    foreach (object child in hte) {
+                        var ele = child as IHTMLElement;
+                        if (ele != null && (string.IsNullOrEmpty(name) || name.Equals(ele.tagName, StringComparison.OrdinalIgnoreCase)))
+                            childNodes.Add(ele);
+                    }
                     return childNodes.ToArray();
                 }
 
@@ -258,10 +261,10 @@ namespace Velvevio.Utility.Content.Access.Html {
                         }
                     }
                     else if (name.Equals("epub:type", StringComparison.OrdinalIgnoreCase)) {
-                        // The greedy capture runs to the last quote in outerHTML. From
+                        // The lazy capture stops at the first closing quote. From
                         // epub:type="chapter", the helper leaves "chapter" with quotes, and the
                         // quotes are then removed.
-                        value = this.GetAttribute(new Regex(@"epub:type=""(.*)"""), name, ele.outerHTML);
+                        value = this.GetAttribute(new Regex(@"epub:type=""(.*?)"""), name, ele.outerHTML);
                         if (!string.IsNullOrEmpty(value)) {
                             value = value.Replace(@"""", string.Empty);
                         }
@@ -360,9 +363,9 @@ namespace Velvevio.Utility.Content.Access.Html {
                             }
                             p = this.GetAttribute(new Regex(@"TEXT-INDENT:(\s*\w*)*"), @"TEXT-INDENT:", ele.outerHTML);
                             if (!string.IsNullOrEmpty(p)) {
-                                // Both of these assign rather than append, so when both are
-                                // present only text-indent is returned.
-                                value = @"text-indent: " + p + @";";
+                                // text-indent is appended after text-align, so both are
+                                // returned when present.
+                                value = (value + @" text-indent: " + p + @";").Trim();
                             }
                         }
                         else if (ele.tagName.ToLower().Equals(@"br")) {         // br
@@ -390,7 +393,8 @@ namespace Velvevio.Utility.Content.Access.Html {
                         // Flag 0 looks names up as DOM properties, where class is named className.
                         if (name.Equals(@"class", StringComparison.OrdinalIgnoreCase))
                             name = @"classname";
-                        value = (string)ele.getAttribute(name, 0);
+                        object attr = ele.getAttribute(name, 0);
+                        value = (attr == null || attr is DBNull) ? null : Convert.ToString(attr);
                     }
                     return value;
                 }
