@@ -364,19 +364,25 @@ namespace Velvevio.Utility.Content.Access.Text {
                     // Every run of CR and LF becomes one CRLF, so "a\r\n\r\nb\n" becomes
                     // "a\r\nb\r\n" and blank lines produce no elements.
                     text = Regex.Replace(text, @"([\r]|[\n])+", "\r\n");
-                    if (this.LoadCore(text)) {
-                        // A LimitCount of 0 means no limit. Reaching the limit returns false but
-                        // leaves the parsed elements loaded.
-                        if (0 < this.LimitCount && this.LimitCount <= this.textlist.Count) {
-                            this.IsLimit = true;
-                            return false;
+                    this.rwlock.EnterWriteLock();
+                    try {
+                        if (this.LoadCore(text)) {
+                            // A LimitCount of 0 means no limit. Reaching the limit returns false but
+                            // leaves the parsed elements loaded.
+                            if (0 < this.LimitCount && this.LimitCount <= this.textlist.Count) {
+                                this.IsLimit = true;
+                                return false;
+                            }
+                            // This replaces the text that LoadCore stored in Path with the file path.
+                            this.Path = path;
+                            this.TextLength = text.Length;
+                            return true;
                         }
-                        // This replaces the text that LoadCore stored in Path with the file path.
-                        this.Path = path;
-                        this.TextLength = text.Length;
-                        return true;
+                        return false;
                     }
-                    return false;
+                    finally {
+                        this.rwlock.ExitWriteLock();
+                    }
                 }
             }
             catch (System.Exception) {
