@@ -389,7 +389,7 @@ namespace Velvevio.Utility.Content
                     }
                 }
             }
-            catch (Exception) { }
+            catch (Exception) { e.Result = false; }
             finally
             {
                 this.outerWorker = null;
@@ -532,7 +532,7 @@ namespace Velvevio.Utility.Content
                     }
                 }
             }
-            catch (Exception) { }
+            catch (Exception) { e.Result = false; }
             finally
             {
                 this.outerWorker = null;
@@ -981,7 +981,7 @@ namespace Velvevio.Utility.Content
                     }
                 }
             }
-            catch (Exception ) { }
+            catch (Exception ) { e.Result = false; }
             finally
             {
                 this.outerWorker = null;
