@@ -118,7 +118,7 @@ namespace Velvevio.Utility.Content
 			if (RestoreSelectionIdEvent != null)
 			{
 				OperationItems previous = temp;
-				RestoreSelectionIdEvent(this, new SimpleEventArgs<string[]>(new string[] { previous.BeforeSelectedSectionID, previous.BeforeSelectedPhraseID, previous.BeforeSelectedSkippableID }));
+				RestoreSelectionIdEvent(this, new SimpleEventArgs<string[]>(new string[] { previous.AfterSelectedSectionID, previous.AfterSelectedPhraseID, previous.AfterSelectedSkippableID }));
 			}
 
 			// Undo 開始
@@ -129,8 +129,7 @@ namespace Velvevio.Utility.Content
 				// 選択状態の立ち返り後処理
 				if (RestoreSelectionIdEvent != null)
 				{
-					// After an undo the editor returns to the selection from before the operation,
-					// which matches the pre-step restore.
+					// After an undo the editor returns to the selection from before the operation.
 					RestoreSelectionIdEvent(this, new SimpleEventArgs<string[]>(new string[] { temp.BeforeSelectedSectionID, temp.BeforeSelectedPhraseID, temp.BeforeSelectedSkippableID }));
 				}
 				if (RestoreSelectionTextEvent != null)
