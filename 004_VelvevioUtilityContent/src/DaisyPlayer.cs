@@ -272,6 +272,11 @@ namespace Velvevio.Utility.Content
         /// </summary>
         public virtual bool Open(string daisyPath, string appPath, bool isClearBook)
         {
+            // A worker stopped by Close may still be finishing; let it complete so it can be started again.
+            while (this.worker.IsBusy && this.worker.CancellationPending)
+            {
+                Application.DoEvents();
+            }
             this.rwlock.EnterWriteLock();
             try
             {
@@ -390,6 +395,7 @@ namespace Velvevio.Utility.Content
                 {
                     while (this.IsBusy)
                     {
+                        Application.DoEvents();
                         Thread.Sleep(1);
                     }
                 }
@@ -424,6 +430,7 @@ namespace Velvevio.Utility.Content
                 {
                     while (this.IsBusy)
                     {
+                        Application.DoEvents();
                         Thread.Sleep(1);
                     }
                 }
@@ -453,6 +460,7 @@ namespace Velvevio.Utility.Content
                 {
                     while (this.IsBusy)
                     {
+                        Application.DoEvents();
                         Thread.Sleep(1);
                     }
                 }
@@ -483,6 +491,7 @@ namespace Velvevio.Utility.Content
                 {
                     while (this.IsBusy)
                     {
+                        Application.DoEvents();
                         Thread.Sleep(1);
                     }
                 }
@@ -512,6 +521,7 @@ namespace Velvevio.Utility.Content
                 {
                     while (this.IsBusy)
                     {
+                        Application.DoEvents();
                         Thread.Sleep(1);
                     }
                 }
@@ -542,6 +552,7 @@ namespace Velvevio.Utility.Content
                 {
                     while (this.IsBusy)
                     {
+                        Application.DoEvents();
                         Thread.Sleep(1);
                     }
                 }
@@ -571,6 +582,7 @@ namespace Velvevio.Utility.Content
                 {
                     while (this.IsBusy)
                     {
+                        Application.DoEvents();
                         Thread.Sleep(1);
                     }
                 }
@@ -601,6 +613,7 @@ namespace Velvevio.Utility.Content
                 {
                     while (this.IsBusy)
                     {
+                        Application.DoEvents();
                         Thread.Sleep(1);
                     }
                 }
@@ -625,6 +638,7 @@ namespace Velvevio.Utility.Content
                 {
                     while (this.IsBusy)
                     {
+                        Application.DoEvents();
                         Thread.Sleep(1);
                     }
                 }
@@ -647,6 +661,7 @@ namespace Velvevio.Utility.Content
                 {
                     while (this.IsBusy)
                     {
+                        Application.DoEvents();
                         Thread.Sleep(1);
                     }
                 }
@@ -669,6 +684,7 @@ namespace Velvevio.Utility.Content
                 {
                     while (this.IsBusy)
                     {
+                        Application.DoEvents();
                         Thread.Sleep(1);
                     }
                 }
@@ -692,6 +708,7 @@ namespace Velvevio.Utility.Content
                 {
                     while (this.IsBusy)
                     {
+                        Application.DoEvents();
                         Thread.Sleep(1);
                     }
                 }
@@ -714,6 +731,7 @@ namespace Velvevio.Utility.Content
                 {
                     while (this.IsBusy)
                     {
+                        Application.DoEvents();
                         Thread.Sleep(1);
                     }
                 }
@@ -736,6 +754,7 @@ namespace Velvevio.Utility.Content
                 {
                     while (this.IsBusy)
                     {
+                        Application.DoEvents();
                         Thread.Sleep(1);
                     }
                 }
@@ -875,7 +894,18 @@ namespace Velvevio.Utility.Content
                 // this loop.
                 if (this.requestQueue.Count() <= 0)
                 {
-                    this.manualEvent.Reset();
+                    this.rwlock.EnterWriteLock();
+                    try
+                    {
+                        if (this.requestQueue.Count() <= 0 && !this.IsClose)
+                        {
+                            this.manualEvent.Reset();
+                        }
+                    }
+                    finally
+                    {
+                        this.rwlock.ExitWriteLock();
+                    }
                     this.manualEvent.WaitOne();
                     continue;
                 }

@@ -1,6 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
 using Velvevio.Utility.Content;
 using Velvevio.Utility.Content.Element;
 using Velvevio.Utility.Content.Single.Analyze.Daisy.Daisy2;
@@ -91,6 +94,39 @@ namespace VelvevioUtilityContent.Tests
                 player.JumpPage((SkippableElement)player.GetPages()[1], false);     // its page number is skipped
                 Assert.Equal("h1a,t1a,t2a", string.Join(",", heard));
             }
+        }
+
+        [Fact]
+        public void OnAUiThread_StepsWaitWithoutHangingAndAReopenAfterCloseStillWalks()
+        {
+            string dir = Books.NewFolder();
+            string book = Books.Daisy3(dir);
+            var read = new List<string>();
+            Exception error = null;
+            var ui = new Thread(() =>
+            {
+                try
+                {
+                    // The worker reports text progress to this thread, as to a window's thread.
+                    SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                    using (var player = new DaisyPlayer())
+                    {
+                        player.PlayText += (s, e) => { lock (read) read.Add(e.Value.TextValue); };
+                        player.Open(book, dir, true);
+                        player.NextPhrase(false);
+                        player.Close();
+                        player.Open(book, dir, true);
+                        player.NextPhrase(false);
+                    }
+                }
+                catch (Exception ex) { error = ex; }
+            });
+            ui.IsBackground = true;
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
+            Assert.True(ui.Join(30000), "the player hung");
+            Assert.Null(error);
+            Assert.Equal(new[] { "Chapter 1", "First text.", "Chapter 1", "First text." }, read);
         }
 
         [Fact]
