@@ -59,8 +59,11 @@ namespace Velvevio.Utility.Content.Operation
         /// </summary>
         ~OperationItemFile()
         {
-            // 終了処理
-            Dispose();
+            // 終了処理（オペレーション種別が未設定の場合は何もしない）
+            if (dictionary != null && dictionary.ContainsKey("type"))
+            {
+                Dispose();
+            }
         }
 
         #endregion // コンストラクタ
