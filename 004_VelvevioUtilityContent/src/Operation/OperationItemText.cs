@@ -66,8 +66,8 @@ namespace Velvevio.Utility.Content.Operation
         /// </summary>
         public string OperationType
         {
-            // Throws KeyNotFoundException until set. Dispose reads it first, so every item needs a
-            // type.
+            // Throws KeyNotFoundException until set. Dispose reads the type without this getter, so
+            // an item without a type is accepted there.
             get { return (string)dictionary["type"]; }
             // Uses Add, so the type can be set only once. A second assignment throws
             // ArgumentException.
@@ -142,13 +142,13 @@ namespace Velvevio.Utility.Content.Operation
                 if (!disposed)
                 {
                     // box分割時に作成された複数のbak_boxを削除
-                    if (OperationType.Equals("InsertSection") && RemoveBackupFiles != null && dictionary.ContainsKey("backupTextPaths"))
+                    if ("InsertSection".Equals(GetData("type")) && RemoveBackupFiles != null && dictionary.ContainsKey("backupTextPaths"))
                     {
                         RemoveBackupFiles(this, new SimpleEventArgs<List<string>>((List<string>)dictionary["backupTextPaths"]));
                     }
 
                     // box分割時に作成されたdiv.ncxを削除
-                    if (OperationType.Equals("InsertSection") && RemoveBackupFiles != null && dictionary.ContainsKey("backupImagePath"))
+                    if ("InsertSection".Equals(GetData("type")) && RemoveBackupFiles != null && dictionary.ContainsKey("backupImagePath"))
                     {
                         List<List<string>> images = dictionary["backupImagePath"] as List<List<string>>;
                         if (images != null)
