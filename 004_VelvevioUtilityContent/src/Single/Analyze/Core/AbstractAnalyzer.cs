@@ -317,8 +317,8 @@ namespace Velvevio.Utility.Content.Single.Analyze.Core
         public virtual void Cancel()
         {
             // No lock is taken here, so Cancel can run while OpenContent holds the write lock. The
-            // flag is checked between the init steps. Nothing in this class clears isCancel, so
-            // later OpenContent calls also return false.
+            // flag is checked between the init steps. OpenContent clears isCancel when it starts,
+            // so later OpenContent calls are not affected.
             this.isCancel = true;
 
             if (this.naviAnalyzer != null)
@@ -341,6 +341,8 @@ namespace Velvevio.Utility.Content.Single.Analyze.Core
             rwlock.EnterWriteLock();
             try
             {
+                this.isCancel = false;
+
                 //DAISYコンテンツを閉じます
                 this.CloseContentCore();
 
