@@ -430,7 +430,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Core
                if (this.SyncIndex <= 0)
                {
                   // 初端だった場合は第1ファイルへ。
-                  this.SyncIndex = 1;
+                  this.SyncIndex = Math.Min(1, Math.Max(0, this.syncFiles.Count - 1));
                }
                else if (0 < this.SyncIndex && this.SyncIndex < (this.syncFiles.Count - 1))
                {
@@ -442,7 +442,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Core
                   // 最終端だった場合、最終ファイルへ
                   this.SyncIndex = (this.syncFiles.Count - 1);
                }
-               return this.syncFiles[this.SyncIndex];
+               return (0 <= this.SyncIndex && this.SyncIndex < this.syncFiles.Count) ? this.syncFiles[this.SyncIndex] : null;
             }
             return string.Empty;
          }
@@ -545,6 +545,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Core
                         if (0 <= idx)
                         {
                            this.NaviIndex = idx;
+                           if (!(this.naviElements[this.NaviIndex] is BlockElement)) return true;
 
                            // 各音声が独立して再生できないコンテンツの場合
                            string syncID = ((BlockElement)this.naviElements[this.NaviIndex]).SyncID;
@@ -555,6 +556,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Core
                            // reaches the final entry.
                            for (int i = (this.NaviIndex + 1); i < (this.naviElements.Count - 1); i++)
                            {
+                              if (!(this.naviElements[i] is BlockElement)) break;
                               string tID = ((BlockElement)this.naviElements[i]).SyncID;
                               string tPath = ((BlockElement)this.naviElements[i]).Url;
                               if (syncID.Equals(tID) == false || path.Equals(tPath) == false) break;
@@ -657,7 +659,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Core
                // search does not leave it there.
                if (this.NaviIndex >= (this.naviElements.Count - 1))
                {
-                  this.NaviIndex = (this.naviElements.Count - 2);
+                  this.NaviIndex = Math.Max(0, this.naviElements.Count - 2);
                }
                if (false == (string.IsNullOrEmpty(args.NaviID) && string.IsNullOrEmpty(args.SyncID)))
                {
@@ -686,7 +688,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Core
                   if (0 <= navi)
                   {
                      // 前側にフラグを立てる
-                     this.NaviIndex = navi - 1;
+                     this.NaviIndex = Math.Max(0, navi - 1);
                   }
                }
             }
