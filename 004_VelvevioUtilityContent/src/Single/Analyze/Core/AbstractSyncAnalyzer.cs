@@ -249,7 +249,10 @@ namespace Velvevio.Utility.Content.Single.Analyze.Core
                      // length. ElapsedTime 1000 with a clip of 2500 to 4000 stores 1000 and leaves
                      // 2500.
                      audio.ElapsedMills = this.ElapsedTime;
-                     this.ElapsedTime += (audio.MillsEnd - audio.MillsBegin);
+                     if (0 <= this.ElapsedTime)
+                     {
+                        this.ElapsedTime += (audio.MillsEnd - audio.MillsBegin);
+                     }
                   }
 
                   return this.Current;
@@ -316,7 +319,10 @@ namespace Velvevio.Utility.Content.Single.Analyze.Core
                      // Going backward subtracts first and stores afterwards, so a clip gets the
                      // same start it got going forward. Stepping back over 2500 to 4000 from 2500
                      // stores 1000 again.
-                     this.ElapsedTime -= (audio.MillsEnd - audio.MillsBegin);
+                     if (0 <= this.ElapsedTime)
+                     {
+                        this.ElapsedTime -= (audio.MillsEnd - audio.MillsBegin);
+                     }
                      audio.ElapsedMills = this.ElapsedTime;
                   }
 
@@ -374,7 +380,10 @@ namespace Velvevio.Utility.Content.Single.Analyze.Core
                   {
                      AudioElement audio = (AudioElement)this.Current;
                      audio.ElapsedMills = this.ElapsedTime;
-                     this.ElapsedTime += (audio.MillsEnd - audio.MillsBegin);
+                     if (0 <= this.ElapsedTime)
+                     {
+                        this.ElapsedTime += (audio.MillsEnd - audio.MillsBegin);
+                     }
                   }
 
                   return this.Current;
@@ -410,7 +419,10 @@ namespace Velvevio.Utility.Content.Single.Analyze.Core
                   if (this.Current.Type == ElementType.Audio)
                   {
                      AudioElement audio = (AudioElement)this.Current;
-                     this.ElapsedTime -= (audio.MillsEnd - audio.MillsBegin);
+                     if (0 <= this.ElapsedTime)
+                     {
+                        this.ElapsedTime -= (audio.MillsEnd - audio.MillsBegin);
+                     }
                      audio.ElapsedMills = this.ElapsedTime;
                   }
 
