@@ -53,11 +53,13 @@ namespace Velvevio.Utility.Content.Single.Analyze.Csv
                     // returned while nothing is analyzed.
                     if(this.IsAnalyze)
                     {
-                        if(this.skippables == null)
+                        BaseElement[] result = this.skippables;
+                        if(result == null)
                         {
-                            this.skippables = this.naviAnalyzer.GetElements(ElementType.SubSkippables);
+                            result = this.naviAnalyzer.GetElements(ElementType.SubSkippables);
+                            this.skippables = result;
                         }
-                        return this.skippables;
+                        return result;
                     }
                 }
                 finally
@@ -95,6 +97,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Csv
         {
             // The analyzers are closed before the access they share is closed.
             base.CloseContent();
+            this.skippables = null;
             this.access.Close(false);
         }
         #endregion

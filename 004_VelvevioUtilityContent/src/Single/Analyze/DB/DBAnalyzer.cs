@@ -121,6 +121,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.DB
             {
                 // Any content already open is closed before the new analyzers are set up.
                 this.CloseContentCore();
+                this.skippables = null;
 
                 this.IsAnalyze = true;
                 this.BaseUri = null;

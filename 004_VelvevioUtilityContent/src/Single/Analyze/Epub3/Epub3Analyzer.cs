@@ -56,6 +56,12 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3 {
 
 
         #region	メソッド
+        protected override void CloseContentCore()
+        {
+            base.CloseContentCore();
+            skippables = null;
+        }
+
         /// <summary>
         /// 現在のエレメント取得
         /// </summary>

@@ -10,7 +10,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Daisy.Daisy2
     public class Daisy2Analyzer : AbstractAnalyzer
     {
         /// <summary>
-        /// Filled on the first read of Skippables after analysis, then reused.
+        /// Filled on the first read of Skippables after analysis, then reused until another content is opened.
         /// </summary>
         protected BaseElement[] skippables;
 
@@ -68,6 +68,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Daisy.Daisy2
             // Once the base has opened the content, the sync analyzer receives the page and
             // skippable lists; this is skipped when opening fails. The casts require the sync
             // analyzer to be a Daisy2SyncAnalyzer, which the DAISY 3 analyzers derive from.
+            skippables = null;
             bool result = base.OpenContent(contentPath);
             if (result)
             {

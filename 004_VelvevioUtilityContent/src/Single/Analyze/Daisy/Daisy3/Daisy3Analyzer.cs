@@ -7,7 +7,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Daisy.Daisy3
     public class Daisy3Analyzer : AbstractAnalyzer
     {
         /// <summary>
-        /// Filled on the first read while analyzed, then reused.
+        /// Filled on the first read while analyzed, then reused until the content is closed.
         /// </summary>
         protected BaseElement[] skippables;
 
@@ -48,6 +48,12 @@ namespace Velvevio.Utility.Content.Single.Analyze.Daisy.Daisy3
         }
 
         #endregion
+
+        protected override void CloseContentCore()
+        {
+            base.CloseContentCore();
+            skippables = null;
+        }
 
         public override BaseElement GetCurrent()
         {
