@@ -108,6 +108,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Csv
             catch(Exception)
             {
                 // On failure the content is closed and the state left by the close is returned.
+                this.SectionID = string.Empty;
                 this.CloseSyncContentCore();
                 return this.IsAnalyze;
             }
