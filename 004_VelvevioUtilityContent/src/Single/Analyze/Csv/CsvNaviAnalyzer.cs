@@ -273,9 +273,13 @@ namespace Velvevio.Utility.Content.Single.Analyze.Csv
                     element.NaviID = this.dom.GetAttribute(obj, "phraseid");
                     element.SyncID = element.NaviID;
                     element.Value = this.dom.GetAttribute(obj, "value");
-                    // autopage must read "true" or "false", ignoring case. A missing or other
-                    // value throws and aborts the open.
-                    element.IsAutoPage = bool.Parse(this.dom.GetAttribute(obj, "autopage"));
+                    // autopage must read "true" or "false", ignoring case. A missing or empty
+                    // value keeps the default; any other value throws and aborts the open.
+                    string autoPage = this.dom.GetAttribute(obj, "autopage");
+                    if (!string.IsNullOrEmpty(autoPage))
+                    {
+                        element.IsAutoPage = bool.Parse(autoPage);
+                    }
                     return element;
                 case "group":
                     BlockElement blockElement = new BlockElement();

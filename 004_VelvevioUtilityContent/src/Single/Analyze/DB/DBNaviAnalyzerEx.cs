@@ -307,7 +307,11 @@ namespace Velvevio.Utility.Content.Single.Analyze.DB
                     skippable.SyncID = skippable.NaviID;
                     skippable.Value = dom.GetAttribute(obj, "value");
                     // 自動ページのフラグ
-                    skippable.IsAutoPage = bool.Parse( dom.GetAttribute(obj, "autopage") );
+                    string autoPage = dom.GetAttribute(obj, "autopage");
+                    if (!string.IsNullOrEmpty(autoPage))
+                    {
+                        skippable.IsAutoPage = bool.Parse(autoPage);
+                    }
 
                     return skippable;
 
