@@ -146,7 +146,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Daisy.Daisy3
                         case ElementType.End:
                             {
                                 this.NaviIndex = this.naviElements.Count - 1;
-                                this.SyncIndex = this.naviElements.Count - 1;
+                                this.SyncIndex = this.syncFiles.Count - 1;
                                 break;
                             }
                         default:
