@@ -167,7 +167,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
 							break;
 						case ElementType.End:
 							this.NaviIndex = naviElements.Count - 1;
-							this.SyncIndex = naviElements.Count - 1;
+							this.SyncIndex = syncFiles.Count - 1;
 							break;
 						default:
 							int arIdx = element == null ? 0 : this.naviAllElements.FindIndex(el => element.NaviID == el.NaviID);
