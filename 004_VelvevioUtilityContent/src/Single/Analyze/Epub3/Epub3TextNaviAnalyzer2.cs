@@ -474,7 +474,6 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
                                     "id");
 
                                 block.SyncID = syncid;
-                                block.Url += ".xhtml";
                                 return block;
                             }
                         }
@@ -852,7 +851,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
                             // For an old id p12 the pattern is href="[^#>]+#p12". It accepts any
                             // file part before the '#'.
                             string pattern = string.Format("href=\"[^#>]+#{0}\"", newid);
-                            XElement pageSource = (XElement)pages.Where(obj => obj is XElement && Regex.IsMatch(obj.ToString(), pattern)).First();
+                            XElement pageSource = (XElement)pages.Where(obj => obj is XElement && Regex.IsMatch(obj.ToString(), pattern)).FirstOrDefault();
                             if (pageSource != null)
                             {
                                 // 対応するページ群を含む要素です。
@@ -1267,7 +1266,6 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
                 head.Add(meta);
                 head.Add(link);
                 head.Add(link2);
-                head.Add("xxx");
                 html.Add(head);
 
                 XElement body = new XElement(ns + "body");
@@ -1461,7 +1459,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
                 // pointing into the same file are skipped.
                 if (sectionTagAr == null)
                 {
-                    if (dom.GetElement("IntegratedSection_" + path) != null)
+                    if (newToc.Descendants(toc.Name.Namespace + "li").Any(e => ("IntegratedSection_" + path).Equals((string)e.Attribute("id"))))
                     {
                         continue;
                     }
@@ -1475,7 +1473,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
                     // SeparatedSection, keyed by the path alone.
                     if (href.Length == 1 || sectionTagAr.Length < 2)
                     {
-                        if (dom.GetElement("IntegratedSection_" + path) != null)
+                        if (newToc.Descendants(toc.Name.Namespace + "li").Any(e => ("IntegratedSection_" + path).Equals((string)e.Attribute("id"))))
                         {
                             continue;
                         }
@@ -1492,7 +1490,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
                     }
                     else
                     {
-                        if (dom.GetElement("IntegratedSection_" + path) != null)
+                        if (newToc.Descendants(toc.Name.Namespace + "li").Any(e => ("IntegratedSection_" + path).Equals((string)e.Attribute("id"))))
                         {
                             continue;
                         }
@@ -1758,6 +1756,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
                     newElement.Add(new XElement(ns + "span","見出し"));
                 }
                 sectionElement.AddFirst(newElement);
+                findElement = newElement;
             }
 
 
@@ -1887,7 +1886,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
                     if (element.Name.LocalName.ToLower().Equals("th"))
                     {
                         element.Remove();
-                        element = null;
+                        element = (XElement)xhtml.GetFirstChildElement(sectionElement);
                         changedth = true;
                         break;
                     }
@@ -1934,7 +1933,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
                             // Adding in reverse right after the item keeps the original order: an
                             // li X holding a, b and c ends up as X, a, b, c. Items are copied
                             // because they still have parents, and the ul is removed afterwards.
-                            foreach (XElement innerli in innerul.First().Descendants(ns + "li").Reverse())
+                            foreach (XElement innerli in innerul.First().Elements(ns + "li").Reverse())
                             {
                                 ((XElement)element).AddAfterSelf(innerli);
                             }
