@@ -305,8 +305,12 @@ namespace Velvevio.Utility.Content.Single.Analyze.Html
                         tree.Tag = element;
                         syncTreeNode.Nodes.Add(tree);
 
-                        // NaviID is the lookup key, so each kept element needs a distinct id.
-                        syncHashtable.Add(element.NaviID, tree);
+                        // NaviID is the lookup key. An element without an id, or with an id met
+                        // before, stays in the tree but is not registered for lookup.
+                        if (element.NaviID != null && !syncHashtable.ContainsKey(element.NaviID))
+                        {
+                            syncHashtable.Add(element.NaviID, tree);
+                        }
                     }
                 }
             }
