@@ -169,6 +169,22 @@ namespace VelvevioUtilityContent.Tests
         }
 
         [Fact]
+        public void Html4ToHtml5_ReadsOnPastAParagraphsLastSpan()
+        {
+            string src = Path.Combine(Books.NewFolder(), "a.html");
+            File.WriteAllText(src,
+@"<html><head><title>Two Chapters</title></head><body>
+<span class=""h1"" id=""h1"">Chapter 1</span><br>
+<p><span id=""s1"">First text.</span></p>
+<p><span id=""s2"">Second text.</span></p>
+</body></html>");
+            string dest;
+            var e = Run(src, (c, w, a) => c.HTML42HTML5Converter(w, a), out dest);
+            Assert.Equal(true, e.Result);
+            Assert.Contains("Second text.", Text(Load(dest), Xhtml + "p"));
+        }
+
+        [Fact]
         public void HtmlToDtbook_WritesLevelsSentencesAndPageNumbers()
         {
             string dest;

@@ -74,8 +74,8 @@ namespace Velvevio.Utility.Content.Single.Analyze.Html
                         child_tree.Tag = element;
                         tree.Nodes.Add(child_tree);
                         // Elements without an id still get a tree node but cannot be looked up by
-                        // id.
-                        if (!string.IsNullOrEmpty(element.NaviID))
+                        // id; an id met before keeps its first node.
+                        if (!string.IsNullOrEmpty(element.NaviID) && !syncHashtable.ContainsKey(element.NaviID))
                         {
                             syncHashtable.Add(element.NaviID, child_tree);
                         }
@@ -98,8 +98,9 @@ namespace Velvevio.Utility.Content.Single.Analyze.Html
                                 break;
                         }
 
-                        // At the end of a sibling chain, the walk either moves to the next cell or
-                        // row through SearchNext or, outside a table cell, stops.
+                        // At the end of a sibling chain, the walk moves on through SearchNext to the
+                        // next cell or row, or to the next element after the enclosing ones; it
+                        // stops when it climbs to BODY.
                         if (childNext == null)
                         {
                             if (IsFinishAnalyze(ref childNext, ref child))
@@ -143,22 +144,25 @@ namespace Velvevio.Utility.Content.Single.Analyze.Html
         /// <param name="child">child</param>
         protected void SearchNext(ref object next, ref TreeNode node, ref TreeNode childNode, ref object child)
         {
-            // A non-null next is the following cell. The walk moves there, and new nodes go under
-            // the parent of the last added node.
+            // A non-null next is the following cell or element. The walk moves there, and when a
+            // cell is left new nodes go under its row.
             if (next != null)
             {
-                node = childNode.Parent;
+                if (dom.GetName(child).Equals("TD"))
+                {
+                    node = node.Parent;
+                }
                 child = next;
                 return;
             }
 
             // Otherwise climb from the cell to its row and try the next row. New rows go under the
-            // grandparent of the last added node.
+            // table, the grandparent of the current cell.
             next = dom.GetParentElement(child);
             next = dom.GetNextElement(next);
             if (next != null)
             {
-                node = childNode.Parent.Parent;
+                node = node.Parent.Parent;
                 child = next;
             }
             else
@@ -203,8 +207,8 @@ namespace Velvevio.Utility.Content.Single.Analyze.Html
         protected bool IsFinishAnalyze(ref object next, ref object child)
         {
             // There are three outcomes. Inside a TD, move to the cell after it; on a TD with no
-            // child elements, take its next sibling; anywhere else the end of the chain ends the
-            // whole walk and true is returned.
+            // child elements, take its next sibling; anywhere else climb out of wrappers to the
+            // first following sibling, and true is returned only when BODY is reached.
             object parentElement = dom.GetParentElement(child);
             bool isFinished = false;
             if (dom.GetName(parentElement).Equals("TD"))
@@ -218,7 +222,24 @@ namespace Velvevio.Utility.Content.Single.Analyze.Html
             }
             else
             {
-                isFinished = true;//finish
+                while (parentElement != null && !dom.GetName(parentElement).Equals("BODY", StringComparison.OrdinalIgnoreCase) && !dom.GetName(parentElement).Equals("TD"))
+                {
+                    next = dom.GetNextElement(parentElement);
+                    if (next != null)
+                    {
+                        return false;
+                    }
+                    parentElement = dom.GetParentElement(parentElement);
+                }
+                if (parentElement != null && dom.GetName(parentElement).Equals("TD"))
+                {
+                    child = parentElement;
+                    next = dom.GetNextElement(child);
+                }
+                else
+                {
+                    isFinished = true;//finish
+                }
             }
             return isFinished;
         }
