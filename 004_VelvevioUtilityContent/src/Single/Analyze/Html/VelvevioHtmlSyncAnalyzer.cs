@@ -88,8 +88,8 @@ namespace Velvevio.Utility.Content.Single.Analyze.Html
                     childNode.Tag = elem;
                     parentNode.Nodes.Add(childNode);
                     // Only elements with an id go into the lookup, keyed by NaviID and mapping to
-                    // their tree node.
-                    if (!string.IsNullOrEmpty(elem.NaviID))
+                    // their tree node; an id met before keeps its first node.
+                    if (!string.IsNullOrEmpty(elem.NaviID) && !syncHashtable.ContainsKey(elem.NaviID))
                     {
                         syncHashtable.Add(elem.NaviID, childNode);
                     }
@@ -265,6 +265,11 @@ namespace Velvevio.Utility.Content.Single.Analyze.Html
 
 
                     child = dom.GetParentElement(child);
+                    if (child == null || dom.GetName(child).Equals("BODY", StringComparison.OrdinalIgnoreCase))
+                    {
+                        child = null;
+                        return;
+                    }
 
                     // If the TABLE or DIV has no next sibling, child becomes null and the caller's
                     // walk stops.
