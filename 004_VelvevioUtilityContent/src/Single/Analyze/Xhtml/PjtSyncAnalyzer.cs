@@ -29,7 +29,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml {
       // Needs both width and height, in either order, each in px or %. Output always puts width
       // first: "height: 80px; width: 120px;" becomes "width: 120px; height: 80px;". Without a
       // match, the input is returned unchanged.
-      var matche = Regex.Matches(original, @"(?<a1>(height|width)): *(?<v1>\d+(px|%));.+(?<a2>(height|width)): *(?<v2>\d+(px|%));?", RegexOptions.IgnoreCase);
+      var matche = Regex.Matches(original, @"(?<![\w-])(?<a1>(height|width)): *(?<v1>\d+(px|%));.+(?<![\w-])(?<a2>(height|width)): *(?<v2>\d+(px|%));?", RegexOptions.IgnoreCase);
       if (matche.Count != 0) {
         foreach (Match match in matche) {
           var styles = new StringDictionary();
@@ -93,7 +93,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml {
       // Widths are read from border-side-width declarations. Missing widths default to
       // "border-width: 0px;".
       const string Pattern = @"(?<a1>border-(top|right|bottom|left)-width): *(?<v1>\d+px);.+(?<a2>border-(top|right|bottom|left)-width): *(?<v2>\d+px);.+(?<a3>border-(top|right|bottom|left)-width): *(?<v3>\d+px);.+(?<a4>border-(top|right|bottom|left)-width): *(?<v4>\d+px);?";
-      string border_width = Round4Attribute(original, Pattern, "border-width", "border-top-width", "border-right-width", "border-bottom-width", "border-left-width", null, "0px");
+      string border_width = Round4Attribute(original, Pattern, "border-width", "border-top-width", "border-right-width", "border-bottom-width", "border-left-width", string.Empty, "0px");
       if(string.IsNullOrEmpty(border_width)){
         const string abbreviationPattern =
           @"(?<a1>border-(top|right|bottom|left)): *(?<v1>\d+px).+(?<a2>border-(top|right|bottom|left)): *(?<v2>\d+px).+(?<a3>border-(top|right|bottom|left)): *(?<v3>\d+px).+(?<a4>border-(top|right|bottom|left)): *(?<v4>\d+px);?";
