@@ -26,6 +26,8 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml {
       // exception.
       rwlock.EnterWriteLock();
       try {
+        isCancel = false;
+
         // Any earlier content is closed before the new content is opened.
         CloseContentCore();
 
@@ -50,6 +52,9 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml {
           new EventHandler<Velvevio.Utility.Content.Event.ReachedIDEventArgs>(naviAnalyzer.OnReachedNextID);
         syncAnalyzer.ReachedPrevIDEvent +=
           new EventHandler<Velvevio.Utility.Content.Event.ReachedIDEventArgs>(naviAnalyzer.OnReachedPrevID);
+        (syncAnalyzer as XhtmlSyncAnalyzer2).CopyImageFileEvent -=
+          new ReturnObjectEventHandler<SimpleEventArgs<string[]>>((naviAnalyzer as XhtmlNaviAnalyzer2).OnCopyImageFile);
+        (syncAnalyzer as XhtmlSyncAnalyzer2).GetDistPathEvent -= GetDistPathEvent;
         (syncAnalyzer as XhtmlSyncAnalyzer2).CopyImageFileEvent +=
           new ReturnObjectEventHandler<SimpleEventArgs<string[]>>((naviAnalyzer as XhtmlNaviAnalyzer2).OnCopyImageFile);
         (syncAnalyzer as XhtmlSyncAnalyzer2).GetDistPathEvent += GetDistPathEvent;
