@@ -118,7 +118,10 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml {
 						object[] spans = this.dom.GetChildElements(obj, "span");
 						if(spans.Length != 0) {
 							se.Value = getStyleValue((System.Xml.Linq.XElement)spans[0]);
-							se.NaviID = ((System.Xml.Linq.XElement)spans[0]).Attribute("id").Value;
+							System.Xml.Linq.XAttribute idAttr = ((System.Xml.Linq.XElement)spans[0]).Attribute("id");
+							if (idAttr != null) {
+								se.NaviID = idAttr.Value;
+							}
 						}
 						object parent = this.dom.GetParentElement(obj);
 						string row = this.dom.GetAttribute(parent, "class");
