@@ -101,7 +101,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml {
 						// 縦書きコンテンツかどうかを取得
 						if(be.Type == ElementType.Section) {
 							var objs2 = this.dom.GetElements("link");
-							var href = this.dom.GetAttribute(objs2[0], "href");
+							var href = (objs2 != null && 0 < objs2.Length) ? this.dom.GetAttribute(objs2[0], "href") : string.Empty;
 							if (Regex.IsMatch(href, @".*ebook_style_v.css")) {
 								((SectionElement)be).VerticalWrite = true;
 							}
