@@ -184,6 +184,9 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml {
 						}
 					}
 
+					if (c >= allows.Length - 1) {
+						break;
+					}
 					currentObj = allows[++c];
 					be = this.ConvertElement(currentObj);
 
@@ -358,8 +361,9 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml {
 
 		#region protected method
 		/// <summary>
-		/// A non-empty p is removed and reinserted right after its last child appears. Empty p
-		/// elements stay in place. For example, [p, span, br] with br as the p's last child becomes
+		/// A p with child elements is removed and reinserted right after its last child appears; if
+		/// that child never appears, the p is added before the next p or at the end. A p without child
+		/// elements stays in place. For example, [p, span, br] with br as the p's last child becomes
 		/// [span, br, p].
 		/// </summary>
 		protected  object[] SortBRPosition(object[] objs) {
@@ -373,14 +377,20 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml {
 						Br = null;
 					}
 				} else {
+					if (Br != null) {
+						cmps.Add(this.dom.GetParentElement(Br));
+						Br = null;
+					}
 					object bb = this.dom.GetLastChildElement(objs[i]);
-					string str = this.dom.GetValue(objs[i]);
-					if (bb == null && str.Equals(string.Empty)) {
+					if (bb == null) {
 						cmps.Add(objs[i]);
 					} else {
 						Br = bb;
 					}
 				}
+			}
+			if (Br != null) {
+				cmps.Add(this.dom.GetParentElement(Br));
 			}
 			return cmps.ToArray();
 		}
