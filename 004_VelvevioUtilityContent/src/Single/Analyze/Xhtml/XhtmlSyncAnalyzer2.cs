@@ -583,7 +583,14 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml
 
             // The image is looked up in an "image" folder next to the output file. Example: output
             // "C:\out\ch1.xhtml" and src "img/a.png" give "C:\out\image\a.png".
-            string wFilePath = Path.GetDirectoryName((string)GetDistPathEvent(this, args));
+            string wDistPath = (string)GetDistPathEvent(this, args);
+            if (string.IsNullOrEmpty(wDistPath))
+            {
+                width = 0;
+                height = 0;
+                return;
+            }
+            string wFilePath = Path.GetDirectoryName(wDistPath);
             string wImgFile = Path.GetFileName(uri);
             string wSrcPath = Path.Combine(Path.Combine(wFilePath, "image"), wImgFile);
 
@@ -765,6 +772,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml
                                                 if (wWorkEle.Name.LocalName.ToLower().Equals("figcaption"))
                                                 {
                                                     wInsertEle.Add(wWorkEle);
+                                                    wWorkEle.Remove();
                                                     break;
                                                 }
                                             }
@@ -776,8 +784,8 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml
 
                                     // wChild still has a parent, so LINQ to XML adds a copy of it
                                     // to the new figure. The original is then replaced by the
-                                    // figure in ReplaceConvertElement. The same holds for a
-                                    // figcaption added above.
+                                    // figure in ReplaceConvertElement. A figcaption added above is
+                                    // copied too, and its original is removed right after.
                                     wInsertEle.AddFirst(wChild);
                                     ReplaceConvertElement(wChild, wInsertEle);
                                     wChild = null;
@@ -834,6 +842,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml
                                     if (wParentElement.Name.LocalName.ToLower().Equals("div") 
                                         || wParentElement.Name.LocalName.ToLower().Equals("table"))
                                     {
+                                        XElement wDirectParent = wChild.Parent;
                                         //p配下にある子要素をpの位置に持っていく
                                         if (wChild.HasElements)
                                         {
@@ -852,18 +861,18 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml
                                             }
                                             if (wChild.PreviousNode == null)
                                             {
-                                                wParentElement.FirstNode.Remove();
+                                                wDirectParent.FirstNode.Remove();
                                                 foreach (XElement item in Enumerable.Reverse(wlist))
                                                 {
-                                                    wParentElement.AddFirst(item);
+                                                    wDirectParent.AddFirst(item);
                                                 }
                                             }
                                             else if (wChild.NextNode == null)
                                             {
-                                                wParentElement.LastNode.Remove();
+                                                wDirectParent.LastNode.Remove();
                                                 foreach (XElement item in wlist)
                                                 {
-                                                    wParentElement.Add(item);
+                                                    wDirectParent.Add(item);
                                                 }
                                             }
                                             else
@@ -878,11 +887,11 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml
                                         //前後に消していく
                                         else if (wChild.PreviousNode == null)
                                         {
-                                            wParentElement.FirstNode.Remove();
+                                            wDirectParent.FirstNode.Remove();
                                         }
                                         else if (wChild.NextNode == null)
                                         {
-                                            wParentElement.LastNode.Remove();
+                                            wDirectParent.LastNode.Remove();
                                         }
                                         else
                                         {
@@ -997,10 +1006,30 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml
                                             }
 
                                             wliElement.AddAfterSelf(wFigureElement);
-                                        }
 
-                                        wChild = null;
-                                        whilechk = true;
+                                            wChild = null;
+                                            whilechk = true;
+                                        }
+                                        else
+                                        {
+                                            if (dom.GetFirstChildElement(wChild) != null)
+                                            {
+                                                wChild = (XElement)dom.GetFirstChildElement(wChild);
+                                            }
+                                            else
+                                            {
+                                                while (!wChild.Parent.Name.LocalName.ToLower().Equals("section")
+                                                    && dom.GetNextElement(wChild) == null)
+                                                {
+                                                    wChild = (XElement)dom.GetParentElement(wChild);
+                                                }
+
+                                                if (wChild != null)
+                                                {
+                                                    wChild = (XElement)dom.GetNextElement(wChild);
+                                                }
+                                            }
+                                        }
                                     }
                                     else
                                     {
