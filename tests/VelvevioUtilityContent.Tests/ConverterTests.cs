@@ -124,6 +124,21 @@ namespace VelvevioUtilityContent.Tests
         }
 
         [Fact]
+        public void Daisy202TextToHtml_TakesAHeadingWithoutAnAnchor()
+        {
+            string dir = Books.NewFolder();
+            Books.Write(dir, "content.html",
+@"<html xmlns=""http://www.w3.org/1999/xhtml""><head><title>Two Chapters</title></head><body>
+<h1 id=""h1""><a href=""ncc.html#n1"">Chapter 1</a></h1><p><span id=""s1"">First text.</span></p>
+<h2 id=""h2"">Part</h2><p><span id=""s2"">Second text.</span></p>
+</body></html>");
+            string dest;
+            var e = Run(Path.Combine(dir, "content.html"), (c, w, a) => c.DAISY202XHTML2HTMLConverter(w, a), out dest);
+            Assert.Equal(true, e.Result);
+            Assert.Equal("Second text.", (string)Load(dest).Descendants(Xhtml + "span").Single(x => (string)x.Attribute("id") == "s2"));
+        }
+
+        [Fact]
         public void XhtmlToHtml_WritesTheFileThatTheHostNames()
         {
             // An EPUB3 text document made elsewhere; the host names the output through GetDistPath.

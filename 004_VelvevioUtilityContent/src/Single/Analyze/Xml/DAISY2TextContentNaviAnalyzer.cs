@@ -64,7 +64,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xml
             // The heading's text comes from its first anchor, but its NaviID comes from the
             // heading's own id.
             object[] child_a = dom.GetChildElements(obj, "a");
-            if (child_a != null)
+            if (child_a != null && child_a.Length != 0)
             {
               string v = ((XElement)child_a[0]).ToString();
               sectionElement.Value = outerTagRegex.Replace(v, string.Empty);
