@@ -44,12 +44,15 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xml
             values2.Add(i.value);
             // The heading's first anchor is inserted right after it. The "a" case of
             // ConvertElement then turns it into the heading's text element carrying the heading's
-            // id. First() throws if a heading has no anchor.
+            // id. A heading without an anchor adds nothing.
             if (Regex.IsMatch(dom.GetName(i.value), "h[1-6]") == true)
             {
-              object anchor = dom.GetChildElements(i.value, "a").First();
+              object anchor = dom.GetChildElements(i.value, "a").FirstOrDefault();
 
-              values2.Add(anchor);
+              if (anchor != null)
+              {
+                values2.Add(anchor);
+              }
             }
           }
         }
@@ -72,7 +75,8 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xml
           TreeNode list = null;
           TreeNode li = null;
           // Holds the most recent heading level until the next top-level element. An image placed
-          // there takes this level, and any top-level element resets it to 0.
+          // there takes this level, and any top-level element other than the heading's anchor
+          // resets it to 0.
           int level = 0;
 
           while (index2 < values.Length)
@@ -204,7 +208,10 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xml
                   {
                     ((ImageElement)element).Level = level;
                   }
-                  level = 0;
+                  if (!dom.GetName(obj2).Equals("a"))
+                  {
+                    level = 0;
+                  }
                   node.Tag = element;
                   parentNode = syncTreeNode;
                   // Only elements placed at the root are registered for lookup by NaviID.
