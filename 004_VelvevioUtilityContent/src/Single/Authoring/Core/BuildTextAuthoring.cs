@@ -131,7 +131,7 @@ namespace Velvevio.Utility.Content.Single.Authoring.Core
 
                 // The closing tag is matched by name and the inner part is lazy, so the content
                 // ends at the first closing tag of that name.
-                Match unsupported = Regex.Match(htmlText, string.Format(@"(?<outerHTML><(?<{0}>[^>]+) xmlns="""">(?<innerHtml>.*?)</{0}>)", unsupportedTag));
+                Match unsupported = Regex.Match(htmlText, string.Format(@"(?<outerHTML><(?<tagName>[^>]+) xmlns="""">(?<innerHtml>.*?)</{0}>)", Regex.Escape(unsupportedTag)));
 
                 if (unsupported != null)
                 {
@@ -194,8 +194,9 @@ namespace Velvevio.Utility.Content.Single.Authoring.Core
         protected XElement ParseElement(string elementText)
         {
             // Builds a tree under a "style" root. Decoded text goes into the current element, an
-            // opening tag becomes a child and the new current element, and a closing tag steps
-            // back to the parent. "a<b>c</b>" gives <style>a<b>c</b></style>.
+            // opening tag becomes a child and the new current element, a self-closing tag is left
+            // out, and a closing tag steps back to the parent. "a<b>c</b>" gives
+            // <style>a<b>c</b></style>.
             int idx = 0;
             string text = elementText;
             XElement elem = new XElement("style");
@@ -223,7 +224,9 @@ namespace Velvevio.Utility.Content.Single.Authoring.Core
                     int endIndex = text.IndexOf(">", idx, StringComparison.Ordinal);
                     // Tag text is split on spaces and each attribute on '=', so attribute values
                     // must contain neither; double quotes are dropped, so class="a" gives class=a.
-                    string[] vs = text.Substring(idx + 1, endIndex - idx - 1).Split(' ');
+                    string tagText = text.Substring(idx + 1, endIndex - idx - 1);
+                    bool selfClosing = tagText.EndsWith("/", StringComparison.Ordinal);
+                    string[] vs = tagText.TrimEnd('/').Split(' ');
                     XElement child = new XElement(vs[0]);
                     for (int i = 1; i < vs.Length; i++)
                     {
@@ -233,9 +236,14 @@ namespace Velvevio.Utility.Content.Single.Authoring.Core
                             child.SetAttributeValue(attr[0].Trim(), attr[1].Trim().Replace("\"", string.Empty));
                         }
                     }
-                    elem.Add(child);
                     idx = endIndex + 1;
-                    elem = child;
+                    // A self-closing tag has no content to keep, and as an element it would be
+                    // written outside the document's namespace, so it is left out.
+                    if (!selfClosing)
+                    {
+                        elem.Add(child);
+                        elem = child;
+                    }
                 }
             }
 
