@@ -508,14 +508,14 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
         /// <returns>操作の成否</returns>
         public virtual bool ClearMark()
         {
-            rwlock.EnterReadLock();
+            rwlock.EnterWriteLock();
             try
             {
                 return access.ClearMark();
             }
             finally
             {
-                rwlock.ExitReadLock();
+                rwlock.ExitWriteLock();
             }
         }
 
@@ -525,14 +525,14 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
         /// <returns>操作の成否</returns>
         public virtual bool ClearComment()
         {
-            rwlock.EnterReadLock();
+            rwlock.EnterWriteLock();
             try
             {
                 return access.ClearComment();
             }
             finally
             {
-                rwlock.ExitReadLock();
+                rwlock.ExitWriteLock();
             }
         }
 
@@ -848,7 +848,7 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
                     // relative URI "text", then "text\a.html", then "text/a.html". A sibling
                     // folder such as "C:\other\a.html" comes out as "../other/a.html". Forward
                     // slashes are stored on every platform.
-                    path = Path.Combine(uriPath.MakeRelativeUri(uriTextPath).ToString(), Path.GetFileName(element.TextPath)).Replace(Path.DirectorySeparatorChar, '/');
+                    path = Path.Combine(Uri.UnescapeDataString(uriPath.MakeRelativeUri(uriTextPath).ToString()), Path.GetFileName(element.TextPath)).Replace(Path.DirectorySeparatorChar, '/');
                 }
 
                 attrs.Add(new string[] { "textpath", path});
@@ -897,7 +897,7 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
                     {
                         Uri uriPath = new Uri(project.ProjectPath.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar);
                         Uri uriTextPath = new Uri(System.IO.Path.GetDirectoryName(element.TextPath));
-                        path = Path.Combine(uriPath.MakeRelativeUri(uriTextPath).ToString(), Path.GetFileName(element.TextPath)).Replace(Path.DirectorySeparatorChar, '/');
+                        path = Path.Combine(Uri.UnescapeDataString(uriPath.MakeRelativeUri(uriTextPath).ToString()), Path.GetFileName(element.TextPath)).Replace(Path.DirectorySeparatorChar, '/');
                     }
                     attrs.Add(new string[] { "textpath", path});
                     attrsList.Add(attrs);
@@ -1420,34 +1420,42 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
         /// <returns>操作の成否</returns>
         public virtual bool SetSkippableElements(List<SkippableElement> elements)
         {
-            if (project.IsBackup == true)
+            rwlock.EnterWriteLock();
+            try
             {
-                return false;
-            }
+                if (project.IsBackup == true)
+                {
+                    return false;
+                }
 
-            // existsError stays true only while every element maps to a skippable type. The first
-            // element that does not map stops the loop, and nothing is written for any of them. An
-            // empty list also returns false because list.Count is 0.
-            bool existsError = true;
-            List<object[]> list = new List<object[]>();
-            foreach (SkippableElement element in elements)
+                // existsError stays true only while every element maps to a skippable type. The first
+                // element that does not map stops the loop, and nothing is written for any of them. An
+                // empty list also returns false because list.Count is 0.
+                bool existsError = true;
+                List<object[]> list = new List<object[]>();
+                foreach (SkippableElement element in elements)
+                {
+                    List<string[]> attrs = SetSkippableElementAttrs(element);
+                    if (attrs != null && attrs.Count > 0)
+                    {
+                        // Each entry pairs a NaviID with its attribute list in one object array, in
+                        // the order the elements were given.
+                        object[] obj = new object[]{element.NaviID, attrs};
+                        list.Add(obj);
+                    }
+                    else
+                    {
+                        existsError = false;
+                        break;
+                    }
+                }
+
+                return existsError && list.Count > 0 && access.SetSkippableElements(list);
+            }
+            finally
             {
-                List<string[]> attrs = SetSkippableElementAttrs(element);
-                if (attrs != null && attrs.Count > 0)
-                {
-                    // Each entry pairs a NaviID with its attribute list in one object array, in
-                    // the order the elements were given.
-                    object[] obj = new object[]{element.NaviID, attrs};
-                    list.Add(obj);
-                }
-                else
-                {
-                    existsError = false;
-                    break;
-                }
+                rwlock.ExitWriteLock();
             }
-
-            return existsError && list.Count > 0 && access.SetSkippableElements(list);
         }
 
         /// <summary>
@@ -2129,7 +2137,7 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
                 object[] objs = access.InsertTextPhraseElements(baseID, next, attrsList);
                 SectionElement sec = null;
 
-                for (int i = 0; i < objs.Length && i < elements.Length; i++)
+                for (int i = 0; objs != null && i < objs.Length && i < elements.Length; i++)
                 {
                     BaseElement phrase = ConvertPhraseElement(objs[i]);
                     // The IDs the access layer returns are written back into the caller's array by
@@ -2148,7 +2156,7 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
                 }
                 // This is true only when one phrase came back per element. With fewer results, the
                 // trailing elements keep their old SyncID and NaviID.
-                return objs.Length == elements.Length;
+                return objs != null && objs.Length == elements.Length;
             }
             finally
             {
