@@ -950,7 +950,7 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
 				// section-type phrase starts another, so the containing section is looked up again
 				// only then. For phrases P1, S2, P3 the lookup runs for P1 and S2, and P3 takes
 				// S2's section.
-				for (int i = 0; i < values.Length && i < elements.Length; ++i)
+				for (int i = 0; values != null && i < values.Length && i < elements.Length; ++i)
 				{
 					BaseElement baseElement = this.ConvertPhraseElement(values[i]);
 					if (sectionElement == null || baseElement.Type == ElementType.Section)
@@ -967,7 +967,7 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
 
 				// True only when every element got a row back. Rows that were created are recorded
 				// whenever the insert returned any.
-				return (values.Length == elements.Length) ? true : false;
+				return (values != null && values.Length == elements.Length) ? true : false;
 			}
 			finally
 			{
@@ -1368,6 +1368,7 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
 					itemAudioList.PhraseId = backupData.audioid.ToString();
 					itemAudioList.TimeOffset = backupData.offset;
 					itemAudioList.Length = backupData.length;
+					itemAudioList.SyncType = backupData.synctype;
 					itemDeleteAudio.List.Add(itemAudioList);
 				}
 			}
