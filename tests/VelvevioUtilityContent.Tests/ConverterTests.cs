@@ -200,6 +200,21 @@ namespace VelvevioUtilityContent.Tests
         }
 
         [Fact]
+        public void Html4ToHtml5_KeepsTheSpaceBetweenTwoStyledWords()
+        {
+            string src = Path.Combine(Books.NewFolder(), "a.html");
+            File.WriteAllText(src,
+@"<html><head><title>Two Chapters</title></head><body>
+<span class=""h1"" id=""h1"">Chapter 1</span><br>
+<span id=""s1""><B>Bold</B> <I>italic</I></span>
+</body></html>");
+            string dest;
+            var e = Run(src, (c, w, a) => c.HTML42HTML5Converter(w, a), out dest);
+            Assert.Equal(true, e.Result);
+            Assert.Equal("Bold italic", (string)Load(dest).Descendants(Xhtml + "span").Single(x => (string)x.Attribute("id") == "s1"));
+        }
+
+        [Fact]
         public void HtmlToDtbook_WritesLevelsSentencesAndPageNumbers()
         {
             string dest;

@@ -300,36 +300,36 @@ namespace Velvevio.Utility.Content.Single.Authoring.Html
 				IncompatibleCode.RemoveCode(ref elementValue);
 				if (this.regexStyleName.IsMatch(elementValue))
 				{
-					// Without PreserveWhitespace, whitespace-only text between tags is dropped,
+					// With PreserveWhitespace, whitespace-only text between tags is kept,
 					// such as the space in "<B>a</B> <I>b</I>".
-					XElement xElement = XElement.Parse(String.Format("<{0}>{1}</{0}>", "SPAN", elementValue));
+					XElement xElement = XElement.Parse(String.Format("<{0}>{1}</{0}>", "SPAN", elementValue), LoadOptions.PreserveWhitespace);
 					xElement.Name = rootElement.Name.Namespace + elementName;
 
 					// Underline becomes a span with a solid-underline class and inline border
 					// colours.
-					foreach (XElement item in xElement.Descendants().Where(new Func<XElement, bool>(el => el.Name.LocalName.Equals("U"))))
+					foreach (XElement item in xElement.Descendants().Where(new Func<XElement, bool>(el => el.Name.LocalName.Equals("U", StringComparison.OrdinalIgnoreCase))))
 					{
 						item.Name = nameSpace + "span";
 						item.RemoveAttributes();
 						item.SetAttributeValue("class", "underline-solid");
 						item.SetAttributeValue("style", "border-bottom-color : #000000; border-right-color : #000000;");
 					}
-					foreach (XElement item in xElement.Descendants().Where(new Func<XElement, bool>(el => el.Name.LocalName.Equals("RUBY"))))
+					foreach (XElement item in xElement.Descendants().Where(new Func<XElement, bool>(el => el.Name.LocalName.Equals("RUBY", StringComparison.OrdinalIgnoreCase))))
 					{
 						item.Name = nameSpace + "ruby";
 						item.RemoveAttributes();
 					}
-					foreach (XElement item in xElement.Descendants().Where(new Func<XElement, bool>(el => el.Name.LocalName.Equals("RT"))))
+					foreach (XElement item in xElement.Descendants().Where(new Func<XElement, bool>(el => el.Name.LocalName.Equals("RT", StringComparison.OrdinalIgnoreCase))))
 					{
 						item.Name = nameSpace + "rt";
 						item.RemoveAttributes();
 					}
-					foreach (XElement item in xElement.Descendants().Where(new Func<XElement, bool>(el => el.Name.LocalName.Equals("B"))))
+					foreach (XElement item in xElement.Descendants().Where(new Func<XElement, bool>(el => el.Name.LocalName.Equals("B", StringComparison.OrdinalIgnoreCase))))
 					{
 						item.Name = nameSpace + "b";
 						item.RemoveAttributes();
 					}
-					foreach (XElement item in xElement.Descendants().Where(new Func<XElement, bool>(el => el.Name.LocalName.Equals("I"))))
+					foreach (XElement item in xElement.Descendants().Where(new Func<XElement, bool>(el => el.Name.LocalName.Equals("I", StringComparison.OrdinalIgnoreCase))))
 					{
 						item.Name = nameSpace + "i";
 						item.RemoveAttributes();
