@@ -223,6 +223,7 @@ namespace Velvevio.Utility.Content.Single.Authoring.Html
                     var path = this.GetFilePath();
                     this.CloseProject();
                     this.OpenProject(path);
+                    this.secElement = this.bodyElement;
                 }
 
                 this.rwlock.EnterWriteLock();
@@ -618,7 +619,10 @@ namespace Velvevio.Utility.Content.Single.Authoring.Html
                     }
                 }
 
-                dest.Add(brElement);
+                if (dest != null)
+                {
+                    dest.Add(brElement);
+                }
 
                 return true;
             }
