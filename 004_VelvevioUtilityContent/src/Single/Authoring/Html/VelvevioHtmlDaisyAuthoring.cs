@@ -339,7 +339,7 @@ namespace Velvevio.Utility.Content.Single.Authoring.Html
 
           // <span class="ruby"> / <span class="ruby original"> -> <ruby> / <ruby class="original">
           descendants = from el in root.Descendants()
-                        where el.Name.LocalName.Equals("span") && !string.IsNullOrEmpty(el.Attribute("class").Value) && (el.Attribute("class").Value.Equals("ruby") || el.Attribute("class").Value.Equals("ruby original"))
+                        where el.Name.LocalName.Equals("span") && !string.IsNullOrEmpty((string)el.Attribute("class")) && (el.Attribute("class").Value.Equals("ruby") || el.Attribute("class").Value.Equals("ruby original"))
                         select el;
           // "ruby" and "ruby original" spans become <ruby>, and only "original" is kept as the
           // class. The rt, rp and rb spans are handled next, so by the span pass below only
@@ -356,7 +356,7 @@ namespace Velvevio.Utility.Content.Single.Authoring.Html
 
           // <span class="rt"> -> <rt>
           descendants = from el in root.Descendants()
-                        where el.Name.LocalName.Equals("span") && !string.IsNullOrEmpty(el.Attribute("class").Value) && el.Attribute("class").Value.Equals("rt")
+                        where el.Name.LocalName.Equals("span") && !string.IsNullOrEmpty((string)el.Attribute("class")) && el.Attribute("class").Value.Equals("rt")
                         select el;
           foreach (var de in descendants)
           {
@@ -366,12 +366,12 @@ namespace Velvevio.Utility.Content.Single.Authoring.Html
 
           // Remove <span class="rp">
           (from el in root.Descendants()
-               where el.Name.LocalName.Equals("span") && !string.IsNullOrEmpty(el.Attribute("class").Value) && el.Attribute("class").Value.Equals("rp")
+               where el.Name.LocalName.Equals("span") && !string.IsNullOrEmpty((string)el.Attribute("class")) && el.Attribute("class").Value.Equals("rp")
                select el).Remove();
 
           // <span class="rb"> -> <rb>
           descendants = from el in root.Descendants()
-                        where el.Name.LocalName.Equals("span") && !string.IsNullOrEmpty(el.Attribute("class").Value) && el.Attribute("class").Value.Equals("rb")
+                        where el.Name.LocalName.Equals("span") && !string.IsNullOrEmpty((string)el.Attribute("class")) && el.Attribute("class").Value.Equals("rb")
                         select el;
           foreach (var de in descendants)
           {
@@ -390,13 +390,13 @@ namespace Velvevio.Utility.Content.Single.Authoring.Html
           foreach (var de in descendants)
           {
             de.Name = this.nameSpace + "span";
-            if (de.FirstAttribute.Value.Equals("underline"))
+            if (de.FirstAttribute != null && de.FirstAttribute.Value.Equals("underline"))
             {
               de.RemoveAttributes();
               de.SetAttributeValue("class", "underline-solid");
               de.SetAttributeValue("style", "border-bottom-color : #000000; border-right-color : #000000;");
             }
-            else if (0 <= de.FirstAttribute.Value.IndexOf("color:"))
+            else if (de.FirstAttribute != null && 0 <= de.FirstAttribute.Value.IndexOf("color:"))
             {
               var tmpStr = de.FirstAttribute.Value;
               de.RemoveAttributes();
