@@ -92,14 +92,21 @@ namespace Velvevio.Utility.Content.Single.Authoring.Html
 				{
 					if (element.Value.Contains("<p>"))
 					{
-						XElement parse = XElement.Parse(element.Value);
-						if (parse.Name.LocalName.Equals("p") && parse.Nodes().Count() > 0)
+						try
 						{
-							element.Value = String.Empty;
-							foreach (XNode node in parse.Nodes())
+							XElement parse = XElement.Parse(element.Value);
+							if (parse.Name.LocalName.Equals("p") && parse.Nodes().Count() > 0)
 							{
-								element.Value += node.ToString();
+								element.Value = String.Empty;
+								foreach (XNode node in parse.Nodes())
+								{
+									element.Value += node.ToString();
+								}
 							}
+						}
+						catch (XmlException)
+						{
+							// The value is left as is and converted below.
 						}
 					}
 				}
