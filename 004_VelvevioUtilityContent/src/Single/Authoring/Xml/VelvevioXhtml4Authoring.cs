@@ -400,6 +400,17 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xml
                         }
                     }
                 }
+                else if (xelement == null)
+                {
+                    if (className.Equals("footnote") || className.Equals("sidebar"))
+                    {
+                        xelement = this.lastAddLevel;
+                    }
+                    else
+                    {
+                        xelement = this.GetParagraph(element, false, false, null) ?? this.lastAddLevel;
+                    }
+                }
                 if (xelement2 == null)
                 {
                     xelement2 = new XElement(this.rootElement.Name.Namespace + "span");
