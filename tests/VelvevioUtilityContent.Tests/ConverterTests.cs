@@ -56,13 +56,13 @@ namespace VelvevioUtilityContent.Tests
         /// The project's own HTML (what the HTML conversions write and the PjtAnalyzer reads): an
         /// EPUB-style section whose heading and phrases are spans with ids, and a page break.
         /// </summary>
-        static string ProjectHtml()
+        static string ProjectHtml(string text = "First text.")
         {
             string src = Path.Combine(Books.NewFolder(), "p1.html");
             Books.Write(Path.GetDirectoryName(src), "p1.html",
 @"<!DOCTYPE html []><html xmlns:epub=""http://www.idpf.org/2007/ops"" lang=""ja"" xml:lang=""ja"" xmlns=""http://www.w3.org/1999/xhtml""><head><meta charset=""UTF-8"" />
 <link rel=""stylesheet"" href=""../styles/ebook_style_h.css"" type=""text/css"" class=""horizontal"" title=""h"" /><title>Two Chapters</title></head>
-<body><section id=""sectionstart""><h1><span id=""s1"">Chapter 1</span></h1><span id=""pg1"" epub:type=""pagebreak"" class=""normal"">1</span><p><span id=""s2"">First text.</span></p></section></body></html>");
+<body><section id=""sectionstart""><h1><span id=""s1"">Chapter 1</span></h1><span id=""pg1"" epub:type=""pagebreak"" class=""normal"">1</span><p><span id=""s2"">" + text + @"</span></p></section></body></html>");
             return src;
         }
 
@@ -229,6 +229,16 @@ namespace VelvevioUtilityContent.Tests
         }
 
         [Fact]
+        public void HtmlToDtbook_KeepsAPhraseWithAColouredAndAPlainSpan()
+        {
+            string dest;
+            var e = Run(ProjectHtml(@"<span style=""color:#ff0000"">Red</span> and <span>plain</span> text."), (c, w, a) => c.HTML2DTBOOK_2005_3Converter(w, Exported(a)), out dest);
+            Assert.Equal(true, e.Result);
+            var sent = Load(dest).Descendants(Dtbook + "sent").Single(x => (string)x.Attribute("id") == "s2");
+            Assert.Equal("Red and plain text.", sent.Value.Trim());
+        }
+
+        [Fact]
         public void HtmlToXhtml1Traditional_WritesDaisy202Content()
         {
             string dest;
@@ -254,6 +264,15 @@ namespace VelvevioUtilityContent.Tests
             Assert.Equal("sectionstart", (string)html.Descendants(Xhtml + "section").Single().Attribute("id"));
             Assert.Equal("s1", (string)html.Descendants(Xhtml + "h1").Single().Element(Xhtml + "span").Attribute("id"));
             Assert.Equal("First text.", Text(html, Xhtml + "p"));
+        }
+
+        [Fact]
+        public void HtmlToXhtml_KeepsAPhraseWithAColouredAndAPlainSpan()
+        {
+            string dest;
+            var e = Run(ProjectHtml(@"<span style=""color:#ff0000"">Red</span> and <span>plain</span> text."), (c, w, a) => c.HTML2XHTMLConverter(w, Exported(a)), out dest);
+            Assert.Equal(true, e.Result);
+            Assert.Equal("Red and plain text.", (string)Load(dest).Descendants(Xhtml + "span").Single(x => (string)x.Attribute("id") == "s2"));
         }
 
         [Fact]

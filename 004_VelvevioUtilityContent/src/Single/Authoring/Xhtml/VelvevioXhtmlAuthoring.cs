@@ -1204,10 +1204,18 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xhtml
                     // becomes EM in spanType. A span with two attributes becomes U, with class
                     // then style in underlineStyle. The U, FONT and EM loops below take these
                     // values from the front of each queue in the same order, so the number of
-                    // placeholders has to match the queue entries. Every span here is expected to
-                    // carry at least one attribute.
+                    // placeholders has to match the queue entries.
                     foreach (var underlineItem in select3)
                     {
+                        if (underlineItem.FirstAttribute == null)
+                        {
+                            // A span without attributes becomes EM with a null class queued, so
+                            // it is written back as a plain span.
+                            spanType.Add(null);
+                            underlineItem.Name = "EM";
+                            continue;
+                        }
+
                         if (underlineItem.FirstAttribute.Name.LocalName.Equals(underlineItem.LastAttribute.Name.LocalName))
                         {
                             if (underlineItem.FirstAttribute.Name.LocalName.Equals("style"))
@@ -1318,6 +1326,11 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xhtml
                     // the element becomes a span with no namespace.
                     foreach (var element in select7)
                     {
+                        if (spanStyle.Count == 0)
+                        {
+                            continue;
+                        }
+
                         spanStyle[0] = Regex.Replace(spanStyle[0], @"rgb\((\d+), (\d+), (\d+)\)", "rgb($1,$2,$3)");
                         if (spanStyle[0].Contains("rgb(0,0,0)"))
                         {

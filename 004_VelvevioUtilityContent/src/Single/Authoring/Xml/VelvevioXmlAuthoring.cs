@@ -201,6 +201,9 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xml
                 //保存ファイルのパス
                 this.xmlPath = id;
 
+                //DAISY3形式に存在する階層情報が存在しないフラグ
+                this.isExistLevel = false;
+
                 //「変換結果出力用」のDAISY3用XMLオブジェクト初期化
                 xdoc = new XDocument();
 
@@ -234,6 +237,10 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xml
                         {
                             //DAISY3形式の「本文」を記述する要素
                             //bodymatterエレメント
+
+                            bodymatter = e;
+                            lastAddLevel = e;
+                            last = e;
 
                             //DAISY3形式に定義されるlevel1～level6の要素を取得
                             levelElements = e.Descendants().Where(el => (el.Name.LocalName.Equals("level1") ||  el.Name.LocalName.Equals("level2") || el.Name.LocalName.Equals("level3") || el.Name.LocalName.Equals("level4") || el.Name.LocalName.Equals("level5") || el.Name.LocalName.Equals("level6")));
@@ -475,8 +482,8 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xml
         public override bool AddSectionElement(Element.SectionElement element, string textpath, string textid)
         {
             // Writes one section heading. Only a call made while isExistLevel is false creates
-            // level elements. isExistLevel is set here and in AddImageElement and is never cleared
-            // in this class. Every later call therefore writes its heading into the current
+            // level elements. isExistLevel is set here and in AddImageElement and is cleared only
+            // by OpenProject. Every later call therefore writes its heading into the current
             // lastAddLevel and takes its number from that level's name.
             this.rwlock.EnterWriteLock();
 
@@ -1005,7 +1012,10 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xml
 
                 p.SetAttributeValue("smilref", textpath);
 
-                append_element.Add(p);
+                if (append_element != null)
+                {
+                    append_element.Add(p);
+                }
 
                 //一つ前の内容とは異なるようにするため
                 this.isInsertP = false;
@@ -1337,18 +1347,6 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xml
                                 this.SetElementStyle(td, tdstyle);
                             }
 
-                            //colspanの設定
-                            if (!string.IsNullOrEmpty(element.Colspan))
-                            {
-                                td.SetAttributeValue("colspan", element.Colspan);
-                            }
-
-                            //rowspanの設定
-                            if (!string.IsNullOrEmpty(element.Rowspan))
-                            {
-                                td.SetAttributeValue("rowspan", element.Rowspan);
-                            }
-
                             //trueであることをチェック
                             if (this.isFirstTd)
                             {
@@ -1381,6 +1379,18 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xml
 
                             //isFirstTdのデータをfalseに設定
                             this.isFirstTd = false;
+                        }
+
+                        //colspanの設定
+                        if (!string.IsNullOrEmpty(element.Colspan))
+                        {
+                            td.SetAttributeValue("colspan", element.Colspan);
+                        }
+
+                        //rowspanの設定
+                        if (!string.IsNullOrEmpty(element.Rowspan))
+                        {
+                            td.SetAttributeValue("rowspan", element.Rowspan);
                         }
 
                         //tdタグを最後の行に格納
@@ -1648,6 +1658,13 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xml
                         {
                             // A clear request outside frame and table puts the br into the level's
                             // last element itself.
+                            contentElement = locElement;
+                        }
+
+                        // Without a frame or table found, the br goes into the level's last
+                        // element, as a clear request outside them does.
+                        if (contentElement == null)
+                        {
                             contentElement = locElement;
                         }
 
@@ -2154,6 +2171,15 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xml
                     //spanタグだけを取得し、classやstyle属性を取得
                     foreach (XElement el in element.Descendants().Where(el => el.Name.LocalName.ToLower().Equals("span")))
                     {
+                        if (el.FirstAttribute == null)
+                        {
+                            // A span without attributes has its tags dropped with the EM tags
+                            // below, so it does not end the wrapping span's content early.
+                            styledluelist.Add(string.Empty);
+                            el.Name = "EM";
+                            continue;
+                        }
+
                         //属性が一種類の場合
                         if (el.FirstAttribute.Name.LocalName.Equals(el.LastAttribute.Name.LocalName))
                         {
@@ -2258,6 +2284,11 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xml
                     //FONTタグ付き情報のFilterから階層化
                     foreach (XElement el in tag.Descendants().Where(el => el.Name.LocalName.ToLower().Equals("font")))
                     {
+                        if (colorvaluelist.Count == 0)
+                        {
+                            continue;
+                        }
+
                         //styleリストの値検知
                         colorvaluelist[0] = Regex.Replace(colorvaluelist[0], @"rgb\((\d+), (\d+), (\d+)\)", @"rgb($1,$2,$3)");
 
