@@ -6,6 +6,7 @@ using System.Threading;
 using System.Windows.Forms;
 using Velvevio.Utility.Content;
 using Velvevio.Utility.Content.Element;
+using Velvevio.Utility.Content.Single;
 using Velvevio.Utility.Content.Single.Analyze.Daisy.Daisy2;
 using Velvevio.Utility.Content.Single.Analyze.Daisy.Daisy3;
 using Velvevio.Utility.Content.Single.Analyze.Epub3;
@@ -127,6 +128,18 @@ namespace VelvevioUtilityContent.Tests
             Assert.True(ui.Join(30000), "the player hung");
             Assert.Null(error);
             Assert.Equal(new[] { "Chapter 1", "First text.", "Chapter 1", "First text." }, read);
+        }
+
+        [Fact]
+        public void Bookmark_OfATitleWithASlash_IsSavedInTheBookmarksFolderAndReadBack()
+        {
+            string dir = Books.NewFolder();
+            var saved = new BookmarkInfo { Title = "Either/Or", ContentID = "b-1", OpfByteSize = 10, PhraseID = "t4" };
+            new BookmarkCreator(saved).Load(dir);       // makes the Bookmarks folder
+            new BookmarkCreator(saved).Save(dir);
+            var read = new BookmarkInfo { Title = "Either/Or", ContentID = "b-1", OpfByteSize = 10 };
+            new BookmarkCreator(read).Load(dir);
+            Assert.Equal("t4", read.PhraseID);
         }
 
         [Fact]

@@ -55,8 +55,9 @@ namespace Velvevio.Utility.Content.Single
 			if (bookmarkInfo == null) return;
 
 			// ファイル名
-			string fileName = bookmarkInfo.Title + "_" + bookmarkInfo.ContentID + "_" + bookmarkInfo.OpfByteSize.ToString() + ".bmk";
-			// The name is Title, ContentID and OPF byte size joined by "_" plus ".bmk". For
+			string fileName = string.Join("_", (bookmarkInfo.Title ?? "").Split(Path.GetInvalidFileNameChars())) + "_" + bookmarkInfo.ContentID + "_" + bookmarkInfo.OpfByteSize.ToString() + ".bmk";
+			// The name is Title (with characters invalid in file names replaced by "_"), ContentID
+			// and OPF byte size joined by "_" plus ".bmk". For
 			// example, "Book", "X1" and 1024 give "Book_X1_1024.bmk" under appPath\Bookmarks. Load
 			// builds the same name, so change both together.
 			string path = Path.Combine(appPath, "Bookmarks", fileName);
@@ -119,7 +120,7 @@ namespace Velvevio.Utility.Content.Single
 		{
 			// There is no null check here, so bookmarkInfo must be set. Title, ContentID and
 			// OpfByteSize must already match the saved file for it to be found.
-			string fileName = bookmarkInfo.Title + "_" + bookmarkInfo.ContentID + "_" + bookmarkInfo.OpfByteSize.ToString() + ".bmk";
+			string fileName = string.Join("_", (bookmarkInfo.Title ?? "").Split(Path.GetInvalidFileNameChars())) + "_" + bookmarkInfo.ContentID + "_" + bookmarkInfo.OpfByteSize.ToString() + ".bmk";
 			string path = Path.Combine(appPath, "Bookmarks", fileName);
 
 			// A missing folder is created and the method returns with bookmarkInfo unchanged.
