@@ -303,10 +303,10 @@ namespace Velvevio.Utility.Content.Single
 				info.Creators.AddRange(Creators.ToArray());
 				// 読み飛ばし情報リスト
 				info.SkippableDataList = new List<ContentInfo.SkippableData>();
-				// Only the list is new. The SkippableData objects are the same instances, so
-				// changing IsSkip on the clone also changes the original. DocTitle and DocAuthor
-				// are shared the same way.
-				info.SkippableDataList.AddRange(SkippableDataList.ToArray());
+				// Each SkippableData object is cloned too, so changing IsSkip on the clone leaves
+				// the original as it was. DocTitle and DocAuthor are still shared with the original.
+				foreach(SkippableData data in SkippableDataList)
+					info.SkippableDataList.Add(data == null ? null : (SkippableData)data.Clone());
 				// ナレータリスト
 				info.Narrators = new List<string>();
 				info.Narrators.AddRange(Narrators.ToArray());
