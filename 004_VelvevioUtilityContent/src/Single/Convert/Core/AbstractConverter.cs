@@ -240,6 +240,9 @@ namespace Velvevio.Utility.Content.Single.Convert.Core
                 this.tableIndex = 0;
                 this.syncFileIndex = 0;
                 this.PercentProgress = 0;
+                this.lastSection = null;
+                this.lastPage = null;
+                this.lastBlock = null;
 
                 // This starts empty so that the first element with a different sync path opens a
                 // sync file. The parent starts at null, meaning the root.
@@ -317,7 +320,7 @@ namespace Velvevio.Utility.Content.Single.Convert.Core
                                     {
                                         // This also runs before the first sync file exists, so
                                         // CloseSyncFile has to accept having nothing open.
-                                        CloseSyncFile();
+                                        if (!CloseSyncFile()) return false;
                                         if (!CreateSyncFile(this.syncFilePath)) return false;
                                     }
 
