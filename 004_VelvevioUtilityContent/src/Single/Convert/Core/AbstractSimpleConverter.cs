@@ -202,13 +202,13 @@ namespace Velvevio.Utility.Content.Single.Convert.Core
                     if (skippableBackup != null)
                     {
                         //ダミーのスキッパブル要素を使用してたら、実際のスキッパブルか調べる
-                        if (dummySkippable)
+                        if (dummySkippable && analyzer.Skippables != null)
                         {
                             //ダミースキッパブルの時は、実際に存在しているかチェックする
                             foreach (BaseElement s in analyzer.Skippables)
                             {
                                 //シンクIDが等しいならOK
-                                if (s.SyncID.Equals(text.SyncID))
+                                if (!string.IsNullOrEmpty(s.SyncID) && s.SyncID.Equals(text.SyncID))
                                 {
                                     // A real skippable with the text's sync ID replaces the dummy,
                                     // and the dummy is discarded.
