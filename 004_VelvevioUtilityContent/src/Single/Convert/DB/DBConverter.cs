@@ -84,13 +84,17 @@ namespace Velvevio.Utility.Content.Single.Convert.DB
 				// Content info is stored only after a successful, uncancelled conversion, and it
 				// uses the editing language read before conversion started.
 				if (authoring.OpenProject(path)) {
-					var f = ConvertContentCore(analyzer, path, info);
-					if (f && (!IsCancel) && (IsConvertContentInfo)) {
-						contentInfo.EditLanguage = srcLng;
-						f = ((Authoring.DB.DBAuthoring)authoring).SetContentInfo(contentInfo);
+					try {
+						var f = ConvertContentCore(analyzer, path, info);
+						if (f && (!IsCancel) && (IsConvertContentInfo)) {
+							contentInfo.EditLanguage = srcLng;
+							f = ((Authoring.DB.DBAuthoring)authoring).SetContentInfo(contentInfo);
+						}
+						return f;
 					}
-					authoring.CloseProject();
-					return f;
+					finally {
+						authoring.CloseProject();
+					}
 				}
 				return false;
 			}
@@ -281,7 +285,7 @@ namespace Velvevio.Utility.Content.Single.Convert.DB
 				// htmlCount keeps counting across sections.
 				textName = string.Format(converterInfo.FormatTextName, ++htmlCount);
 			}
-			else if (System.IO.Path.GetFileName(textPath).Replace(System.IO.Path.GetExtension(textPath), ".html").Equals(textName)) {
+			else if (System.IO.Path.ChangeExtension(System.IO.Path.GetFileName(textPath), ".html").Equals(textName)) {
 				isChangeSection = false;
 			}
 

@@ -219,7 +219,7 @@ namespace Velvevio.Utility.Content.Single.Convert.Daisy.Daisy2
                     {
                         // Keeps the file name and swaps its extension, e.g. "ch01.xml" becomes
                         // "ch01.html".
-                        textName = Path.GetFileName(textPath).Replace(Path.GetExtension(textPath), ".html");
+                        textName = Path.ChangeExtension(Path.GetFileName(textPath), ".html");
                     }
                     prevHtmlPath = textPath;
                     prevXmlName = textName;

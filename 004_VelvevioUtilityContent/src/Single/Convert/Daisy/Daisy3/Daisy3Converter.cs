@@ -305,7 +305,7 @@ namespace Velvevio.Utility.Content.Single.Convert.Daisy.Daisy3
 					}
 				}
 				else {
-					prevXmlName = Path.GetFileName(textPath).Replace(Path.GetExtension(textPath), ".xml");
+					prevXmlName = Path.ChangeExtension(Path.GetFileName(textPath), ".xml");
 				}
 				this.prevHtmlPath = textPath;
 				this.prevXmlName = prevXmlName;
