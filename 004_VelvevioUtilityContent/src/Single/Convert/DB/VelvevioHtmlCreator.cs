@@ -29,7 +29,7 @@ namespace Velvevio.Utility.Content.Single.Convert.DB
 
 		/// <summary>
 		/// Text is read from source XML through this accessor. hashTextID keeps an id from being
-		/// written twice into one document.
+		/// written twice from one source file.
 		/// </summary>
 		protected IVelvevioAccess textAccess;
 		protected HashSet<string> hashTextID;
@@ -60,7 +60,7 @@ namespace Velvevio.Utility.Content.Single.Convert.DB
 		{
 			xdoc = new XDocument();
 			if (xdoc != null) { 
-				// Ids are tracked per output document.
+				// Ids are tracked per source file, and start empty for each output document.
 				hashTextID.Clear();
 				Path = path;
 				return true;
@@ -78,11 +78,13 @@ namespace Velvevio.Utility.Content.Single.Convert.DB
 				XElement elm1 = new XElement(root.Name.Namespace + "meta",
 					new XAttribute("name", "velvevio:idformat"), new XAttribute("content", "t{0,0:D7}"));
 
-				// idmax is the larger of the id count and the number in the highest id. For
-				// example, ids t0000003 and t0000010 give 10. Max compares strings, so this relies
-				// on ids of equal width, as in the t{0,0:D7} format.
-				int n = hashTextID.Count;
-				var s = hashTextID.Max();
+				// idmax is the larger of the id count and the number in the highest id, over every
+				// id written into the document from all its source files. For example, ids
+				// t0000003 and t0000010 give 10. Max compares strings, so this relies on ids of
+				// equal width, as in the t{0,0:D7} format.
+				var ids = body.Descendants().Attributes("id").Select(a => a.Value);
+				int n = ids.Count();
+				var s = ids.Max();
 				if (!string.IsNullOrEmpty(s)) {
 					s = s.Replace("t", string.Empty);
 					int m = int.Parse(s);
@@ -140,7 +142,7 @@ namespace Velvevio.Utility.Content.Single.Convert.DB
 			paragraph = new XElement(root.Name.Namespace + "p");
 			body.Add(paragraph);
 
-			if (!hashTextID.Contains(text.TextID)) {
+			if (!hashTextID.Contains(text.TextID) || (!string.IsNullOrEmpty(text.Url) && !text.Url.Equals(textAccess.Path, StringComparison.OrdinalIgnoreCase))) {
 				var tstVl = GetValue(text.Url, text.TextID);
 
 				var ele = new XElement(root.Name.Namespace + "span",
@@ -161,7 +163,7 @@ namespace Velvevio.Utility.Content.Single.Convert.DB
 		/// <returns>ファイルにスキップ要素を追加し、処理が成功した場合は true。それ以外は false。</returns>
 		public virtual bool AddSkippableElement(ParElement par, TextElement text)
 		{
-			if (!hashTextID.Contains(text.TextID)) {
+			if (!hashTextID.Contains(text.TextID) || (!string.IsNullOrEmpty(text.Url) && !text.Url.Equals(textAccess.Path, StringComparison.OrdinalIgnoreCase))) {
 				var tstVl = GetValue(text.Url, text.TextID);
 
 				var ele = new XElement(root.Name.Namespace + "span",
@@ -181,7 +183,7 @@ namespace Velvevio.Utility.Content.Single.Convert.DB
 		/// <returns>ファイルにテキスト要素を追加し、処理が成功した場合は true。それ以外は false。</returns>
 		public virtual bool AddTextElement(TextElement text)
 		{
-			if (!hashTextID.Contains(text.TextID)) {
+			if (!hashTextID.Contains(text.TextID) || (!string.IsNullOrEmpty(text.Url) && !text.Url.Equals(textAccess.Path, StringComparison.OrdinalIgnoreCase))) {
 				var tstVl = GetValue(text.Url, text.TextID);
 
 				var ele = new XElement(root.Name.Namespace + "span",
