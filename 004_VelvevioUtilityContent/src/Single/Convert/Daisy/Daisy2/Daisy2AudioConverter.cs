@@ -57,7 +57,7 @@ namespace Velvevio.Utility.Content.Single.Convert.Daisy.Daisy2
                 // Reached only when the section did not change on this element.
                 lastBlock = (BlockElement)analyzer.Block;
                 if (!naviConverter.AddBlockElement(
-                    lastSection,
+                    lastBlock,
                     element,
                     this.MakeNaviID(),
                     syncFilePath,
