@@ -64,6 +64,7 @@ namespace Velvevio.Utility.Content.Single.Convert.Daisy.Daisy2
                             this.lastSection != this.analyzer.Section)
                         {
                             AddParTextElement(parent, par);
+                            par = ((XElement)this.syncConverter.GetCurrent()).Parent;
 
                             this.lastSection = (SectionElement)this.analyzer.Section;
                             // A failed navigation entry stops conversion by returning false.
@@ -77,6 +78,7 @@ namespace Velvevio.Utility.Content.Single.Convert.Daisy.Daisy2
                             this.lastPage != this.analyzer.Page)
                         {
                             AddParTextElement(parent, par);
+                            par = ((XElement)this.syncConverter.GetCurrent()).Parent;
 
                             this.lastPage = (SkippableElement)this.analyzer.Page;
                             if (!this.naviConverter.AddSkippableElement(this.lastPage, null, this.curNaviID, this.syncFilePath, this.curSyncID))
@@ -88,8 +90,9 @@ namespace Velvevio.Utility.Content.Single.Convert.Daisy.Daisy2
                         if (0 < (this.analyzer.Block.Type & ElementType.BlockBit))
                         {
                             AddParTextElement(parent, par);
+                            par = ((XElement)this.syncConverter.GetCurrent()).Parent;
 
-                            if (!this.naviConverter.AddBlockElement(this.lastSection, element, MakeNaviID(), this.syncFilePath, this.curSyncID))
+                            if (!this.naviConverter.AddBlockElement((BlockElement)this.analyzer.Block, element, this.curNaviID, this.syncFilePath, this.curSyncID))
                                 return false;
                         }
 
