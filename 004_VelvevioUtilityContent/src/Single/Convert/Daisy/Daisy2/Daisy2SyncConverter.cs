@@ -90,7 +90,8 @@ namespace Velvevio.Utility.Content.Single.Convert.Daisy.Daisy2
 
             try
             {
-                if (this.xdoc != null)
+                // The document is written only when save is true.
+                if (this.xdoc != null && save)
                 {
                     var audio = this.body.Element(this.root.Name.Namespace + "seq");
                     if (audio != null)

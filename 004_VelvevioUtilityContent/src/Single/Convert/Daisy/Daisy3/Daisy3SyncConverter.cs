@@ -98,11 +98,11 @@ namespace Velvevio.Utility.Content.Single.Convert.Daisy.Daisy3
 		/// <returns>true：処理完了　false：処理失敗</returns>
 		public virtual bool CloseSyncFile(bool save)
 		{
-			// The document is written whenever one exists, whatever save holds. Afterwards xdoc is
+			// The document is written only when one exists and save is true. Afterwards xdoc is
 			// null, so every Add method does nothing until CreateSyncFile runs again.
 			this.rwlock.EnterWriteLock();
 			try{
-				if (this.xdoc != null) {
+				if (this.xdoc != null && save) {
 					this.xdoc.Save(this.Path);
 				}
 
