@@ -392,7 +392,7 @@ namespace Velvevio.Utility.Content.Single.Convert.Daisy.Daisy3
 					new XElement(root.Name.Namespace + "text", par.Value)));
 
 				// content
-				string content = System.IO.Path.GetFileName(syncName) + "#" + (!string.IsNullOrEmpty(syncID) ? syncID : skippable.SyncID);
+				string content = System.IO.Path.GetFileName(syncName) + "#" + (!string.IsNullOrEmpty(syncID) ? syncID : par.SyncID);
 				xtarget.Add(new XElement(root.Name.Namespace + "content", new XAttribute("src", content)));
 
 				xlist.Add(xtarget);
