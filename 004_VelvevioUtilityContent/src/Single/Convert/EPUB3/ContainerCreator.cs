@@ -280,7 +280,7 @@ namespace Velvevio.Utility.Content.Single.Convert.EPUB3
                 navTarget.Add(new XElement(root.Name.Namespace + "navLabel",
                                            new XElement(root.Name.Namespace + "text", par.Value)));
 
-                file = System.IO.Path.GetFileName(syncName) + "#" + (!string.IsNullOrEmpty(syncID) ? syncID : skippable.SyncID);
+                file = System.IO.Path.GetFileName(syncName) + "#" + (!string.IsNullOrEmpty(syncID) ? syncID : par.SyncID);
                 navTarget.Add(new XElement(root.Name.Namespace + "content", new XAttribute("src", file)));
 
                 navList.Add(navTarget);
