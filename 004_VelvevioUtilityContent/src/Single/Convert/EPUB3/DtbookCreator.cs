@@ -340,7 +340,7 @@ namespace Velvevio.Utility.Content.Single.Convert.EPUB3
             // An ID already written is skipped, and the method still returns true. Page numbers go
             // straight into the current level, outside any p. The other types become ordinary
             // sentences in a p, so their element name is not written.
-            if (!this.hashTextID.Contains(text.TextID))
+            if (!this.hashTextID.Contains(text.TextID) || (!string.IsNullOrEmpty(text.Url) && !text.Url.Equals(this.textAccess.Path, System.StringComparison.OrdinalIgnoreCase)))
             {
                 XElement t = null;
                 if (element.Equals("pagenum"))
@@ -395,7 +395,7 @@ namespace Velvevio.Utility.Content.Single.Convert.EPUB3
             }
 
             // 追加済みのIDのテキスト要素は追加しない
-            if (!this.hashTextID.Contains(text.TextID))
+            if (!this.hashTextID.Contains(text.TextID) || (!string.IsNullOrEmpty(text.Url) && !text.Url.Equals(this.textAccess.Path, System.StringComparison.OrdinalIgnoreCase)))
             {
                 string val = this.GetValue(text.Url, text.TextID);
 

@@ -333,7 +333,7 @@ namespace Velvevio.Utility.Content.Single.Convert.Daisy.Daisy3
 			}
 
 			// An ID already written is skipped but still counts as success.
-			if (!this.hashTextID.Contains(text.TextID))
+			if (!this.hashTextID.Contains(text.TextID) || (!string.IsNullOrEmpty(text.Url) && !text.Url.Equals(this.textAccess.Path, StringComparison.OrdinalIgnoreCase)))
 			{
 				XElement xskip = null;
 
@@ -393,7 +393,7 @@ namespace Velvevio.Utility.Content.Single.Convert.Daisy.Daisy3
 				lastAddLevel.Add(xp);
 			}
 
-			if (!this.hashTextID.Contains(text.TextID))
+			if (!this.hashTextID.Contains(text.TextID) || (!string.IsNullOrEmpty(text.Url) && !text.Url.Equals(this.textAccess.Path, StringComparison.OrdinalIgnoreCase)))
 			{
 				string textValue = this.GetValue(text.Url, text.TextID);
 
