@@ -219,17 +219,10 @@ namespace Velvevio.Utility.Content.Single.Convert.EPUB3
             if (audio != null)
             {
                 this.syncConverter.AddAudioElement(parent, audio, null);
-                // The first clip of an audio file sets the current SMIL's time, and later clips
-                // add to it. Clips 0–1500 and then 1500–4000 from one file give 1500 + 2500 =
-                // 4000.
-                if (this.audioFileList.Add(audio.AudioPath))
-                {
-                    this.playTimePerSmil[this.syncFileList.Count - 1] = audio.MillsEnd - audio.MillsBegin;
-                }
-                else
-                {
-                    this.playTimePerSmil[this.syncFileList.Count - 1] += audio.MillsEnd - audio.MillsBegin;
-                }
+                // Every clip adds to the current SMIL's time. Clips 0–1500 and then 1500–4000
+                // from one file give 1500 + 2500 = 4000.
+                this.audioFileList.Add(audio.AudioPath);
+                this.playTimePerSmil[this.syncFileList.Count - 1] += audio.MillsEnd - audio.MillsBegin;
 
                 this.contentInfo.TotalTime += (audio.MillsEnd - audio.MillsBegin);
             }
@@ -343,7 +336,7 @@ namespace Velvevio.Utility.Content.Single.Convert.EPUB3
                     {
                         // Without a name format the source extension becomes .xhtml, so
                         // "ch01.html" gives "ch01.xhtml".
-                        xmlPath = Path.GetFileName(textPath).Replace(Path.GetExtension(textPath), ".xhtml");
+                        xmlPath = Path.ChangeExtension(Path.GetFileName(textPath), ".xhtml");
                     }
 
                     prevHtmlPath = textPath;
