@@ -80,7 +80,7 @@ namespace Velvevio.Utility.Content.Single.Convert.EPUB3 {
     public virtual bool CloseSyncFile(bool save) {
       rwlock.EnterWriteLock();
       try {
-        if(xdoc != null) {
+        if(save && xdoc != null) {
           // The file goes to OEBPS/text under the folder of Path, keeping only the file name; e.g.
           // out/ch01.smil is saved as out/OEBPS/text/ch01.smil.
           string directory = System.IO.Path.Combine(
