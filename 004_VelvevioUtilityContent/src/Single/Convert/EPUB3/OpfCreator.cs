@@ -107,88 +107,90 @@ namespace Velvevio.Utility.Content.Single.Convert.EPUB3
 				}
 
 
-				// Total playing time of the whole publication, in the form given by
-				// ConvertInteger.ToTimeString.
-				var elmMeta1 = new XElement(root.Name.Namespace + "meta", ConvertInteger.ToTimeString(contentInfo.TotalTime, true));
-				elmMeta1.SetAttributeValue("property", "media:duration");
-				metadata.Add(elmMeta1);
+				if (contentInfo != null) {
+					// Total playing time of the whole publication, in the form given by
+					// ConvertInteger.ToTimeString.
+					var elmMeta1 = new XElement(root.Name.Namespace + "meta", ConvertInteger.ToTimeString(contentInfo.TotalTime, true));
+					elmMeta1.SetAttributeValue("property", "media:duration");
+					metadata.Add(elmMeta1);
 
-				var elmMeta2 = new XElement(root.Name.Namespace + "meta");
-				elmMeta2.SetAttributeValue("name", "generator");
-				elmMeta2.SetAttributeValue("content", contentInfo.Generator);
-				metadata.Add(elmMeta2);
+					var elmMeta2 = new XElement(root.Name.Namespace + "meta");
+					elmMeta2.SetAttributeValue("name", "generator");
+					elmMeta2.SetAttributeValue("content", contentInfo.Generator);
+					metadata.Add(elmMeta2);
 
-				// Dublin Core namespace. It matches the dc prefix declared on metadata in
-				// SetStructure, so these elements serialize as dc:identifier, dc:title and so on.
-				XNamespace xn = "http://purl.org/dc/elements/1.1/";
-				if (!string.IsNullOrEmpty(contentInfo.Isbn)) {
+					// Dublin Core namespace. It matches the dc prefix declared on metadata in
+					// SetStructure, so these elements serialize as dc:identifier, dc:title and so on.
+					XNamespace xn = "http://purl.org/dc/elements/1.1/";
+					if (!string.IsNullOrEmpty(contentInfo.Isbn)) {
+						metadata.Add(new XElement(xn + "identifier", 
+							new XAttribute("id", "isbn-id"), "urn:isbn:" + contentInfo.Isbn));
+					}
+
+					// The id pub-id is the one named by unique-identifier on the package element, so
+					// this identifier is always written, even when ISBN is absent.
 					metadata.Add(new XElement(xn + "identifier", 
-						new XAttribute("id", "isbn-id"), "urn:isbn:" + contentInfo.Isbn));
-				}
+						new XAttribute("id", "pub-id"), contentInfo.ContentID));
 
-				// The id pub-id is the one named by unique-identifier on the package element, so
-				// this identifier is always written, even when ISBN is absent.
-				metadata.Add(new XElement(xn + "identifier", 
-					new XAttribute("id", "pub-id"), contentInfo.ContentID));
-
-				var ai = new string[] {"title", "language"};
-				var av = new string[] {contentInfo.Title, contentInfo.Language};
-				for (int i = 0; (i < ai.Length) && (i < av.Length); i++) {
-					metadata.Add(new XElement(xn + ai[i], av[i]));
-				}
-
-				metadata.Add(new XElement(root.Name.Namespace + "meta", 
-					new XAttribute("property", "dcterms:modified"), 
-					DateTime.UtcNow.ToString("u").Replace(" ", "T")));
-
-				// Creators get ids creator0, creator1 and so on, and each following meta refines
-				// that id and marks the creator with the author role.
-				for (int i = 0; i < contentInfo.Creators.Count; i++) {
-					var ns = i.ToString();
-					metadata.Add(new XElement(xn + "creator",
-						new XAttribute("id", "creator" + ns),
-						contentInfo.Creators[i]));
+					var ai = new string[] {"title", "language"};
+					var av = new string[] {contentInfo.Title, contentInfo.Language};
+					for (int i = 0; (i < ai.Length) && (i < av.Length); i++) {
+						metadata.Add(new XElement(xn + ai[i], av[i]));
+					}
 
 					metadata.Add(new XElement(root.Name.Namespace + "meta", 
-						new XAttribute("refines", "#creator" + ns), 
-						new XAttribute("property", "role"), 
-						new XAttribute("scheme", "marc:relators"), 
-						"aut"));
-				}
+						new XAttribute("property", "dcterms:modified"), 
+						DateTime.UtcNow.ToString("u").Replace(" ", "T")));
 
-				if (!string.IsNullOrEmpty(contentInfo.Publisher)) {
-					metadata.Add(new XElement(xn + "publisher", contentInfo.Publisher));
-				}
+					// Creators get ids creator0, creator1 and so on, and each following meta refines
+					// that id and marks the creator with the author role.
+					for (int i = 0; i < contentInfo.Creators.Count; i++) {
+						var ns = i.ToString();
+						metadata.Add(new XElement(xn + "creator",
+							new XAttribute("id", "creator" + ns),
+							contentInfo.Creators[i]));
 
-				if (!string.IsNullOrEmpty(contentInfo.Date)) {
-					metadata.Add(new XElement(xn + "date", contentInfo.Date));
-				}
-
-				// Source date and publisher are gathered first, so dc:source is written only when
-				// at least one of them exists.
-				var dt = new Dictionary<string, string>();
-				if (!string.IsNullOrEmpty(contentInfo.SourceDate)) {
-					dt.Add("date", contentInfo.SourceDate);
-				}
-				if (!string.IsNullOrEmpty(contentInfo.SourcePublisher)) {
-					dt.Add("publisher", contentInfo.SourcePublisher);
-				}
-
-				foreach (var n in contentInfo.Narrators) {
-					metadata.Add(new XElement(root.Name.Namespace + "meta", new XAttribute("property", "media:narrator"), n));
-				}
-
-				if (0 < dt.Count) { 
-					// Each refinement points at #source and takes its key, date or publisher, as
-					// its own id.
-					metadata.Add(new XElement(xn + "source", new XAttribute("id", "source"), "source"));
-
-					foreach (var k in dt.Keys) { 
 						metadata.Add(new XElement(root.Name.Namespace + "meta", 
-							new XAttribute("refines", "#source"), 
-							new XAttribute("property", "dcterms:" + k), 
-							new XAttribute("id", k), 
-							dt[k]));
+							new XAttribute("refines", "#creator" + ns), 
+							new XAttribute("property", "role"), 
+							new XAttribute("scheme", "marc:relators"), 
+							"aut"));
+					}
+
+					if (!string.IsNullOrEmpty(contentInfo.Publisher)) {
+						metadata.Add(new XElement(xn + "publisher", contentInfo.Publisher));
+					}
+
+					if (!string.IsNullOrEmpty(contentInfo.Date)) {
+						metadata.Add(new XElement(xn + "date", contentInfo.Date));
+					}
+
+					// Source date and publisher are gathered first, so dc:source is written only when
+					// at least one of them exists.
+					var dt = new Dictionary<string, string>();
+					if (!string.IsNullOrEmpty(contentInfo.SourceDate)) {
+						dt.Add("date", contentInfo.SourceDate);
+					}
+					if (!string.IsNullOrEmpty(contentInfo.SourcePublisher)) {
+						dt.Add("publisher", contentInfo.SourcePublisher);
+					}
+
+					foreach (var n in contentInfo.Narrators) {
+						metadata.Add(new XElement(root.Name.Namespace + "meta", new XAttribute("property", "media:narrator"), n));
+					}
+
+					if (0 < dt.Count) { 
+						// Each refinement points at #source and takes its key, date or publisher, as
+						// its own id.
+						metadata.Add(new XElement(xn + "source", new XAttribute("id", "source"), "source"));
+
+						foreach (var k in dt.Keys) { 
+							metadata.Add(new XElement(root.Name.Namespace + "meta", 
+								new XAttribute("refines", "#source"), 
+								new XAttribute("property", "dcterms:" + k), 
+								new XAttribute("id", k), 
+								dt[k]));
+						}
 					}
 				}
 
