@@ -90,24 +90,17 @@ namespace Velvevio.Utility.Sapi
 
 		~VoiceRecognizer()
 		{
-			Dispose();
+			// Managed members are finalized on their own, so nothing is touched here.
+			disposed = true;
 		}
 
 		public void Dispose()
 		{
-			// The disposed flag makes repeated calls, including the one from the finalizer, do
-			// nothing.
+			// The disposed flag makes repeated calls do nothing.
 			lock (this)
 			{
 				if (disposed) return;
 				disposed = true;
-
-				//トラック情報のdispose()
-				if (audioSource != null)
-				{
-					audioSource.Dispose();
-					audioSource = null;
-				}
 
 				if (engine != null)//既に初期化してある場合
 				{
@@ -129,6 +122,13 @@ namespace Velvevio.Utility.Sapi
 					engine.AudioLevelUpdated -= Recognizer_AudioLevelUpdate;
 					engine.Dispose();
 					engine = null;
+				}
+
+				//トラック情報のdispose()
+				if (audioSource != null)
+				{
+					audioSource.Dispose();
+					audioSource = null;
 				}
 
 				grammar = null;
