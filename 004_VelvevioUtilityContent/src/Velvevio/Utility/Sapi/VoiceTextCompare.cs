@@ -101,7 +101,7 @@ namespace Velvevio.Utility.Sapi
 
 			int textPruaseCnt = 0;
 
-			for (int sapiPhraseCnt = 0; sapiPhraseCnt < sapiPhraseItem.Count; sapiPhraseCnt++)
+			for (int sapiPhraseCnt = 0; sapiPhraseCnt < sapiPhraseItem.Count && textPruaseCnt < textPhraseItem.Count; sapiPhraseCnt++)
 			{
 				if (totalPhonemeTotal == -1)
 				{
