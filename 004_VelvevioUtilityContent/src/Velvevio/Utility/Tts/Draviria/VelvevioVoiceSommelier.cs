@@ -350,10 +350,10 @@ namespace Velvevio.Utility.Tts.Draviria
                     {
                         speakQueue.Enqueue(textToSpeak);
                         // Set wakes the worker. The spin waits until the worker has switched State
-                        // to Speaking, so a caller that checks State right after return never sees
-                        // Ready for this text. Pause and Resume wait on the lock until then.
+                        // to Speaking or has taken the text from the queue, so it ends even when
+                        // speaking finishes at once. Pause and Resume wait on the lock until then.
                         manualEvent.Set();
-                        while (State != TtsState.Speaking)
+                        while (State != TtsState.Speaking && speakQueue.Count() > 0)
                         {
                             Thread.Sleep(1);
                         }
@@ -510,6 +510,11 @@ namespace Velvevio.Utility.Tts.Draviria
             {
                 VSAPI.VSTV_TextToPcm08(this.vs, textToSpeak, ref length, ref ptr);
             }
+            if (ptr == IntPtr.Zero)
+            {
+                return;
+            }
+
             // The PCM is copied into a managed array so the engine buffer can be released right
             // after writing.
             byte[] samples = new byte[length];
@@ -799,7 +804,10 @@ namespace Velvevio.Utility.Tts.Draviria
                     // Reset before waiting, so an earlier Set does not make the loop spin on an
                     // empty queue. The next Set from SpeakAsync or Dispose releases the wait.
                     manualEvent.Reset();
-                    manualEvent.WaitOne();
+                    if (speakQueue.Count() == 0 && !this.speakAsyncWorker.CancellationPending)
+                    {
+                        manualEvent.WaitOne();
+                    }
                 }
             }
         }
