@@ -121,7 +121,7 @@ namespace Velvevio.Utility.Tts.Microsoft
         /// </summary>
         public VelvevioSapi()
         {
-            this.rwlock = new ReaderWriterLockSlim();
+            this.rwlock = new ReaderWriterLockSlim(LockRecursionPolicy.SupportsRecursion);
 
             this.speech = new SpeechSynthesizer();
             // Subscribed once for the object's lifetime, so each finished or cancelled SpeakAsync
