@@ -220,7 +220,7 @@ namespace Velvevio.Controls.Browser
                     if (SentenceChanged != null)
                     {
                         //挿入先フレーズIDが無い場合は直前のフレーズIDを取得する
-                        if (String.IsNullOrEmpty(newphreseid))
+                        if (String.IsNullOrEmpty(newphreseid) && 0 < ids.Count)
                         {
                             // Without an anchor phrase, the phrase just before ids[0] is used as
                             // the insertion point. Elements whose id is "altid" are skipped.
