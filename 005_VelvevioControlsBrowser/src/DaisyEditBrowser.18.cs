@@ -360,6 +360,7 @@ namespace Velvevio.Controls.Browser {
 "        var next = node;" +
 "        do{" +
 "        if (" +
+"            next.nodeType == Node.ELEMENT_NODE &&" +
 "            (next.tagName.toLowerCase() != \"ul\") &&" +
 "            (next.tagName.toLowerCase() != \"figure\") &&" +
 "            (next.tagName.toLowerCase() != \"br\") &&" +
@@ -432,6 +433,7 @@ namespace Velvevio.Controls.Browser {
 "        do" +
 "        {" +
 "            if (" +
+"                prev.nodeType == Node.ELEMENT_NODE &&" +
 "                (prev.tagName.toLowerCase() != \"ul\") &&" +
 "                (prev.tagName.toLowerCase() != \"figure\") &&" +
 "                (prev.tagName.toLowerCase() != \"br\") &&" +

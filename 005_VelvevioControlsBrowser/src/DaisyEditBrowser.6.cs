@@ -761,7 +761,7 @@ namespace Velvevio.Controls.Browser
     @"function getNextTag2(node){" +
         @"var next = node;" +
         @"do{" +
-            @"if ((next.tagName.toLowerCase() != ""ul"") &&" +
+            @"if (next.nodeType == Node.ELEMENT_NODE && (next.tagName.toLowerCase() != ""ul"") &&" +
                 @"(next.tagName.toLowerCase() != ""figure"") &&" +
                 @"(next.tagName.toLowerCase() != ""br"") &&" +
                 @"(next.tagName.toLowerCase() != ""span"")){" +
@@ -817,7 +817,7 @@ namespace Velvevio.Controls.Browser
     @"function getPrevTag2(node){" +
         @"var prev = node;" +
         @"do{" +
-            @"if ((prev.tagName.toLowerCase() != ""ul"") &&" +
+            @"if (prev.nodeType == Node.ELEMENT_NODE && (prev.tagName.toLowerCase() != ""ul"") &&" +
                 @"(prev.tagName.toLowerCase() != ""figure"") &&" +
                 @"(prev.tagName.toLowerCase() != ""br"") &&" +
                 @"(prev.tagName.toLowerCase() != ""span"")){" +
