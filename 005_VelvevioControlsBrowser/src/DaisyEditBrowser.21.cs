@@ -103,6 +103,11 @@ namespace Velvevio.Controls.Browser
                         // pronList and the CSS are left unchanged.
                         if (jsArrayObj != null && jsArrayObj(new JSValue(id), new JSValue(pron)) == true)
                         {
+                            string[] oldNodes = pronList.Find(values => { return values[0].Equals(id); });
+                            if (oldNodes != null)
+                            {
+                                pronList.Remove(oldNodes);
+                            }
                             pronList.Add(new string[] { id, pron });
 
                             // 画面表示のCSSを書き換えます。
@@ -128,6 +133,7 @@ namespace Velvevio.Controls.Browser
                                 daisyEditBrowser.cssManager.InsertRule(selector, "content", spronText, true);
                                 daisyEditBrowser.cssManager.UpdateStyle();
                             }
+                            return true;
                         }
                         return false;
                     }
@@ -184,6 +190,7 @@ namespace Velvevio.Controls.Browser
                                 daisyEditBrowser.cssManager.DeleteRule(selector, string.Empty, string.Empty, false);
                                 daisyEditBrowser.cssManager.UpdateStyle();
                             }
+                            return true;
                         }
                         return false;
                     }
