@@ -1,6 +1,7 @@
 using Awesomium.Core;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -517,19 +518,19 @@ namespace Velvevio.Controls.Browser
                     // Only a leading unsigned number is taken, so "12.5px" gives 12.5. A value
                     // with no leading number, such as "-3px", leaves an empty match, and
                     // Double.Parse throws FormatException.
-                    paddingTop = Double.Parse(Regex.Match((String)values[(int)JSPARAM.PADDING_TOP], @"^([1-9]\d*|0)(\.\d+)?").Value);
+                    paddingTop = Double.Parse(Regex.Match((String)values[(int)JSPARAM.PADDING_TOP], @"^([1-9]\d*|0)(\.\d+)?").Value, CultureInfo.InvariantCulture);
                 }
                 if (!String.IsNullOrEmpty((String)values[(int)JSPARAM.PADDING_RIGHT]))
                 {
-                    paddingRight = Double.Parse(Regex.Match((String)values[(int)JSPARAM.PADDING_RIGHT], @"^([1-9]\d*|0)(\.\d+)?").Value);
+                    paddingRight = Double.Parse(Regex.Match((String)values[(int)JSPARAM.PADDING_RIGHT], @"^([1-9]\d*|0)(\.\d+)?").Value, CultureInfo.InvariantCulture);
                 }
                 if (!String.IsNullOrEmpty((String)values[(int)JSPARAM.PADDING_BOTTOM]))
                 {
-                    paddingBottom = Double.Parse(Regex.Match((String)values[(int)JSPARAM.PADDING_BOTTOM], @"^([1-9]\d*|0)(\.\d+)?").Value);
+                    paddingBottom = Double.Parse(Regex.Match((String)values[(int)JSPARAM.PADDING_BOTTOM], @"^([1-9]\d*|0)(\.\d+)?").Value, CultureInfo.InvariantCulture);
                 }
                 if (!String.IsNullOrEmpty((String)values[(int)JSPARAM.PADDING_LEFT]))
                 {
-                    paddingLeft = Double.Parse(Regex.Match((String)values[(int)JSPARAM.PADDING_LEFT], @"^([1-9]\d*|0)(\.\d+)?").Value);
+                    paddingLeft = Double.Parse(Regex.Match((String)values[(int)JSPARAM.PADDING_LEFT], @"^([1-9]\d*|0)(\.\d+)?").Value, CultureInfo.InvariantCulture);
                 }
 
                 // When all four sides are equal (this includes all empty), the shorthand value
@@ -539,7 +540,7 @@ namespace Velvevio.Controls.Browser
                     //スペースの設定
                     if (!String.IsNullOrEmpty((String)values[(int)JSPARAM.PADDING]))
                     {
-                        paddingAll = Double.Parse(Regex.Match((String)values[(int)JSPARAM.PADDING], @"^([1-9]\d*|0)(\.\d+)?").Value);
+                        paddingAll = Double.Parse(Regex.Match((String)values[(int)JSPARAM.PADDING], @"^([1-9]\d*|0)(\.\d+)?").Value, CultureInfo.InvariantCulture);
                     }
                     this.BoxPadding = paddingAll;
                     this.BoxPaddingTop = paddingAll;
@@ -549,7 +550,7 @@ namespace Velvevio.Controls.Browser
 
                     // The unit is what remains once the number's text is removed. For example,
                     // "12.5px" minus "12.5" leaves "px".
-                    this.BoxPaddingUnit = ((String)values[(int)JSPARAM.PADDING]).Replace(paddingAll.ToString(), String.Empty);
+                    this.BoxPaddingUnit = ((String)values[(int)JSPARAM.PADDING]).Replace(paddingAll.ToString(CultureInfo.InvariantCulture), String.Empty);
                 }
                 else
                 {
@@ -561,7 +562,7 @@ namespace Velvevio.Controls.Browser
                     this.BoxPaddingLeft = paddingLeft;
 
                     // Only the top value supplies the unit for all sides.
-                    this.BoxPaddingUnit = ((String)values[(int)JSPARAM.PADDING_TOP]).Replace(paddingTop.ToString(), String.Empty);
+                    this.BoxPaddingUnit = ((String)values[(int)JSPARAM.PADDING_TOP]).Replace(paddingTop.ToString(CultureInfo.InvariantCulture), String.Empty);
                 }
 
                 // A bare number such as "10" leaves an empty unit, so px is assumed.

@@ -2,6 +2,7 @@ using Awesomium.Core;
 using Awesomium.Windows.Forms;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -253,19 +254,19 @@ namespace Velvevio.Controls.Browser
                     // The pattern takes only the leading unsigned number, so "12.5pt" gives 12.5.
                     // Text starting with anything else, such as "-5px" or ".5em", matches nothing
                     // and double.Parse throws.
-                    marginTop = double.Parse(Regex.Match((string)values[1], @"^([1-9]\d*|0)(\.\d+)?").Value);
+                    marginTop = double.Parse(Regex.Match((string)values[1], @"^([1-9]\d*|0)(\.\d+)?").Value, CultureInfo.InvariantCulture);
                 }
                 if (!string.IsNullOrEmpty((string)values[2]))
                 {
-                    marginRight = double.Parse(Regex.Match((string)values[2], @"^([1-9]\d*|0)(\.\d+)?").Value);
+                    marginRight = double.Parse(Regex.Match((string)values[2], @"^([1-9]\d*|0)(\.\d+)?").Value, CultureInfo.InvariantCulture);
                 }
                 if (!string.IsNullOrEmpty((string)values[3]))
                 {
-                    marginBottom = double.Parse(Regex.Match((string)values[3], @"^([1-9]\d*|0)(\.\d+)?").Value);
+                    marginBottom = double.Parse(Regex.Match((string)values[3], @"^([1-9]\d*|0)(\.\d+)?").Value, CultureInfo.InvariantCulture);
                 }
                 if (!string.IsNullOrEmpty((string)values[4]))
                 {
-                    marginLeft = double.Parse(Regex.Match((string)values[4], @"^([1-9]\d*|0)(\.\d+)?").Value);
+                    marginLeft = double.Parse(Regex.Match((string)values[4], @"^([1-9]\d*|0)(\.\d+)?").Value, CultureInfo.InvariantCulture);
                 }
 
                 // Equal sides, including all empty, are treated as one shorthand margin taken from
@@ -274,7 +275,7 @@ namespace Velvevio.Controls.Browser
                 {
                     if (!string.IsNullOrEmpty((string)values[0]))
                     {
-                        margin = double.Parse(Regex.Match((string)values[0], @"^([1-9]\d*|0)(\.\d+)?").Value);
+                        margin = double.Parse(Regex.Match((string)values[0], @"^([1-9]\d*|0)(\.\d+)?").Value, CultureInfo.InvariantCulture);
                     }
 
                     this.Margin = margin;
@@ -284,7 +285,7 @@ namespace Velvevio.Controls.Browser
                     this.MarginLeft = margin;
                     // The unit is what remains once the number text is removed, e.g. "12.5pt" less
                     // "12.5" leaves "pt".
-                    this.MarginUnit = ((string)values[0]).Replace(margin.ToString(), string.Empty);
+                    this.MarginUnit = ((string)values[0]).Replace(margin.ToString(CultureInfo.InvariantCulture), string.Empty);
                 }
                 else
                 {
@@ -293,7 +294,7 @@ namespace Velvevio.Controls.Browser
                     this.MarginRight = marginRight;
                     this.MarginBottom = marginBottom;
                     this.MarginLeft = marginLeft;
-                    this.MarginUnit = ((string)values[1]).Replace(marginTop.ToString(), string.Empty);
+                    this.MarginUnit = ((string)values[1]).Replace(marginTop.ToString(CultureInfo.InvariantCulture), string.Empty);
                 }
                 // A value with no unit, such as "10", falls back to pixels.
                 if (string.IsNullOrEmpty(this.MarginUnit))
@@ -303,12 +304,12 @@ namespace Velvevio.Controls.Browser
                 this.Caption = (string)values[5];
                 // Caption ID and side are read only when there is a caption; otherwise they keep
                 // their earlier values. The side must name a CaptionSideEnum member, ignoring
-                // case, or Enum.Parse throws.
+                // case, or be empty for None, or Enum.Parse throws.
                 if (!string.IsNullOrEmpty(this.Caption))
                 {
                     this.CaptionID = (string)values[6];
                     string strCaptionSide = (string)values[7];
-                    CaptionSideEnum captionSide = (CaptionSideEnum)(Enum.Parse(typeof(CaptionSideEnum), strCaptionSide, true));
+                    CaptionSideEnum captionSide = string.IsNullOrEmpty(strCaptionSide) ? CaptionSideEnum.None : (CaptionSideEnum)(Enum.Parse(typeof(CaptionSideEnum), strCaptionSide, true));
                     this.CaptionSide = captionSide;
                 }
                 string strFloat = (string)values[8];
