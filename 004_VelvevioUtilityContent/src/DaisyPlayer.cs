@@ -226,6 +226,29 @@ namespace Velvevio.Utility.Content
                 return false;
             }
         }
+        /// <summary>
+        /// Polls every millisecond, pumping the calling thread's messages, until the queue is empty
+        /// and the worker is idle.
+        /// </summary>
+        protected void WaitWhileBusy()
+        {
+            while (this.IsBusy)
+            {
+                Application.DoEvents();
+                Thread.Sleep(1);
+            }
+        }
+        /// <summary>
+        /// A worker stopped by Close may still be finishing; lets it complete so it can be started
+        /// again.
+        /// </summary>
+        protected void WaitForStoppedWorker()
+        {
+            while (this.worker.IsBusy && this.worker.CancellationPending)
+            {
+                Application.DoEvents();
+            }
+        }
         public bool IsAnalyze
         {
             get
@@ -272,11 +295,7 @@ namespace Velvevio.Utility.Content
         /// </summary>
         public virtual bool Open(string daisyPath, string appPath, bool isClearBook)
         {
-            // A worker stopped by Close may still be finishing; let it complete so it can be started again.
-            while (this.worker.IsBusy && this.worker.CancellationPending)
-            {
-                Application.DoEvents();
-            }
+            this.WaitForStoppedWorker();
             this.rwlock.EnterWriteLock();
             try
             {
@@ -393,11 +412,7 @@ namespace Velvevio.Utility.Content
                 // empty and the worker is idle, even when the request was refused.
                 if (!isImmed)
                 {
-                    while (this.IsBusy)
-                    {
-                        Application.DoEvents();
-                        Thread.Sleep(1);
-                    }
+                    this.WaitWhileBusy();
                 }
             }
         }
@@ -428,11 +443,7 @@ namespace Velvevio.Utility.Content
                 this.rwlock.ExitWriteLock();
                 if (!isImmed)
                 {
-                    while (this.IsBusy)
-                    {
-                        Application.DoEvents();
-                        Thread.Sleep(1);
-                    }
+                    this.WaitWhileBusy();
                 }
             }
         }
@@ -458,11 +469,7 @@ namespace Velvevio.Utility.Content
                 this.rwlock.ExitWriteLock();
                 if (!isImmed)
                 {
-                    while (this.IsBusy)
-                    {
-                        Application.DoEvents();
-                        Thread.Sleep(1);
-                    }
+                    this.WaitWhileBusy();
                 }
             }
         }
@@ -489,11 +496,7 @@ namespace Velvevio.Utility.Content
                 this.rwlock.ExitWriteLock();
                 if (!isImmed)
                 {
-                    while (this.IsBusy)
-                    {
-                        Application.DoEvents();
-                        Thread.Sleep(1);
-                    }
+                    this.WaitWhileBusy();
                 }
             }
         }
@@ -519,11 +522,7 @@ namespace Velvevio.Utility.Content
                 this.rwlock.ExitWriteLock();
                 if (!isImmed)
                 {
-                    while (this.IsBusy)
-                    {
-                        Application.DoEvents();
-                        Thread.Sleep(1);
-                    }
+                    this.WaitWhileBusy();
                 }
             }
         }
@@ -550,11 +549,7 @@ namespace Velvevio.Utility.Content
                 this.rwlock.ExitWriteLock();
                 if (!isImmed)
                 {
-                    while (this.IsBusy)
-                    {
-                        Application.DoEvents();
-                        Thread.Sleep(1);
-                    }
+                    this.WaitWhileBusy();
                 }
             }
         }
@@ -580,11 +575,7 @@ namespace Velvevio.Utility.Content
                 this.rwlock.ExitWriteLock();
                 if (!isImmed)
                 {
-                    while (this.IsBusy)
-                    {
-                        Application.DoEvents();
-                        Thread.Sleep(1);
-                    }
+                    this.WaitWhileBusy();
                 }
             }
         }
@@ -611,11 +602,7 @@ namespace Velvevio.Utility.Content
                 this.rwlock.ExitWriteLock();
                 if (!isImmed)
                 {
-                    while (this.IsBusy)
-                    {
-                        Application.DoEvents();
-                        Thread.Sleep(1);
-                    }
+                    this.WaitWhileBusy();
                 }
             }
         }
@@ -636,11 +623,7 @@ namespace Velvevio.Utility.Content
                 this.rwlock.ExitWriteLock();
                 if (!isImmed)
                 {
-                    while (this.IsBusy)
-                    {
-                        Application.DoEvents();
-                        Thread.Sleep(1);
-                    }
+                    this.WaitWhileBusy();
                 }
             }
         }
@@ -659,11 +642,7 @@ namespace Velvevio.Utility.Content
                 this.rwlock.ExitWriteLock();
                 if (!isImmed)
                 {
-                    while (this.IsBusy)
-                    {
-                        Application.DoEvents();
-                        Thread.Sleep(1);
-                    }
+                    this.WaitWhileBusy();
                 }
             }
         }
@@ -682,11 +661,7 @@ namespace Velvevio.Utility.Content
                 this.rwlock.ExitWriteLock();
                 if (!isImmed)
                 {
-                    while (this.IsBusy)
-                    {
-                        Application.DoEvents();
-                        Thread.Sleep(1);
-                    }
+                    this.WaitWhileBusy();
                 }
             }
         }
@@ -706,11 +681,7 @@ namespace Velvevio.Utility.Content
                 this.rwlock.ExitWriteLock();
                 if (!isImmed)
                 {
-                    while (this.IsBusy)
-                    {
-                        Application.DoEvents();
-                        Thread.Sleep(1);
-                    }
+                    this.WaitWhileBusy();
                 }
             }
         }
@@ -729,11 +700,7 @@ namespace Velvevio.Utility.Content
                 this.rwlock.ExitWriteLock();
                 if (!isImmed)
                 {
-                    while (this.IsBusy)
-                    {
-                        Application.DoEvents();
-                        Thread.Sleep(1);
-                    }
+                    this.WaitWhileBusy();
                 }
             }
         }
@@ -752,11 +719,7 @@ namespace Velvevio.Utility.Content
                 this.rwlock.ExitWriteLock();
                 if (!isImmed)
                 {
-                    while (this.IsBusy)
-                    {
-                        Application.DoEvents();
-                        Thread.Sleep(1);
-                    }
+                    this.WaitWhileBusy();
                 }
             }
         }

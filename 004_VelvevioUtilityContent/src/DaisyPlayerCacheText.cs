@@ -34,11 +34,7 @@ namespace Velvevio.Utility.Content
 		// DaisyPlayer.Open()の外部スレッドから呼ばれるラッパー
 		public override bool Open(string daisyPath, string appPath, bool isClearBook)
 		{
-			// A worker stopped by Close may still be finishing; let it complete so it can be started again.
-			while (worker.IsBusy && worker.CancellationPending)
-			{
-				System.Windows.Forms.Application.DoEvents();
-			}
+			WaitForStoppedWorker();
 			// The cache is rebuilt and the position set under the same write lock as OpenImpl. If
 			// OpenImpl fails, the previous cache is left as it is.
 			rwlock.EnterWriteLock();

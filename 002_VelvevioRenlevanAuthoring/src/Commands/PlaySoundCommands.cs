@@ -112,15 +112,7 @@ namespace Velvevio.Renlevan.Authoring.Commands {
 			OnStopPlay();
 			PlaySoundSingleton.Instance.PlayStatus = PlaySoundSingleton.PLAY_STATUS.PhrasePlay;
 
-			try {
-				bool pron = false;
-				string playText = GetNowSelectionPhraseText(ref pron);
-				if (String.IsNullOrEmpty(playText) == false) {
-					Play(playText, pron);
-				}
-			} catch {
-				StopPlayCommand.ExecuteWithCan(null);
-			}
+			PlayPhraseText(GetNowSelectionPhraseText);
 		}
 
 		/// <summary>
@@ -215,15 +207,7 @@ namespace Velvevio.Renlevan.Authoring.Commands {
 				StopAndWait();
 			}
 
-			try {
-				bool pron = false;
-				string playText = GetBackPhraseText(ref pron);
-				if (String.IsNullOrEmpty(playText) == false) {
-					Play(playText, pron);
-				}
-			} catch {
-				StopPlayCommand.ExecuteWithCan(null);
-			}
+			PlayPhraseText(GetBackPhraseText);
 		}
 
 		/// <summary>
@@ -775,15 +759,7 @@ namespace Velvevio.Renlevan.Authoring.Commands {
 			if (PlaySoundSingleton.Instance.PlayStatus != PlaySoundSingleton.PLAY_STATUS.Stop) {
 				StopAndWait();
 			}
-			try {
-				bool pron = false;
-				string playText = GetNextPhraseText(false, ref pron);
-				if (String.IsNullOrEmpty(playText) == false) {
-					Play(playText, pron);
-				}
-			} catch {
-				StopPlayCommand.ExecuteWithCan(null);
-			}
+			PlayPhraseText((ref bool pron) => GetNextPhraseText(false, ref pron));
 		}
 
 		/// <summary>
@@ -955,6 +931,25 @@ namespace Velvevio.Renlevan.Authoring.Commands {
 			// Playback events are passed to the main window's dispatcher, because the handlers
 			// change view models and the UI must be updated on its own thread.
 			WindowStateManager.MainWindow.Dispatcher.BeginInvoke(new SoundPlayCompletedProcDelegate(SoundPlayCompletedProc), new SoundPlayCompletedProcArgs(endTime));
+		}
+
+		private delegate string PhraseTextGetter(ref bool pron);
+
+		/// <summary>
+		/// Plays the text that getText gives, if any. A failed speech conversion in getText runs the
+		/// stop command.
+		/// </summary>
+		private static void PlayPhraseText(PhraseTextGetter getText)
+		{
+			try {
+				bool pron = false;
+				string playText = getText(ref pron);
+				if (String.IsNullOrEmpty(playText) == false) {
+					Play(playText, pron);
+				}
+			} catch {
+				StopPlayCommand.ExecuteWithCan(null);
+			}
 		}
 
 		/// <summary>

@@ -916,16 +916,7 @@ namespace Velvevio.Renlevan.Player.Models
                     return;
                 }
                 this.disposed = true;
-                if (sommelierDecoder != null)
-                {
-                    ((IAudioDecoder)sommelierDecoder).Dispose();
-                    sommelierDecoder = null;
-                }
-                if (sapiDecoder != null)
-                {
-                    ((IAudioDecoder)sapiDecoder).Dispose();
-                    sapiDecoder = null;
-                }
+                this.ReleaseTTS();
             }
         }
 
