@@ -142,7 +142,7 @@ namespace Velvevio.Utility.Content.Single.Convert.DB
 			paragraph = new XElement(root.Name.Namespace + "p");
 			body.Add(paragraph);
 
-			if (!hashTextID.Contains(text.TextID) || (!string.IsNullOrEmpty(text.Url) && !text.Url.Equals(textAccess.Path, StringComparison.OrdinalIgnoreCase))) {
+			if (IsNewText(text)) {
 				var tstVl = GetValue(text.Url, text.TextID);
 
 				var ele = new XElement(root.Name.Namespace + "span",
@@ -163,7 +163,7 @@ namespace Velvevio.Utility.Content.Single.Convert.DB
 		/// <returns>ファイルにスキップ要素を追加し、処理が成功した場合は true。それ以外は false。</returns>
 		public virtual bool AddSkippableElement(ParElement par, TextElement text)
 		{
-			if (!hashTextID.Contains(text.TextID) || (!string.IsNullOrEmpty(text.Url) && !text.Url.Equals(textAccess.Path, StringComparison.OrdinalIgnoreCase))) {
+			if (IsNewText(text)) {
 				var tstVl = GetValue(text.Url, text.TextID);
 
 				var ele = new XElement(root.Name.Namespace + "span",
@@ -183,7 +183,7 @@ namespace Velvevio.Utility.Content.Single.Convert.DB
 		/// <returns>ファイルにテキスト要素を追加し、処理が成功した場合は true。それ以外は false。</returns>
 		public virtual bool AddTextElement(TextElement text)
 		{
-			if (!hashTextID.Contains(text.TextID) || (!string.IsNullOrEmpty(text.Url) && !text.Url.Equals(textAccess.Path, StringComparison.OrdinalIgnoreCase))) {
+			if (IsNewText(text)) {
 				var tstVl = GetValue(text.Url, text.TextID);
 
 				var ele = new XElement(root.Name.Namespace + "span",
@@ -235,6 +235,15 @@ namespace Velvevio.Utility.Content.Single.Convert.DB
 			default:
 				return string.Empty;
 			}
+		}
+
+		/// <summary>
+		/// A text is written unless its id was already written from the source file that is loaded;
+		/// a text of another source file may reuse an id.
+		/// </summary>
+		private bool IsNewText(TextElement text)
+		{
+			return !hashTextID.Contains(text.TextID) || (!string.IsNullOrEmpty(text.Url) && !text.Url.Equals(textAccess.Path, StringComparison.OrdinalIgnoreCase));
 		}
 
 		/// <summary>

@@ -340,7 +340,7 @@ namespace Velvevio.Utility.Content.Single.Convert.EPUB3
             // An ID already written is skipped, and the method still returns true. Page numbers go
             // straight into the current level, outside any p. The other types become ordinary
             // sentences in a p, so their element name is not written.
-            if (!this.hashTextID.Contains(text.TextID) || (!string.IsNullOrEmpty(text.Url) && !text.Url.Equals(this.textAccess.Path, System.StringComparison.OrdinalIgnoreCase)))
+            if (this.IsNewText(text))
             {
                 XElement t = null;
                 if (element.Equals("pagenum"))
@@ -395,7 +395,7 @@ namespace Velvevio.Utility.Content.Single.Convert.EPUB3
             }
 
             // 追加済みのIDのテキスト要素は追加しない
-            if (!this.hashTextID.Contains(text.TextID) || (!string.IsNullOrEmpty(text.Url) && !text.Url.Equals(this.textAccess.Path, System.StringComparison.OrdinalIgnoreCase)))
+            if (this.IsNewText(text))
             {
                 string val = this.GetValue(text.Url, text.TextID);
 
@@ -410,6 +410,15 @@ namespace Velvevio.Utility.Content.Single.Convert.EPUB3
             }
 
             return true;
+        }
+
+        /// <summary>
+        /// A text is written unless its id was already written from the source file that is loaded;
+        /// a text of another source file may reuse an id.
+        /// </summary>
+        private bool IsNewText(TextElement text)
+        {
+            return !this.hashTextID.Contains(text.TextID) || (!string.IsNullOrEmpty(text.Url) && !text.Url.Equals(this.textAccess.Path, System.StringComparison.OrdinalIgnoreCase));
         }
 
         /// <summary>

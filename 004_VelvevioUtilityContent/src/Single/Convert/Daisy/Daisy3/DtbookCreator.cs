@@ -333,7 +333,7 @@ namespace Velvevio.Utility.Content.Single.Convert.Daisy.Daisy3
 			}
 
 			// An ID already written is skipped but still counts as success.
-			if (!this.hashTextID.Contains(text.TextID) || (!string.IsNullOrEmpty(text.Url) && !text.Url.Equals(this.textAccess.Path, StringComparison.OrdinalIgnoreCase)))
+			if (this.IsNewText(text))
 			{
 				XElement xskip = null;
 
@@ -393,7 +393,7 @@ namespace Velvevio.Utility.Content.Single.Convert.Daisy.Daisy3
 				lastAddLevel.Add(xp);
 			}
 
-			if (!this.hashTextID.Contains(text.TextID) || (!string.IsNullOrEmpty(text.Url) && !text.Url.Equals(this.textAccess.Path, StringComparison.OrdinalIgnoreCase)))
+			if (this.IsNewText(text))
 			{
 				string textValue = this.GetValue(text.Url, text.TextID);
 
@@ -407,6 +407,15 @@ namespace Velvevio.Utility.Content.Single.Convert.Daisy.Daisy3
 				this.hashTextID.Add(text.TextID);
 			}
 			return true;
+		}
+
+		/// <summary>
+		/// A text is written unless its id was already written from the source file that is loaded;
+		/// a text of another source file may reuse an id.
+		/// </summary>
+		private bool IsNewText(TextElement text)
+		{
+			return !this.hashTextID.Contains(text.TextID) || (!string.IsNullOrEmpty(text.Url) && !text.Url.Equals(this.textAccess.Path, StringComparison.OrdinalIgnoreCase));
 		}
 
 		/// <summary>
