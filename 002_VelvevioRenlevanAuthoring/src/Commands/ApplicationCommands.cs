@@ -2073,8 +2073,6 @@ namespace Velvevio.Renlevan.Authoring.Commands
 			{
 				workerIoError = true;
 			}
-			catch (Exception)
-			{ throw; }
         }
 
         private static void ImportEpubTextSet(object sender, DoWorkEventArgs args)
@@ -2225,8 +2223,6 @@ namespace Velvevio.Renlevan.Authoring.Commands
             {
                 workerIoError = true;
             }
-            catch (Exception)
-            { throw; }
         }
 
 		/// <summary>
