@@ -1455,11 +1455,12 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
                 //target(sectionタグ)を指定していない場合
                 object[] sectionTagAr = xhtml.GetElements("section");
                 XElement newLiElement = null;
+                bool hasIntegratedEntry = newToc.Descendants(toc.Name.Namespace + "li").Any(e => ("IntegratedSection_" + path).Equals((string)e.Attribute("id")));
                 // A file without section elements gets one IntegratedSection entry. Later entries
                 // pointing into the same file are skipped.
                 if (sectionTagAr == null)
                 {
-                    if (newToc.Descendants(toc.Name.Namespace + "li").Any(e => ("IntegratedSection_" + path).Equals((string)e.Attribute("id"))))
+                    if (hasIntegratedEntry)
                     {
                         continue;
                     }
@@ -1473,7 +1474,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
                     // SeparatedSection, keyed by the path alone.
                     if (href.Length == 1 || sectionTagAr.Length < 2)
                     {
-                        if (newToc.Descendants(toc.Name.Namespace + "li").Any(e => ("IntegratedSection_" + path).Equals((string)e.Attribute("id"))))
+                        if (hasIntegratedEntry)
                         {
                             continue;
                         }
@@ -1490,7 +1491,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
                     }
                     else
                     {
-                        if (newToc.Descendants(toc.Name.Namespace + "li").Any(e => ("IntegratedSection_" + path).Equals((string)e.Attribute("id"))))
+                        if (hasIntegratedEntry)
                         {
                             continue;
                         }
