@@ -101,6 +101,10 @@ namespace Velvevio.Controls.Browser
                             }
                         }
                     }
+                    else
+                    {
+                        success = true;
+                    }
                 }
                 // This covers both a manager failure and a null result from the script. The page
                 // is restored to its state before the edit.
