@@ -65,6 +65,9 @@ namespace Velvevio.Controls.Browser
                     "}" +
                     "else if (id == \"range\"){" +
                         "figure = addElementToNode(figure, getCurrentNode(window.getSelection().anchorNode));" +
+                        "if(figure == null){" +
+                            "return false;" +
+                        "}" +
                     "}" +
                     "else{" +
                         "if(id == null || id == \"\"){" +
