@@ -61,22 +61,28 @@ namespace Velvevio.Controls.Browser
                 // the other phrases and they could no longer be found by id.
                 var jsvalues = item(ids);
 
+                var remains = new List<JSValue>(ids);
+                // The first id is the target and stays in the document.
+                remains.RemoveAt(0);
+
+                var removed = new List<string>();
+
+                foreach(var value in join(remains.ToArray()))
+                  removed.Add((string)value);
+
                 for(int index = 0; index < jsvalues.Length; index++)
                 {
+                  if(index != 0 && !removed.Contains((string)ids[index]))
+                    continue;
+
                   for(int offset = 0; offset < jsvalues[index].Length; offset++)
                   {
                     text.Add(new DecorationCharacter(jsvalues[index][offset]));
                   }
                 }
 
-                var remains = new List<JSValue>(ids);
-                // The first id is the target and stays in the document.
-                remains.RemoveAt(0);
-
-                join(remains.ToArray());
-
-                // Every id after the first is reported as deleted.
-                deleteids = new List<string>(Array.ConvertAll(remains.ToArray(), (value) => { return (string)value; })).ToArray();
+                // Only the ids the join script actually removed are reported as deleted.
+                deleteids = removed.ToArray();
 
                 // Runs last and replaces the first phrase's content with the joined text. A phrase
                 // inside a heading also has its caption updated.

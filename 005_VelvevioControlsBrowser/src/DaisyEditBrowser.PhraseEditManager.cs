@@ -135,7 +135,9 @@ namespace Velvevio.Controls.Browser
                 if (1 < ids.Length)
                 {
                     string[] joined = null;
-                    if (!JoinPhrase(ids, ref joined))
+                    // A phrase the join leaves in place (one directly in a heading) still has its
+                    // characters counted above, so every later cut would be off: that is a failed join.
+                    if (!JoinPhrase(ids, ref joined) || joined.Length != ids.Length - 1)
                     {
                         return false;
                     }
