@@ -24,11 +24,12 @@ namespace Velvevio.Controls.Browser
                 {
                     // The first loop leaves section at the first section whose first child is not
                     // a section, and cnt one past it. Each later such section has its first
-                    // heading rewritten to a <p> and is appended to it. The replace has no g flag,
-                    // so only the first heading changes.
+                    // heading rewritten to a <p> and is appended to it without its nested
+                    // sections, which come later in the list and are appended in their own turn.
+                    // The replace has no g flag, so only the first heading changes.
                     dynamic result = (JSObject)this.outer.ExecuteJavascriptWithResult(
                         "new Function('"
-                        + "var elements = document.getElementsByTagName(\"section\");"
+                        + "var elements = Array.prototype.slice.call(document.getElementsByTagName(\"section\"));"
                         + "if(elements != null && elements.length > 1){"
                         + "var section;"
                         + "var cnt = 0;"
@@ -42,14 +43,17 @@ namespace Velvevio.Controls.Browser
                         + "for(var i = cnt; i < elements.length; i++){"
                         + "element = elements[i];"
                         + "if(element.firstElementChild.tagName.toLowerCase() != \"section\"){"
-                        + "var innerHTML = element.innerHTML;"
+                        + "var clone = element.cloneNode(true);"
+                        + "var subs = clone.getElementsByTagName(\"section\");"
+                        + "while(subs.length > 0){subs[0].parentNode.removeChild(subs[0]);}"
+                        + "var innerHTML = clone.innerHTML;"
                         + "innerHTML = innerHTML.replace(/<(h|H)[1-6][^<]*>/, \"<p>\");"
                         + "innerHTML = innerHTML.replace(/<\\\\/(h|H)[1-6]>/, \"<\\\\/p>\");"
                         + "section.insertAdjacentHTML(\"beforeend\", innerHTML);"
                         + "}"
                         + "}"
-                        + "while(cnt < elements.length){"
-                        + "elements[cnt].parentNode.removeChild(elements[cnt]);"
+                        + "for(var j = elements.length - 1; j >= cnt; j--){"
+                        + "elements[j].parentNode.removeChild(elements[j]);"
                         + "}"
                         + "return true;"
                         + "}"
@@ -130,9 +134,11 @@ namespace Velvevio.Controls.Browser
                         + "prev = prev.replace(/(<(p|P)[^>]*>(<(br|BR)>|<\\\\/(br|BR)>|<(br|BR)\\\\/>|<(br|BR) \\\\/>)*<\\\\/(p|P)>)/, \"\");"
                         + "next = next.replace(/(<(p|P)[^>]*>(<(br|BR)>|<\\\\/(br|BR)>|<(br|BR)\\\\/>|<(br|BR) \\\\/>)*<\\\\/(p|P)>)/, \"\");"
                         + "var body = document.getElementsByTagName(\"body\")[0];"
-                        + "body.removeChild(body.firstElementChild);"
-                        + "body.insertAdjacentHTML(\"afterbegin\", next);"
-                        + "body.insertAdjacentHTML(\"afterbegin\", prev);"
+                        + "var elmTop = elmSection;"
+                        + "while(elmTop.parentNode != body){elmTop = elmTop.parentNode;}"
+                        + "elmTop.insertAdjacentHTML(\"beforebegin\", prev);"
+                        + "elmTop.insertAdjacentHTML(\"beforebegin\", next);"
+                        + "body.removeChild(elmTop);"
                         + "return true;"
                         + "}"
                         + "}"
