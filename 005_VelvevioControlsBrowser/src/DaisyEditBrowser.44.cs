@@ -45,9 +45,11 @@ namespace Velvevio.Controls.Browser
                         // the length runs to the end of the start phrase: offset 4 in a phrase of
                         // 10 gives 6. This call covers the end phrase from position 0 up to the
                         // end offset, so both sides of a cross-phrase selection are tested.
-                        bool eret = (bool)ExistRubyDecoration(sel[2], 0, sel[3]);
-                        // The non-short-circuit | means both checks always run, even when the
-                        // first one already found a ruby.
+                        // Within one phrase the first call already covers the selected span.
+                        bool samePhrase = sel[0].ToString() == sel[2].ToString();
+                        bool eret = !samePhrase && (bool)ExistRubyDecoration(sel[2], 0, sel[3]);
+                        // The non-short-circuit | means both results are always evaluated, even
+                        // when the first one already found a ruby.
                         if (bret | eret)
                         {
                             return true;
