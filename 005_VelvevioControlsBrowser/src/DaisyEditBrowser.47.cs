@@ -595,8 +595,9 @@ namespace Velvevio.Controls.Browser
                                 return false;
                             }
 
-                            // This takes a phrase id and two positions counted as in the first
-                            // script: over every text node under the span in document order, rt
+                            // This takes the start phrase id, the start position, the end phrase
+                            // id and the end position, each position counted as in the first
+                            // script: over every text node under its span in document order, rt
                             // text included. Its body is quoted the same way as the first script.
                             // The walk goes depth first and keeps pending next siblings on a
                             // stack. It ends when pop on the empty stack gives undefined, which
@@ -605,9 +606,9 @@ namespace Velvevio.Controls.Browser
                             // position on a node boundary starts at the beginning of the next node
                             // and ends at the end of the previous one. Example: text nodes 漢, 字,
                             // じ, は with left 1 and right 3 give setStart(字, 0) and setEnd(じ, 1).
-                            dynamic select = (JSObject)this.outer.ExecuteJavascriptWithResult("new Function('id', 'left', 'right','" +
+                            dynamic select = (JSObject)this.outer.ExecuteJavascriptWithResult("new Function('id', 'left', 'endid', 'right','" +
                                 // 文節内の文字ノードを順にたどって集める
-                                "var span = document.getElementById(id); " +
+                                "function collect(span){" +
                                 "var list = [];" +
                                 "var stack = [];" +
                                 "var node = span.firstChild;" +
@@ -626,6 +627,9 @@ namespace Velvevio.Controls.Browser
                                 "node = stack.pop();" +
                                 "}" +
                                 "}" +
+                                "return list;" +
+                                "}" +
+                                "var list = collect(document.getElementById(id));" +
 
                                 // 開始位置を設定する
                                 "var lencnt = 0;" +
@@ -641,6 +645,7 @@ namespace Velvevio.Controls.Browser
 
                                 // 終了位置を設定する
                                 "lencnt = 0;" +
+                                "list = collect(document.getElementById(endid));" +
                                 "for (var i=0; i < list.length; i++){" +
                                 "if ((lencnt + list[i].length) >= right){" +
                                 "oRange.setEnd(list[i], right - lencnt);" +
@@ -659,10 +664,9 @@ namespace Velvevio.Controls.Browser
 
                             using (select)
                             {
-                                // Only the start phrase id is passed, so both positions are
-                                // applied within that span; range[1] is the start offset and
-                                // range[3] the end offset.
-                                select(range[0], range[1], range[3]);
+                                // range[0] and range[1] are the start phrase id and offset;
+                                // range[2] and range[3] are the end phrase id and offset.
+                                select(range[0], range[1], range[2], range[3]);
                             }
                         }
 
