@@ -43,9 +43,10 @@ namespace Velvevio.Controls.Browser
 					{
 						// Builds a function of isListAll and runs it in the page. It first widens
 						// the selection. An end lying in ruby or rt pulls in the whole ruby
-						// element. The figure and ul around each end are added in document order,
-						// taken from compareDocumentPosition, where an anchor equal to or before
-						// the focus counts as forward. Figures count only when the ends are in
+						// element. The focus is read before the anchor's ruby is added, as adding
+						// a range may move it. The figure and ul around each end are added in
+						// document order, taken from compareDocumentPosition, where an anchor equal
+						// to or before the focus counts as forward. Figures count only when the ends are in
 						// different nodes or the anchor is outside a figcaption. When both ends
 						// share one td or div, figures count only if the anchor's figure holds an
 						// img as a direct child. Otherwise a figure inside a td or div is replaced
@@ -57,19 +58,15 @@ namespace Velvevio.Controls.Browser
 							  "'var selection = window.getSelection();" +
 							  "if(selection != null){" +
 							  "	var isFwd = compareAnchorFocusPosition();" +
-							  "	if(isFwd == true){" +
-							  "		if(isAnchorCaretInRuby2() == true){" +
-							  "			addrange(selection.anchorNode, \"ruby\");" +
-							  "		}" +
-							  "	}else{" +
-							  "		if(isFocusCaretInRuby2() == true){" +
-							  "			addrange(selection.focusNode, \"ruby\");" +
-							  "		}" +
+							  "	var focusNode = selection.focusNode;" +
+							  "	var isFocusInRuby = isFocusCaretInRuby2();" +
+							  "	if(isAnchorCaretInRuby2() == true){" +
+							  "		addrange(selection.anchorNode, \"ruby\");" +
 							  "	}" +
-							  "	if(isFocusCaretInRuby2() == true){" +
-							  "		if(selection.focusNode.nodeType == Node.ELEMENT_NODE && selection.focusNode.tagName.toLowerCase() == \"ruby\"){" +
+							  "	if(isFocusInRuby == true){" +
+							  "		if(focusNode.nodeType == Node.ELEMENT_NODE && focusNode.tagName.toLowerCase() == \"ruby\"){" +
 							  "		}else{" +
-							  "			addrange(selection.focusNode, \"ruby\");" +
+							  "			addrange(focusNode, \"ruby\");" +
 							  "		}" +
 							  "	}" +
 							  "	var isSameCell = false;" +
@@ -433,7 +430,7 @@ namespace Velvevio.Controls.Browser
 							  "}else{" +
 							  "	var children = figure.childNodes;" +
 							  "	for (var i = 0; i < children.length; i++){" +
-							  "		if(children[i].tagName.toLowerCase() == \"img\"){" +
+							  "		if(children[i].nodeType == Node.ELEMENT_NODE && children[i].tagName.toLowerCase() == \"img\"){" +
 							  "			return children[i];" +
 							  "		}" +
 							  "	}" +

@@ -179,24 +179,20 @@ namespace Velvevio.Controls.Browser
 
 										#region Rubyタイプ対応
 
+										// アンカー側のaddrangeで選択範囲が変わる前にフォーカスの位置を控える
+										"var focusNode = selection.focusNode;" +
+										"var isFocusInRuby = isFocusCaretInRuby2();" +
+
 										// アンカーのカーソルがrubyタグ内にある場合addrangeを調整
-										"if(isFwd == true){" +
 										"if(isAnchorCaretInRuby2() == true){" +
 										"addrange(selection.anchorNode, \"ruby\");" +
 										"}" +
-										"}else{" +
-
-										// フォーカスのカーソルがrubyタグ内にある場合addrangeを調整
-										"if(isFocusCaretInRuby2() == true){" +
-										"addrange(selection.focusNode, \"ruby\");" +
-										"}" +
-										"}" +
 
 										// フォーカスのカーソルがテキスト（rubyタグ内にはない）にある場合addrangeを調整
-										"if(isFocusCaretInRuby2() == true){" +
-										"if(selection.focusNode.nodeType == Node.ELEMENT_NODE && selection.focusNode.tagName.toLowerCase() == \"ruby\"){" +
+										"if(isFocusInRuby == true){" +
+										"if(focusNode.nodeType == Node.ELEMENT_NODE && focusNode.tagName.toLowerCase() == \"ruby\"){" +
 										"}else{" +
-										"addrange(selection.focusNode, \"ruby\");" +
+										"addrange(focusNode, \"ruby\");" +
 										"}" +
 										"}" +
 
@@ -867,24 +863,20 @@ namespace Velvevio.Controls.Browser
 
 									#region Rubyタイプ対応
 
+									// アンカー側のaddrangeで選択範囲が変わる前にフォーカスの位置を控える
+									"var focusNode = selection.focusNode;" +
+									"var isFocusInRuby = isFocusCaretInRuby2();" +
+
 									// アンカーのカーソルがrubyタグ内にある場合addrangeを調整
-									"if(isFwd == true){" +
 									"if(isAnchorCaretInRuby2() == true){" +
 									"addrange(selection.anchorNode, \"ruby\");" +
 									"}" +
-									"}else{" +
-
-									// フォーカスのカーソルがrubyタグ内にある場合addrangeを調整
-									"if(isFocusCaretInRuby2() == true){" +
-									"addrange(selection.focusNode, \"ruby\");" +
-									"}" +
-									"}" +
 
 									// フォーカスのカーソルがテキスト（rubyタグ内にはない）にある場合addrangeを調整
-									"if(isFocusCaretInRuby2() == true){" +
-									"if(selection.focusNode.nodeType == Node.ELEMENT_NODE && selection.focusNode.tagName.toLowerCase() == \"ruby\"){" +
+									"if(isFocusInRuby == true){" +
+									"if(focusNode.nodeType == Node.ELEMENT_NODE && focusNode.tagName.toLowerCase() == \"ruby\"){" +
 									"}else{" +
-									"addrange(selection.focusNode, \"ruby\");" +
+									"addrange(focusNode, \"ruby\");" +
 									"}" +
 									"}" +
 

@@ -154,7 +154,7 @@ namespace Velvevio.Controls.Browser
             {
                 return "function getCurrentImg(){var figure = getCurrentFigure(null);if(figure == null){" +
                     "return null;}else{var children = figure.childNodes;for (var i = 0; i < children.length;" +
-                    " i++){if(children[i].tagName.toLowerCase() == \"img\"){return children[i];" +
+                    " i++){if(children[i].nodeType == Node.ELEMENT_NODE && children[i].tagName.toLowerCase() == \"img\"){return children[i];" +
                     "}}}return null;function getCurrentFigure(node){if(node == null){var selection = window.getSelection();" +
                     "if(selection != null && selection.anchorNode != null){node = selection.anchorNode;" +
                     "}}do{if(node.nodeType == Node.ELEMENT_NODE){if(node.tagName.toLowerCase() == \"figure\"){" +
