@@ -206,8 +206,8 @@
                             // character units that profiler produces, so the pair can index
                             // deleteElement directly. Text nodes before the anchor are summed in
                             // document order, and readings inside rt count as well. When the
-                            // anchor's text is followed by an rt sibling and the caret is not at
-                            // its start, the reading's length is added too, so the position lands
+                            // anchor's text is followed by an rt sibling and the caret is at the
+                            // end of that text, the reading's length is added too, so the position lands
                             // after the reading. For <ruby>ab<rt>xyz</rt></ruby>c with the caret
                             // after "ab", the start is 2 + 3 = 5, just before "c". When both ends
                             // lie in the phrase, a backward selection is reordered so start is the
@@ -222,7 +222,7 @@
                                 "                 anchorOffset[1] = 0;" +
                                 "                 getRubyNodeOffset(anchorOffset, phrase, selection.anchorNode);" +
                                 "                 anchorOffset[0] += selection.anchorOffset;" +
-                                "                 if (selection.anchorOffset > 0){" +
+                                "                 if (selection.anchorOffset > 0 && selection.anchorOffset == selection.anchorNode.textContent.length){" +
                                 "                  anchorOffset[0] += anchorOffset[1];" +
                                 "                 }" +
                                 "                 if(selection.isCollapsed == true){" +
@@ -236,7 +236,7 @@
                                 "                   focusOffset[1] = 0;" +
                                 "                   getRubyNodeOffset(focusOffset, phrase, selection.focusNode);" +
                                 "                   focusOffset[0] += selection.focusOffset;" +
-                                "                   if (selection.focusOffset > 0){" +
+                                "                   if (selection.focusOffset > 0 && selection.focusOffset == selection.focusNode.textContent.length){" +
                                 "                    focusOffset[0] += focusOffset[1];" +
                                 "                   }" +
                                 "                   if(anchorOffset[0] < focusOffset[0]){" +
@@ -313,7 +313,7 @@
                                     int removeLength = environment[1];
 
                                     deleteStart = startIndex;
-                                    deleteLength = removeLength;
+                                    deleteLength = removeLength < 0 ? 0 : removeLength;
                                 }
                             }
                             // Removing before inserting at the same index makes the typed
@@ -431,7 +431,7 @@
                                 "                 }else{" +
                                 "                  if(length == phrase.textContent.length){" +
                                 "                   phrase.innerHTML = text;" +
-                                "                   selection.collapse(phrase, text.length);" +
+                                "                   selection.collapse(phrase, phrase.childNodes.length);" +
                                 "                  }else{" +
                                 "                   if(selection != null && selection.focusNode.parentElement.localName.toLowerCase() == \"ruby\"){" +
                                 "                    if(selection.focusOffset == 0){" +
