@@ -270,7 +270,7 @@ namespace Velvevio.Controls.Browser
                       // 子孫ノードの文だけ繰り返す
                       "for (var i = 0; i < children.length; i++){" +
                       // 要素である場合
-                      "if(children[i].tagName.toLowerCase() == \"img\"){" +
+                      "if(children[i].nodeType == Node.ELEMENT_NODE && children[i].tagName.toLowerCase() == \"img\"){" +
                       // 子孫要素を返す
                       "return children[i];" +
                       // 要素である場合終了
@@ -1255,7 +1255,7 @@ namespace Velvevio.Controls.Browser
                         // 子孫ノードの文だけ繰り返す
                         "for (var i = 0; i < children.length; i++){" +
                         // 要素である場合
-                        "if(children[i].tagName.toLowerCase() == \"img\"){" +
+                        "if(children[i].nodeType == Node.ELEMENT_NODE && children[i].tagName.toLowerCase() == \"img\"){" +
                         // 子孫要素を返す
                         "return children[i];" +
                         // 要素である場合終了
