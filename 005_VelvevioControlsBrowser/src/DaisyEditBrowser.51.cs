@@ -183,7 +183,7 @@ namespace Velvevio.Controls.Browser
                                     "if(elem != null){" +
                                         "var dummy = \"<dummy></dummy>\";" +    // キャレットの位置を指定する要素を挿入
                                         "document.execCommand(\"insertHTML\", false, dummy);" +
-                                        "node.outerHTML = node.outerHTML.replace(dummy, text);" +
+                                        "elem.outerHTML = elem.outerHTML.replace(dummy, text);" +
                                         "return true;" +
                                     "}" +
                                     "elem = getFirstFigure(node);" +    // 最初の画像の前か後ろに貼り付け
@@ -467,7 +467,7 @@ namespace Velvevio.Controls.Browser
                             "}else{" +
                                 "var children = figure.childNodes;" +    // 先祖の子要素を走査
                                 "for (var i = 0; i < children.length; i++){" +
-                                    "if(children[i].tagName.toLowerCase() == \"img\"){" +    // 画像要素
+                                    "if(children[i].nodeType == Node.ELEMENT_NODE && children[i].tagName.toLowerCase() == \"img\"){" +    // 画像要素
                                         "return children[i];" +
                                     "}" +
                                 "}" +

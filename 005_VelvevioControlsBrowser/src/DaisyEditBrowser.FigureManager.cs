@@ -701,7 +701,7 @@ namespace Velvevio.Controls.Browser
 								"				if(elem != null){" +
 								"					var dummy = \"<dummy></dummy>\";" +
 								"					document.execCommand(\"insertHTML\", false, dummy);" +
-								"					node.outerHTML = node.outerHTML.replace(dummy, text);" +
+								"					elem.outerHTML = elem.outerHTML.replace(dummy, text);" +
 								"					return true;" +
 								"				}" +
 								"				elem = getFirstFigure(node);" +
