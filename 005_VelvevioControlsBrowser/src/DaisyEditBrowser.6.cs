@@ -935,7 +935,7 @@ namespace Velvevio.Controls.Browser
                 bool ret = lineManager.Add(insertId, line);
                 if (ret)
                 {
-                    boxManager.Update(true);
+                    lineManager.Update(true);
                 }
                 return ret;
             }
