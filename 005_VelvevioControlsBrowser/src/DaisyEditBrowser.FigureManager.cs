@@ -967,7 +967,7 @@ namespace Velvevio.Controls.Browser
 								"	}else{" +
 								"		var children = figure.childNodes;" +
 								"		for (var i = 0; i < children.length; i++){" +
-								"			if(children[i].tagName.toLowerCase() == \"img\"){" +
+								"			if(children[i].nodeType == Node.ELEMENT_NODE && children[i].tagName.toLowerCase() == \"img\"){" +
 								"				return children[i];" +
 								"			}" +
 								"		}" +
