@@ -172,14 +172,14 @@ namespace Velvevio.Controls.Browser
                                     "node = selection.anchorNode;" +
                                 "}" +
                             "}" +
-                            "do{" +
+                            "while(node != null){" +
                                 "if(node.nodeType == Node.ELEMENT_NODE){" +
                                     "if(node.tagName.toLowerCase() == \"p\"){" +
                                         "return node;" +
                                     "}" +
                                 "}" +
                                 "node = node.parentNode;" +
-                            "}while(node != null);" +
+                            "}" +
                             "return null;" +
                         "}')");
                     using (funcJs)
