@@ -517,9 +517,9 @@ namespace Velvevio.Controls.Browser
         /// <returns>イメージの場合はalt属性をそれ以外はinnerHTMLを、取得できない場合は空文字を返す</returns>
         public string GetInnerHtml(string id)
         {
-            // The read lock is held through every attempt, including the message pumping and
-            // sleeps between them. Writers such as SetSingleHighlight and the colour setters
-            // therefore wait for the whole retry run.
+            // The read lock is held during each attempt and released for the message pumping and
+            // sleeps between them, so writers such as SetSingleHighlight and the colour setters
+            // may run in that gap.
             slimLock.EnterReadLock();
             try
             {
@@ -576,8 +576,16 @@ namespace Velvevio.Controls.Browser
                             {
                                 // Pending window messages are processed before sleeping, so the
                                 // browser can go on handling queued work between attempts.
-                                System.Windows.Forms.Application.DoEvents();
-                                System.Threading.Thread.Sleep(Velvevio.Controls.Properties.Settings.Default.BrowserAccessRetryIntarval);
+                                slimLock.ExitReadLock();
+                                try
+                                {
+                                    System.Windows.Forms.Application.DoEvents();
+                                    System.Threading.Thread.Sleep(Velvevio.Controls.Properties.Settings.Default.BrowserAccessRetryIntarval);
+                                }
+                                finally
+                                {
+                                    slimLock.EnterReadLock();
+                                }
                                 continue;
                             }
                         }
