@@ -196,6 +196,7 @@ namespace Velvevio.Controls.Browser
                                     "if(elem.alt != null && elem.alt != \"\"){" +
                                         "return elem.alt;" +
                                     "}" +
+                                    "return \"\";" +
                                 "}else{" +
                                     "return getNonRubyText(elem);" +
                                 "}" +
