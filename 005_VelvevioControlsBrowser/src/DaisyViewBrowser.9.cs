@@ -256,8 +256,16 @@ namespace Velvevio.Controls.Browser
                         {
                             // Pumps pending window messages and then waits before the next
                             // attempt, so the page has a chance to become ready.
-                            System.Windows.Forms.Application.DoEvents();
-                            System.Threading.Thread.Sleep(Velvevio.Controls.Properties.Settings.Default.BrowserAccessRetryIntarval);
+                            slimLock.ExitReadLock();
+                            try
+                            {
+                                System.Windows.Forms.Application.DoEvents();
+                                System.Threading.Thread.Sleep(Velvevio.Controls.Properties.Settings.Default.BrowserAccessRetryIntarval);
+                            }
+                            finally
+                            {
+                                slimLock.EnterReadLock();
+                            }
                         }
                     }
                     return paths;
