@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using Velvevio.Controls;
 using Xunit;
 
@@ -9,6 +10,16 @@ public class HtmlElementOperatorTests
   {
     var op = new HtmlElementOperator();
     Assert.True(op.AnalyzeHtmlString(html));
+    return op;
+  }
+
+  // Fails rather than hangs when the analysis does not end.
+  static HtmlElementOperator AnalysedInTime(string html)
+  {
+    var op = new HtmlElementOperator();
+    var run = Task.Run(() => op.AnalyzeHtmlString(html));
+    Assert.True(run.Wait(5000), "the analysis did not end");
+    Assert.True(run.Result);
     return op;
   }
 
@@ -75,5 +86,19 @@ public class HtmlElementOperatorTests
     Assert.Equal(2, count);
     Assert.False(op.SearchText("ない", -1, true, false, false, out index, out count));
     Assert.Equal(-1, index);
+  }
+
+  [Fact]
+  public void AnUnclosedTagEndsTheAnalysis()
+  {
+    Assert.Equal("a", AnalysedInTime("a<b").GetBodyText());
+  }
+
+  [Fact]
+  public void ABareAmpersandIsOneCharacter()
+  {
+    var op = AnalysedInTime("a & b");
+    Assert.Equal("a & b", op.GetBodyText());
+    Assert.Equal("a & b", op.CreateHtml());
   }
 }

@@ -159,6 +159,10 @@ namespace Velvevio.Controls
                         {
                             // "<"の場合、次の">"までをHTMLタグとして切り出し.
                             int closeTagPos = srcHtml.IndexOf( TagCharEnum.CLOSE_TAG );
+                            if( closeTagPos < 0 )
+                            {
+                                closeTagPos = srcHtml.Length - 1;
+                            }
                             // The length closeTagPos + 1 keeps the closing '>' in the tag string,
                             // and the same count is removed so the next pass starts after it.
                             String tagStr = srcHtml.Substring( 0, closeTagPos + 1 );
@@ -176,6 +180,10 @@ namespace Velvevio.Controls
                             {
                                 // マークアップされた文字の場合は、次の';'までをマークアップ文字列として格納.
                                 int closeMarkupCharPos = srcHtml.IndexOf( ";" );
+                                if( closeMarkupCharPos < 0 )
+                                {
+                                    closeMarkupCharPos = 0;
+                                }
                                 // The entity stays encoded as one element; for example, "&amp;" is
                                 // stored whole and decoded only when text is read, so it counts as
                                 // a single body position.
