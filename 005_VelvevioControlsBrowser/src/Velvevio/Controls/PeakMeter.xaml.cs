@@ -45,7 +45,7 @@ namespace Velvevio.Controls
         public static readonly DependencyProperty PeakColorProperty =
             DependencyProperty.Register(nameof(PeakColor), typeof(System.Windows.Media.Color), typeof(PeakMeter), new FrameworkPropertyMetadata(Colors.Gold));
         public static readonly DependencyProperty GradientOpacityProperty =
-            DependencyProperty.Register("BaseOpacity", typeof(double), typeof(PeakMeter), new FrameworkPropertyMetadata(1.0));
+            DependencyProperty.Register(nameof(GradientOpacity), typeof(double), typeof(PeakMeter), new FrameworkPropertyMetadata(1.0));
         /// <summary>
         /// Milliseconds. The peak mark holds for this long after its last rise, and both animations
         /// run for twice this; 500 gives a 500 ms hold and 1000 ms fades.
@@ -343,10 +343,10 @@ namespace Velvevio.Controls
                 step = -10;
             }
 
+            // Drops the labels and caption of the previous rebuild before new ones are added.
+            this.labelBase.Children.Clear();
             if (this.IsLabel)
             {
-                // Drops the labels and caption of the previous rebuild before new ones are added.
-                this.labelBase.Children.Clear();
                 // Four labels only; none is drawn for 0 dB or -50 dB.
                 for (int i = 1; i < 5; i++)
                 {
