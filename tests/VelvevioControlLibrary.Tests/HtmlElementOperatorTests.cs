@@ -101,4 +101,10 @@ public class HtmlElementOperatorTests
     Assert.Equal("a & b", op.GetBodyText());
     Assert.Equal("a & b", op.CreateHtml());
   }
+
+  [Fact]
+  public void AStyledSpanComesBackWholeWithAPlainEndTag()
+  {
+    Assert.Equal("<span class=\"tcy\">12</span>年", Analysed("<span class=\"tcy\">12</span>年").CreateHtml());
+  }
 }

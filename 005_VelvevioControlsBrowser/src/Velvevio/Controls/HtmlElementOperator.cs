@@ -1498,7 +1498,10 @@ namespace Velvevio.Controls
                 retHtml.Append( cleanupHtml );
             }
 
-            return retHtml.ToString();
+            // CleanupHtmlTag merges runs by the whole tag text, so until here an end tag repeats
+            // the attributes of its start tag; now it keeps only the tag name. Example:
+            // "</SPAN class=tcy>" becomes "</SPAN>".
+            return Regex.Replace( retHtml.ToString(), "</([^\\s>]+)\\s[^>]*>", "</$1>" );
         }
 
         /// <summary>

@@ -1673,7 +1673,8 @@ namespace Velvevio.Controls
 		private	void	GenerateTagString(string	tag, out string	startTag, out string	endTag)
 		{ 
 			// Both tags are built from the same text, so whatever is passed in appears in the
-			// start tag and again in the end tag.
+			// start tag and again in the end tag. CleanupHtmlTag merges runs by that text, and
+			// HtmlElementOperator.CreatePartHtml then cuts each end tag back to the tag name.
 			startTag	= TagCharEnum.OPEN_TAG + tag + TagCharEnum.CLOSE_TAG;
 			endTag		= TagCharEnum.END_TAG + tag + TagCharEnum.CLOSE_TAG;
 		}
