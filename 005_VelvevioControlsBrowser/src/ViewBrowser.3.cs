@@ -143,6 +143,15 @@ namespace Velvevio.Controls.Browser
                                     styleElement = sheetElement(default(JSValue));
                                     break;
                                 }
+
+                                if (i + 1 == Settings.Default.BrowserAccessRetryCnt)
+                                {
+                                    // 最終リトライでNG
+                                    return false;
+                                }
+
+                                System.Windows.Forms.Application.DoEvents();
+                                Thread.Sleep(Settings.Default.BrowserAccessRetryIntarval);
                             }
                             catch
                             {
