@@ -143,7 +143,7 @@ namespace Velvevio.Controls.Browser
                                     {
                                         using (dynamic jsObject = (JSObject)this.outer.ExecuteJavascriptWithResult("new Function('selector','propety','return getIdStyle(selector, propety);function getIdStyle(selector, propety){var element = document.getElementById(selector);if(element == null){return null;}else{var style = document.defaultView.getComputedStyle(element, \"\");return style.getPropertyValue(propety);}}')"))
                                         {
-                                            var ret = jsObject(selector, property);
+                                            var ret = jsObject(selector.Substring(selector.IndexOf('#') + 1), property);
                                             if (null != ret)
                                             {
                                                 return (string)ret;
