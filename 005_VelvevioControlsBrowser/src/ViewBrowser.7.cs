@@ -307,7 +307,7 @@ namespace Velvevio.Controls.Browser
                     }
                     if (outer.document != null)
                     {
-                        this.outer.cssManager.InsertRule("#" + id, "font-color", this.FontColorStyle, false);
+                        this.outer.cssManager.InsertRule("#" + id, "color", this.FontColorStyle, false);
                         this.outer.cssManager.InsertRule("#" + id, "background-color", this.BackgroundColorStyle);
                         // Raised inside the write lock. The payload is the ID and the "#RRGGBB"
                         // background.
@@ -345,7 +345,7 @@ namespace Velvevio.Controls.Browser
                     if (outer.document != null && 0 < idList.Count)
                     {
                         foreach (JSValue id in idList.ToArray()) {
-                            this.outer.cssManager.InsertRule("#" + (String) id, "font-color", this.FontColorStyle, false);
+                            this.outer.cssManager.InsertRule("#" + (String) id, "color", this.FontColorStyle, false);
                             this.outer.cssManager.InsertRule("#" + (String) id, "background-color", this.BackgroundColorStyle);
                         }
                         // Raised once per call, carrying only the first newly added ID.

@@ -31,7 +31,7 @@ namespace Velvevio.Controls.Browser
                     {
                         return false;
                     }
-                    outer.cssManager.DeleteRule("#" + id, "font-color", String.Empty, false);
+                    outer.cssManager.DeleteRule("#" + id, "color", String.Empty, false);
                     outer.cssManager.DeleteRule("#" + id, "background-color", String.Empty);
                     var target = factory.Factory(id) as ViewBrowser.HighlightProperty;
                     factory.Remove(target);
@@ -73,7 +73,7 @@ namespace Velvevio.Controls.Browser
                                 // collection.
                                 foreach (var highlightProperty in factory.ToArray())
                                 {
-                                    outer.cssManager.DeleteRule("#" + highlightProperty.ID, "font-color", String.Empty, false);
+                                    outer.cssManager.DeleteRule("#" + highlightProperty.ID, "color", String.Empty, false);
                                     outer.cssManager.DeleteRule("#" + highlightProperty.ID, "background-color", String.Empty);
                                 }
 
@@ -104,7 +104,7 @@ namespace Velvevio.Controls.Browser
                         foreach (var highlightProperty in factory.ToArray())
                         {
                             var key = "#" + highlightProperty.ID;
-                            outer.cssManager.InsertRule(key, "font-color", FontColorStyle, false);
+                            outer.cssManager.InsertRule(key, "color", FontColorStyle, false);
                             outer.cssManager.InsertRule(key, "background-color", BackgroundColorStyle, immed);
                         }
                     }
