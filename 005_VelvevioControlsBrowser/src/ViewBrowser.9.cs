@@ -268,7 +268,10 @@ namespace Velvevio.Controls.Browser
             {
                 var current = outer.document.getElementById(element);
                 // true aligns the element's top with the top of the visible area.
-                current.scrollIntoView(true);
+                if (current != null)
+                {
+                    current.scrollIntoView(true);
+                }
             }
 
             public override void Scroll(string startID, string endID)
