@@ -168,9 +168,9 @@ namespace Velvevio.Controls.Browser
             {
                 try
                 {
-                    using (dynamic windowQuerySelector = (JSObject)base.ExecuteJavascriptWithResult("new Function('value','document.body.innerHTML = value;')"))
+                    using (dynamic setBodyHtml = (JSObject)base.ExecuteJavascriptWithResult("new Function('value','document.body.innerHTML = value;')"))
                     {
-                        windowQuerySelector(new JSValue(this.beforeHtml));
+                        setBodyHtml(new JSValue(this.beforeHtml));
                         // Replacing innerHTML rebuilds the DOM, so pronunciations and images are
                         // refreshed afterwards.
                         ((PronEditManager)this.pronManager).UpdatePron();
@@ -294,9 +294,9 @@ namespace Velvevio.Controls.Browser
                         // The body is cloned and every div with id "altID" is removed from the
                         // clone. Those elements never enter the snapshot, so they never appear in
                         // a recorded difference. The live page is left untouched.
-                        using (dynamic windowQuerySelectorAll = (JSObject)base.ExecuteJavascriptWithResult("new Function('var body = document.body.cloneNode(true);var elements = body.getElementsByTagName(\"div\");for (var i = 0; i < elements.length; i++){if(elements[i].id == \"altID\"){elements[i].parentElement.removeChild(elements[i]);}}return body.innerHTML;')"))
+                        using (dynamic getBodyHtml = (JSObject)base.ExecuteJavascriptWithResult("new Function('var body = document.body.cloneNode(true);var elements = body.getElementsByTagName(\"div\");for (var i = 0; i < elements.length; i++){if(elements[i].id == \"altID\"){elements[i].parentElement.removeChild(elements[i]);}}return body.innerHTML;')"))
                         {
-                            var result = windowQuerySelectorAll();
+                            var result = getBodyHtml();
                             if (result != null)
                             {
                                 this.beforeHtml = (string)result;
@@ -326,9 +326,9 @@ namespace Velvevio.Controls.Browser
             {
                 try
                 {
-                    using (dynamic windowQuerySelectorAll = (JSObject)base.ExecuteJavascriptWithResult("new Function('var body = document.body.cloneNode(true);var elements = body.getElementsByTagName(\"div\");for (var i = 0; i < elements.length; i++){if(elements[i].id == \"altID\"){elements[i].parentElement.removeChild(elements[i]);}}return body.innerHTML;')"))
+                    using (dynamic getBodyHtml = (JSObject)base.ExecuteJavascriptWithResult("new Function('var body = document.body.cloneNode(true);var elements = body.getElementsByTagName(\"div\");for (var i = 0; i < elements.length; i++){if(elements[i].id == \"altID\"){elements[i].parentElement.removeChild(elements[i]);}}return body.innerHTML;')"))
                     {
-                        var result = windowQuerySelectorAll();
+                        var result = getBodyHtml();
                         if (result != null)
                         {
                             this.afterHtml = (string)result;
@@ -418,25 +418,25 @@ namespace Velvevio.Controls.Browser
             // substring(0,3) + "X" + substring(5).
             if (0 < before.Length && 0 < after.Length)
             {
-                using(dynamic windowQuerySelector = (JSObject)base.ExecuteJavascriptWithResult("new Function('value','index','length','innerHTML = document.body.innerHTML;document.body.innerHTML = innerHTML.substring(0, index) + value + innerHTML.substring(index + length);')"))
+                using(dynamic setBodyHtml = (JSObject)base.ExecuteJavascriptWithResult("new Function('value','index','length','innerHTML = document.body.innerHTML;document.body.innerHTML = innerHTML.substring(0, index) + value + innerHTML.substring(index + length);')"))
                 {
-                    windowQuerySelector(new JSValue(before.DiffString), new JSValue(after.StartIndex), new JSValue(after.Length));
+                    setBodyHtml(new JSValue(before.DiffString), new JSValue(after.StartIndex), new JSValue(after.Length));
                     return true;
                 }
             }
             else if (0 < before.Length && after.Length <= 0)
             {
-                using (dynamic windowQuerySelector = (JSObject)base.ExecuteJavascriptWithResult("new Function('value','index','innerHTML = document.body.innerHTML;document.body.innerHTML = innerHTML.substring(0, index) + value + innerHTML.substring(index);')"))
+                using (dynamic setBodyHtml = (JSObject)base.ExecuteJavascriptWithResult("new Function('value','index','innerHTML = document.body.innerHTML;document.body.innerHTML = innerHTML.substring(0, index) + value + innerHTML.substring(index);')"))
                 {
-                    windowQuerySelector(new JSValue(before.DiffString), new JSValue(after.StartIndex));
+                    setBodyHtml(new JSValue(before.DiffString), new JSValue(after.StartIndex));
                     return true;
                 }
             }
             else if (before.Length <= 0 && 0 < after.Length)
             {
-                using (dynamic windowQuerySelector = (JSObject)base.ExecuteJavascriptWithResult("new Function('index','length','innerHTML = document.body.innerHTML;document.body.innerHTML = innerHTML.substring(0, index) + innerHTML.substring(index + length);')"))
+                using (dynamic setBodyHtml = (JSObject)base.ExecuteJavascriptWithResult("new Function('index','length','innerHTML = document.body.innerHTML;document.body.innerHTML = innerHTML.substring(0, index) + innerHTML.substring(index + length);')"))
                 {
-                    windowQuerySelector(new JSValue(after.StartIndex), new JSValue(after.Length));
+                    setBodyHtml(new JSValue(after.StartIndex), new JSValue(after.Length));
                     return true;
                 }
             }
@@ -453,12 +453,12 @@ namespace Velvevio.Controls.Browser
         /// <returns>success</returns>
         protected bool RollbackHtml(ChangeValue value, ChangeValue.Value before)
         {
-            using (dynamic windowQuerySelector = (JSObject)base.ExecuteJavascriptWithResult("new Function('value','document.body.innerHTML = value;')"))
+            using (dynamic setBodyHtml = (JSObject)base.ExecuteJavascriptWithResult("new Function('value','document.body.innerHTML = value;')"))
             {
                 // The whole body is replaced from the stored texts, not spliced into the current
                 // body. This assumes the body still matches the state the change was recorded
                 // against. The method never returns false.
-                windowQuerySelector(new JSValue(value.StartString + before.DiffString + value.EndString));
+                setBodyHtml(new JSValue(value.StartString + before.DiffString + value.EndString));
                 return true;
             }
         }
@@ -905,7 +905,7 @@ namespace Velvevio.Controls.Browser
                 // the overload, so TryEnter calls with an int or a TimeSpan both reach the right
                 // method. Only EnterWriteLock and ExitWriteLock trigger snapshots, and the
                 // TryEnter variants never do.
-                ReturnMessage message2 = new ReturnMessage(this.type.InvokeMember(methodMessage.MethodName, BindingFlags.InvokeMethod, null,
+                ReturnMessage reply = new ReturnMessage(this.type.InvokeMember(methodMessage.MethodName, BindingFlags.InvokeMethod, null,
                     lockRemote, methodMessage.Args),
                     null, 0, ((IMethodCallMessage)message).LogicalCallContext, (IMethodCallMessage)message);
 
@@ -922,7 +922,7 @@ namespace Velvevio.Controls.Browser
                     }
                 }
 
-                return message2;
+                return reply;
             }
             /// <summary>
             /// メッセージ送信可能か
