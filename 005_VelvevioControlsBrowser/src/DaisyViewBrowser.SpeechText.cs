@@ -18,17 +18,17 @@ namespace Velvevio.Controls.Browser
                 if (this.IsDocumentCompleated) {
                     // Builds a script function that returns the alt text of an img element with
                     // this id, or null when the element is not an image or its alt is empty.
-                    dynamic function0 = (Awesomium.Core.JSObject)base.ExecuteJavascriptWithResult(
+                    dynamic altTextFunction = (Awesomium.Core.JSObject)base.ExecuteJavascriptWithResult(
                         "new Function('id','var node = document.getElementById(id);" +
                         "if(node != null && node.tagName.toLowerCase() == \"img\"){var alt = node.alt;" +
                         "if(alt != null && alt != \"\"){return alt;}}return null;')");
                     // Disposing releases the JavaScript function object once the call is done.
-                    using (function0) {
+                    using (altTextFunction) {
                         // Builds a script function that yields one entry per character of the
                         // phrase, each tagged with the chain of enclosing elements. Ruby elements
                         // carry a running node counter, and other styled elements carry their
                         // style.
-                        dynamic function1 = (Awesomium.Core.JSObject)base.ExecuteJavascriptWithResult(
+                        dynamic characterFunction = (Awesomium.Core.JSObject)base.ExecuteJavascriptWithResult(
                             "new Function('id','var phrase;if(id == undefined){phrase = " +
                             "getCurrentPhrase();}else{phrase = document.getElementById(id);" +
                             "}if(phrase != null){var nodeindex = new Array(1);nodeindex[0]" +
@@ -55,24 +55,24 @@ namespace Velvevio.Controls.Browser
                             "[i], decoration, true, nodeindex));}}}else{for(var i=0; i<no" +
                             "de.textContent.length; i++){result.push(node.textContent.cha" +
                             "rAt(i) + decoration);}}return result;}')");
-                        using (function1) {
+                        using (characterFunction) {
                             // A non-empty image alt text wins, so the phrase walk below runs only
                             // for non-images.
-                            if (function0 != null) {
-                                var value = function0(id);
+                            if (altTextFunction != null) {
+                                var value = altTextFunction(id);
                                 if (value != null) {
                                     return (string)value;
                                 }
                             }
                             // A null result means no phrase was found. This yields an empty
                             // string, unlike the null returned before the document has loaded.
-                            var arySi = function1(id);
-                            if (arySi == null) {
+                            var entries = characterFunction(id);
+                            if (entries == null) {
                                 return string.Empty;
                             }
                             var strings = new List<ViewBrowser.DecorationCharacter>();
-                            for (var i = 0; i < arySi.Length; ++i) {
-                                strings.Add(new ViewBrowser.DecorationCharacter(arySi[i]));
+                            for (var i = 0; i < entries.Length; ++i) {
+                                strings.Add(new ViewBrowser.DecorationCharacter(entries[i]));
                             }
                             var sb = new StringBuilder();
                             foreach (var c in strings) {
