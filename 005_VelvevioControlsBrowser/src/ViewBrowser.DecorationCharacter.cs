@@ -21,9 +21,9 @@ namespace Velvevio.Controls.Browser
 			{
 				StringBuilder stringBuilder = new StringBuilder();
 				ViewBrowser.Decoration prevDecoration = null;
-				// num counts the characters in the current run, which ends at i and started num
-				// places earlier.
-				int num = 0;
+				// runLength counts the characters in the current run, which ends at i and started
+				// runLength places earlier.
+				int runLength = 0;
 				for (int i = 0; i < list.Count; i++)
 				{
 					ViewBrowser.DecorationCharacter decorationCharacter = list[i];
@@ -33,20 +33,20 @@ namespace Velvevio.Controls.Browser
 						{
 							prevDecoration = decorationCharacter.GetDecorationAt(0);
 							decorationCharacter.DeleteDecorationAt(0);
-							num++;
+							runLength++;
 							// At the end of the list no later character will close the open run,
 							// so it is flushed here.
 							if (list.Count <= i + 1)
 							{
 								stringBuilder.Append(prevDecoration.StratTag);
-								stringBuilder.Append(ViewBrowser.DecorationCharacter.ConvertTagString(list.GetRange(i + 1 - num, num)));
+								stringBuilder.Append(ViewBrowser.DecorationCharacter.ConvertTagString(list.GetRange(i + 1 - runLength, runLength)));
 								stringBuilder.Append(prevDecoration.EndTag);
 							}
 						}
 						else
 						{
 							stringBuilder.Append(decorationCharacter.ToString());
-							num = 0;
+							runLength = 0;
 						}
 					}
 					else
@@ -56,11 +56,11 @@ namespace Velvevio.Controls.Browser
 						if (0 < decorationCharacter.DecorationCount && prevDecoration.Equals((object)decorationCharacter.GetDecorationAt(0)) && prevDecoration.StyleEquals(decorationCharacter.GetDecorationAt(0)))
 						{
 							decorationCharacter.DeleteDecorationAt(0);
-							num++;
+							runLength++;
 							if (list.Count <= i + 1)
 							{
 								stringBuilder.Append(prevDecoration.StratTag);
-								stringBuilder.Append(ViewBrowser.DecorationCharacter.ConvertTagString(list.GetRange(i + 1 - num, num)));
+								stringBuilder.Append(ViewBrowser.DecorationCharacter.ConvertTagString(list.GetRange(i + 1 - runLength, runLength)));
 								stringBuilder.Append(prevDecoration.EndTag);
 							}
 						}
@@ -69,10 +69,10 @@ namespace Velvevio.Controls.Browser
 							// Flush the run that ends before i, then step i back so this character
 							// is looked at again as the possible start of a new run.
 							stringBuilder.Append(prevDecoration.StratTag);
-							stringBuilder.Append(ViewBrowser.DecorationCharacter.ConvertTagString(list.GetRange(i - num, num)));
+							stringBuilder.Append(ViewBrowser.DecorationCharacter.ConvertTagString(list.GetRange(i - runLength, runLength)));
 							stringBuilder.Append(prevDecoration.EndTag);
 							prevDecoration = null;
-							num = 0;
+							runLength = 0;
 							i--;
 						}
 					}
@@ -225,11 +225,11 @@ namespace Velvevio.Controls.Browser
 			{
 				foreach (ViewBrowser.Decoration current in priority)
 				{
-					foreach (ViewBrowser.Decoration current2 in this.decorationFactory.Iterator())
+					foreach (ViewBrowser.Decoration decoration in this.decorationFactory.Iterator())
 					{
-						if (current2.Equals((object)current))
+						if (decoration.Equals((object)current))
 						{
-							current2.Priority = current.Priority;
+							decoration.Priority = current.Priority;
 							break;
 						}
 					}
@@ -259,10 +259,10 @@ namespace Velvevio.Controls.Browser
 				}
 				StringBuilder stringBuilder = new StringBuilder();
 				stringBuilder.Append(this.character);
-				for (int num = this.decorationFactory.Count - 1; 0 <= num; num--)
+				for (int i = this.decorationFactory.Count - 1; 0 <= i; i--)
 				{
-					stringBuilder.Insert(0, this.decorationFactory.GetAt(num).StratTag);
-					stringBuilder.Append(this.decorationFactory.GetAt(num).EndTag);
+					stringBuilder.Insert(0, this.decorationFactory.GetAt(i).StratTag);
+					stringBuilder.Append(this.decorationFactory.GetAt(i).EndTag);
 				}
 				return stringBuilder.ToString();
 			}
@@ -301,12 +301,12 @@ namespace Velvevio.Controls.Browser
 							// arrives quoted and may contain commas; the trim removes those
 							// quotes. The script always writes three fields, and for ruby the
 							// third is a node counter rather than a style.
-							MatchCollection matchCollection2 = Regex.Matches(matchCollection[i].Value.Substring(1, matchCollection[i].Value.Length - 2), "(?:^|,)(?:'((?:[^']|'')*)'|([^,']*))");
+							MatchCollection fields = Regex.Matches(matchCollection[i].Value.Substring(1, matchCollection[i].Value.Length - 2), "(?:^|,)(?:'((?:[^']|'')*)'|([^,']*))");
 							(this.decorationFactory.Factory(new string[]
 							{
-								matchCollection2[0].Value.Trim(trimChars), 
-								matchCollection2[1].Value.Trim(trimChars), 
-								matchCollection2[2].Value.Trim(trimChars)
+								fields[0].Value.Trim(trimChars), 
+								fields[1].Value.Trim(trimChars), 
+								fields[2].Value.Trim(trimChars)
 							}) as ViewBrowser.Decoration).Priority = i - matchCollection.Count + 1;
 						}
 					}
