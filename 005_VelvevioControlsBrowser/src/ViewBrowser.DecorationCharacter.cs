@@ -53,7 +53,7 @@ namespace Velvevio.Controls.Browser
 					{
 						// A run continues only when both Equals and StyleEquals agree, so the same
 						// element with a different style starts a new tag.
-						if (0 < decorationCharacter.DecorationCount && prevDecoration.Equals((object)decorationCharacter.GetDecorationAt(0)) && prevDecoration.StyleEquals(decorationCharacter.GetDecorationAt(0)))
+						if (0 < decorationCharacter.DecorationCount && prevDecoration.Equals(decorationCharacter.GetDecorationAt(0)) && prevDecoration.StyleEquals(decorationCharacter.GetDecorationAt(0)))
 						{
 							decorationCharacter.DeleteDecorationAt(0);
 							runLength++;
@@ -227,7 +227,7 @@ namespace Velvevio.Controls.Browser
 				{
 					foreach (ViewBrowser.Decoration decoration in this.decorationFactory.Iterator())
 					{
-						if (decoration.Equals((object)current))
+						if (decoration.Equals(current))
 						{
 							decoration.Priority = current.Priority;
 							break;
