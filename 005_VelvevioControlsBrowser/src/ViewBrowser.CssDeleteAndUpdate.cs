@@ -70,8 +70,8 @@ namespace Velvevio.Controls.Browser
                                     if (null != jsObject)
                                     {
                                         // An empty string makes the script only delete the rule.
-                                        JSValue value2 = (0 < selectorClass.CssPropertyList.Count) ? new JSValue(selectorClass.ToString()) : new JSValue(string.Empty);
-                                        jsObject(new JSValue(selector), value2);
+                                        JSValue style = (0 < selectorClass.CssPropertyList.Count) ? new JSValue(selectorClass.ToString()) : new JSValue(string.Empty);
+                                        jsObject(new JSValue(selector), style);
                                     }
                                 }
                             }
@@ -182,12 +182,12 @@ namespace Velvevio.Controls.Browser
                 this.slimLock.EnterWriteLock();
                 try
                 {
-                    JSValue[] value = Array.ConvertAll(this.factory.ToArray(), value2 => new JSValue(value2.Value.ToString()));
+                    JSValue[] styles = Array.ConvertAll(this.factory.ToArray(), entry => new JSValue(entry.Value.ToString()));
                     // The script empties the last style sheet and inserts each rule at index 0.
                     // For example, rules A, B and C end up in the sheet as C, B, A.
                     using (dynamic func = (JSObject)this.outer.ExecuteJavascriptWithResult("new Function('styles','var styleSheet = document.styleSheets[document.styleSheets.length - 1];while(0 < styleSheet.rules.length){styleSheet.removeRule(0);}for(var i=0; i<styles.length; i++){styleSheet.insertRule(styles[i], 0);}')"))
                     {
-                        func(value);
+                        func(styles);
                     }
                 }
                 finally

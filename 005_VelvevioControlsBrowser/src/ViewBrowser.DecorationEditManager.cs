@@ -60,11 +60,11 @@ namespace Velvevio.Controls.Browser
 						{
 							list.Add(new ViewBrowser.DecorationCharacter(characters[i]));
 						}
-						bool flag = ViewBrowser.Decoration.IsUnderLine(name, clazz, style);
+						bool isUnderLine = ViewBrowser.Decoration.IsUnderLine(name, clazz, style);
 						// The character at offset alone decides between removing and adding. Any
 						// underline kind counts here, so a different underline is removed rather
 						// than replaced.
-						if (flag && list[offset].ExistUnderLine())
+						if (isUnderLine && list[offset].ExistUnderLine())
 						{
 							for (int j = offset; j < offset + length && j < list.Count; j++)
 							{
@@ -106,7 +106,7 @@ namespace Velvevio.Controls.Browser
 										{
 											// Adding an underline first drops any other underline
 											// kind, so a character carries at most one.
-											if (flag)
+											if (isUnderLine)
 											{
 												list[n].DeleteUnderLine();
 											}
