@@ -44,10 +44,10 @@ namespace Velvevio.Controls.Browser
                             {
                                 if (jsobj != null)
                                 {
-                                    dynamic tmp = ((dynamic)jsobj)();
-                                    if (tmp != null)
+                                    dynamic html = ((dynamic)jsobj)();
+                                    if (html != null)
                                     {
-                                        result = (string)tmp;
+                                        result = (string)html;
                                         break;
                                     }
                                 }
@@ -114,10 +114,10 @@ namespace Velvevio.Controls.Browser
                     {
                         if (jsparam != null)
                         {
-                            dynamic tmp = jsparam;
-                            if (tmp != null)
+                            dynamic func = jsparam;
+                            if (func != null)
                             {
-                                return (bool)tmp(id);
+                                return (bool)func(id);
                             }
                         }
                     }
@@ -149,10 +149,10 @@ namespace Velvevio.Controls.Browser
                             {
                                 if (jsparam != null)
                                 {
-                                    dynamic tmp = jsparam;
-                                    if (tmp != null)
+                                    dynamic func = jsparam;
+                                    if (func != null)
                                     {
-                                        return (bool)tmp(id, offset);
+                                        return (bool)func(id, offset);
                                     }
                                 }
                             }
