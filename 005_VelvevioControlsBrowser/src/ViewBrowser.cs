@@ -80,8 +80,7 @@ namespace Velvevio.Controls.Browser
 
             // Each instance gets its own session. FileAccessFromFileURL lets pages loaded from
             // file URLs read other local files.
-            var session = WebCore.CreateWebSession(new WebPreferences { FileAccessFromFileURL = true });
-            WebSession = session;
+            WebSession = WebCore.CreateWebSession(new WebPreferences { FileAccessFromFileURL = true });
 
             // Lock
             slimLock = ReaderWriterLockFactory();
