@@ -34,7 +34,7 @@ namespace Velvevio.Controls.Browser
                         if (update)
                         {
                             // スタイルシートを消去
-                            dynamic navigator = (JSObject)outer.ExecuteJavascriptWithResult(
+                            dynamic clearRules = (JSObject)outer.ExecuteJavascriptWithResult(
                                 "new Function('var styleSheet = document.styleSheets[document.styleSheets.length - 1];" +
                                 "while(0 < styleSheet.rules.length){styleSheet.removeRule(0);}')");
 
@@ -42,14 +42,14 @@ namespace Velvevio.Controls.Browser
                             // document.styleSheets, because Parse appends its style element to
                             // head. Removing index 0 until the count reaches zero empties that
                             // sheet.
-                            using (navigator)
+                            using (clearRules)
                             {
                                 // If no function object comes back, the page rules are left as
                                 // they are, but styleElement and the selectors are still reset
                                 // below.
-                                if (navigator != null)
+                                if (clearRules != null)
                                 {
-                                    navigator();
+                                    clearRules();
                                 }
                             }
                         }
@@ -230,7 +230,7 @@ namespace Velvevio.Controls.Browser
                     {
                         try
                         {
-                            dynamic navigator = (JSObject)outer.ExecuteJavascriptWithResult(
+                            dynamic insertRule = (JSObject)outer.ExecuteJavascriptWithResult(
                                 "new Function('selector','style'," +
                                 "'var styleSheet = document.styleSheets[document.styleSheets.length - 1];" +
                                 "var exist = false;" +
@@ -244,11 +244,11 @@ namespace Velvevio.Controls.Browser
                                 "styleSheet.insertRule(style, 0);}" +
                                 "')");
 
-                            using (navigator)
+                            using (insertRule)
                             {
                                 // selector must match the selectorText the engine reports, or a
                                 // second rule is added instead of replacing the first.
-                                navigator((string)new JSValue(selector), (string)new JSValue(selec.ToString()));
+                                insertRule((string)new JSValue(selector), (string)new JSValue(selec.ToString()));
 
                                 // 正常終了
                                 return true;
