@@ -101,32 +101,32 @@ namespace	Velvevio.Controls.Browser
 					@"}" +
 				@"')"));
 				using(func){
-					dynamic	r = func(id);
+					dynamic	tags = func(id);
 					// No phrase was found, by id or by the selection's nearest span with an id, so
 					// nothing changes and no events fire.
-					if(r != null){
-						List< DecorationCharacter >	c = new List< DecorationCharacter >();
-						for(int i = 0; i < r.Length; i++){
-							c.Add(new DecorationCharacter(r[i]));
+					if(tags != null){
+						List< DecorationCharacter >	characters = new List< DecorationCharacter >();
+						for(int i = 0; i < tags.Length; i++){
+							characters.Add(new DecorationCharacter(tags[i]));
 						}
 						// Offset 0 with length -1 selects the whole phrase. Any other negative
 						// length selects nothing.
 						if(offset == 0 && length == -1){
-							length = c.Count;
+							length = characters.Count;
 						}
 						// The loop stops at the list end, so an offset past the end changes
 						// nothing. For example, offset 3 and length 10 on 5 characters edits
 						// indexes 3 and 4.
-						for(int i = offset; i < offset + length && i < c.Count; i++){
-							(c[i]).DeleteDecoration(name, clazz, style);
+						for(int i = offset; i < offset + length && i < characters.Count; i++){
+							(characters[i]).DeleteDecoration(name, clazz, style);
 						}
 						// Both events receive the same list, already edited. RemoveDecorate fires
 						// before CompleteDecorate.
 						if(RemoveDecorate != null){
-							RemoveDecorate(this, new SimpleEventArgs< List< DecorationCharacter > >(c));
+							RemoveDecorate(this, new SimpleEventArgs< List< DecorationCharacter > >(characters));
 						}
 						if(CompleteDecorate != null){
-							CompleteDecorate(this, new SimpleEventArgs< List< DecorationCharacter > >(c));
+							CompleteDecorate(this, new SimpleEventArgs< List< DecorationCharacter > >(characters));
 						}
 						// {0} in the script below stands for this global object name, passed in as
 						// jsc.
@@ -208,7 +208,7 @@ namespace	Velvevio.Controls.Browser
 								if(script != null){
 									// Replaces the phrase's markup. For a phrase inside h1–h6, the
 									// caption text comes from a copy with the rt readings emptied.
-									script(id, DecorationCharacter.ConvertTagString(c));
+									script(id, DecorationCharacter.ConvertTagString(characters));
 								}
 								// Sent whether or not the phrase is a heading.
 								outer.SendEditCaption();
