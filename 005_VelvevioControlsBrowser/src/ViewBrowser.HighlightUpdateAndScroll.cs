@@ -126,7 +126,7 @@ namespace Velvevio.Controls.Browser
                     {
                         // The highlight ids are copied once, before the retry loop, so every
                         // attempt clears the same set.
-                        JSValue[] args = Array.ConvertAll(factory.ToArray(), (System.Converter<ViewBrowser.HighlightProperty, JSValue>)((ViewBrowser.HighlightProperty value) => new JSValue(value.ID)));
+                        JSValue[] args = Array.ConvertAll(factory.ToArray(), (ViewBrowser.HighlightProperty value) => new JSValue(value.ID));
 
                         // Tries up to BrowserAccessRetryCnt times. Any exception pumps messages
                         // and waits before the next attempt. If every attempt fails, or the count
