@@ -13,12 +13,12 @@ namespace Velvevio.Controls.Browser
 				// followed by a bracketed chain of the elements between it and the phrase span.
 				// The phrase span itself is left out, and ruby elements record a running node
 				// index instead of their style.
-				dynamic node = (JSObject) outer.ExecuteJavascriptWithResult("new Function('id','var phrase;if(id == undefined){phrase = getCurrentPhrase();}else{phrase = document.getElementById(id);}if(phrase != null){var nodeindex = new Array(1);nodeindex[0] = 0;return parceDecoration(phrase, \"\", false, nodeindex);}return null;function getCurrentPhrase(){return getAnchorPhrase();}function getAnchorPhrase(){var selection = window.getSelection();if(selection != null && selection.anchorNode != null){var node = selection.anchorNode;do{if(node.nodeType == Node.ELEMENT_NODE){if(node.tagName.toLowerCase() == \"span\" && node.id != null && 0 < node.id.length){return node;}}node = node.parentNode;} while(node != null);}return null;}function parceDecoration(node, decoration, parce, nodeindex){var result = new Array();nodeindex[0]++;if(node.nodeType != Node.TEXT_NODE){if(parce == true){if(node.nodeType == Node.ELEMENT_NODE){decoration += \"[\" + node.localName + \",\";if(node.className != null){decoration += node.className;}decoration += \",\";if(node.tagName.toLowerCase() == \"ruby\"){decoration += nodeindex;}else if(node.hasAttribute(\"style\") == true){decoration += \"\\'\";decoration += node.getAttribute(\"style\");decoration += \"\\'\";}decoration += \"]\";}else{decoration += \"[\" + node.localName + \",,]\";}}if(node.hasChildNodes() == true){for(var i=0; i<node.childNodes.length; i++){result = result.concat(parceDecoration(node.childNodes[i], decoration, true, nodeindex));}}}else{for(var i=0; i<node.textContent.length; i++){result.push(node.textContent.charAt(i) + decoration);}}return result;}')");
-				using(node)
+				dynamic decorationFunction = (JSObject) outer.ExecuteJavascriptWithResult("new Function('id','var phrase;if(id == undefined){phrase = getCurrentPhrase();}else{phrase = document.getElementById(id);}if(phrase != null){var nodeindex = new Array(1);nodeindex[0] = 0;return parceDecoration(phrase, \"\", false, nodeindex);}return null;function getCurrentPhrase(){return getAnchorPhrase();}function getAnchorPhrase(){var selection = window.getSelection();if(selection != null && selection.anchorNode != null){var node = selection.anchorNode;do{if(node.nodeType == Node.ELEMENT_NODE){if(node.tagName.toLowerCase() == \"span\" && node.id != null && 0 < node.id.length){return node;}}node = node.parentNode;} while(node != null);}return null;}function parceDecoration(node, decoration, parce, nodeindex){var result = new Array();nodeindex[0]++;if(node.nodeType != Node.TEXT_NODE){if(parce == true){if(node.nodeType == Node.ELEMENT_NODE){decoration += \"[\" + node.localName + \",\";if(node.className != null){decoration += node.className;}decoration += \",\";if(node.tagName.toLowerCase() == \"ruby\"){decoration += nodeindex;}else if(node.hasAttribute(\"style\") == true){decoration += \"\\'\";decoration += node.getAttribute(\"style\");decoration += \"\\'\";}decoration += \"]\";}else{decoration += \"[\" + node.localName + \",,]\";}}if(node.hasChildNodes() == true){for(var i=0; i<node.childNodes.length; i++){result = result.concat(parceDecoration(node.childNodes[i], decoration, true, nodeindex));}}}else{for(var i=0; i<node.textContent.length; i++){result.push(node.textContent.charAt(i) + decoration);}}return result;}')");
+				using(decorationFunction)
 				{
 					// An undefined id makes the script use the nearest span with an id above the
 					// selection anchor. The result is null when no such span exists.
-					dynamic decorations = node(default(JSValue));
+					dynamic decorations = decorationFunction(default(JSValue));
 					if(decorations != null)
 					{
 						List<DecorationCharacter> characters = new List<DecorationCharacter>();
@@ -40,14 +40,14 @@ namespace Velvevio.Controls.Browser
 							character.SetPriority(factory.Iterator());
 						}
 						CompleteDecorate?.Invoke(this, new SimpleEventArgs<List<DecorationCharacter>>(characters));
-						var guid = GetType().Name;
+						var globalName = GetType().Name;
 						// The type name becomes the global object's name and is substituted for
 						// {0} in the script below.
-						using(var global = (JSObject) outer.CreateGlobalJavascriptObject(guid))
+						using(var global = (JSObject) outer.CreateGlobalJavascriptObject(globalName))
 						{
-							dynamic phrase = (JSObject) outer.ExecuteJavascriptWithResult(
-								Func.SetCallbackObject("new Function('id','text', 'var phrase;if(id == undefined){phrase = getCurrentPhrase();}else{phrase = document.getElementById(id);}if(phrase != null){phrase.innerHTML = text;if(window.{0} && isHeadingPhrase(phrase) == true){{0}.editCaption(phrase.id, getNonRubyText(phrase));}}function getCurrentPhrase(){return getAnchorPhrase();}function getAnchorPhrase(){var selection = window.getSelection();if(selection != null && selection.anchorNode != null){var node = selection.anchorNode;do{if(node.nodeType == Node.ELEMENT_NODE){if(node.tagName.toLowerCase() == \"span\" && node.id != null && 0 < node.id.length){return node;}}node = node.parentNode;} while(node != null);}return null;}function isHeadingPhrase(node){if(node == null){node = getCurrentPhrase();if(node == null){return false;}}do{if(node.nodeType == Node.ELEMENT_NODE){if(node.tagName.match(/^(h|H)[1-6]$/) != null){return true;}}node = node.parentNode;} while(node != null);return false;}function getNonRubyText(node){if(node.nodeType == Node.ELEMENT_NODE){var ruby = document.createElement(\"span\");ruby.innerHTML = node.innerHTML;var rts = ruby.getElementsByTagName(\"rt\");for(var i = 0; i < rts.length; i++){rts[i].textContent = \"\";}return ruby.textContent;}else{return null;}}')", guid));
-							using(phrase)
+							dynamic replaceFunction = (JSObject) outer.ExecuteJavascriptWithResult(
+								Func.SetCallbackObject("new Function('id','text', 'var phrase;if(id == undefined){phrase = getCurrentPhrase();}else{phrase = document.getElementById(id);}if(phrase != null){phrase.innerHTML = text;if(window.{0} && isHeadingPhrase(phrase) == true){{0}.editCaption(phrase.id, getNonRubyText(phrase));}}function getCurrentPhrase(){return getAnchorPhrase();}function getAnchorPhrase(){var selection = window.getSelection();if(selection != null && selection.anchorNode != null){var node = selection.anchorNode;do{if(node.nodeType == Node.ELEMENT_NODE){if(node.tagName.toLowerCase() == \"span\" && node.id != null && 0 < node.id.length){return node;}}node = node.parentNode;} while(node != null);}return null;}function isHeadingPhrase(node){if(node == null){node = getCurrentPhrase();if(node == null){return false;}}do{if(node.nodeType == Node.ELEMENT_NODE){if(node.tagName.match(/^(h|H)[1-6]$/) != null){return true;}}node = node.parentNode;} while(node != null);return false;}function getNonRubyText(node){if(node.nodeType == Node.ELEMENT_NODE){var ruby = document.createElement(\"span\");ruby.innerHTML = node.innerHTML;var rts = ruby.getElementsByTagName(\"rt\");for(var i = 0; i < rts.length; i++){rts[i].textContent = \"\";}return ruby.textContent;}else{return null;}}')", globalName));
+							using(replaceFunction)
 							{
 								// Binding must happen before the phrase script runs. That script
 								// calls editCaption only when the global exists and the phrase
@@ -57,9 +57,9 @@ namespace Velvevio.Controls.Browser
 								{
 									global.Bind("editCaption", true, outer.OnEditCaption);
 								}
-								if(phrase != null)
+								if(replaceFunction != null)
 								{
-									phrase(default(JSValue), DecorationCharacter.ConvertTagString(characters));
+									replaceFunction(default(JSValue), DecorationCharacter.ConvertTagString(characters));
 								}
 								outer.SendEditCaption();
 							}
