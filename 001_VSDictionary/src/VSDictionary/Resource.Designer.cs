@@ -29,8 +29,7 @@ namespace VSDictionary
 				// the last assignment wins.
 				if ((object.ReferenceEquals(resourceMan, null))) {
 					// The base name must match the embedded resource name, or lookups fail.
-					ResourceManager temp0 = new ResourceManager("VSDictionary.Resource", typeof(Resource).Assembly);
-					resourceMan = temp0;
+					resourceMan = new ResourceManager("VSDictionary.Resource", typeof(Resource).Assembly);
 				}
 				return resourceMan;
 			}
