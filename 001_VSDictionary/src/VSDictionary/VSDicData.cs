@@ -376,7 +376,7 @@ namespace VSDictionary
           if ((12527 > work_pron[i]) || (12532 < work_pron[i]))
           {
             // 「ー」とアクセント記号以外の文字はNG
-            if ((12540 != work_pron[i]) && (8217 != work_pron[i]))
+            if ((12540 != work_pron[i]) && (_AccentMark != work_pron[i]))
             {
               // After a removal the next character shifts into index i. Stepping i and j back
               // makes the loop test that character and stop at the new length.
