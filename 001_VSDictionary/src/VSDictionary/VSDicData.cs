@@ -719,7 +719,7 @@ namespace VSDictionary
         accent = 0;
       }
 
-      pron = check_pron.Replace(_AccentMark.ToString(), "").ToString();
+      pron = check_pron.Replace(_AccentMark.ToString(), "");
       // Unlike the Pron setter, which throws, an over-long engine reading is cut to 15 characters.
       if (pron.Length > VSDicData.MaxPronLength)
       {
