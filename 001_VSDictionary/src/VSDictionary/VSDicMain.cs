@@ -1801,7 +1801,7 @@ namespace VSDictionary
         {
             int bar_len;
             bar_len = txtPron.Text.Length;
-            if (bar_len > 15) bar_len = 15;
+            if (bar_len > VSDicData.MaxPronLength) bar_len = VSDicData.MaxPronLength;
             // Any change to the reading text clears the accent to 0 before the range shrinks.
             // Every keystroke in txtPron, and every write-back of normalized text, drops the
             // chosen accent.
