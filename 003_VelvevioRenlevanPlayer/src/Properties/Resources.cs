@@ -52,8 +52,7 @@ namespace Velvevio.Renlevan.Player.Properties {
                     // still constructed, but the first GetString throws
                     // MissingManifestResourceException. Satellite assemblies for other cultures
                     // are searched for next to the assembly passed here.
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Velvevio.Renlevan.Player.Properties.Resources", typeof(Resources).Assembly);
-                    resourceMan = temp;
+                    resourceMan = new global::System.Resources.ResourceManager("Velvevio.Renlevan.Player.Properties.Resources", typeof(Resources).Assembly);
                 }
                 // Every call after the first returns the same instance.
                 return resourceMan;
