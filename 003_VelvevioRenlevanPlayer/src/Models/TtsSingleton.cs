@@ -499,7 +499,7 @@ namespace Velvevio.Renlevan.Player.Models
                 }
                 if (sapiDecoder != null)
                 {
-                    ((IAudioDecoder)sapiDecoder).Dispose();
+                    sapiDecoder.Dispose();
                     sapiDecoder = null;
                 }
                 currentDecoder = null;
