@@ -1025,8 +1025,7 @@ namespace Velvevio.Renlevan.Player.Models
                         }
                         else
                         {
-                            string tmp = str[0].ToString();
-                            val += tmp;
+                            val += str[0].ToString();
                         }
                     }
                     else
