@@ -78,7 +78,7 @@ namespace Velvevio.Renlevan.Player.ViewModels {
         /// </summary>
         public virtual void OnLoadData() {
             this.Items.Clear();
-            BaseElement[] elements = ((DaisyPlayer)DaisyPlayerSingleton.Instance).GetSections();
+            BaseElement[] elements = DaisyPlayerSingleton.Instance.GetSections();
             if (elements != null) {
                 for (int i = 0; i < elements.Length; i++) {
                     // Entries are numbered from 1 in the order the player returns them.

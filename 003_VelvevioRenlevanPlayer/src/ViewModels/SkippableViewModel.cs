@@ -32,7 +32,7 @@ namespace Velvevio.Renlevan.Player.ViewModels {
             // Rebuilt from scratch on each call, numbered from 1. Unlike the section list, no
             // current entry is highlighted afterwards.
             this.Items.Clear();
-            BaseElement[] elements = ((DaisyPlayer)DaisyPlayerSingleton.Instance).GetSkippables();
+            BaseElement[] elements = DaisyPlayerSingleton.Instance.GetSkippables();
             if (elements != null) {
                 for (int i = 0; i < elements.Length; i++) {
                     this.Items.Add(new ViewModelItem(i + 1, elements[i]));

@@ -193,7 +193,7 @@ namespace Velvevio.Renlevan.Player.ViewModels {
                 return;
             }
             //リンク属性確認
-            string link = this.webBrowser.GetAttribute(id, ((DaisyPlayer)DaisyPlayerSingleton.Instance).LINK_ATTRIBUTE);
+            string link = this.webBrowser.GetAttribute(id, DaisyPlayerSingleton.Instance.LINK_ATTRIBUTE);
             //リンク該当なし
             if (string.IsNullOrEmpty(link)) {
                 // Jumps to the clicked text: value[0] is the file name of the shown document,
