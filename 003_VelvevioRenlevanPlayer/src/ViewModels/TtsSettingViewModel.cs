@@ -98,9 +98,8 @@ namespace Velvevio.Renlevan.Player.ViewModels {
                 // Only a defined enum number changes the voice. Other numbers are ignored, but a
                 // change notice is still raised so the bound control reads back the kept value.
                 if (this.voiceType != (VoiceTypeEnum)value) {
-                    int input = value;
-                    if (Enum.IsDefined(typeof(VoiceTypeEnum), input)) {
-                        this.voiceType = (VoiceTypeEnum)input;
+                    if (Enum.IsDefined(typeof(VoiceTypeEnum), value)) {
+                        this.voiceType = (VoiceTypeEnum)value;
                     }
                 }
                 OnPropertyChanged("VoiceType");
