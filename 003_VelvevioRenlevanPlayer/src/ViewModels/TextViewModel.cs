@@ -167,9 +167,7 @@ namespace Velvevio.Renlevan.Player.ViewModels {
         }
 
         protected virtual string GetXMLPath(string id) {
-            string returnValue = string.Empty;
-
-            return returnValue;
+            return string.Empty;
         }
 
 
