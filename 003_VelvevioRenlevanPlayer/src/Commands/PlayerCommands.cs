@@ -614,11 +614,8 @@ namespace Velvevio.Renlevan.Player.Commands
     {
       lock (thisLock)
       {
-        bool isPlaying = IsPlaying;
-        AudioPlayerSingleton.PLAY_STATUS state = AudioPlayerSingleton.Instance.State;
-
         // 再生中に呼ばれるはずのメソッドです。
-        if (isPlaying)
+        if (IsPlaying)
         {
           // 発声中のテキストを更新
           SpeakCurrentText();
