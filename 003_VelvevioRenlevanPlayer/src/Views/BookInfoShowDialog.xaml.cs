@@ -9,6 +9,7 @@ namespace Velvevio.Renlevan.Player.Views {
     using Velvevio.Renlevan.Player.Properties;
     using Velvevio.Renlevan.Player.Models;
     using Velvevio.Renlevan.Player.Commands;
+    using Velvevio.Renlevan.Player.Commons.Types;
 
 
     using Velvevio.Utility.Content;
@@ -25,7 +26,7 @@ namespace Velvevio.Renlevan.Player.Views {
         private void InitialSetting() {
             // The narrator row is shown only when InputLanguage is 2; otherwise it is collapsed to
             // zero height.
-            if (Settings.Default.InputLanguage != 2) {
+            if (Settings.Default.InputLanguage != (int)InputLanguages.Arabic) {
                 this.rowNarrators.Height = new GridLength(0);
             }
         }
