@@ -152,7 +152,7 @@ namespace VSDictionary
             this.Cursor = Cursors.Default;    // マウスカーソルを元に戻す
             this.Enabled = true;
 
-            if (ret == 0)
+            if (ret == VSTools.VSAPI.VS_ErrorNone)
             {
                 //UT(Speak)機能を初期化
                 VSTools.VSAPI.VSTV_SetOption(_VS, VSTools.VSAPI.vstOPT.VSTV_OPTION_UT, 1);
@@ -568,7 +568,7 @@ namespace VSDictionary
                 int ret = VSTools.VSAPI.VSD_ConvertUserDic(System.IO.Path.ChangeExtension(tFile, ".dic"), tFile);
                 this.Cursor = Cursors.Default;
                 this.Enabled = true;
-                if (ret == 0)
+                if (ret == VSTools.VSAPI.VS_ErrorNone)
                 {
                     _DicList.IsChanged = false;
                     _DicList.DicFile = tFile;
