@@ -54,7 +54,7 @@ namespace Velvevio.Renlevan.Player.Views
             // model replaces the DataContext and the one in WindowStateManager.
             MainHeaderSettingViewModel viewModel = new MainHeaderSettingViewModel();
             this.DataContext = viewModel;
-            WindowStateManager.SettingRibbonViewModel = this.DataContext as MainHeaderSettingViewModel;
+            WindowStateManager.SettingRibbonViewModel = viewModel;
         }
 
         /// <summary>
