@@ -1,5 +1,5 @@
 // The TextEditManager members that return the JavaScript source of a helper function. The key
-// scripts of DaisyEditBrowser.53.cs append them to their own text; the other pieces write the same
+// scripts of DaisyEditBrowser.TextEditManager.KeyDown.cs append them to their own text; the other pieces write the same
 // functions inline, and those that stand there are taken from there word for word.
 namespace Velvevio.Controls.Browser
 {
