@@ -15,7 +15,6 @@ namespace Velvevio.Controls.Browser
         {
             public bool SetTextAlign(TextAlignEnum textAlign)
             {
-                Box box = new Box();
                 // The write lock spans both script calls, so no other call can change the
                 // alignment between reading it and writing it.
                 slimLock.EnterWriteLock();

@@ -20,7 +20,6 @@ namespace Velvevio.Controls.Browser
             /// </summary>
             public bool SetTextIndent()
             {
-                Box box = new Box();
                 // The write lock covers both the read and the write, so no other manager step can
                 // run between them. The finally block releases it even if a script call throws.
                 slimLock.EnterWriteLock();

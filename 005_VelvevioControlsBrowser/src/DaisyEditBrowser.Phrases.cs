@@ -581,9 +581,8 @@ namespace Velvevio.Controls.Browser
         public bool IsImageCaptionPhrase(string id)
         {
             // 指定したフレーズIDがキャプション要素内かどうかを判定する
-            var idArray = new[] { id };
             // The single id is wrapped in an array so that the array overload does the check.
-            return IsImageCaptionPhrase(idArray);
+            return IsImageCaptionPhrase(new[] { id });
         }
 
         #endregion
