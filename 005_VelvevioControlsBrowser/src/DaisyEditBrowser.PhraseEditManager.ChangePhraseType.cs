@@ -32,12 +32,12 @@ namespace Velvevio.Controls.Browser
                 {
                     bool chaned = true;
 
-                    // Enum values 40 to 48 inclusive are the skippable types sent to the scripts
-                    // through GetJSParam. The scripts read param[0] as the epub:type value and
+                    // Enum values PageNormal (40) to Linenum (48) inclusive are the skippable types sent to
+                    // the scripts through GetJSParam. The scripts read param[0] as the epub:type value and
                     // param[1] as the class. Renumbering the enum changes which types take this
                     // branch. Phrase is handled next, and every other value is treated as a
                     // heading.
-                    if ((40 <= (int)phraseTypeEnum) && ((int)phraseTypeEnum <= 48))
+                    if ((PhraseTypeEnum.PageNormal <= phraseTypeEnum) && (phraseTypeEnum <= PhraseTypeEnum.Linenum))
                     {
                         // Cnange phrase type.
                         var param = this.GetJSParam(phraseTypeEnum);
