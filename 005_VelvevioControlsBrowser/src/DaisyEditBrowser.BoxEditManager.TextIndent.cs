@@ -27,18 +27,18 @@ namespace Velvevio.Controls.Browser
                 {
                     // This builds a page function that returns [textAlign, textIndent] for the
                     // current div, or undefined when there is none.
-                    dynamic result = (JSObject)outer.ExecuteJavascriptWithResult("new Function('id','var element;if(id == undefined){element = getCurrentDiv(null);}else{element = document.getElementById(div);}if(element != null){return [element.style.textAlign, element.style.textIndent];}function getCurrentDiv(node){if(node == null){var selection = window.getSelection();if(selection != null && selection.anchorNode != null){node = selection.anchorNode;}}do{if(node.nodeType == Node.ELEMENT_NODE){if(node.tagName.toLowerCase() == \"div\"){return node;}}node = node.parentNode;} while(node != null);return null;}')");
-                    using (result)
+                    dynamic currentBox = (JSObject)outer.ExecuteJavascriptWithResult("new Function('id','var element;if(id == undefined){element = getCurrentDiv(null);}else{element = document.getElementById(div);}if(element != null){return [element.style.textAlign, element.style.textIndent];}function getCurrentDiv(node){if(node == null){var selection = window.getSelection();if(selection != null && selection.anchorNode != null){node = selection.anchorNode;}}do{if(node.nodeType == Node.ELEMENT_NODE){if(node.tagName.toLowerCase() == \"div\"){return node;}}node = node.parentNode;} while(node != null);return null;}')");
+                    using (currentBox)
                     {
-                        dynamic result2 = (JSObject)outer.ExecuteJavascriptWithResult("new Function('id','textIndent','var element;if(id == undefined){element = getCurrentDiv(null);}else{element = document.getElementById(id);}if(element != null){setTextIndent(element, textIndent);}function setTextIndent(node, textIndent){if(node != null){node.style.textIndent = textIndent;}}function getCurrentDiv(node){if(node == null){var selection = window.getSelection();if(selection != null && selection.anchorNode != null){node = selection.anchorNode;}}do{if(node.nodeType == Node.ELEMENT_NODE){if(node.tagName.toLowerCase() == \"div\"){return node;}}node = node.parentNode;} while(node != null);return null;}')");
-                        using (result2)
+                        dynamic textIndentChange = (JSObject)outer.ExecuteJavascriptWithResult("new Function('id','textIndent','var element;if(id == undefined){element = getCurrentDiv(null);}else{element = document.getElementById(id);}if(element != null){setTextIndent(element, textIndent);}function setTextIndent(node, textIndent){if(node != null){node.style.textIndent = textIndent;}}function getCurrentDiv(node){if(node == null){var selection = window.getSelection();if(selection != null && selection.anchorNode != null){node = selection.anchorNode;}}do{if(node.nodeType == Node.ELEMENT_NODE){if(node.tagName.toLowerCase() == \"div\"){return node;}}node = node.parentNode;} while(node != null);return null;}')");
+                        using (textIndentChange)
                         {
                             // Both page functions must exist before the read-and-toggle can run.
-                            if (result != null && result2 != null)
+                            if (currentBox != null && textIndentChange != null)
                             {
                                 // An empty JSValue leaves id undefined in the script, so the div
                                 // around the caret is used instead of a lookup by id.
-                                dynamic values = result(new JSValue());
+                                dynamic values = currentBox(new JSValue());
                                 if (values == null)
                                 {
                                     return false;
@@ -59,7 +59,7 @@ namespace Velvevio.Controls.Browser
                                 }
                                 // This is called with the same undefined id, so it targets the
                                 // same div that was read, as long as the selection has not moved.
-                                result2(new JSValue(), text);
+                                textIndentChange(new JSValue(), text);
                                 return true;
                             }
                         }

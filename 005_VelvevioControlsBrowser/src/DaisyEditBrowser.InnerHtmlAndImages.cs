@@ -103,12 +103,12 @@ namespace Velvevio.Controls.Browser
                         // carrying an id that follows the figure around the selection. This
                         // includes ids on descendants of later siblings. A null result leaves
                         // insertId empty.
-                        dynamic function5 = (JSObject)ExecuteJavascriptWithResult("new Function('var figure = getCurrentFigure(null);if(figure != null){var phrase = getNextIDNode(figure);if(phrase != null){return phrase.id;}}return null;function getNextIDNode(node){var next;do{next = getNextTag(node);if(next != null){if(next.id != null && 0 < next.id.length){return next;}var elements = next.getElementsByTagName(\"*\");for(var i=0; i<elements.length; i++){if(elements[i].id != null && 0 < elements[i].id.length){return elements[i];}}node = next;}} while(next != null);return null;}function getNextTag(node){do{if(node.nextSibling != null){if(node.nextSibling.nodeType == Node.ELEMENT_NODE){return node.nextSibling;}node = node.nextSibling;}else{node = node.parentNode;}} while(node != null);return null;}function getCurrentFigure(node){if(node == null){var selection = window.getSelection();if(selection != null && selection.anchorNode != null){node = selection.anchorNode;}}do{if(node.nodeType == Node.ELEMENT_NODE){if(node.tagName.toLowerCase() == \"figure\"){return node;}}node = node.parentNode;} while(node != null);return null;}')");
-                        using ((JSObject)function5)
+                        dynamic function = (JSObject)ExecuteJavascriptWithResult("new Function('var figure = getCurrentFigure(null);if(figure != null){var phrase = getNextIDNode(figure);if(phrase != null){return phrase.id;}}return null;function getNextIDNode(node){var next;do{next = getNextTag(node);if(next != null){if(next.id != null && 0 < next.id.length){return next;}var elements = next.getElementsByTagName(\"*\");for(var i=0; i<elements.length; i++){if(elements[i].id != null && 0 < elements[i].id.length){return elements[i];}}node = next;}} while(next != null);return null;}function getNextTag(node){do{if(node.nextSibling != null){if(node.nextSibling.nodeType == Node.ELEMENT_NODE){return node.nextSibling;}node = node.nextSibling;}else{node = node.parentNode;}} while(node != null);return null;}function getCurrentFigure(node){if(node == null){var selection = window.getSelection();if(selection != null && selection.anchorNode != null){node = selection.anchorNode;}}do{if(node.nodeType == Node.ELEMENT_NODE){if(node.tagName.toLowerCase() == \"figure\"){return node;}}node = node.parentNode;} while(node != null);return null;}')");
+                        using ((JSObject)function)
                         {
-                            if (function5 != null)
+                            if (function != null)
                             {
-                                dynamic val = function5();
+                                dynamic val = function();
                                 if (val != null)
                                 {
                                     insertId = (string)val;

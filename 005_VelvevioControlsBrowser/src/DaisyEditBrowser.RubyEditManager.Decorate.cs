@@ -49,17 +49,17 @@ namespace Velvevio.Controls.Browser
 				}
 				else
 				{
-					string[] array = this.rubyInfo.BaseText.Split(new char[]
+					string[] baseSegments = this.rubyInfo.BaseText.Split(new char[]
 					{
 						'/'
 					});
-					string[] array2 = this.rubyInfo.RubyText.Split(new char[]
+					string[] rubySegments = this.rubyInfo.RubyText.Split(new char[]
 					{
 						'/'
 					});
 					// When the segment counts differ, nothing is changed and the span keeps its
 					// earlier readings.
-					if (array2.Length != array.Length)
+					if (rubySegments.Length != baseSegments.Length)
 					{
 						return;
 					}
@@ -80,19 +80,19 @@ namespace Velvevio.Controls.Browser
 						}
 					}
 					int num = 0;
-					for (int l = 0; l < array2.Length; l++)
+					for (int l = 0; l < rubySegments.Length; l++)
 					{
-						num += array[l].Length;
-						for (int m = 0; m < array2[l].Length; m++)
+						num += baseSegments[l].Length;
+						for (int m = 0; m < rubySegments[l].Length; m++)
 						{
 							// num counts the base characters plus the reading characters already
 							// inserted, so each segment's reading lands right after its own base
 							// text. For example, base "AB/C" and reading "xy/z" put x and y at 2
 							// and 3, then z at 5. This relies on list holding only the base
 							// characters.
-							list.Insert(num + m, new DecorationCharacter(string.Format("{0}[rt,,]", array2[l][m])));
+							list.Insert(num + m, new DecorationCharacter(string.Format("{0}[rt,,]", rubySegments[l][m])));
 						}
-						num += array2[l].Length;
+						num += rubySegments[l].Length;
 					}
 				}
 				decorationList.RemoveRange(this.rubyInfo.Offset, this.rubyInfo.Length);

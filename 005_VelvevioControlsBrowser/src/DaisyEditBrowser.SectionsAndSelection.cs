@@ -427,25 +427,25 @@ namespace Velvevio.Controls.Browser
                                         // getElementsByTagName lists spans in document order, so
                                         // positions in this list follow reading order. Nested
                                         // spans with ids each take their own place.
-                                        List<string> ids2 = new List<string>(
+                                        List<string> allIds = new List<string>(
                                             Array.ConvertAll((object[])idsWindow(), delegate(object value) { return (string)value; }));
 
                                         // Elements 0 and 2 hold the phrase ids. Elements 1 and 3
                                         // hold the character offsets.
-                                        int anchorindex = ids2.FindIndex(delegate (string id) { return (string)selectedinfo[0] == id; });
-                                        int focusindex = ids2.FindIndex(delegate (string id) { return (string)selectedinfo[2] == id; });
+                                        int anchorindex = allIds.FindIndex(delegate (string id) { return (string)selectedinfo[0] == id; });
+                                        int focusindex = allIds.FindIndex(delegate (string id) { return (string)selectedinfo[2] == id; });
                                         if (anchorindex < focusindex)
                                         {
                                             // The range is inclusive of both ends. An anchor at
                                             // index 3 and a focus at index 6 give GetRange(3, 4),
                                             // the ids at 3, 4, 5 and 6.
-                                            list.AddRange(ids2.GetRange(anchorindex, focusindex - anchorindex + 1));
+                                            list.AddRange(allIds.GetRange(anchorindex, focusindex - anchorindex + 1));
                                         }
                                         else
                                         {
                                             // When both ends are in the same phrase, the two
                                             // indexes are equal and this yields that one id.
-                                            list.AddRange(ids2.GetRange(focusindex, anchorindex - focusindex + 1));
+                                            list.AddRange(allIds.GetRange(focusindex, anchorindex - focusindex + 1));
                                         }
                                     }
                                 }

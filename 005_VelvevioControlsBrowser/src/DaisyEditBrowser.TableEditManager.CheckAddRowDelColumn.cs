@@ -309,7 +309,7 @@ namespace Velvevio.Controls.Browser
                         // column, merges split tbody elements, then diffs the ids. Segments that
                         // vanished with the cells are reported through deletePhrase. The snapshot
                         // must come before the deletion, or nothing would be reported.
-                        dynamic javascript2 = (JSObject)outer.ExecuteJavascriptWithResult(
+                        dynamic javascript = (JSObject)outer.ExecuteJavascriptWithResult(
                         Func.SetCallbackObject(
 
                         "new Function('var before = getAllId();delColum();joinTbody();callbackDeletePhrase(before, null, true);" +
@@ -462,12 +462,12 @@ namespace Velvevio.Controls.Browser
                                     "var tbodies = tables[i].getElementsByTagName(\"tbody\");" +
                                     "if(1 < tbodies.length){" +
                                         "tables[i].innerHTML = tables[i].innerHTML.replace(/<\\\\/tbody><tbody>/g, \"\");}}}')", name));
-                        using (javascript2)
+                        using (javascript)
                         {
-                            if (javascript2 != null)
+                            if (javascript != null)
                             {
                                 // The whole edit and the report happen inside this one call.
-                                javascript2();
+                                javascript();
                                 // Called after every run, even when no ids were removed.
                                 outer.SendDeletePhrase();
                                 return true;

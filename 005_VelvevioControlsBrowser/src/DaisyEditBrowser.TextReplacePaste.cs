@@ -130,9 +130,9 @@ namespace Velvevio.Controls.Browser
                 }
 
                 // Only the SentenceChanged path below uses this.
-                var arg1 = new SentenceChangedEventArgs();
+                var args = new SentenceChangedEventArgs();
                 //フレーズ書き換え用変数
-                SentenceChangedEventArgs.ChangedItem arg2 = null;
+                SentenceChangedEventArgs.ChangedItem dividedItem = null;
                 var newphreseid = String.Empty;
                 //選択開始フレーズ内のオフセット(0なら新規フレーズをフレーズの前に挿入)
                 var range = -1;
@@ -182,11 +182,11 @@ namespace Velvevio.Controls.Browser
                                                     if (0 < ids.Count)
                                                     {
                                                         //先にクリップボードに入ってたものを前提にidは作る
-                                                        arg2 = new SentenceChangedEventArgs.ChangedItem(SentenceChangedEventArgs.ChangedTypes.CreateSentence, divideId, ids[ids.Count - 1], false);
+                                                        dividedItem = new SentenceChangedEventArgs.ChangedItem(SentenceChangedEventArgs.ChangedTypes.CreateSentence, divideId, ids[ids.Count - 1], false);
                                                     }
                                                     else
                                                     {
-                                                        arg2 = new SentenceChangedEventArgs.ChangedItem(SentenceChangedEventArgs.ChangedTypes.CreateSentence, divideId, newphreseid, true);
+                                                        dividedItem = new SentenceChangedEventArgs.ChangedItem(SentenceChangedEventArgs.ChangedTypes.CreateSentence, divideId, newphreseid, true);
                                                     }
                                                 }
                                             }
@@ -246,7 +246,7 @@ namespace Velvevio.Controls.Browser
                             var targetphreseid = newphreseid;
                             for (var i = 0; i < ids.Count; i++)
                             {
-                                arg1.AddItem(SentenceChangedEventArgs.ChangedTypes.CreateSentence, ids[i], targetphreseid, false, false);
+                                args.AddItem(SentenceChangedEventArgs.ChangedTypes.CreateSentence, ids[i], targetphreseid, false, false);
                                 targetphreseid = ids[i];
                             }
                         }
@@ -255,20 +255,20 @@ namespace Velvevio.Controls.Browser
                             var targetphreseid = newphreseid;
                             for (var i = 0; i < ids.Count; i++)
                             {
-                                arg1.AddItem(SentenceChangedEventArgs.ChangedTypes.CreateSentence, ids[i], targetphreseid, true, false);
+                                args.AddItem(SentenceChangedEventArgs.ChangedTypes.CreateSentence, ids[i], targetphreseid, true, false);
                                 targetphreseid = ids[i];
                             }
                         }
 
-                        if (arg2 != null)
+                        if (dividedItem != null)
                         {
                             // The split item is appended after all pasted phrases, so the host
                             // receives it last.
-                            arg1.ChangedPhraseList.Add(arg2);
+                            args.ChangedPhraseList.Add(dividedItem);
                         }
                         //選択範囲フレーズ　先頭選択
-                        arg1.SelectPhraseID = ids != null && 0 < ids.Count ? ids[0] : newphreseid;
-                        SentenceChanged(this, arg1);
+                        args.SelectPhraseID = ids != null && 0 < ids.Count ? ids[0] : newphreseid;
+                        SentenceChanged(this, args);
                     }
                     // Image paths are refreshed only when the pasted text contains an img tag.
                     if (0 <= text.IndexOf("<img "))
