@@ -1081,21 +1081,21 @@ namespace Velvevio.Controls.Browser
                     // Evaluating the script returns the function object itself, not its result.
                     // The function is compiled again on every Paste call. Holding it as dynamic
                     // lets the function object be invoked directly with the C# arguments.
-                    dynamic onms = (JSObject)outer.ExecuteJavascriptWithResult(script);
+                    dynamic pasteFunction = (JSObject)outer.ExecuteJavascriptWithResult(script);
 
                     // The using disposes the function wrapper after the call, including when the
                     // return inside it runs. A null resource is allowed by using and is simply not
                     // disposed.
-                    using(onms)
+                    using(pasteFunction)
                     {
-                        if(onms != null)
+                        if(pasteFunction != null)
                         {
                             // The script returns true or false, and the dynamic result is
                             // converted to bool at runtime. false means the placement climb
                             // reached a section and the document was left unchanged. When id is
                             // "range" or a phrase id, it is passed through unchanged; null and an
                             // empty string both mean paste at the caret.
-                            return onms(id, arguments);
+                            return pasteFunction(id, arguments);
                         }
                     }
                     // Reached only when evaluating the script produced no function object, so

@@ -47,7 +47,7 @@ namespace Velvevio.Controls.Browser
                     // single-quoted JS string passed to new Function, so it cannot hold an
                     // unescaped single quote. Double quotes are doubled for the verbatim C#
                     // literal.
-                    dynamic foreground = (JSObject)outer.ExecuteJavascriptWithResult(
+                    dynamic touchesImageOrCaption = (JSObject)outer.ExecuteJavascriptWithResult(
                                 @"new Function('var selection = window.getSelection();" +
                                     @"if(selection != null){" +
                                         @"var imgs = document.getElementsByTagName(""img"");" +
@@ -66,7 +66,7 @@ namespace Velvevio.Controls.Browser
                                     @"return false;')");
                     // Each page function handle is disposed when its using block ends, including
                     // on the early returns below.
-                    using (foreground)
+                    using (touchesImageOrCaption)
                     {
                         dynamic selectedfunction = (JSObject)outer.ExecuteJavascriptWithResult(
                                     @"new Function('var selection = window.getSelection();" +
@@ -450,7 +450,7 @@ namespace Velvevio.Controls.Browser
                                 // Checked before anything else reads or changes the selection. A
                                 // selection that touches any img or figcaption, even partly, makes
                                 // the whole method return false without editing.
-                                if (foreground != null && foreground() == true)
+                                if (touchesImageOrCaption != null && touchesImageOrCaption() == true)
                                 {
                                     return false;
                                 }

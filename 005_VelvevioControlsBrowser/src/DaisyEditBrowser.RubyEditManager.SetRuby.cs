@@ -49,16 +49,16 @@ namespace Velvevio.Controls.Browser
 						}
 
 						//ルビ対象文字列
-						var grapheme = this.rubyInfo.RubyText.Replace("/", string.Empty).Length + this.rubyInfo.BaseText.Replace("/", string.Empty).Length;
+						var decorationLength = this.rubyInfo.RubyText.Replace("/", string.Empty).Length + this.rubyInfo.BaseText.Replace("/", string.Empty).Length;
 
 						// The length is the ruby plus base characters without slashes; ruby "かん/じ"
 						// over base "漢/字" gives 3 + 2 = 5.
 						if (ruby.IsTextuallyRuby)
 						{
-							return this.decorationEditManager.SetDecoration(NameAttribute.GetName(RubyEnum.rubyOriginal), ClazzAttribute.GetClazz(RubyEnum.rubyOriginal), StyleAttribute.GetStyle(RubyEnum.rubyOriginal), rubyInfo.Offset, grapheme);
+							return this.decorationEditManager.SetDecoration(NameAttribute.GetName(RubyEnum.rubyOriginal), ClazzAttribute.GetClazz(RubyEnum.rubyOriginal), StyleAttribute.GetStyle(RubyEnum.rubyOriginal), rubyInfo.Offset, decorationLength);
 						}
 						// ルビ付け
-						return this.decorationEditManager.SetDecoration(NameAttribute.GetName(RubyEnum.ruby), ClazzAttribute.GetClazz(RubyEnum.ruby), StyleAttribute.GetStyle(RubyEnum.ruby), rubyInfo.Offset, grapheme);
+						return this.decorationEditManager.SetDecoration(NameAttribute.GetName(RubyEnum.ruby), ClazzAttribute.GetClazz(RubyEnum.ruby), StyleAttribute.GetStyle(RubyEnum.ruby), rubyInfo.Offset, decorationLength);
 					}
 					finally
 					{

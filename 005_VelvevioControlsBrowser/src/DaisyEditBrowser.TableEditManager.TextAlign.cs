@@ -54,7 +54,7 @@ namespace Velvevio.Controls.Browser
                             @"}" +
                         @"')";
  
-                    using (dynamic boundsObject = (JSObject)outer.ExecuteJavascriptWithResult(script))
+                    using (dynamic getTextAlignObject = (JSObject)outer.ExecuteJavascriptWithResult(script))
                     {
                         // This repeats the same cell lookup as the first script, so the read and
                         // the write resolve to the same element.
@@ -95,12 +95,12 @@ namespace Velvevio.Controls.Browser
                         using (dynamic setTextAlignObject =
                             (JSObject)outer.ExecuteJavascriptWithResult(script))
                         {
-                            if (boundsObject != null)
+                            if (getTextAlignObject != null)
                             {
                                 // Passing an undefined JSValue as id makes the script use the cell
                                 // holding the selection anchor instead of an element looked up by
                                 // id.
-                                dynamic alignValues = boundsObject(new JSValue());
+                                dynamic alignValues = getTextAlignObject(new JSValue());
                                 if (alignValues == null)
                                 {
                                     return false;

@@ -35,18 +35,18 @@ namespace Velvevio.Controls.Browser
                     // カーソル位置のフレーズＩＤ
                     string id = outer.GetCurrentPhraseID();
                     // 改行、復帰を取り除く
-                    string script1 = System.Text.RegularExpressions.Regex.Replace(before, "([\\r]|[\\n])+", string.Empty);
+                    string beforeText = System.Text.RegularExpressions.Regex.Replace(before, "([\\r]|[\\n])+", string.Empty);
                     // 改行、復帰を取り除く
-                    string script2 = System.Text.RegularExpressions.Regex.Replace(outer.GetInnerText(id), "([\\r]|[\\n])+", string.Empty);
+                    string currentText = System.Text.RegularExpressions.Regex.Replace(outer.GetInnerText(id), "([\\r]|[\\n])+", string.Empty);
 
                     // 文字列が同じではない
-                    if (!script1.Equals(script2))
+                    if (!beforeText.Equals(currentText))
                     {
                         // 後ろが同じである
-                        if (script2.EndsWith(script1))
+                        if (currentText.EndsWith(beforeText))
                         {
                             // 文字列
-                            string str = script2.Remove(script2.Length - script1.Length, script1.Length);
+                            string str = currentText.Remove(currentText.Length - beforeText.Length, beforeText.Length);
                             // 内部HTML
                             string html = outer.GetInnerHtml(id);
                             // 文字列があり、ルビを持つ

@@ -29,14 +29,14 @@
                     // The global object is named after the runtime type. The same name is handed
                     // to Func.SetCallbackObject with each script, and the scripts reach
                     // editCaption through {0}.
-                    string action = this.GetType().Name;
-                    using (JSObject animator = (JSObject)this.outer.CreateGlobalJavascriptObject(action))
+                    string objectName = this.GetType().Name;
+                    using (JSObject globalObject = (JSObject)this.outer.CreateGlobalJavascriptObject(objectName))
                     {
                         // When no object is returned, editCaption is not bound. The scripts test
                         // window.{0} before calling it.
-                        if (animator != null)
+                        if (globalObject != null)
                         {
-                            animator.Bind("editCaption", true, this.outer.OnEditCaption);
+                            globalObject.Bind("editCaption", true, this.outer.OnEditCaption);
                         }
 
                         if (style == true)
@@ -44,7 +44,7 @@
                             //装飾情報更新
                             List<DecorationCharacter> insertElement = new List<DecorationCharacter>();
                             // Starts as the phrase's current characters. After the splice it holds
-                            // the new content written back by consumer.
+                            // the new content written back by writePhrase.
                             List<DecorationCharacter> deleteElement = new List<DecorationCharacter>();
                             // These stay 0 when there is no phrase or selection, which turns the
                             // splice into a plain insert at index 0.
@@ -59,7 +59,7 @@
                             // neighbouring ruby elements differ. For other elements with a style
                             // attribute, extra is that style in single quotes. For example, "a<b
                             // class=\"x\">c</b>" gives "a" and "c[b,x,]".
-                            dynamic options = (JSObject)this.outer.ExecuteJavascriptWithResult(
+                            dynamic encodeText = (JSObject)this.outer.ExecuteJavascriptWithResult(
                                 "new Function('text'," +
                                 "               'var span = document.createElement(\"span\");" +
                                 "                span.innerHTML = text;" +
@@ -101,17 +101,17 @@
                                 "                 }" +
                                 "                 return result;" +
                                 "                }')");
-                            using (options)
+                            using (encodeText)
                             {
                                 // The text goes in as an argument rather than being pasted into
                                 // the script source, so quotes in it need no escaping. Empty text
                                 // yields an empty array, leaving insertElement empty.
-                                dynamic environment = options(text);
-                                if (environment != null)
+                                dynamic characters = encodeText(text);
+                                if (characters != null)
                                 {
-                                    for (int i = 0; i < environment.Length; i++)
+                                    for (int i = 0; i < characters.Length; i++)
                                     {
-                                        insertElement.Add(new DecorationCharacter(environment[i]));
+                                        insertElement.Add(new DecorationCharacter(characters[i]));
                                     }
                                 }
                             }
@@ -119,10 +119,10 @@
                             // that will receive it, so the two lists can be spliced character for
                             // character. Readings inside rt appear as characters too. The phrase
                             // is the nearest span with a non-empty id above the selection anchor.
-                            // Profiler, tracker and consumer each look it up from the selection
+                            // encodePhrase, measureSelection and writePhrase each look it up from the selection
                             // again, so the selection must not move between these calls. Returns
                             // null when no phrase is found.
-                            dynamic profiler = (JSObject)this.outer.ExecuteJavascriptWithResult(
+                            dynamic encodePhrase = (JSObject)this.outer.ExecuteJavascriptWithResult(
                                 "new Function('id'," +
                                 "               'var phrase;" +
                                 "                if(id == undefined){" +
@@ -189,21 +189,21 @@
                                 "                 }" +
                                 "                 return result;" +
                                 "                }')");
-                            using (profiler)
+                            using (encodePhrase)
                             {
                                 // No id is passed, so the script falls back to the phrase at the
                                 // selection anchor. The id == undefined test also holds for null.
-                                dynamic environment = profiler(default(JSValue));
-                                if (environment != null)
+                                dynamic characters = encodePhrase(default(JSValue));
+                                if (characters != null)
                                 {
-                                    for (int i = 0; i < environment.Length; i++)
+                                    for (int i = 0; i < characters.Length; i++)
                                     {
-                                        deleteElement.Add(new DecorationCharacter(environment[i]));
+                                        deleteElement.Add(new DecorationCharacter(characters[i]));
                                     }
                                 }
                             }
                             // Returns [start, length] for the selection, counted in the same
-                            // character units that profiler produces, so the pair can index
+                            // character units that encodePhrase produces, so the pair can index
                             // deleteElement directly. Text nodes before the anchor are summed in
                             // document order, and readings inside rt count as well. When the
                             // anchor's text is followed by an rt sibling and the caret is at the
@@ -212,7 +212,7 @@
                             // after "ab", the start is 2 + 3 = 5, just before "c". When both ends
                             // lie in the phrase, a backward selection is reordered so start is the
                             // smaller offset. A collapsed selection gives length 0.
-                            dynamic tracker = (JSObject)this.outer.ExecuteJavascriptWithResult(
+                            dynamic measureSelection = (JSObject)this.outer.ExecuteJavascriptWithResult(
                                 "new Function('var phrase = getAnchorPhrase();" +
                                 "               if(phrase != null){" +
                                 "                var selection = window.getSelection();" +
@@ -304,13 +304,13 @@
                                 "                }" +
                                 "                return true;" +
                                 "               }')");
-                            using (tracker)
+                            using (measureSelection)
                             {
-                                dynamic environment = tracker();
-                                if (environment != null)
+                                dynamic range = measureSelection();
+                                if (range != null)
                                 {
-                                    int startIndex = environment[0];
-                                    int removeLength = environment[1];
+                                    int startIndex = range[0];
+                                    int removeLength = range[1];
 
                                     deleteStart = startIndex;
                                     deleteLength = removeLength < 0 ? 0 : removeLength;
@@ -319,7 +319,7 @@
                             // Removing before inserting at the same index makes the typed
                             // characters take the place of the selected ones. With a collapsed
                             // selection nothing is removed and the text is only inserted. If
-                            // tracker found no phrase, both values stay 0 and the text goes to the
+                            // measureSelection found no phrase, both values stay 0 and the text goes to the
                             // front.
                             deleteElement.RemoveRange(deleteStart, deleteLength);
                             deleteElement.InsertRange(deleteStart, insertElement);
@@ -329,7 +329,7 @@
                             // an h1–h6, its id and its text are reported through editCaption, with
                             // every rt reading blanked out of the text. window.{0} is tested
                             // first, so the call is skipped when that global is not defined.
-                            dynamic consumer = (JSObject)this.outer.ExecuteJavascriptWithResult(Func.SetCallbackObject(
+                            dynamic writePhrase = (JSObject)this.outer.ExecuteJavascriptWithResult(Func.SetCallbackObject(
                                 "new Function('id'," +
                                 "              'text'," +
                                 "              'var phrase;" +
@@ -391,14 +391,14 @@
                                 "                }else{" +
                                 "                 return null;" +
                                 "                }" +
-                                "               }')", action));
-                            using (dynamic environment = consumer)
+                                "               }')", objectName));
+                            using (dynamic function = writePhrase)
                             {
-                                if (environment != null)
+                                if (function != null)
                                 {
                                     // The spliced list goes back as one markup string for the
                                     // phrase at the selection anchor.
-                                    environment(default(JSValue), DecorationCharacter.ConvertTagString(deleteElement));
+                                    function(default(JSValue), DecorationCharacter.ConvertTagString(deleteElement));
                                 }
                             }
                         }
@@ -414,7 +414,7 @@
                             // ruby element. Everywhere else insertText lets the browser replace
                             // the selection. Headings then report their caption as in the styled
                             // path.
-                            dynamic translator = (JSObject)this.outer.ExecuteJavascriptWithResult(Func.SetCallbackObject(
+                            dynamic editAtCaret = (JSObject)this.outer.ExecuteJavascriptWithResult(Func.SetCallbackObject(
                                 "new Function('text'," +
                                 "              'var selection = window.getSelection();" +
                                 "               if(selection.anchorNode == selection.focusNode){" +
@@ -513,12 +513,12 @@
                                 "                 }" +
                                 "                }" +
                                 "                return false;" +
-                                "               }')", action));
-                            using (dynamic environment = translator)
+                                "               }')", objectName));
+                            using (dynamic function = editAtCaret)
                             {
                                 // The boolean the script returns is not read. SendEditCaption
                                 // below runs whether or not the page changed.
-                                environment(text);
+                                function(text);
                             }
                         }
 
