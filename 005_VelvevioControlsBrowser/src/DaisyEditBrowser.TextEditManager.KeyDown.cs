@@ -438,7 +438,7 @@ namespace Velvevio.Controls.Browser
 											// the original range collapsed to its end, heading
 											// text is reported, and id changes are reported
 											// against the list taken before the delete.
-											dynamic jsTemp2 = (JSObject)outer.ExecuteJavascriptWithResult(Func.SetCallbackObject("new Function('" +
+											dynamic deleteTemp = (JSObject)outer.ExecuteJavascriptWithResult(Func.SetCallbackObject("new Function('" +
 											"var selection = window.getSelection();" +
 											"if(selection != null){" +
 											"var heading = null;" +
@@ -539,14 +539,14 @@ namespace Velvevio.Controls.Browser
 											this.GetCurrentBox() +
 
 											"')", frameName));
-											using (dynamic jsFunc2 = jsTemp2)
+											using (dynamic deleteFunc = deleteTemp)
 											{
 												// Cleanup after every selection delete, run even
 												// when the deletion script returned false because
 												// that result is never checked. Its id list is taken
 												// fresh, so callbackDeletePhrase here reports only
 												// what deleteEmptyRuby itself removed.
-												dynamic jsTemp3 = (JSObject)outer.ExecuteJavascriptWithResult(Func.SetCallbackObject("new Function('" +
+												dynamic cleanupTemp = (JSObject)outer.ExecuteJavascriptWithResult(Func.SetCallbackObject("new Function('" +
 												"var before = getAllId();" +
 												"deleteEmptyRuby();" +
 												"callbackDeletePhrase(before, null, false);" +
@@ -563,7 +563,7 @@ namespace Velvevio.Controls.Browser
 												this.CallbackDeletePhrase() +
 
 												"')", frameName));
-												using (dynamic jsFunc3 = jsTemp3)
+												using (dynamic cleanupFunc = cleanupTemp)
 												{
 													// Order matters here. The copy must run before the
 													// deletion removes the nodes it reads, and the ruby
@@ -572,8 +572,8 @@ namespace Velvevio.Controls.Browser
 													// are the same node.
 													string currentID = outer.CurrentID;
 													dynamic jsCopyText = jsFunc(true);
-													jsFunc2(currentID, jsCopyText);
-													jsFunc3();
+													deleteFunc(currentID, jsCopyText);
+													cleanupFunc();
 												}
 											}
 										}
@@ -614,7 +614,7 @@ namespace Velvevio.Controls.Browser
 										// sibling. Failing that, the caret moves to the next
 										// phrase's top, and two distinct non-figure paragraphs are
 										// joined with the caret at the end of the first phrase.
-										dynamic jsTemp2 = (JSObject)outer.ExecuteJavascriptWithResult(Func.SetCallbackObject("new Function('" +
+										dynamic deleteTemp = (JSObject)outer.ExecuteJavascriptWithResult(Func.SetCallbackObject("new Function('" +
 
 										"currentid', 'isbegin'," +
 
@@ -805,9 +805,9 @@ namespace Velvevio.Controls.Browser
 										// non-empty id. In a section, box or td, br elements
 										// inside the selection are removed, after first extending
 										// one character right when collapsed.
-										using (dynamic jsFunc2 = jsTemp2)
+										using (dynamic deleteFunc = deleteTemp)
 										{
-											dynamic jsTemp3 = (JSObject)outer.ExecuteJavascriptWithResult(Func.SetCallbackObject("new Function('" +
+											dynamic cleanupTemp = (JSObject)outer.ExecuteJavascriptWithResult(Func.SetCallbackObject("new Function('" +
 											"var before = getAllId();" +
 											"deleteEmptyRuby();" +
 											"callbackDeletePhrase(before, null, false);" +
@@ -824,15 +824,15 @@ namespace Velvevio.Controls.Browser
 											this.CallbackDeletePhrase() +
 
 											"')", frameName));
-											using (dynamic jsFunc3 = jsTemp3)
+											using (dynamic cleanupFunc = cleanupTemp)
 											{
 												// The isbegin check must run before the caret script
 												// edits the DOM. The cleanup script runs whatever
 												// the caret script returned.
 												string currentID = outer.CurrentID;
 												dynamic isHeading = jsFunc(currentID);
-												jsFunc2(currentID, isHeading);
-												jsFunc3();
+												deleteFunc(currentID, isHeading);
+												cleanupFunc();
 												// Reselection reads deletePhraseArgs only after all
 												// three scripts have run. An empty SelectPhraseID
 												// leaves the caret where the scripts put it.
@@ -1096,7 +1096,7 @@ namespace Velvevio.Controls.Browser
 									using (dynamic jsFunc = jsTemp)
 									{
 										// Same deletion script as the Delete path.
-										dynamic jsTemp2 = (JSObject)outer.ExecuteJavascriptWithResult(Func.SetCallbackObject("new Function('" +
+										dynamic deleteTemp = (JSObject)outer.ExecuteJavascriptWithResult(Func.SetCallbackObject("new Function('" +
 										"var selection = window.getSelection();" +
 										"if(selection != null){" +
 										"var heading = null;" +
@@ -1197,11 +1197,11 @@ namespace Velvevio.Controls.Browser
 										this.GetCurrentBox() +
 
 										"')", frameName));
-										using (dynamic jsFunc2 = jsTemp2)
+										using (dynamic deleteFunc = deleteTemp)
 										{
 											// Same cleanup as the Delete path, likewise run
 											// without checking the deletion result.
-											dynamic jsTemp3 = (JSObject)outer.ExecuteJavascriptWithResult(Func.SetCallbackObject("new Function('" +
+											dynamic cleanupTemp = (JSObject)outer.ExecuteJavascriptWithResult(Func.SetCallbackObject("new Function('" +
 											"var before = getAllId();" +
 											"deleteEmptyRuby();" +
 											"callbackDeletePhrase(before, null, false);" +
@@ -1218,12 +1218,12 @@ namespace Velvevio.Controls.Browser
 											this.CallbackDeletePhrase() +
 
 											"')", frameName));
-											using (dynamic jsFunc3 = jsTemp3)
+											using (dynamic cleanupFunc = cleanupTemp)
 											{
 												string currentID = outer.CurrentID;
 												dynamic jsCopyText = jsFunc(true);
-												jsFunc2(currentID, jsCopyText);
-												jsFunc3();
+												deleteFunc(currentID, jsCopyText);
+												cleanupFunc();
 											}
 										}
 									}
@@ -1260,7 +1260,7 @@ namespace Velvevio.Controls.Browser
 										// elements are removed after extending one character left,
 										// and the caret collapses to the start if any were
 										// removed, else to the end.
-										dynamic jsTemp2 = (JSObject)outer.ExecuteJavascriptWithResult(Func.SetCallbackObject("new Function('" +
+										dynamic deleteTemp = (JSObject)outer.ExecuteJavascriptWithResult(Func.SetCallbackObject("new Function('" +
 
 										"currentid', 'isbegin'," +
 
@@ -1467,9 +1467,9 @@ namespace Velvevio.Controls.Browser
 										// climbs while there is no previous sibling and returns
 										// false on reaching a span with a non-empty id. Either
 										// false result makes Backspace do nothing.
-										using (dynamic jsFunc2 = jsTemp2)
+										using (dynamic deleteFunc = deleteTemp)
 										{
-											dynamic jsTemp3 = (JSObject)outer.ExecuteJavascriptWithResult(Func.SetCallbackObject("new Function('" +
+											dynamic cleanupTemp = (JSObject)outer.ExecuteJavascriptWithResult(Func.SetCallbackObject("new Function('" +
 											"var before = getAllId();" +
 											"deleteEmptyRuby();" +
 											"callbackDeletePhrase(before, null, false);" +
@@ -1486,14 +1486,14 @@ namespace Velvevio.Controls.Browser
 											this.CallbackDeletePhrase() +
 
 											"')", frameName));
-											using (dynamic jsFunc3 = jsTemp3)
+											using (dynamic cleanupFunc = cleanupTemp)
 											{
 												string currentID = outer.CurrentID;
 												// isHeading holds the first script's result and is
 												// passed to the second script as isbegin.
 												dynamic isHeading = jsFunc(currentID);
-												jsFunc2(currentID, isHeading);
-												jsFunc3();
+												deleteFunc(currentID, isHeading);
+												cleanupFunc();
 												if (outer.deletePhraseArgs != null && !string.IsNullOrEmpty(outer.deletePhraseArgs.SelectPhraseID))
 												{
 													// 削除後の計算が終わったら再選択
