@@ -34,14 +34,14 @@ namespace Velvevio.Controls.Browser
                 {
                     // Calling the dynamic JSObject runs the Function in the page and hands back
                     // its result.
-                    var infoTmp = script();
+                    var selectionRange = script();
                     // The script returns null when there is no phrase span, length 0 for a
                     // collapsed caret, and -1 when the focus lies in a different phrase. Only a
                     // positive length inside one phrase reaches the decoration manager.
-                    if (infoTmp != null && 0 < infoTmp[1])
+                    if (selectionRange != null && 0 < selectionRange[1])
                     {
                         //装飾を削除
-                        return decorationEditManager.DeleteAllDecoration(infoTmp[0], infoTmp[1]);
+                        return decorationEditManager.DeleteAllDecoration(selectionRange[0], selectionRange[1]);
                     }
                     return false;
                 }
