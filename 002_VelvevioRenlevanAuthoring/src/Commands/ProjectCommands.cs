@@ -287,11 +287,11 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 // view-model commands act on the open project.
                 OpenCommand.Execute(projectElement.ProjectID);
 
-                //bug35951:本に書き出す時にトランザクションがタイムアウトして警告が出る対策(暫定)
+                //本に書き出す時にトランザクションがタイムアウトして警告が出る対策(暫定)
                 //プロジェクト作成時にプロジェクト直下のディレクトリを作成しておくことで、タイムアウトが発生しないようにする
                 DialogWindows.ViewModel.BookInfoSettingViewModel vm = new DialogWindows.ViewModel.BookInfoSettingViewModel();
                 vm.RefleshListCommand.Execute();//言語リストを更新しておく
-                vm.DefaultCommand.Execute(projectElement.ProjectName); //bug36428 プロジェクト作成時にタイトル名を初期名に登録する
+                vm.DefaultCommand.Execute(projectElement.ProjectName); // プロジェクト作成時にタイトル名を初期名に登録する
                 vm.OKCommand.Execute(); // 上記でUI更新したものを登録
 
                 //画像参照プロジェクトツリーの作成

@@ -914,7 +914,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 return false;
             }
 
-            //  ルビ表示設定がOFFであれば処理を返す #9059
+            //  ルビ表示設定がOFFであれば処理を返す
             if (!Settings.Default.UserRubyTextVisible)
             {
                 return false;
@@ -976,7 +976,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 return false;
             }
 
-            //  ルビ表示設定がOFFであれば処理を返す #9059
+            //  ルビ表示設定がOFFであれば処理を返す
             if (!Settings.Default.UserRubyTextVisible)
             {
                 return false;
@@ -1055,7 +1055,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 return false;
             }
 
-            //  ルビ表示設定がOFFであれば処理を返す #9059
+            //  ルビ表示設定がOFFであれば処理を返す
             if (!Settings.Default.UserRubyTextVisible)
             {
                 return false;

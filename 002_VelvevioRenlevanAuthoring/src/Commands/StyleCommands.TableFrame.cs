@@ -526,7 +526,6 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// <summary>枠編集</summary>
         private static void OnSetFrame()
         {
-            // #1197-6 No.192
             Cursor saveCorsol = WindowStateManager.MainWindow.Cursor;
             try
             {
@@ -783,7 +782,6 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// <summary>枠解除</summary>
         private static void OnRemoveFrame()
         {
-            // #1197-6 No.192
             Cursor saveCorsol = WindowStateManager.MainWindow.Cursor;
             // The commit lock is raised before the try, so the finally always lowers it, including
             // when no box is selected or the dialog is cancelled.
