@@ -234,7 +234,7 @@ namespace Velvevio.Renlevan.Authoring
             {
                 freeSpace = value;
 
-                string driveName = ((DaisyAuthoring)DaisyAuthoringSingleton.Instance).
+                string driveName = DaisyAuthoringSingleton.Instance.
                     GetProjectElement().ProjectPath;
                 // Substring(0, 2) throws ArgumentOutOfRangeException for a project path shorter
                 // than two characters. "A:" is shown as "D:" so that the label names the same
@@ -541,7 +541,7 @@ namespace Velvevio.Renlevan.Authoring
         /// </summary>
         public void SetRecordFormat()
         {
-            ProjectElement projectElement = ((DaisyAuthoring)DaisyAuthoringSingleton.Instance).GetProjectElement();
+            ProjectElement projectElement = DaisyAuthoringSingleton.Instance.GetProjectElement();
 
             // Any rate below 44100 counts as the 22050 Hz format, and any channel count other than
             // 1 counts as stereo.
@@ -574,7 +574,7 @@ namespace Velvevio.Renlevan.Authoring
         /// </summary>
         public void SetFreeSpace()
         {
-            ProjectElement projectElement = ((DaisyAuthoring)DaisyAuthoringSingleton.Instance).GetProjectElement();
+            ProjectElement projectElement = DaisyAuthoringSingleton.Instance.GetProjectElement();
             long spaceLimit = Settings.Default.RecordingDiskMinSize;
             string driveName = projectElement.ProjectPath;
             // This uses the same drive mapping as the FreeSpace setter. Both must change together,

@@ -166,7 +166,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
 			Properties.Settings.Default.RecordingIsPlayingMute = RecordSoundSingleton.Instance.PlayMute;
 			PlaySoundSingleton.Instance.IsAutoPlay = Properties.Settings.Default.IsAutoPlay;
 			DaisyAuthoringSingleton.Instance.MaxSize = Properties.Settings.Default.MaxUndoStackSize;
-                ((Velvevio.Controls.Browser.DaisyEditBrowser)(WindowStateManager.SentenceEditViewModel.BrowserControl)).ItemizationNestMax = Velvevio.Renlevan.Authoring.Properties.Settings.Default.ItemizationNestMax;
+                WindowStateManager.SentenceEditViewModel.BrowserControl.ItemizationNestMax = Velvevio.Renlevan.Authoring.Properties.Settings.Default.ItemizationNestMax;
         }
 
 		/// <summary>
@@ -179,7 +179,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
 
 			// Set before closing so the close stores the last phrase for resuming.
 			ProjectCommands.IsSaveResumeLastPhraseID = true;
-			ProjectCommands.CloseCommand.Execute((object)null);
+			ProjectCommands.CloseCommand.Execute(null);
 
 			//  ドッキングの設定を保存します。
 			WindowStateManager.SaveDockLayout();

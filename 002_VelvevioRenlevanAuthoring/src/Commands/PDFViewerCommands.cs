@@ -589,7 +589,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         {
             // True only when a PDF path is set. OnFinishPdfEdit clears the path, so it returns
             // false after a document is finished.
-            PdfViewerViewModel pdfViewerViewModel = Velvevio.Renlevan.Authoring.Commons.WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
+            PdfViewerViewModel pdfViewerViewModel = Velvevio.Renlevan.Authoring.Commons.WindowStateManager.PdfViewerViewModel;
             if (pdfViewerViewModel != null)
             {
                 if ((pdfViewerViewModel.PdfManager != null) && !String.IsNullOrEmpty(pdfViewerViewModel.PdfManager.PdfFilePath))
@@ -633,7 +633,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         public static bool CanDropFile()
         {
             // Dropping files is refused while order mode is on.
-            PdfViewerViewModel pdfViewerViewModel = Velvevio.Renlevan.Authoring.Commons.WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
+            PdfViewerViewModel pdfViewerViewModel = Velvevio.Renlevan.Authoring.Commons.WindowStateManager.PdfViewerViewModel;
             if (pdfViewerViewModel != null)
             {
                 if (pdfViewerViewModel.PdfManager.IsOrderSelectMode)
@@ -653,7 +653,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// <returns></returns>
         private static bool CanWindowSwitch(object patameter)
         {
-            PdfViewerViewModel pdfViewerViewModel = Velvevio.Renlevan.Authoring.Commons.WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
+            PdfViewerViewModel pdfViewerViewModel = Velvevio.Renlevan.Authoring.Commons.WindowStateManager.PdfViewerViewModel;
             if (pdfViewerViewModel != null)
             {
                 if (pdfViewerViewModel.PdfManager.IsOrderSelectMode)
@@ -670,7 +670,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         private static void OnWindowSwitch()
         {
             // Only owned dialogs named "PDFViewer" are minimized.
-            Window mainWindow = (Window)WindowStateManager.MainWindow;
+            Window mainWindow = WindowStateManager.MainWindow;
             foreach (Window o in mainWindow.OwnedWindows)
             {
                 if (o is BaseDialog)
@@ -725,7 +725,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         #region[共通部   Pdf管理ダイアログを開くコマンド]
         private static bool CanOpenPdfManageDialog(object parameter)
         {
-            PdfViewerViewModel pdfViewerViewModel = Velvevio.Renlevan.Authoring.Commons.WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
+            PdfViewerViewModel pdfViewerViewModel = Velvevio.Renlevan.Authoring.Commons.WindowStateManager.PdfViewerViewModel;
             if (pdfViewerViewModel != null)
             {
                 if (pdfViewerViewModel.PdfManager.IsOrderSelectMode)
@@ -791,9 +791,9 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 return;
             }
 
-            PdfViewerViewModel         _pdfViewerViewModel = WindowStateManager.PdfViewerViewModel        as PdfViewerViewModel;
-            OpenNewPDFDialogViewModel  _dialogViewModel    = WindowStateManager.OpenNewPDFDialogViewModel as OpenNewPDFDialogViewModel;
-            PdfManageDialogViewModel   _manageDiaModel     = WindowStateManager.PdfManageDialogViewModel  as PdfManageDialogViewModel;
+            PdfViewerViewModel         _pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
+            OpenNewPDFDialogViewModel  _dialogViewModel    = WindowStateManager.OpenNewPDFDialogViewModel;
+            PdfManageDialogViewModel   _manageDiaModel     = WindowStateManager.PdfManageDialogViewModel;
 
 
 
@@ -1020,7 +1020,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// <returns>使用可／使用不可</returns>
         private static bool CanOpenPdf(object parameter)
         {
-            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
             if (pdfViewerViewModel != null)
             {
                 if (pdfViewerViewModel.PdfManager != null)
@@ -1040,7 +1040,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
             Stopwatch sw = new Stopwatch();
             sw.Start();
 
-            PdfViewerViewModel _pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
+            PdfViewerViewModel _pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
 
             #region 印刷対応拡張子の処理
             CultureInfo  ci           = new CultureInfo("ja-JP", true);
@@ -1191,7 +1191,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// </summary>
         private static void OnSavePdfEditInfo()
         {
-            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
 
             Stopwatch sw = new Stopwatch();
             sw.Start();
@@ -1225,7 +1225,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 // document is still open. OnFinishPdfEdit calls it before CloseDocument for that
                 // reason.
                 insertValue.PdfPageRotateInfoList   = pdfViewerViewModel.FileViewWiondowViewModel.SavePageRotateInfo();
-                PdfViewerRibbonViewModel pdfVR = WindowStateManager.PdfViewerRibbonViewModel as PdfViewerRibbonViewModel;
+                PdfViewerRibbonViewModel pdfVR = WindowStateManager.PdfViewerRibbonViewModel;
                 // Page and layout state come from the viewer and the ribbon, so reopening the file
                 // returns to the same page, two-page, cover and right-to-left settings.
                 insertValue.CurrentPage             = pdfViewerViewModel.PdfManager.PageNumber;
@@ -1282,7 +1282,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// <returns>使用可／使用不可</returns>
         private static bool CanFinishPdfEdit(object parameter)
         {
-            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
             if (pdfViewerViewModel != null)
             {
                 // 順序設定モードの場合は使用不可
@@ -1304,8 +1304,8 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// </summary>
         private static void OnFinishPdfEdit()
         {
-            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
-            PdfViewerRibbonViewModel pdfVR = WindowStateManager.PdfViewerRibbonViewModel as PdfViewerRibbonViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
+            PdfViewerRibbonViewModel pdfVR = WindowStateManager.PdfViewerRibbonViewModel;
 
 
             try
@@ -1378,7 +1378,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 OnFinishPdfEdit();
             }
 
-            PdfViewerDialog dialog = WindowStateManager.PdfViewerDialog as PdfViewerDialog;
+            PdfViewerDialog dialog = WindowStateManager.PdfViewerDialog;
             if (dialog != null)
             {
                 // Pdf管理ダイアログを閉じる
@@ -1416,7 +1416,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// <returns>使用可／使用不可</returns>
         private static bool CanRemovePdf(object parameter)
         {
-            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
             if (pdfViewerViewModel != null)
             {
                 if (pdfViewerViewModel.PdfManager != null)
@@ -1460,7 +1460,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         #region[共通部   順序設定ダイアログを開くコマンド]
         private static bool CanOpenOrderSettingDialog(object parameter)
         {
-            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
             if (WindowStateManager.PdfViewerViewModel == null)
             {
                 return false;
@@ -1474,10 +1474,10 @@ namespace Velvevio.Renlevan.Authoring.Commands
 
         private static void OnOpenOrderSettingDialog()
         {
-            FileViewWindowViewModel   viewWindowViewModel = WindowStateManager.FileViewWindowViewModel as FileViewWindowViewModel;
-            PdfViewerViewModel        pdfViewerViewModel  = WindowStateManager.PdfViewerViewModel     as PdfViewerViewModel;
-            PdfViewerDialog           dialog              = WindowStateManager.PdfViewerDialog        as PdfViewerDialog;
-            ImportAreaListWindowViewModel listVM          = (ImportAreaListWindowViewModel)WindowStateManager.ImportAreaListWindowViewModel;
+            FileViewWindowViewModel   viewWindowViewModel = WindowStateManager.FileViewWindowViewModel;
+            PdfViewerViewModel        pdfViewerViewModel  = WindowStateManager.PdfViewerViewModel;
+            PdfViewerDialog           dialog              = WindowStateManager.PdfViewerDialog;
+            ImportAreaListWindowViewModel listVM          = WindowStateManager.ImportAreaListWindowViewModel;
 
             bool isOpen = false;
             // An order dialog that is already open is only activated. The mode setup below runs
@@ -1534,7 +1534,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         private static bool CanOpenImportManageDialog(object parameter)
         {
             // Disabled in order mode. Otherwise enabled only while a PDF is open.
-            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
             if (pdfViewerViewModel != null)
             {
                 if (pdfViewerViewModel.PdfManager.IsOrderSelectMode)
@@ -1550,9 +1550,9 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// </summary>
         private static void OnOpenImportManageDialog()
         {
-            FileViewWindowViewModel  viewWindowViewModel = WindowStateManager.FileViewWindowViewModel  as FileViewWindowViewModel;
-            PdfViewerViewModel       pdfViewerViewModel  = WindowStateManager.PdfViewerViewModel       as PdfViewerViewModel;
-            PdfViewerDialog          dialog              = WindowStateManager.PdfViewerDialog          as PdfViewerDialog;
+            FileViewWindowViewModel  viewWindowViewModel = WindowStateManager.FileViewWindowViewModel;
+            PdfViewerViewModel       pdfViewerViewModel  = WindowStateManager.PdfViewerViewModel;
+            PdfViewerDialog          dialog              = WindowStateManager.PdfViewerDialog;
 
             bool isOpen = false;
             foreach (Window win in dialog.OwnedWindows)
@@ -1608,7 +1608,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         {
             // Cancelling resets the settings through the dialog's view model and closes the
             // dialog. Order mode is not reset here.
-            OrderSettingDialogViewModel viewModel = WindowStateManager.OrderSettingDialogViewModel as OrderSettingDialogViewModel;
+            OrderSettingDialogViewModel viewModel = WindowStateManager.OrderSettingDialogViewModel;
             viewModel.CanccelSetting();
             viewModel.CloseDialog();
         }
@@ -1638,8 +1638,8 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// </summary>
         private static void OnSetOrderSetting()
         {
-            PdfViewerViewModel       pdfViewerViewModel  = WindowStateManager.PdfViewerViewModel       as PdfViewerViewModel;
-            OrderSettingDialogViewModel viewModel                 = WindowStateManager.OrderSettingDialogViewModel as OrderSettingDialogViewModel;
+            PdfViewerViewModel       pdfViewerViewModel  = WindowStateManager.PdfViewerViewModel;
+            OrderSettingDialogViewModel viewModel                 = WindowStateManager.OrderSettingDialogViewModel;
 
             // Enabled only when every area has a temporary order. Order mode is left and
             // thumbnails are re-enabled before the temporary order is made final.
@@ -1671,8 +1671,8 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// <returns>使用可／使用不可</returns>
         private static bool CanRemoveSelectAreaFromList(object parameter)
         {
-            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
-            FileViewWindowViewModel fileWindowVM = WindowStateManager.FileViewWindowViewModel as FileViewWindowViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
+            FileViewWindowViewModel fileWindowVM = WindowStateManager.FileViewWindowViewModel;
 
             if (pdfViewerViewModel != null)
             {
@@ -1709,9 +1709,9 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// </summary>
         private static void OnRemoveSelectArea()
         {
-            PdfViewerViewModel viewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
-            FileViewWindowViewModel fileWindowVM = WindowStateManager.FileViewWindowViewModel as FileViewWindowViewModel;
-            ImportAreaListWindowViewModel listViewModel = WindowStateManager.ImportAreaListWindowViewModel as ImportAreaListWindowViewModel;
+            PdfViewerViewModel viewModel = WindowStateManager.PdfViewerViewModel;
+            FileViewWindowViewModel fileWindowVM = WindowStateManager.FileViewWindowViewModel;
+            ImportAreaListWindowViewModel listViewModel = WindowStateManager.ImportAreaListWindowViewModel;
 
             // The confirmation comes before anything changes. The image and the list menus share
             // this handler and act on the right-button selection.
@@ -1778,8 +1778,8 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// <param name="type">テキスト/見出し/図・・・等</param>
         private static void OnSetAreaType(string type)
         {
-            PdfViewerViewModel viewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
-            FileViewWindowViewModel fileWindowVM = WindowStateManager.FileViewWindowViewModel as FileViewWindowViewModel;
+            PdfViewerViewModel viewModel = WindowStateManager.PdfViewerViewModel;
+            FileViewWindowViewModel fileWindowVM = WindowStateManager.FileViewWindowViewModel;
 
             if (viewModel.PdfManager.SelectedAreaInfoRightButton != null)
             {
@@ -1803,7 +1803,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
 
                 fileWindowVM.ChangeArea(selectedType, viewModel.PdfManager.SelectedAreaInfoRightButton.GuideAreaID);
 
-                ImportAreaListWindowViewModel listVM = WindowStateManager.ImportAreaListWindowViewModel as ImportAreaListWindowViewModel;
+                ImportAreaListWindowViewModel listVM = WindowStateManager.ImportAreaListWindowViewModel;
                 // The selected row is remembered and restored, because rebuilding the items resets
                 // the selection.
                 int index = listVM.AreaListView.importAreaList.SelectedIndex;
@@ -1885,11 +1885,11 @@ namespace Velvevio.Renlevan.Authoring.Commands
 
             string typeOfOperation = string.Empty;
 
-            SectionViewModel sectionViewModel = WindowStateManager.SectionViewModel as SectionViewModel;
+            SectionViewModel sectionViewModel = WindowStateManager.SectionViewModel;
             string currentSectionId = sectionViewModel.SelectedSectionID;
             string currentPrevSectionId = sectionViewModel.SelectedPrevSectionID;
 
-            PhraseViewModel phraseViewModel = WindowStateManager.PhraseViewModel as PhraseViewModel;
+            PhraseViewModel phraseViewModel = WindowStateManager.PhraseViewModel;
             string currentPhraseId = phraseViewModel.SelectedPhraseID;
 
             // Predicted ID of the first text the paste will create: "t" plus MaxTextID + 1,
@@ -2098,7 +2098,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                     bool isBufferValid = WindowStateManager.PdfViewerViewModel.PdfManager.SetImoprtedFlag();
 
                     // イメージリストの表示を更新
-                    ImportAreaListWindowViewModel listVM = WindowStateManager.ImportAreaListWindowViewModel as ImportAreaListWindowViewModel;
+                    ImportAreaListWindowViewModel listVM = WindowStateManager.ImportAreaListWindowViewModel;
                     listVM.UpdateAreaItems(listVM.AreaItems);
 
                     if (!isBufferValid)
@@ -2225,7 +2225,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// <returns>使用可／使用不可</returns>
         private static bool CanCoverAnother(object parameter)
         {
-            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
             if (pdfViewerViewModel != null)
             {
                 if (pdfViewerViewModel.PdfManager.IsOrderSelectMode)
@@ -2241,9 +2241,9 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// </summary>
         private static void OnCoverAnother(string isCheck)
         {
-            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
-            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel as FileViewWindowViewModel;
-            PdfViewerRibbonViewModel pdfVR = WindowStateManager.PdfViewerRibbonViewModel as PdfViewerRibbonViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
+            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel;
+            PdfViewerRibbonViewModel pdfVR = WindowStateManager.PdfViewerRibbonViewModel;
 
             if (viewWindowViewModel.FileView.IsLinkMode)
             {
@@ -2305,7 +2305,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// <returns>使用可／使用不可</returns>
         private static bool CanDoublePage(object parameter)
         {
-            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
             if (pdfViewerViewModel != null)
             {
                 if (pdfViewerViewModel.PdfManager.IsOrderSelectMode)
@@ -2321,10 +2321,10 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// </summary>
         private static void OnDoublePage()
         {
-            FileViewWindowViewModel viewWindowViewModel = (FileViewWindowViewModel)WindowStateManager.FileViewWindowViewModel;
-            PdfViewerRibbonViewModel pdfVR = WindowStateManager.PdfViewerRibbonViewModel as PdfViewerRibbonViewModel;
-            PdfViewerViewModel pdfViewerViewModel = (PdfViewerViewModel)WindowStateManager.PdfViewerViewModel;
-            ImportAreaListWindowViewModel listViewModel = (ImportAreaListWindowViewModel)WindowStateManager.ImportAreaListWindowViewModel;
+            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel;
+            PdfViewerRibbonViewModel pdfVR = WindowStateManager.PdfViewerRibbonViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
+            ImportAreaListWindowViewModel listViewModel = WindowStateManager.ImportAreaListWindowViewModel;
 
             if (viewWindowViewModel.FileView.IsLinkMode)
             {
@@ -2430,7 +2430,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// <returns>使用可／使用不可</returns>
         private static bool CanRightView(object parameter)
         {
-            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
             if (pdfViewerViewModel != null)
             {
                 if (pdfViewerViewModel.PdfManager.IsOrderSelectMode)
@@ -2446,9 +2446,9 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// </summary>
         private static void OnRightView(string isCheck)
         {
-            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel as FileViewWindowViewModel;
-            PdfViewerRibbonViewModel pdfVR = WindowStateManager.PdfViewerRibbonViewModel as PdfViewerRibbonViewModel;
-            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
+            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel;
+            PdfViewerRibbonViewModel pdfVR = WindowStateManager.PdfViewerRibbonViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
 
             // Does nothing while no document is open in the viewer.
             if (viewWindowViewModel.FileView.PdfPageViewCtrl.IsOpen)
@@ -2514,7 +2514,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
             {
                 return false;
             }
-            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
             if (pdfViewerViewModel != null)
             {
                 // Disabled on page 1.
@@ -2535,8 +2535,8 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// </summary>
         private static void OnMovePdfPrevPage()
         {
-            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel as FileViewWindowViewModel;
-            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
+            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
 
             if (viewWindowViewModel.FileView.IsLinkMode)
             {
@@ -2571,7 +2571,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 return false;
             }
 
-            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
             if (pdfViewerViewModel.FileViewWiondowViewModel.FileView != null)
             {
                 if (!pdfViewerViewModel.FileViewWiondowViewModel.FileView.PdfPageViewCtrl.IsOpen)
@@ -2596,8 +2596,8 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// </summary>
         private static void OnMovePdfNextPage()
         {
-            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel as FileViewWindowViewModel;
-            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
+            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
 
             if (viewWindowViewModel.FileView.IsLinkMode)
             {
@@ -2638,7 +2638,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// </summary>
         private static void OnExpandImage()
         {
-            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel as FileViewWindowViewModel;
+            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel;
             // Zoom steps by zoomValue (10) and is capped at 500. For example, 495 gives 500
             // instead of 505.
             if ((viewWindowViewModel.FileView.PdfPageViewCtrl.ZoomRatio + zoomValue) <= 500)
@@ -2650,7 +2650,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 viewWindowViewModel.FileView.PdfPageViewCtrl.ZoomRatio = 500;
             }
 
-            ((PdfViewerViewModel)WindowStateManager.PdfViewerViewModel).StatusBarZoomRation = (int)viewWindowViewModel.FileView.PdfPageViewCtrl.ZoomRatio;
+            WindowStateManager.PdfViewerViewModel.StatusBarZoomRation = (int)viewWindowViewModel.FileView.PdfPageViewCtrl.ZoomRatio;
 
         }
         #endregion
@@ -2679,7 +2679,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// </summary>
         private static void OnReduceImage()
         {
-            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel as FileViewWindowViewModel;
+            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel;
             // Zoom steps down by zoomValue (10) with a floor of 10. For example, 15 gives 10
             // instead of 5.
             if ((viewWindowViewModel.FileView.PdfPageViewCtrl.ZoomRatio - zoomValue) >= 10)
@@ -2691,7 +2691,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 viewWindowViewModel.FileView.PdfPageViewCtrl.ZoomRatio = 10;
             }
 
-            ((PdfViewerViewModel)WindowStateManager.PdfViewerViewModel).StatusBarZoomRation = (int)viewWindowViewModel.FileView.PdfPageViewCtrl.ZoomRatio;
+            WindowStateManager.PdfViewerViewModel.StatusBarZoomRation = (int)viewWindowViewModel.FileView.PdfPageViewCtrl.ZoomRatio;
         }
         #endregion
 
@@ -2711,8 +2711,8 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// </summary>
         private static void OnChangeAreaType(object parameter)
         {
-            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel as FileViewWindowViewModel;
-            PdfViewerRibbonViewModel pdfVR = WindowStateManager.PdfViewerRibbonViewModel as PdfViewerRibbonViewModel;
+            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel;
+            PdfViewerRibbonViewModel pdfVR = WindowStateManager.PdfViewerRibbonViewModel;
 
             // A null argument keeps the ribbon's current type and only reapplies its colour.
             // OnChangeAreaShape and OnAreaSelect call it that way.
@@ -2760,7 +2760,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// <returns>使用可／使用不可</returns>
         private static bool CanChangeAreaShape(object parameter)
         {
-            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
             if (pdfViewerViewModel != null)
             {
                 if (pdfViewerViewModel.PdfManager.IsOrderSelectMode)
@@ -2776,8 +2776,8 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// </summary>
         private static void OnChangeAreaShape(object parameter)
         {
-            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel as FileViewWindowViewModel;
-            PdfViewerRibbonViewModel pdfVR = WindowStateManager.PdfViewerRibbonViewModel as PdfViewerRibbonViewModel;
+            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel;
+            PdfViewerRibbonViewModel pdfVR = WindowStateManager.PdfViewerRibbonViewModel;
 
             if (viewWindowViewModel.FileView.IsLinkMode)
             {
@@ -2826,8 +2826,8 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// </summary>
         private static void OnAreaSelect(object parameter)
         {
-            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel as FileViewWindowViewModel;
-            PdfViewerRibbonViewModel pdfVR = WindowStateManager.PdfViewerRibbonViewModel as PdfViewerRibbonViewModel;
+            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel;
+            PdfViewerRibbonViewModel pdfVR = WindowStateManager.PdfViewerRibbonViewModel;
 
             if (parameter != null)
             {
@@ -2853,7 +2853,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// <returns>使用可／使用不可</returns>
         private static bool CanDispFrame(object parameter)
         {
-            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
             if (pdfViewerViewModel != null)
             {
                 if (pdfViewerViewModel.PdfManager.IsOrderSelectMode)
@@ -2869,8 +2869,8 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// </summary>
         private static void OnDispFrame()
         {
-            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel as FileViewWindowViewModel;
-            PdfViewerRibbonViewModel pdfVR = WindowStateManager.PdfViewerRibbonViewModel as PdfViewerRibbonViewModel;
+            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel;
+            PdfViewerRibbonViewModel pdfVR = WindowStateManager.PdfViewerRibbonViewModel;
 
             if (viewWindowViewModel.FileView.IsLinkMode)
             {
@@ -2912,9 +2912,9 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// </summary>
         private static void OnHilight()
         {
-            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel as FileViewWindowViewModel;
-            PdfViewerRibbonViewModel pdfVR = WindowStateManager.PdfViewerRibbonViewModel as PdfViewerRibbonViewModel;
-            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
+            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel;
+            PdfViewerRibbonViewModel pdfVR = WindowStateManager.PdfViewerRibbonViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
 
             // Highlighting covers the whole current page (-1, -1). In two-page view the facing
             // page is highlighted as well, but only when a positive page number is returned for
@@ -2950,8 +2950,8 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// <returns>使用可／使用不可</returns>
         private static bool CanSelectAreaRemoveCommand(object parameter)
         {
-            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
-            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel as FileViewWindowViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
+            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel;
 
             if (pdfViewerViewModel == null)
             {
@@ -2996,9 +2996,9 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// </summary>
         private static void OnSelectAreaRemoveCommand()
         {
-            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
-            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel as FileViewWindowViewModel;
-            ImportAreaListWindowViewModel listViewModel = WindowStateManager.ImportAreaListWindowViewModel as ImportAreaListWindowViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
+            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel;
+            ImportAreaListWindowViewModel listViewModel = WindowStateManager.ImportAreaListWindowViewModel;
 
             if (MessageManager.QuestionOKCancel(Properties.Resources.PdfViewerQuestionMessageAreaRemove) == MessageBoxResult.Cancel)
             {
@@ -3048,7 +3048,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// <returns>使用可／使用不可</returns>
         private static bool CanLinkSettingCommand(object parameter)
         {
-            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
             if (pdfViewerViewModel == null)
             {
                 return true;
@@ -3065,7 +3065,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// </summary>
         private static void OnLinkSettingCommand()
         {
-            ((FileViewWindowViewModel)WindowStateManager.FileViewWindowViewModel).LinkSetting();
+            WindowStateManager.FileViewWindowViewModel.LinkSetting();
         }
         #endregion
 
@@ -3077,7 +3077,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// <returns>使用可／使用不可</returns>
         private static bool CanLinkReleaseCommand(object parameter)
         {
-            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
             if (pdfViewerViewModel == null)
             {
                 return true;
@@ -3094,9 +3094,9 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// </summary>
         private static void OnLinkReleaseCommand()
         {
-            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel as FileViewWindowViewModel;
-            ImportAreaListWindowViewModel listViewModel = WindowStateManager.ImportAreaListWindowViewModel as ImportAreaListWindowViewModel;
-            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
+            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel;
+            ImportAreaListWindowViewModel listViewModel = WindowStateManager.ImportAreaListWindowViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
             // After the links are released, the list and area selection are cleared and the page
             // count in the status bar is refreshed.
             viewWindowViewModel.LinkRelease();
@@ -3122,7 +3122,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// </summary>
         private static void OnTextHilight()
         {
-            PdfViewerRibbonViewModel pdfViewerRibbonViewModel = WindowStateManager.PdfViewerRibbonViewModel as PdfViewerRibbonViewModel;
+            PdfViewerRibbonViewModel pdfViewerRibbonViewModel = WindowStateManager.PdfViewerRibbonViewModel;
             // The checkbox is flipped first because HilightCommand reads the ribbon state to
             // decide between showing and clearing.
             pdfViewerRibbonViewModel.RibbonView.ChkHightLight.IsChecked = !pdfViewerRibbonViewModel.RibbonView.ChkHightLight.IsChecked;
@@ -3146,7 +3146,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// </summary>
         private static void OnChangeZoomRation()
         {
-            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
 
             // The status bar value is pushed into the viewer as the new zoom ratio.
             pdfViewerViewModel.FileViewWiondowViewModel.FileView.PdfPageViewCtrl.ZoomRatio = (float)(pdfViewerViewModel.StatusBarZoomRation);
@@ -3169,7 +3169,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
             {
                 return false;
             }
-            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
             if (pdfViewerViewModel.FileViewWiondowViewModel.FileView != null)
             {
                 if (!pdfViewerViewModel.FileViewWiondowViewModel.FileView.PdfPageViewCtrl.IsOpen)
@@ -3189,8 +3189,8 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// </summary>
         private static void OnChangeRotate(Object parameter)
         {
-            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
-            ImportAreaListWindowViewModel listViewModel = WindowStateManager.ImportAreaListWindowViewModel as ImportAreaListWindowViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
+            ImportAreaListWindowViewModel listViewModel = WindowStateManager.ImportAreaListWindowViewModel;
 
             int pageNumber = pdfViewerViewModel.PdfManager.PageNumber;
 
@@ -3242,7 +3242,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// </summary>
         private static void OnChangeArea(object parameter)
         {
-            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel as FileViewWindowViewModel;
+            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel;
             viewWindowViewModel.ChangeArea((PdfAreaTypeEnum)parameter, viewWindowViewModel.FileView.ActiveObjectID);
         }
 
@@ -3256,8 +3256,8 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// <returns>使用可／使用不可</returns>
         private static bool CanTextConfirmCommand(object parameter)
         {
-            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
-            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel as FileViewWindowViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
+            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel;
 
             if (viewWindowViewModel == null || viewWindowViewModel.FileView == null || pdfViewerViewModel == null)
             {
@@ -3294,10 +3294,10 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// </summary>
         private static void OnTextConfirmCommand()
         {
-            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
-            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel as FileViewWindowViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
+            FileViewWindowViewModel viewWindowViewModel = WindowStateManager.FileViewWindowViewModel;
             PdfDocAccess docAccess = new PdfDocAccess();
-            PdfViewerRibbonViewModel pdfVR = WindowStateManager.PdfViewerRibbonViewModel as PdfViewerRibbonViewModel;
+            PdfViewerRibbonViewModel pdfVR = WindowStateManager.PdfViewerRibbonViewModel;
             try
             {
                 if(viewWindowViewModel.FileView.IsLinkMode)
@@ -3359,7 +3359,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// <returns>使用可／使用不可</returns>
         private static bool CanAllAreaCheckONCommand(object parameter)
         {
-            PdfViewerViewModel pdfViewerViewModel = (PdfViewerViewModel)WindowStateManager.PdfViewerViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
             if (pdfViewerViewModel == null)
             {
                 return false;
@@ -3384,8 +3384,8 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// </summary>
         private static void OnAllAreaCheckONCommand()
         {
-            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
-            ImportAreaListWindowViewModel listViewModel = WindowStateManager.ImportAreaListWindowViewModel as ImportAreaListWindowViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
+            ImportAreaListWindowViewModel listViewModel = WindowStateManager.ImportAreaListWindowViewModel;
 
             // Only the areas on the current page are changed, not the whole document.
             List<PdfEditInfo> list = pdfViewerViewModel.PdfManager.GetAreaListInPage(pdfViewerViewModel.PdfManager.PageNumber);
@@ -3410,7 +3410,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// <returns>使用可／使用不可</returns>
         private static bool CanAllAreaCheckOFFCommand(object parameter)
         {
-            PdfViewerViewModel pdfViewerViewModel = (PdfViewerViewModel)WindowStateManager.PdfViewerViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
             if (pdfViewerViewModel == null)
             {
                 return false;
@@ -3435,8 +3435,8 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// </summary>
         private static void OnAllAreaCheckOFFCommand()
         {
-            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
-            ImportAreaListWindowViewModel listViewModel = WindowStateManager.ImportAreaListWindowViewModel as ImportAreaListWindowViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
+            ImportAreaListWindowViewModel listViewModel = WindowStateManager.ImportAreaListWindowViewModel;
 
             List<PdfEditInfo> list = pdfViewerViewModel.PdfManager.GetAreaListInPage(pdfViewerViewModel.PdfManager.PageNumber);
             foreach (PdfEditInfo area in list)
@@ -3460,7 +3460,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// <returns>使用可／使用不可</returns>
         private static bool CanAllAreaDeleteCommand(object parameter)
         {
-            PdfViewerViewModel pdfViewerViewModel = (PdfViewerViewModel)WindowStateManager.PdfViewerViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
             if (pdfViewerViewModel == null)
             {
                 return false;
@@ -3492,8 +3492,8 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 return;
             }
 
-            ((FileViewWindowViewModel)WindowStateManager.FileViewWindowViewModel).AllAreaDelete();
-            ((PdfViewerViewModel)WindowStateManager.PdfViewerViewModel).PdfManager.UpdateStatusBarPageNum();
+            WindowStateManager.FileViewWindowViewModel.AllAreaDelete();
+            WindowStateManager.PdfViewerViewModel.PdfManager.UpdateStatusBarPageNum();
         }
         #endregion
 
@@ -3582,9 +3582,9 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// <returns>ｈｔｍｌ作成成功/失敗</returns>
         private static bool GetHtmlFromPdf(bool canPhraseStart, ref bool isTopHeading, ref bool isSelectedPhlaseImported , ref int areaNum)
         {
-            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel as PdfViewerViewModel;
-            SentenceEditViewModel  sentenceViewModel   = WindowStateManager.SentenceEditViewModel as SentenceEditViewModel;
-            PhraseViewModel phraseViewModel = WindowStateManager.PhraseViewModel as PhraseViewModel;
+            PdfViewerViewModel pdfViewerViewModel = WindowStateManager.PdfViewerViewModel;
+            SentenceEditViewModel  sentenceViewModel   = WindowStateManager.SentenceEditViewModel;
+            PhraseViewModel phraseViewModel = WindowStateManager.PhraseViewModel;
 
 
             bool result = false;
@@ -3716,7 +3716,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
             if (result)
             {
                 // ペーストしても文字数制限を超える場合は処理しない
-                if (html.Length > (int)Properties.Settings.Default.MaxPasteTextLen)
+                if (html.Length > Properties.Settings.Default.MaxPasteTextLen)
                 {
                     MessageManager.Error(Resources.MessageErrorPastePDFTextLength);
                     return false;
@@ -3871,7 +3871,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
             {
                 // Each file's share of the progress bar starts at i * 100 / count. For example,
                 // with 4 files the starts are 0, 25, 50 and 75.
-                converter.BasePercentProgress = ((int)(i * 100 / importHtmlPaths.Count()));
+                converter.BasePercentProgress = i * 100 / importHtmlPaths.Count();
                 converter.Denominator = importHtmlPaths.Count();
 
                 arguments.SrcPath = importHtmlPaths.ElementAt(i);
@@ -3934,7 +3934,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         {
             // Restores a minimized viewer and brings it forward. Only windows owned by the main
             // window and named "PDFViewer" are matched.
-            Window mainWindow = (Window)WindowStateManager.MainWindow;
+            Window mainWindow = WindowStateManager.MainWindow;
             foreach (Window o in mainWindow.OwnedWindows)
             {
                 if (o is BaseDialog)

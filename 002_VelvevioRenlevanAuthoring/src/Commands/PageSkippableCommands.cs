@@ -238,12 +238,12 @@ namespace Velvevio.Renlevan.Authoring.Commands {
                 SentenceEditViewModel sentenceEditVM = WindowStateManager.SentenceEditViewModel;
                 // Image captions and itemized text cannot take a skippable region. The finally
                 // still restores the lock.
-                if (((DaisyEditBrowser)sentenceEditVM.BrowserControl).IsImageCaptionPhrase(element.TextID)) {
+                if (sentenceEditVM.BrowserControl.IsImageCaptionPhrase(element.TextID)) {
                     MessageManager.Warning(Velvevio.Renlevan.Authoring.Properties.Resources.MessageErrorCannotPageSetup);
                     return;
                 }
 
-                if (((DaisyEditBrowser)sentenceEditVM.BrowserControl).IsItemization) {
+                if (sentenceEditVM.BrowserControl.IsItemization) {
                     MessageManager.Warning(Velvevio.Renlevan.Authoring.Properties.Resources.MessageErrorCannotPageSetup);
                     return;
                 }
@@ -452,12 +452,12 @@ namespace Velvevio.Renlevan.Authoring.Commands {
 
             SentenceEditViewModel sentenceEditVM = WindowStateManager.SentenceEditViewModel;
             // These rejections happen before the lock is taken, so the lock is not touched.
-            if (((DaisyEditBrowser)sentenceEditVM.BrowserControl).IsImageCaptionPhrase(element.TextID)) {
+            if (sentenceEditVM.BrowserControl.IsImageCaptionPhrase(element.TextID)) {
                 MessageManager.Warning(Velvevio.Renlevan.Authoring.Properties.Resources.MessageErrorCannotPageSetup);
                 return;
             }
 
-            if (((DaisyEditBrowser)sentenceEditVM.BrowserControl).IsItemization) {
+            if (sentenceEditVM.BrowserControl.IsItemization) {
                 MessageManager.Warning(Velvevio.Renlevan.Authoring.Properties.Resources.MessageErrorCannotPageSetup);
                 return;
             }

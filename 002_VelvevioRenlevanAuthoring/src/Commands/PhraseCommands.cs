@@ -677,7 +677,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
             SentenceEditViewModel sevm = WindowStateManager.SentenceEditViewModel;
             if (pvm.SelectedItem != null)
             {
-                ((Velvevio.Controls.Browser.DaisyViewBrowser)sevm.BrowserControl).SetSelection(pvm.SelectedItem.TextID, -1);
+                sevm.BrowserControl.SetSelection(pvm.SelectedItem.TextID, -1);
             }
             WaveformDisplayViewModel wvm = WindowStateManager.WaveformDisplayViewModel;
             wvm.SetCursorPointPhraseTop();

@@ -689,7 +689,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 // some root item's TextPath, or the lookup below throws.
                 foreach (SectionViewModel.ViewModelItem rootItem in WindowStateManager.SectionViewModel.Items)
                 {
-                    verticalSettings.Add(((BlockElement)rootItem.Model).TextPath, rootItem.VerticalWrite);
+                    verticalSettings.Add(rootItem.Model.TextPath, rootItem.VerticalWrite);
                 }
                 (sender as BackgroundWorker).ReportProgress(0, Resources.ProgressDialogBuildBookMessage2);
                 Stopwatch stopwatch1 = new Stopwatch();

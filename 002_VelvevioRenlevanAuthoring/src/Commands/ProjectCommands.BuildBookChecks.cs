@@ -707,7 +707,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 SkippableElement element = (skipElements[i]);
                 if (element.Type == ElementType.PageNormal)
                 {
-                    if (!regex.IsMatch(((BlockElement)element).Value))
+                    if (!regex.IsMatch(element.Value))
                     {
                         message = new ErrorMessage();
                         message.Message = string.Format(Resources.BuildBookEditErrorPageNum1, i + 1);
@@ -717,7 +717,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                     }
                     // A digit string beyond the Int32 range passes the pattern, but int.Parse then
                     // throws OverflowException, which is not caught here.
-                    int now = int.Parse(((BlockElement)element).Value);
+                    int now = int.Parse(element.Value);
                     if (now <= lastPageValue)
                     {
                         message = new ErrorMessage();

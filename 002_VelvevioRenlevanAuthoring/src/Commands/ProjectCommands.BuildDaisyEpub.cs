@@ -93,7 +93,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 {
                     // Add throws if two sections share a TextPath, and the lookup in the loop
                     // below throws if a path in orderdHtmlXmlMap has no section here.
-                    htmlDirectionDic.Add(((BlockElement)viewModelItem.Model).TextPath, viewModelItem.VerticalWrite);
+                    htmlDirectionDic.Add(viewModelItem.Model.TextPath, viewModelItem.VerticalWrite);
                 }
 
                 #endregion
@@ -200,7 +200,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
 
                 foreach (SectionViewModel.ViewModelItem viewModelItem in WindowStateManager.SectionViewModel.Items)
                 {
-                    dicHtmlDir.Add(((BlockElement)viewModelItem.Model).TextPath, viewModelItem.VerticalWrite);
+                    dicHtmlDir.Add(viewModelItem.Model.TextPath, viewModelItem.VerticalWrite);
                 }
 
                 #endregion
@@ -286,7 +286,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 {
                     using (HtmlParser parser = new HtmlParser())
                     {
-                        parser.Parse(((BlockElement)viewModelItem.Model).TextPath);
+                        parser.Parse(viewModelItem.Model.TextPath);
 
                         string[] imagePath = parser.GetImagePathInHtml();
 

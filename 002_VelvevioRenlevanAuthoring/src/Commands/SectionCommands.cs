@@ -430,7 +430,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 return;
             }
 
-            var model = ((DaisyAuthoring)DaisyAuthoringSingleton.Instance).GetSectionElements();
+            var model = DaisyAuthoringSingleton.Instance.GetSectionElements();
             SectionViewModel.ViewModelItem sectionVMItem = null;
 
             // IsSectionChange is held false while items are rebuilt and restored in finally, so an
@@ -446,7 +446,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                     if (model[i].Value.Length >= 256)
                     {
                         model[i].Value = model[i].Value.Substring(0, 255);
-                        ((DaisyAuthoring)DaisyAuthoringSingleton.Instance).SetSectionElement(model[i]);
+                        DaisyAuthoringSingleton.Instance.SetSectionElement(model[i]);
                    }
 
                     // Loaded items are numbered from 1. The No == 0 checks in the Can methods
@@ -639,7 +639,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 {
                     // A phrase that is not a TextElement yields null here. The resulting exception
                     // is handled by the catch below.
-                    var textElement = ((DaisyAuthoring)DaisyAuthoringSingleton.Instance).GetPhraseElement(selectModels[i].Model.SyncID) as TextElement;
+                    var textElement = DaisyAuthoringSingleton.Instance.GetPhraseElement(selectModels[i].Model.SyncID) as TextElement;
                     naviIDs[i] = textElement.NaviID;
                     textPaths[i] = selectModels[i].Model.TextPath;
                 }
@@ -692,7 +692,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 {
                     // The list is reloaded to the first joined section before the browser-side
                     // join, and again after the database join so it shows the merged element.
-                    LoadItemsCommand.Execute(((SectionElement)selectModels[0].Model).SyncID);
+                    LoadItemsCommand.Execute(selectModels[0].Model.SyncID);
 
                     // セクション属性の結合
                     bRet = WindowStateManager.SentenceEditViewModel.BrowserControl.JoinSections();
@@ -703,7 +703,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                     else
                     {
                         // データブロック結合
-                        bRet = ((DaisyAuthoring)DaisyAuthoringSingleton.Instance).JoinSectionElement(naviIDs);
+                        bRet = DaisyAuthoringSingleton.Instance.JoinSectionElement(naviIDs);
                         if (!bRet)
                         {
                             RepareJoinSection(sectionTextPath, sectionTextBackPath, Resources.MessageErrorBindingOfSection);
@@ -711,7 +711,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                     }
                 }
 
-                LoadItemsCommand.Execute(((SectionElement)selectModels[0].Model).SyncID);
+                LoadItemsCommand.Execute(selectModels[0].Model.SyncID);
                 PageSkippableCommands.LoadItemsCommand.Execute(null);
                 if (bRet)
                 {
@@ -1090,7 +1090,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                     }
                     if (ret)
                     {
-                        ret = ((DaisyAuthoring)DaisyAuthoringSingleton.Instance).DivideSectionElement(afterNaviID, beforeSyncID, sentence);
+                        ret = DaisyAuthoringSingleton.Instance.DivideSectionElement(afterNaviID, beforeSyncID, sentence);
                         if (!ret)
                         {
                             RepareSeparateSection(sectionTextPath, sectionTextBackPath, Resources.MessageErrorSplittingSection);
@@ -1098,11 +1098,11 @@ namespace Velvevio.Renlevan.Authoring.Commands
                         else
                         {
                             // データベースが更新されたので、元のテキストファイルパスも変える
-                            var sectionElement = ((DaisyAuthoring)DaisyAuthoringSingleton.Instance).GetSectionElement(beforeSyncID);
+                            var sectionElement = DaisyAuthoringSingleton.Instance.GetSectionElement(beforeSyncID);
                             // The section found by the selected phrase's SyncID now points at the
                             // new file holding the lower half.
                             sectionElement.TextPath = sectionTextBackPath[2];
-                            ret = ((DaisyAuthoring)DaisyAuthoringSingleton.Instance).SetSectionElement(sectionElement);
+                            ret = DaisyAuthoringSingleton.Instance.SetSectionElement(sectionElement);
 
                             var structure = new OperationItemFile();
                             structure.OperationType = "SeparateSection";
@@ -1324,7 +1324,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                     converterArgs.DatabasePath = DaisyAuthoringSingleton.Instance.GetDataBasePath();
                     converterArgs.Info.FormatCommonID = Resources.ImportTextCommonIDFormat;
                     converterArgs.Info.IsCommonID = true;
-                    converterArgs.Info.CntInfo = ((DaisyAuthoring)DaisyAuthoringSingleton.Instance).GetContentInfo();
+                    converterArgs.Info.CntInfo = DaisyAuthoringSingleton.Instance.GetContentInfo();
                     if (target != null && target.Model != null)
                     {
                         converterArgs.Sections = new[] { target.Model.NaviID };
@@ -1386,7 +1386,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                     sectionEdit.SectionOperation = OperationItemSection.SectionOperationEnum.Add;
                     sectionEdit.IsIncludeSkippable = true;
                     sectionEdit.SectionId = cca.InsertedSections.First();
-                    sectionEdit.PhraseIdList.AddRange(Array.ConvertAll(((DaisyAuthoring)DaisyAuthoringSingleton.Instance).GetPhraseElements(converterArgs.InsertedSections).ToArray(), element => element.SyncID));
+                    sectionEdit.PhraseIdList.AddRange(Array.ConvertAll(DaisyAuthoringSingleton.Instance.GetPhraseElements(converterArgs.InsertedSections).ToArray(), element => element.SyncID));
                     DaisyAuthoringSingleton.Instance.AddUndoStack(sectionEdit);
 
                     var structure = new OperationItemFile();
@@ -1573,7 +1573,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 }
 
                 //削除実行
-                if (!((DaisyAuthoring)DaisyAuthoringSingleton.Instance).RemoveSectionElements(naviIDs.ToArray()))
+                if (!DaisyAuthoringSingleton.Instance.RemoveSectionElements(naviIDs.ToArray()))
                 {
                     // The database removal runs before any file is touched. Its failure leaves
                     // this method through finally only.
@@ -1742,7 +1742,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
             {
                 // The DBAccess exception thrown inside is caught by the catch below. Callers
                 // therefore only see ExecuteErrorType.Exception.
-                if (!((DaisyAuthoring)DaisyAuthoringSingleton.Instance).MoveSectionElement(viewModel.SelectedItem.Model.NaviID, true, off))
+                if (!DaisyAuthoringSingleton.Instance.MoveSectionElement(viewModel.SelectedItem.Model.NaviID, true, off))
                 {
                     throw new CommandExecuteException(ExecuteErrorType.DBAccess, "MoveUpSection");
                 }
@@ -1800,7 +1800,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
             try
             {
                 // false asks for a downward move. The up command passes true.
-                if (!((DaisyAuthoring)DaisyAuthoringSingleton.Instance).MoveSectionElement(viewModel.SelectedItem.Model.NaviID, false, off))
+                if (!DaisyAuthoringSingleton.Instance.MoveSectionElement(viewModel.SelectedItem.Model.NaviID, false, off))
                 {
                     throw new CommandExecuteException(ExecuteErrorType.DBAccess, "MoveDownSection");
                 }
@@ -1834,7 +1834,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
             // browser's current file name and that phrase's ID.
             var newName = e.ChangedPhraseList[0].PhraseText;
             var editFileName = Path.GetFileName(editViewModel.BrowserControl.Source.LocalPath);
-            var textElement = ((DaisyAuthoring)DaisyAuthoringSingleton.Instance).GetTextElement(editFileName, e.ChangedPhraseList[0].PhraseID);
+            var textElement = DaisyAuthoringSingleton.Instance.GetTextElement(editFileName, e.ChangedPhraseList[0].PhraseID);
             var item = viewModel.FindItemByNaviID(textElement.NaviID);
 
             // Header is assigned only when the text differs, so an unchanged heading does not
@@ -1851,7 +1851,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         private static void OnSaveElement(SectionViewModel.ViewModelItem item)
         {
             // A failed database write surfaces as a DBAccess CommandExecuteException.
-            if (!((DaisyAuthoring)DaisyAuthoringSingleton.Instance).SetSectionElement(item.Model))
+            if (!DaisyAuthoringSingleton.Instance.SetSectionElement(item.Model))
             {
                 throw new CommandExecuteException(ExecuteErrorType.DBAccess, "SetSectionElement");
             }
@@ -1868,7 +1868,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 models.Add(item.Model);
             }
             // All selected elements are written in one call. A failure throws DBAccess.
-            if (!((DaisyAuthoring)DaisyAuthoringSingleton.Instance).SetSectionElement(models))
+            if (!DaisyAuthoringSingleton.Instance.SetSectionElement(models))
             {
                 throw new CommandExecuteException(ExecuteErrorType.DBAccess, "SetSectionElement");
             }
@@ -2075,14 +2075,14 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 var verticals = new bool[viewModel.ListViewControl.SelectedItems.Count];
                 for (int i = 0; i < selectModels.Length; i++)
                 {
-                    var textElement = ((DaisyAuthoring)DaisyAuthoringSingleton.Instance).GetPhraseElement(selectModels[i].Model.SyncID) as TextElement;
+                    var textElement = DaisyAuthoringSingleton.Instance.GetPhraseElement(selectModels[i].Model.SyncID) as TextElement;
                     naviIDs[i] = textElement.NaviID;
                     textPaths[i] = selectModels[i].Model.TextPath;
                     verticals[i] = selectModels[i].VerticalWrite;
                 }
 
                 // 結合するデータベースのエレメントを結合して、ひとつのファイルにファイル名をつける
-                if (!((DaisyAuthoring)DaisyAuthoringSingleton.Instance).JoinFiles(naviIDs, textPaths, verticals))
+                if (!DaisyAuthoringSingleton.Instance.JoinFiles(naviIDs, textPaths, verticals))
                 {
                     throw new CommandExecuteException(ExecuteErrorType.DBAccess, "JoinFiles");
                 }
@@ -2118,7 +2118,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                     viewModel.IsSectionChange = true;
                 }
                 // 描画も更新
-                LoadItemsCommand.Execute(((SectionElement)selectModels[0].Model).SyncID);
+                LoadItemsCommand.Execute(selectModels[0].Model.SyncID);
                 PageSkippableCommands.LoadItemsCommand.Execute(null);
 
                 // アンドゥ・リドゥ情報を登録する

@@ -78,11 +78,11 @@ namespace Velvevio.Renlevan.Authoring.Commands
                                 // stay as they are while the worker runs.
                                 string backupFilePath = CommonFunctions.GetNewBackupFileName(WindowStateManager.ProjectViewModel.SelectedItem.Workspace);
                                 textpaths.Insert(0, backupFilePath);
-                                backuptextpaths.Insert(0, ((BlockElement)item.Model).TextPath);
+                                backuptextpaths.Insert(0, item.Model.TextPath);
                                 // count and iReplacecount are passed by ref so progress and the
                                 // replacement total carry on across sections.
-                                ReplaceAllRuby(sender, e, ((BlockElement)item.Model).TextPath, backupFilePath, ref count, total, replacearg, ref iReplacecount);
-                                filelist.Add(new string[] { ((BlockElement)item.Model).TextPath, backupFilePath });
+                                ReplaceAllRuby(sender, e, item.Model.TextPath, backupFilePath, ref count, total, replacearg, ref iReplacecount);
+                                filelist.Add(new string[] { item.Model.TextPath, backupFilePath });
                             }
 
                             if (e.Cancel)
@@ -234,7 +234,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 {
                     // Integer progress from 1 to 100: with a total of 200, count 0 reports 1 and
                     // count 199 reports 100. totalPhrase must not be zero.
-                    worker.ReportProgress((int)(count++ * 100 / totalPhrase + 1));
+                    worker.ReportProgress(count++ * 100 / totalPhrase + 1);
                     // On cancel the loop stops but the partial document is still saved below; the
                     // caller's failure branch deletes that output.
                     if (worker.WorkerSupportsCancellation && worker.CancellationPending)
@@ -457,7 +457,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                         }
 
                         // Other sections are searched in their saved files, not in the browser.
-                        XDocument doc = XDocument.Load(((BlockElement)svm.Items[sindex].Model).TextPath, LoadOptions.PreserveWhitespace);
+                        XDocument doc = XDocument.Load(svm.Items[sindex].Model.TextPath, LoadOptions.PreserveWhitespace);
                         HtmlSearch xhs = new HtmlSearch(doc);
                         xhs.CancelCheckEvent += new Velvevio.Utility.Event.ReturnObjectEventHandler<EventArgs>((sender, e) =>
                         {

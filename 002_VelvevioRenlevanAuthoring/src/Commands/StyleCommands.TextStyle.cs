@@ -48,11 +48,11 @@ namespace Velvevio.Renlevan.Authoring.Commands
                         // RemoveAllRuby writes its output there instead of to the section's file.
                         string newBackupFileName = Commons.CommonFunctions.GetNewBackupFileName(Commons.WindowStateManager.ProjectViewModel.SelectedItem.Workspace);
                         textPaths.Insert(0, newBackupFileName);
-                        backupTextPaths.Insert(0, ((BlockElement)item.Model).TextPath);
-                        RemoveAllRuby(sender, e, ((BlockElement)item.Model).TextPath, newBackupFileName, ref count, total);
+                        backupTextPaths.Insert(0, item.Model.TextPath);
+                        RemoveAllRuby(sender, e, item.Model.TextPath, newBackupFileName, ref count, total);
                         // The pair is added before the cancel check, so a cancelled section's
                         // partly processed file is also listed and deleted after the dialog.
-                        filelist.Add(new string[] { ((BlockElement)item.Model).TextPath, newBackupFileName });
+                        filelist.Add(new string[] { item.Model.TextPath, newBackupFileName });
                         if (e.Cancel)
                         {
                             return;
@@ -140,7 +140,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
             PhraseViewModel pvm = Commons.WindowStateManager.PhraseViewModel;
             if (pvm != null && pvm.SelectedItem == null)
             {
-                PhraseCommands.LoadItemsCommand.Execute((object)null);
+                PhraseCommands.LoadItemsCommand.Execute(null);
                 if (Utility.PlaySoundSingleton.Instance.IsAutoPlay)
                 {
                     PlaySoundCommands.PhrasePlayByPhraseSelectChangedCommand.Execute();

@@ -240,7 +240,7 @@ namespace Velvevio.Renlevan.Authoring.Commons
                                         // The file column is filled only when the phrase has a
                                         // non-empty TextID. The browser control is assumed to be a
                                         // DaisyViewBrowser.
-                                        strFileName = ((DaisyViewBrowser)WindowStateManager.SentenceEditViewModel.BrowserControl).GetBaseText(strTextId);
+                                        strFileName = WindowStateManager.SentenceEditViewModel.BrowserControl.GetBaseText(strTextId);
                                     }
 
                                     

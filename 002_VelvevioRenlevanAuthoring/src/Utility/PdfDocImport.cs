@@ -58,7 +58,7 @@ namespace Velvevio.Renlevan.Authoring.Utility {
             // マルチシーンプロパティ等のユーザ設定情報をインポート処理用のデータセットに設定
             ContentConverterArgs args = new ContentConverterArgs();
             // These args reach Convert through ShowDialog as DoWorkEventArgs.Argument.
-            args.Info.CntInfo = ((DaisyAuthoring)DaisyAuthoringSingleton.Instance).GetContentInfo();
+            args.Info.CntInfo = DaisyAuthoringSingleton.Instance.GetContentInfo();
 
             try {
                 // On a false result, Cancel and Ignore map to command errors. Any other result
