@@ -583,7 +583,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 {
                     var _section = Utility.DaisyAuthoringSingleton.Instance.GetSectionElement(sectionID);
 
-                    // より WBrowser を正とするように修正 pt3-02 対応
+                    // より WBrowser を正とするように修正
                     try
                     {
                         parser.Parse(_section.TextPath);
@@ -635,7 +635,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
 
                 // クリップボードをクリア
                 Clipboard.Clear();
-                // 画像ファイルのクリーンアップは全ファイルを対象にするので編集時の痕跡を残さないためにリストを再現させる(pt3-04_28)
+                // 画像ファイルのクリーンアップは全ファイルを対象にするので編集時の痕跡を残さないためにリストを再現させる
                 List<int> selectedNoList = new List<int>();
 
                 //セクションごとモードの場合の選択処理
