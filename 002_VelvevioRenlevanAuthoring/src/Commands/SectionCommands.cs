@@ -670,7 +670,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 OnLoadItems("empty");
 
                 // ファイルを結合して
-                var bRet = JoinFiles2(sectionTextPath);
+                var bRet = JoinSectionFiles(sectionTextPath);
                 if (!bRet)
                 {
                     RepareJoinSection(sectionTextPath, sectionTextBackPath, Resources.MessageErrorJoinHtml);
@@ -868,7 +868,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
         /// </summary>
         /// <param name="fileNames"></param>
         /// <returns></returns>
-        private static bool JoinFiles2(List<string> fileNames)
+        private static bool JoinSectionFiles(List<string> fileNames)
         {
             try
             {
