@@ -1298,7 +1298,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
 		public static bool CanWriteMenu(object parameter)
 		{
 			// Disc-writing support is checked first. Without it, the other states do not matter.
-			if (!CDWriteIMAPI2.IsPossibleAMAPI2())
+			if (!CDWriteIMAPI2.IsPossibleIMAPI2())
 			{
 				return false;
 			}

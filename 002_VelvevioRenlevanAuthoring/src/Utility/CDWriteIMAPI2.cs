@@ -64,7 +64,7 @@ namespace Velvevio.Renlevan.Authoring.Utility {
         /// </summary>
         /// <returns>利用できない場合はfalseをリターン</returns>
         /// <remarks>OSの種類とインストールされているドライバ(IMAPI2)の有無で利用可否を判断する</remarks>
-        public static bool IsPossibleAMAPI2() {
+        public static bool IsPossibleIMAPI2() {
             bool retBool = true;
 
             // Below Windows version 6 the created object is never used; only whether creating it
