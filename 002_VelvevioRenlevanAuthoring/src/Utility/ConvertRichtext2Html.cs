@@ -1659,11 +1659,11 @@ namespace Velvevio.Renlevan.Authoring.Utility
                                             {
                                                 itaStartChBlk = true;
                                             }
-                                            // RubyCheck2 is told whether the walk may continue. It
+                                            // CheckRubyRun is told whether the walk may continue. It
                                             // scans forward from the reading and returns where the
                                             // reading run ends, and that becomes the outer loop
                                             // index.
-                                            cnt = RubyCheck2(cnt, itaStartChBlk);
+                                            cnt = CheckRubyRun(cnt, itaStartChBlk);
 
                                         }
                                         else
@@ -1758,7 +1758,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
         /// <param name="index">開始位置</param>
         /// <param name="checkKanji"></param>
         /// <returns>開始位置</returns>
-        private int RubyCheck2(int index, bool checkKanji)
+        private int CheckRubyRun(int index, bool checkKanji)
         {
             bool blkcheck = false;
             int cnt;
