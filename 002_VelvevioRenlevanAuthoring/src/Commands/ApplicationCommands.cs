@@ -808,7 +808,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
 			}
 			else
 			{
-				converter.Csv2DBPreCommit += new ReturnObjectEventHandler<DoWorkEventArgs>(Converter_Csv2DBPreCommit2);
+				converter.Csv2DBPreCommit += new ReturnObjectEventHandler<DoWorkEventArgs>(Converter_Csv2DBPreCommitXhtml);
 			}
 			converter.ConvertCopyFile += new ReturnObjectEventHandler<SimpleEventArgs<string[]>>(Converter_Csv2DBChangeCopyFile);
 
@@ -1087,7 +1087,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
 		/// Same steps as Converter_Csv2DBPreCommit, for the current format, using XhtmlParser and
 		/// LINQ to XML instead of MSHTML.
 		/// </summary>
-		private static object Converter_Csv2DBPreCommit2(object sender, DoWorkEventArgs args)
+		private static object Converter_Csv2DBPreCommitXhtml(object sender, DoWorkEventArgs args)
 		{
 			try
 			{
