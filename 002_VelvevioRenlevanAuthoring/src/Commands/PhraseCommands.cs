@@ -914,8 +914,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
             {
 
                 // Any exception from the mark lookup just disables the command.
-                bool exists = DaisyAuthoringSingleton.Instance.ExistsMark();
-                return exists;
+                return DaisyAuthoringSingleton.Instance.ExistsMark();
             }
             catch
             {

@@ -1075,8 +1075,7 @@ namespace Velvevio.Renlevan.Authoring.Commands {
 					return string.Empty;
 				}
 
-				string playText = GetNowSelectionPhraseText(ref pron);
-				return playText;
+				return GetNowSelectionPhraseText(ref pron);
 			}
 			finally {
 				PlaySoundSingleton.Instance.IsPlayLock = false;
@@ -1120,8 +1119,7 @@ namespace Velvevio.Renlevan.Authoring.Commands {
 					}
 				}
 
-				string playText = GetNowSelectionPhraseText(ref pron);
-				return playText;
+				return GetNowSelectionPhraseText(ref pron);
 			}
 			finally {
 				PlaySoundSingleton.Instance.IsPlayLock = false;

@@ -106,8 +106,7 @@ namespace Velvevio.Renlevan.Authoring.CustomTool
             {
                 // Reads up to the first null character, giving the initial name, the last
                 // selection, or the name the dialog wrote back.
-                string path = Marshal.PtrToStringUni(this.fileNameBuffer);
-                return path;
+                return Marshal.PtrToStringUni(this.fileNameBuffer);
             }
         }
 
