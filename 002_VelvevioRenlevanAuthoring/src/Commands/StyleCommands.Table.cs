@@ -480,8 +480,8 @@ namespace Velvevio.Renlevan.Authoring.Commands
 
                     DaisyEditBrowser.Table table = new DaisyEditBrowser.Table();
                     //最大/最小値を検査
-                    table.Row = 0 < insertTableVM.Row ? insertTableVM.Row < 50 ? insertTableVM.Row : 50 : 1;
-                    table.Col = 0 < insertTableVM.Column ? insertTableVM.Column < 50 ? insertTableVM.Column : 50 : 1;
+                    table.Row = 0 < insertTableVM.Row ? insertTableVM.Row < ROW_MAX ? insertTableVM.Row : ROW_MAX : ROW_MIN;
+                    table.Col = 0 < insertTableVM.Column ? insertTableVM.Column < ROW_MAX ? insertTableVM.Column : ROW_MAX : ROW_MIN;
                     table.MarginUnit = "em";
 
                     //選択フレーズIDを取得
