@@ -54,22 +54,22 @@ namespace Velvevio.Renlevan.Authoring.Commands
                     string Extension = Path.GetExtension(destFullPath);
                     Extension = Extension.Replace(".", string.Empty);
                     Extension = Extension.ToLower();
-                    System.Drawing.Imaging.ImageFormat imagration = System.Drawing.Imaging.ImageFormat.Bmp;
+                    System.Drawing.Imaging.ImageFormat imageFormat = System.Drawing.Imaging.ImageFormat.Bmp;
                     if (Extension.Equals("jpg"))
                     {
-                        imagration = System.Drawing.Imaging.ImageFormat.Jpeg;
+                        imageFormat = System.Drawing.Imaging.ImageFormat.Jpeg;
                         // A jpg name with isPng set is saved as PNG under the same name plus
                         // ".png", so "photo.jpg" becomes "photo.jpg.png". The existence check
                         // below and the Src built later both use this extended name.
                         if (isPng)
                         {
-                            imagration = System.Drawing.Imaging.ImageFormat.Png;
+                            imageFormat = System.Drawing.Imaging.ImageFormat.Png;
                             destFullPath += ".png";
                         }
                     }
                     else if (Extension.Equals("png"))
                     {
-                        imagration = System.Drawing.Imaging.ImageFormat.Png;
+                        imageFormat = System.Drawing.Imaging.ImageFormat.Png;
                     }
 
                     // An existing file is moved to a backup name, not overwritten, so undo can
@@ -86,7 +86,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                     // source file.
                     using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(insertImageVM.DummyImagePath))
                     {
-                        bitmap.Save(destFullPath, imagration);
+                        bitmap.Save(destFullPath, imageFormat);
                     }
                 }
             }
@@ -95,7 +95,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 // When the chosen file already is the destination, no backup or copy is made.
                 if (!insertImageVM.FilePath.Replace("\\", "/").Equals(destFullPath, StringComparison.OrdinalIgnoreCase))
                 {
-                    System.Drawing.Imaging.ImageFormat imagration = System.Drawing.Imaging.ImageFormat.Bmp;
+                    System.Drawing.Imaging.ImageFormat imageFormat = System.Drawing.Imaging.ImageFormat.Bmp;
                     if (File.Exists(destFullPath))
                     {
                         ///Undo時のための関係上、更新の場合は上書きのところでバックアップの移動を行う
