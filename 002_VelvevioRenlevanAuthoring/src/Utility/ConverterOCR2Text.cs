@@ -144,13 +144,13 @@ namespace Velvevio.Renlevan.Authoring.Utility
 
         private string ProcessWithEngine(string filepath, bool isRuby)
         {
-            string hoge = string.Empty;
+            string recognizedText = string.Empty;
             try
             {
                 SetupFREngine();
                 string tempTextLayout = this.textLayout;
                 bool isRetry = WindowStateManager.ImportOCRViewModel.IsRetry;
-                hoge = ProcessImage(filepath, isRuby);
+                recognizedText = ProcessImage(filepath, isRuby);
                 // The layout walk overwrites textLayout with the reading type of the last text
                 // block found. On a retry, if that differs from the layout the user chose, the
                 // chosen layout is restored and the page is recognised again. IsRetry must be set
@@ -160,14 +160,14 @@ namespace Velvevio.Renlevan.Authoring.Utility
                 {
                     this.textLayout = tempTextLayout;
                     WindowStateManager.ImportOCRViewModel.IsRetry = true;
-                    hoge = ProcessImage(filepath, isRuby);
+                    recognizedText = ProcessImage(filepath, isRuby);
                 }
             }
             catch (Exception ex)
             {
                 throw ex;
             }
-            return hoge;
+            return recognizedText;
         }
 
         private void LoadProfile()
