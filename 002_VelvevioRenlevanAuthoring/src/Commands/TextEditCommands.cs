@@ -1705,7 +1705,6 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 // This format is written only by OnTextCopy, keyed by the product name.
                 bool isCibukiHtml = System.Windows.Forms.Clipboard.ContainsData(Properties.Settings.Default.ProductName);
 
-                // RENLEVAN-625 & LPIBUKI-181対応。
                 if (!hasRtf && !hasText)
                 {
                     // When the clipboard offers neither RTF nor text, HTML accompanied by a "PNG"

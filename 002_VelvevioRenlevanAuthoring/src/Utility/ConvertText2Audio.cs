@@ -260,7 +260,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
                                     {
                                         // A pronunciation failure on text that is only whitespace
                                         // yields no element instead of an error.
-                                        if (!string.IsNullOrWhiteSpace(say)) // IS-226対応
+                                        if (!string.IsNullOrWhiteSpace(say))
                                         {
                                             throw new Exception("failed to TTS");
 
