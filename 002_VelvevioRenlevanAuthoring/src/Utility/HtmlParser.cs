@@ -314,8 +314,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
                 {
                     if (tmphtml.Substring(idx, 1) == ">")
                     {
-                        string tmpsrt = tmphtml.Substring(0, idx + 1);
-                        strhull.Add(tmpsrt);
+                        strhull.Add(tmphtml.Substring(0, idx + 1));
                         nocnvcounter.Add(counter);
                         counter++;
                         tmphtml = tmphtml.Substring(idx + 1, tmphtml.Length - idx - 1);
@@ -382,8 +381,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
                     {
                         break;
                     }
-                    string tmpstr2 = calctag.Substring(0, texcnt);
-                    olddt.Add(tmpstr2);
+                    olddt.Add(calctag.Substring(0, texcnt));
                     calctag = calctag.Substring(texcnt + split.Length, calctag.Length - texcnt - split.Length);
                 }
 
