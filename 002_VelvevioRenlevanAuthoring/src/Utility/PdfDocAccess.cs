@@ -2705,9 +2705,9 @@ namespace Velvevio.Renlevan.Authoring.Utility
 
                         if (temp.Count == 2)
                         {
-                            int temp1 = (int)baseLine[temp[0]];
-                            int temp2 = (int)baseLine[temp[1]];
-                            int newline = temp1 + ((temp2 - temp1) / 2);
+                            int firstLine = (int)baseLine[temp[0]];
+                            int secondLine = (int)baseLine[temp[1]];
+                            int newline = firstLine + ((secondLine - firstLine) / 2);
 
                             baseLine.RemoveAt(temp[1]);
                             baseLine.RemoveAt(temp[0]);
@@ -2880,9 +2880,9 @@ namespace Velvevio.Renlevan.Authoring.Utility
 
                         if (temp.Count == 2)
                         {
-                            int temp1 = (int)baseLine[temp[0]];
-                            int temp2 = (int)baseLine[temp[1]];
-                            int newline = temp1 + ((temp2 - temp1) / 2);
+                            int firstLine = (int)baseLine[temp[0]];
+                            int secondLine = (int)baseLine[temp[1]];
+                            int newline = firstLine + ((secondLine - firstLine) / 2);
 
                             // The higher index is removed first so that the lower index still
                             // points at the right entry.
