@@ -400,11 +400,11 @@ namespace Velvevio.Renlevan.Authoring.Utility {
                             // An empty section is saved as "<section />", so both searches fail,
                             // indexEnd is negative and an empty string is written.
                             var indexEnd = xhtmlString.IndexOf("</section>") - indexStart;
-                            string tes = string.Empty;
+                            string sectionContent = string.Empty;
                             if (indexEnd > 0) {
-                                tes = xhtmlString.Substring(indexStart, indexEnd);
+                                sectionContent = xhtmlString.Substring(indexStart, indexEnd);
                             }
-                            resultFile.Write(tes);
+                            resultFile.Write(sectionContent);
                         }
 
                         xhtmlSectionCounter++;
