@@ -1,5 +1,5 @@
 // Stand-in for Velvevio.Utility.Device, the MTP (portable device) access library that the authoring
-// tool uses to copy an exported EPUB onto a connected player (002 Commands/ProjectCommands.6,
+// tool uses to copy an exported EPUB onto a connected player (002 Commands/ProjectCommands.Backup,
 // FileTransferring). A player is a device, and none is connected here: GetDevices lists none, so the
 // code reports that no device was found.
 using System.Collections.Generic;

@@ -741,7 +741,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
 
         #region 段組み操作コマンド
 
-        // The column commands are declared in StyleCommands.2.cs; their backing fields are here.
+        // The column commands are declared in StyleCommands.Ruby.cs; their backing fields are here.
         private static BaseCommand setColumnCommand;
         private static BaseCommand resetColumnCommand;
 
