@@ -181,7 +181,7 @@ namespace Velvevio.Renlevan.Authoring.CustomTool
                         StringBuilder builder = new StringBuilder(MAX_PATH);
 
                         // send CDM_GETFILEPATH to get filename
-                        CustomNativeMethods.SendMessage(parent, 1125u, 260u, builder);
+                        CustomNativeMethods.SendMessage(parent, 1125u, MAX_PATH, builder);
 
                         string path = builder.ToString();
 
