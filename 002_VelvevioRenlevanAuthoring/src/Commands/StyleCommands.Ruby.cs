@@ -474,7 +474,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 }
 
                 //ルビテキストボックスにチェックされているテキストを設定
-                DaisyEditBrowser.GetMonoRuby = (GetMonoRubyDelegate)StyleCommands.GetMonoRubySet;
+                DaisyEditBrowser.GetMonoRuby = StyleCommands.GetMonoRubySet;
                 if (isGroupRuby)
                 {
                     var ruby = new DaisyEditBrowser.Ruby();
