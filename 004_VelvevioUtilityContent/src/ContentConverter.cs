@@ -297,7 +297,7 @@ namespace Velvevio.Utility.Content
                 }
                 else
                 {
-                    this.analyzer = new Single.Analyze.Text.TextFileAnalyzer((Encoding)null);
+                    this.analyzer = new Single.Analyze.Text.TextFileAnalyzer(null);
                 }
                 this.Convert(e);
                 

@@ -1766,7 +1766,7 @@ namespace Velvevio.Utility.Content.Access.DB.Express
 			// on successive calls; nothing is saved here.
 			this.Project.maxphraseid++;
 
-			return (long)this.Project.maxphraseid;
+			return this.Project.maxphraseid;
 		}
 		/// <summary>
 		/// 指定IDのフレーズorderの値を求める

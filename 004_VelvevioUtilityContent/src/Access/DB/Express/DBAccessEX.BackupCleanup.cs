@@ -710,7 +710,7 @@ namespace Velvevio.Utility.Content.Access.DB.Express
             switch (name) {
                 case AttrLevel:
                     // An empty or null level defaults to 1.
-                    section.level = (Int16)(string.IsNullOrEmpty(value) ? (Int16)1 : Int16.Parse(value));
+                    section.level = (Int16)(string.IsNullOrEmpty(value) ? 1 : Int16.Parse(value));
                     break;
                 case AttrCaption:
                     section.caption = value;

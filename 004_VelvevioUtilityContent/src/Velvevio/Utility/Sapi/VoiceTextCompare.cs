@@ -198,7 +198,7 @@ namespace Velvevio.Utility.Sapi
 					}
 					for (int sTextCnt = sapiElementTotal; sTextCnt < sapiElementNowTotal; sTextCnt++)
 					{
-						textRatio = (double)((double)textPhraseItem[sTextCnt].PhonemeRatio / (double)textTotal);
+						textRatio = (double)textPhraseItem[sTextCnt].PhonemeRatio / textTotal;
 						textPhraseItem[sTextCnt].AudioPosition = timeAudioPosition;
 						textPhraseItem[sTextCnt].AudioDuration = (int)(separateLength * textRatio);
 						timeAudioPosition += textPhraseItem[sTextCnt].AudioDuration;
@@ -246,7 +246,7 @@ namespace Velvevio.Utility.Sapi
 						separateLength1 = sapiPhraseItem[sapiIndex].AudioPosition + sapiPhraseItem[sapiIndex].AudioDuration - timeAudioPosition;
 						for (int sTextCnt = sapiElementNowTotal + 1; sTextCnt <= textCnt; sTextCnt++)
 						{
-							textRatio = (double)((double)textPhraseItem[sTextCnt].PhonemeRatio / (double)nowTextTotal);
+							textRatio = (double)textPhraseItem[sTextCnt].PhonemeRatio / nowTextTotal;
 							textPhraseItem[sTextCnt].AudioPosition = timeAudioPosition;
 							textPhraseItem[sTextCnt].AudioDuration = (int)(separateLength1 * textRatio);
 							timeAudioPosition += textPhraseItem[sTextCnt].AudioDuration;

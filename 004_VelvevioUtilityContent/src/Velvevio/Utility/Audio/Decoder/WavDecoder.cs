@@ -29,7 +29,7 @@ namespace Velvevio.Utility.Audio.Decoder
                 long last = (endTime <= 0) ? frames : Math.Min(frames, (long)endTime * format.SampleRate / 1000);
                 this.reader.Position = first * format.BlockAlign;
                 this.pcm = (format.Encoding == WaveFormatEncoding.Pcm && format.BitsPerSample == 16)
-                    ? (IWaveProvider)this.reader : this.reader.ToSampleProvider().ToWaveProvider16();
+                    ? this.reader : this.reader.ToSampleProvider().ToWaveProvider16();
                 this.remain = Math.Max(0, last - first) * format.Channels * 2;
                 soundInfo.Set(format.SampleRate, format.Channels, 0, 0, this.remain);
                 return (int)Math.Min(this.remain, int.MaxValue);
