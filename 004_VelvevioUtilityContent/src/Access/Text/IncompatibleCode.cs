@@ -23,8 +23,7 @@ namespace Velvevio.Utility.Content.Access.Text
         private static System.String GetRegexIncompatibleCode()
         {
             System.String[] sa = System.Enum.GetNames(typeof(IncompatibleCodeType));
-            System.String text = "([\\" + System.String.Join("]|[\\", sa) + "])+";
-            return text;
+            return "([\\" + System.String.Join("]|[\\", sa) + "])+";
         }
     }
 }

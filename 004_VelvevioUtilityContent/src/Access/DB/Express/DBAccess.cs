@@ -1130,9 +1130,8 @@ namespace Velvevio.Utility.Content.Access.DB.Express
 			try {
 				t_phrase phrase = this.GetPhraseElementByPhraseID(database, id);
 
-				ProjectDataContext subdatabase = database;
 				t_phrase[] query = (
-					from el in subdatabase.t_phrase
+					from el in database.t_phrase
 					where el.projectid == this.Project.projectid &&
 						el.enable == true &&
 						el.mark == true
@@ -1166,9 +1165,8 @@ namespace Velvevio.Utility.Content.Access.DB.Express
 			try {
 				t_phrase phrase = this.GetPhraseElementByPhraseID(database, id);
 
-				ProjectDataContext subdatabase = database;
 				t_phrase[] query = (
-					from el in subdatabase.t_phrase
+					from el in database.t_phrase
 					where el.projectid == this.Project.projectid &&
 						el.enable == true &&
 						el.mark == true
@@ -1423,8 +1421,7 @@ namespace Velvevio.Utility.Content.Access.DB.Express
 				case AttrPhrid:
 					return audio.audioid.ToString();
 				case AttrAudiopath:
-					string retStr = audio.name;
-					return retStr;
+					return audio.name;
 				case AttrTimeoffset:
 					return audio.offset.ToString();
 				case AttrLength:
@@ -1850,8 +1847,7 @@ namespace Velvevio.Utility.Content.Access.DB.Express
 
 				Debug.WriteLine("2.ExistMissingPhraseOrder()＝OK");
 
-				var subdatabase = database;
-				var maxphraseorder = subdatabase.t_phrase
+				var maxphraseorder = database.t_phrase
 					.Where(el => el.projectid == projectid)
 					.Select(el => el.phraseorder).Max();
 
@@ -1863,7 +1859,7 @@ namespace Velvevio.Utility.Content.Access.DB.Express
 				}
 
 				Debug.WriteLine("3.プロジェクト内のデータベースの連続性をチェック開始");
-				long[] missingphraseorders = subdatabase.t_phrase
+				long[] missingphraseorders = database.t_phrase
 					.Where(el => el.projectid == projectid)
 					.OrderBy(el => el.phraseorder)
 					.Select(el => el.phraseorder)
@@ -1872,8 +1868,7 @@ namespace Velvevio.Utility.Content.Access.DB.Express
 				// Except removes every order that exists, so the example above returns only 3.
 				// Except also drops repeats, so repeated orders that made the count check fire
 				// without a real gap give an empty array rather than null.
-				var retVar =tempCreateArray.Except(missingphraseorders).ToArray();
-				return retVar;
+				return tempCreateArray.Except(missingphraseorders).ToArray();
 			} finally{
 				sw.Stop();
 				Debug.WriteLine("■GetMissingPhraseOrder-終了-[ms]=" + sw.ElapsedMilliseconds);

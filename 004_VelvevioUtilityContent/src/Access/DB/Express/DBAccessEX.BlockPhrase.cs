@@ -487,8 +487,7 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                         // An empty ids array yields "IN ()", which the server rejects. Only
                         // NullReferenceException is caught here, so that error reaches the caller.
                         var str = string.Join(",", ids.Select(value => long.Parse(value)));
-                        object[] phrases = db.ExecuteQuery(typeof(t_phrase), string.Format(query, Project.projectid, str)).OfType<t_phrase>().ToArray();
-                        return phrases;
+                        return db.ExecuteQuery(typeof(t_phrase), string.Format(query, Project.projectid, str)).OfType<t_phrase>().ToArray();
                     }
                     catch (NullReferenceException)
                     {
@@ -612,10 +611,7 @@ namespace Velvevio.Utility.Content.Access.DB.Express
 
                             transctionScope.Complete();
 
-                            {
-                                object[] tmp = list.ToArray();
-                                return tmp;
-                            }
+                            return list.ToArray();
                         }
                         catch (Exception)
                         {
