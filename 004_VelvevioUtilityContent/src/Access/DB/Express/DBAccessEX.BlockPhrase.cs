@@ -530,7 +530,7 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                         try
                         {
                             var sections = GetSectionElementsInProject(db);
-                            List<long[]> tmps = new List<long[]>();
+                            List<long[]> ranges = new List<long[]>();
                             foreach (var id in ids)
                             {
                                 int index = 0;
@@ -550,50 +550,50 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                                     return null;
                                 }
 
-                                long[] tmp = new long[2];
-                                tmp[0] = sections[index].t_phrase.phraseorder;
+                                long[] range = new long[2];
+                                range[0] = sections[index].t_phrase.phraseorder;
                                 // The range runs from this section's head phrase to one before the
                                 // next section's head. The last section gets 0, meaning no upper
                                 // bound. With heads at 10, 25 and 40, the second section is 25..39
                                 // and the third is 40 onward. This holds only while the sections
                                 // come in head-phrase order.
-                                tmp[1] = (index < sections.Length - 1) ? sections[index + 1].t_phrase.phraseorder - 1 : 0;
-                                tmps.Add(tmp);
+                                range[1] = (index < sections.Length - 1) ? sections[index + 1].t_phrase.phraseorder - 1 : 0;
+                                ranges.Add(range);
                             }
 
                             int LEN = 1000;
                             List<t_phrase> list = new List<t_phrase>();
-                            for (int i = 0; i < tmps.Count; i += LEN)
+                            for (int i = 0; i < ranges.Count; i += LEN)
                             {
-                                int cnt = tmps.Count < i + LEN ? tmps.Count % LEN : LEN;
-                                var test = tmps.GetRange(i, cnt);
+                                int cnt = ranges.Count < i + LEN ? ranges.Count % LEN : LEN;
+                                var batch = ranges.GetRange(i, cnt);
 
                                 StringBuilder andsb = new StringBuilder();
                                 // @0 is bound to the project id. The range bounds are longs
                                 // written into the Dynamic LINQ text as literals.
                                 andsb.Append("projectid == @0 AND enable == true AND (");
-                                for (int j = 0; j < test.Count; j++)
+                                for (int j = 0; j < batch.Count; j++)
                                 {
-                                    var id = test.ElementAt(j)[0];
-                                    var tonumber = test.ElementAt(j)[1];
+                                    var firstOrder = batch.ElementAt(j)[0];
+                                    var lastOrder = batch.ElementAt(j)[1];
                                     if (0 < j) andsb = andsb.Append(" OR ");
 
                                     // A zero end marks the last section, so only the lower bound
                                     // applies.
-                                    if (tonumber <= 0)
+                                    if (lastOrder <= 0)
                                     {
                                         andsb = andsb
                                             .Append("( ")
-                                            .Append(id)
+                                            .Append(firstOrder)
                                             .Append(" <= phraseorder").Append(" )");
                                     }
                                     else
                                     {
                                         andsb = andsb
                                             .Append("( ")
-                                            .Append(id)
+                                            .Append(firstOrder)
                                             .Append(" <= phraseorder AND phraseorder <= ")
-                                            .Append(tonumber)
+                                            .Append(lastOrder)
                                             .Append(" )");
                                     }
                                 }
