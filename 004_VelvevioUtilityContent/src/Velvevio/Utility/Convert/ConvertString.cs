@@ -102,8 +102,8 @@ namespace Velvevio.Utility.Convert
 				{
 					// The last field is seconds, and the fields before it are minutes and hours.
 					// Example: "1:02:03.5" gives 3500 + 120000 + 3600000 = 3723500.
-					string[] sp1 = time.Split(':');
-					string[] sec = sp1[sp1.Length - 1].Split('.');
+					string[] clockParts = time.Split(':');
+					string[] sec = clockParts[clockParts.Length - 1].Split('.');
 					longTime += System.Convert.ToInt64(sec[0]) * 1000;
 					if ((1 < sec.Length) && (!string.IsNullOrEmpty(sec[1])))
 					{
@@ -112,13 +112,13 @@ namespace Velvevio.Utility.Convert
 						longTime += System.Convert.ToInt64(sec[1]) * (long)Math.Pow(10, (3 - sec[1].Length));
 					}
 
-					if (sp1.Length - 2 >= 0 && !string.IsNullOrEmpty(sp1[sp1.Length - 2]))
+					if (clockParts.Length - 2 >= 0 && !string.IsNullOrEmpty(clockParts[clockParts.Length - 2]))
 					{
-						longTime += System.Convert.ToInt64(sp1[sp1.Length - 2]) * 60 * 1000;
+						longTime += System.Convert.ToInt64(clockParts[clockParts.Length - 2]) * 60 * 1000;
 					}
-					if (sp1.Length - 3 >= 0 && !string.IsNullOrEmpty(sp1[sp1.Length - 3]))
+					if (clockParts.Length - 3 >= 0 && !string.IsNullOrEmpty(clockParts[clockParts.Length - 3]))
 					{
-						longTime += System.Convert.ToInt64(sp1[sp1.Length - 3]) * 60 * 60 * 1000;
+						longTime += System.Convert.ToInt64(clockParts[clockParts.Length - 3]) * 60 * 60 * 1000;
 					}
 				}
 			}
