@@ -612,19 +612,19 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                     // queries.
                     db.CommandTimeout = 150;
 
-                    int ring = 500;
+                    int blockSize = 500;
                     int start = 0;
 
                     try
                     {
                         List<t_phrase> phrases = new List<t_phrase>();
                         // Ids go in blocks of at most 500 per query, so 1,200 ids run as 500, 500
-                        // and 200. ring shrinks only for the last block.
+                        // and 200. blockSize shrinks only for the last block.
                         while (start < ids.Count())
                         {
-                            if (ids.Count() < start + ring)
+                            if (ids.Count() < start + blockSize)
                             {
-                                ring = ids.Count() - start;
+                                blockSize = ids.Count() - start;
                             }
 
                             StringBuilder sql;
@@ -635,12 +635,12 @@ namespace Velvevio.Utility.Content.Access.DB.Express
 
                             // long.Parse lets only numbers into the IN list. A non-numeric id
                             // throws FormatException, which this method does not catch.
-                            String strIDs = String.Join(",", ids.Skip(start).Take(ring).Select(value => long.Parse(value)));
+                            String strIDs = String.Join(",", ids.Skip(start).Take(blockSize).Select(value => long.Parse(value)));
 
                             t_phrase[] temp =
                                     db.ExecuteQuery<t_phrase>(string.Format(sql.ToString(), Project.projectid, strIDs)).ToArray();
                             phrases.AddRange(temp);
-                            start += ring;
+                            start += blockSize;
                         }
 
                         // Each block comes back in phraseorder, but blocks follow input position,
@@ -800,7 +800,7 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                 {
                     db.CommandTimeout = 150;
 
-                    int ring = 500;
+                    int blockSize = 500;
                     int start = 0;
 
                     try
@@ -808,9 +808,9 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                         List<t_phrase> phrases = new List<t_phrase>();
                         while (start < ids.Count())
                         {
-                            if (ids.Count() < start + ring)
+                            if (ids.Count() < start + blockSize)
                             {
-                                ring = ids.Count() - start;
+                                blockSize = ids.Count() - start;
                             }
 
                             StringBuilder sql;
@@ -819,12 +819,12 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                             sql.Append("WHERE projectid = {0} AND phraseid IN ({1}) ");
                             sql.Append("ORDER BY phraseorder;");
 
-                            String strIDs = String.Join(",", ids.GetRange(start, ring).Select(value => long.Parse(value)));
+                            String strIDs = String.Join(",", ids.GetRange(start, blockSize).Select(value => long.Parse(value)));
 
                             t_phrase[] temp =
                                     db.ExecuteQuery<t_phrase>(string.Format(sql.ToString(), Project.projectid, strIDs)).ToArray();
                             phrases.AddRange(temp);
-                            start += ring;
+                            start += blockSize;
                         }
 
                         phrases.Sort((t_phrase a, t_phrase b) => { return (int)(a.phraseorder - b.phraseorder); });
