@@ -65,15 +65,15 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                                     // こちらは定義なのでスキップ数増やさない
                                     else
                                     {
-                                        int tmp;
+                                        int manualValue;
                                         // A manual marker with an integer value at or above the
                                         // running count moves the count past it. Lower, empty or
                                         // non-numeric values leave the count alone. With auto,
                                         // auto, manual "10", auto, the autos get 1, 2 and 11. With
                                         // manual "1" in the same place, the last auto gets 3.
-                                        if (!string.IsNullOrEmpty(el.value) && int.TryParse(el.value, out tmp) && count <= tmp)
+                                        if (!string.IsNullOrEmpty(el.value) && int.TryParse(el.value, out manualValue) && count <= manualValue)
                                         {
-                                            count = tmp + 1;
+                                            count = manualValue + 1;
                                         }
                                     }
                                 }
@@ -88,13 +88,13 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                                         // 1000, 1000 and 500. 2000 entries give two full batches,
                                         // because 2000 < 2000 is false on the second pass.
                                         int cnt = phrases.Count < j + LEN ? phrases.Count % LEN : LEN;
-                                        var test = phrases.GetRange(j, cnt);
+                                        var batch = phrases.GetRange(j, cnt);
 
                                         StringBuilder sql = new StringBuilder();
                                         sql.Append(string.Format("UPDATE ProjectDatabase2.dbo.t_skippable "));
                                         sql.Append(string.Format("SET value = "));
                                         sql.Append(string.Format("CASE "));
-                                        foreach (var ele in test)
+                                        foreach (var ele in batch)
                                         {
                                             sql.Append(string.Format("WHEN skippableid = {0} THEN {1} ", ele[0], ele[1]));
                                         }
@@ -104,13 +104,13 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                                         // the project id as a parameter. The ids and counts are
                                         // longs, written into the text as digits.
                                         sql.Append("projectid = {0} AND skippableid IN(");
-                                        for (int i = 0; i < test.Count; i++)
+                                        for (int i = 0; i < batch.Count; i++)
                                         {
                                             if (i != 0)
                                             {
                                                 sql.Append(",");
                                             }
-                                            sql.Append(string.Format("{0}", test[i][0]));
+                                            sql.Append(string.Format("{0}", batch[i][0]));
                                         }
                                         sql.Append(string.Format(");"));
 
