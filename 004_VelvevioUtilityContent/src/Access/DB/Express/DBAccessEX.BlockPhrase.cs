@@ -647,10 +647,7 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                     db.LoadOptions = dlo;
                     // The id is a section id. That section's phrases are read with their
                     // associations preloaded.
-                    var tmp = GetPhraseElementsBySectionID(db, long.Parse(id));
-                    {
-                        return tmp;
-                    }
+                    return GetPhraseElementsBySectionID(db, long.Parse(id));
                 }
             }
             finally
