@@ -100,10 +100,10 @@ namespace Velvevio.Utility.Content.Access.Xml
             this.rwlock.EnterReadLock();
             try
             {
-                var ie1 = this.xdoc.Descendants().Where(el => null != el.Attribute("id") && (string)el.Attribute("id") == id);
-                if(0 < ie1.Count())
+                var matches = this.xdoc.Descendants().Where(el => null != el.Attribute("id") && (string)el.Attribute("id") == id);
+                if(0 < matches.Count())
                 {
-                    return ie1.First();
+                    return matches.First();
                 }
             }
             finally
@@ -122,10 +122,10 @@ namespace Velvevio.Utility.Content.Access.Xml
             this.rwlock.EnterReadLock();
             try
             {
-                var ie1 = this.xdoc.Descendants().Where(el => el.Name.LocalName.Equals(name, StringComparison.OrdinalIgnoreCase));
-                if (0 < ie1.Count())
+                var matches = this.xdoc.Descendants().Where(el => el.Name.LocalName.Equals(name, StringComparison.OrdinalIgnoreCase));
+                if (0 < matches.Count())
                 {
-                    return ie1.ToArray();
+                    return matches.ToArray();
                 }
             }
             finally
@@ -148,10 +148,10 @@ namespace Velvevio.Utility.Content.Access.Xml
             this.rwlock.EnterReadLock();
             try
             {
-                var ie1 = this.xdoc.Descendants().Where(el => regex.IsMatch(el.Name.LocalName));
-                if (0 < ie1.Count())
+                var matches = this.xdoc.Descendants().Where(el => regex.IsMatch(el.Name.LocalName));
+                if (0 < matches.Count())
                 {
-                    return ie1.ToArray();
+                    return matches.ToArray();
                 }
             }
             finally
@@ -227,21 +227,21 @@ namespace Velvevio.Utility.Content.Access.Xml
             {
                 if (obj is XElement)
                 {
-                    XElement xe1 = (XElement)obj;
+                    XElement element = (XElement)obj;
                     if (string.IsNullOrEmpty(name))
                     {
-                        var ie1 = xe1.Elements().Select(el => el);
-                        if (null != ie1)
+                        var children = element.Elements().Select(el => el);
+                        if (null != children)
                         {
-                            return ie1.ToArray();
+                            return children.ToArray();
                         }
                     }
                     else
                     {
-                        var ie1 = xe1.Elements().Where(el => el.Name.LocalName == name);
-                        if (null != ie1)
+                        var children = element.Elements().Where(el => el.Name.LocalName == name);
+                        if (null != children)
                         {
-                            return ie1.ToArray();
+                            return children.ToArray();
                         }
                     }
                 }
@@ -260,10 +260,10 @@ namespace Velvevio.Utility.Content.Access.Xml
             {
                 if (obj is XElement)
                 {
-                    var ie1 = ((XElement)obj).Elements();
-                    if (0 < ie1.Count())
+                    var children = ((XElement)obj).Elements();
+                    if (0 < children.Count())
                     {
-                        return ie1.First();
+                        return children.First();
                     }
                 }
             }
@@ -281,10 +281,10 @@ namespace Velvevio.Utility.Content.Access.Xml
             {
                 if (obj is XElement)
                 {
-                    var ie1 = ((XElement)obj).Elements();
-                    if (0 < ie1.Count())
+                    var children = ((XElement)obj).Elements();
+                    if (0 < children.Count())
                     {
-                        return ie1.Last();
+                        return children.Last();
                     }
                 }
             }
@@ -325,10 +325,10 @@ namespace Velvevio.Utility.Content.Access.Xml
             {
                 if (obj is XElement)
                 {
-                    XAttribute xa1 = this.GetAttribute((XElement)obj, name);
-                    if (xa1 != null)
+                    XAttribute attribute = this.GetAttribute((XElement)obj, name);
+                    if (attribute != null)
                     {
-                        return xa1.Value;
+                        return attribute.Value;
                     }
                 }
             }
@@ -346,10 +346,10 @@ namespace Velvevio.Utility.Content.Access.Xml
             {
                 if (obj is XElement)
                 {
-                    var ie1 = ((XElement)obj).Attributes();
-                    if (0 < ie1.Count())
+                    var attributes = ((XElement)obj).Attributes();
+                    if (0 < attributes.Count())
                     {
-                        return ie1.ToArray();
+                        return attributes.ToArray();
                     }
                 }
             }
@@ -436,10 +436,10 @@ namespace Velvevio.Utility.Content.Access.Xml
                     // document must not be modified. For example, <ruby>A<rt>a</rt>B</ruby> gives
                     // "AB".
                     XElement xde = new XElement((XElement)obj);
-                    var ie1 = xde.Descendants().Where(el => el.Name.LocalName == "rt");
-                    if (null != ie1)
+                    var rubyTexts = xde.Descendants().Where(el => el.Name.LocalName == "rt");
+                    if (null != rubyTexts)
                     {
-                        XElement[] xea = ie1.ToArray();
+                        XElement[] xea = rubyTexts.ToArray();
                         for (int ii = 0; ii < xea.Count(); ii++)
                         {
                             xea[ii].Value = string.Empty;
@@ -464,11 +464,11 @@ namespace Velvevio.Utility.Content.Access.Xml
         {
             if (null != element)
             {
-                foreach (XAttribute xa1 in element.Attributes())
+                foreach (XAttribute attribute in element.Attributes())
                 {
-                    if (xa1.Name.LocalName.Equals(name, StringComparison.OrdinalIgnoreCase))
+                    if (attribute.Name.LocalName.Equals(name, StringComparison.OrdinalIgnoreCase))
                     {
-                        return xa1;
+                        return attribute;
                     }
                 }
             }
