@@ -1853,13 +1853,13 @@ namespace Velvevio.Utility.Content.Access.DB.Express
 
 				// Holds every order from 1 to the highest order; orders 1, 2, 4 and 5 give 1, 2,
 				// 3, 4 and 5.
-				var tempCreateArray = new long[maxphraseorder];
-				for(long ite1 = 0; ite1 < maxphraseorder; ++ite1) {
-					tempCreateArray[ite1] = ite1 + 1;
+				var allphraseorders = new long[maxphraseorder];
+				for(long index = 0; index < maxphraseorder; ++index) {
+					allphraseorders[index] = index + 1;
 				}
 
 				Debug.WriteLine("3.プロジェクト内のデータベースの連続性をチェック開始");
-				long[] missingphraseorders = database.t_phrase
+				long[] existingphraseorders = database.t_phrase
 					.Where(el => el.projectid == projectid)
 					.OrderBy(el => el.phraseorder)
 					.Select(el => el.phraseorder)
@@ -1868,7 +1868,7 @@ namespace Velvevio.Utility.Content.Access.DB.Express
 				// Except removes every order that exists, so the example above returns only 3.
 				// Except also drops repeats, so repeated orders that made the count check fire
 				// without a real gap give an empty array rather than null.
-				return tempCreateArray.Except(missingphraseorders).ToArray();
+				return allphraseorders.Except(existingphraseorders).ToArray();
 			} finally{
 				sw.Stop();
 				Debug.WriteLine("■GetMissingPhraseOrder-終了-[ms]=" + sw.ElapsedMilliseconds);
