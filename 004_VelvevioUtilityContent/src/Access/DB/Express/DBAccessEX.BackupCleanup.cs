@@ -55,10 +55,10 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                                 // The section's phrase range runs from its own order to one before
                                 // the next section's order; the last section gets 0 as max.
                                 // Example: sections at 10 and 25 give [10,24].
-                                long[] ar = new long[2];
-                                ar[0] = sections[idx].t_phrase.phraseorder;  // min
-                                ar[1] = idx < sections.Length - 1 ? sections[idx + 1].t_phrase.phraseorder - 1 : 0;  // max
-                                phraseRangeList.Add(ar);
+                                long[] range = new long[2];
+                                range[0] = sections[idx].t_phrase.phraseorder;  // min
+                                range[1] = idx < sections.Length - 1 ? sections[idx + 1].t_phrase.phraseorder - 1 : 0;  // max
+                                phraseRangeList.Add(range);
                             }
 
                             // All four UPDATEs go in one command with {0} bound to the project id.
@@ -469,23 +469,23 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                 database.ExecuteCommand(sb.ToString(), id, TypeSapiVoiceSplit);
             } else {
                 List<t_phrase> phrase_sapi = new List<t_phrase>();
-                List<t_phrase> phrase_idpf = new List<t_phrase>();
+                List<t_phrase> phrase_commentonly = new List<t_phrase>();
                 foreach (string str in sectionIDs) {
                     foreach (t_phrase phrase in GetPhraseElementsBySectionID(database, long.Parse(str))) {
                         // Phrases whose GetComment part is empty join neither list and keep their
                         // comment. Those that also have a GetSapiVoice part are trimmed to the
                         // marker; the rest are cleared.
                         if (0 < phrase.comment.Length) {
-                            bool flag = false;
+                            bool hasSapiVoice = false;
                             if (0 < GetSapiVoice(phrase.comment).Length) {
-                                flag = true;
+                                hasSapiVoice = true;
                             }
                             if (0 < GetComment(phrase.comment).Length) {
-                                if (flag) {
+                                if (hasSapiVoice) {
                                     phrase_sapi.Add(phrase);
                                 }
                                 else {
-                                    phrase_idpf.Add(phrase);
+                                    phrase_commentonly.Add(phrase);
                                 }
                             }
                         }
@@ -508,12 +508,12 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                     }
                     sb.Append(");");
                 }
-                if (0 < phrase_idpf.Count) {
+                if (0 < phrase_commentonly.Count) {
                     sb.Append("UPDATE ProjectDatabase2.dbo.t_phrase ");
                     sb.Append("SET comment = '' ");
                     sb.Append("WHERE projectid = {0} and 0 = charindex({1},comment)");
                     cnt = 0;
-                    foreach (t_phrase phrase in phrase_idpf) {
+                    foreach (t_phrase phrase in phrase_commentonly) {
                         if (cnt == 0) {
                             sb.Append(" AND (phraseid = " + phrase.phraseid.ToString());
                         }
@@ -632,10 +632,10 @@ namespace Velvevio.Utility.Content.Access.DB.Express
         /// </summary>
         protected void RemoveMeta(ProjectDataContext database)
         {
-            var delphrases = database.t_meta.Where(el => el.projectid == Project.projectid);
-            if (delphrases != null && delphrases.Count() > 0) {
+            var delmetas = database.t_meta.Where(el => el.projectid == Project.projectid);
+            if (delmetas != null && delmetas.Count() > 0) {
                 // Deletion is queued and happens on SubmitChanges.
-                database.t_meta.DeleteAllOnSubmit(delphrases);
+                database.t_meta.DeleteAllOnSubmit(delmetas);
             }
         }
 
