@@ -308,7 +308,6 @@ namespace Velvevio.Utility.Content.Access.DB.Express
         {
             // remove all enable = false data.
             StringBuilder sb = new StringBuilder();
-            sb = new StringBuilder();
             // Disabled rows of all five tables are deleted in one command bound to the project id.
             // Each table is filtered by its own enable flag.
             sb.Append("DELETE FROM ProjectDatabase2.dbo.t_phrase ");
