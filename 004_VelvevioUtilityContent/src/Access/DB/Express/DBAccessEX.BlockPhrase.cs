@@ -785,11 +785,11 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                         for (int i = 0; i < ids.Count(); i += LEN)
                         {
                             int cnt = ids.Count() < i + LEN ? ids.Count() % LEN : LEN;
-                            var test = ids.Skip(i).Take(cnt).ToArray();
+                            var batch = ids.Skip(i).Take(cnt).ToArray();
 
                             StringBuilder andsb = new StringBuilder();
                             andsb.Append("projectid == @0 AND enable == true AND (");
-                            for (int j = 0; j < test.Length; j++)
+                            for (int j = 0; j < batch.Length; j++)
                             {
                                 if (0 < j) andsb = andsb.Append(" OR ");
 
@@ -801,7 +801,7 @@ namespace Velvevio.Utility.Content.Access.DB.Express
 
                             // The order of these values must match the @ indices built above.
                             List<object> values = new List<object> { Project.projectid };
-                            values.AddRange(test);
+                            values.AddRange(batch);
 
                             list.AddRange(db.t_phrase.Where(andsb.ToString(), values.ToArray())
                                 .OrderBy("phraseorder")
