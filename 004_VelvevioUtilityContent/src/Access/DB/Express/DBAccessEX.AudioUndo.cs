@@ -862,16 +862,16 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                                 }
 
                                 // 対象の要素、範囲情報を決定
-                                long[] settings = new long[2];// 中身は、順に範囲の開始位置と終了位置
-                                settings[0] = sections[index].t_phrase.phraseorder;
+                                long[] range = new long[2];// 中身は、順に範囲の開始位置と終了位置
+                                range[0] = sections[index].t_phrase.phraseorder;
                                 // The range ends at the phrase just before the next section. The
                                 // last section gets 0, which the builders below read as "no upper
                                 // bound". With sections at phraseorder 10, 25 and 40, the id of
                                 // the 25 section gives [25, 39] and the id of the 40 section gives
                                 // [40, 0].
-                                settings[1] = (index < sections.Length - 1 ? sections[index + 1].t_phrase.phraseorder - 1 : 0);// 終端チェック
+                                range[1] = (index < sections.Length - 1 ? sections[index + 1].t_phrase.phraseorder - 1 : 0);// 終端チェック
 
-                                rangeList.Add( settings );
+                                rangeList.Add( range );
                             }
 
                             System.Text.StringBuilder query = new System.Text.StringBuilder();
@@ -912,20 +912,20 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                             query.Append( "SELECT phraseid from ProjectDatabase2.dbo.t_phrase WHERE " );
                             for (int i = 0; i < rangeList.Count; i++)
                             {
-                                long x = rangeList.ElementAt<long[]>( i )[0];
-                                long y = rangeList.ElementAt<long[]>( i )[1];
+                                long start = rangeList.ElementAt<long[]>( i )[0];
+                                long end = rangeList.ElementAt<long[]>( i )[1];
                                 if (0 < i)
                                 {
                                     query.Append( "OR " );
                                 }
-                                // A y of 0 or less means the range runs to the end of the project.
-                                if (y <= 0)
+                                // An end of 0 or less means the range runs to the end of the project.
+                                if (end <= 0)
                                 {
-                                    query.Append( "( projectid = {0} AND " ).Append( x ).Append( " <= phraseorder AND type = 'skippable' ) " );
+                                    query.Append( "( projectid = {0} AND " ).Append( start ).Append( " <= phraseorder AND type = 'skippable' ) " );
                                 }
                                 else
                                 {
-                                    query.Append( "( projectid = {0} AND " ).Append( x ).Append( " <= phraseorder AND phraseorder <= " ).Append( y ).Append( " AND type = 'skippable' ) " );
+                                    query.Append( "( projectid = {0} AND " ).Append( start ).Append( " <= phraseorder AND phraseorder <= " ).Append( end ).Append( " AND type = 'skippable' ) " );
                                 }
                             }
                             query.Append( ");" );
@@ -935,8 +935,8 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                             // ここから、phraseの有効無効フラグを操作する文
                             for (int i = 0; i < rangeList.Count; i++)
                             {
-                                long x = rangeList.ElementAt<long[]>( i )[0];
-                                long y = rangeList.ElementAt<long[]>( i )[1];
+                                long start = rangeList.ElementAt<long[]>( i )[0];
+                                long end = rangeList.ElementAt<long[]>( i )[1];
                                 // The first range opens the WHERE clause and the rest are joined
                                 // with OR.
                                 if (i <= 0)
@@ -947,16 +947,16 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                                 {
                                     query.Append( "OR " );
                                 }
-                                if (y <= 0)
+                                if (end <= 0)
                                 {
-                                    query.Append( "( projectid = {0} AND " ).Append( x ).Append( " <= phraseorder )" );
+                                    query.Append( "( projectid = {0} AND " ).Append( start ).Append( " <= phraseorder )" );
                                 }
                                 else
                                 {
                                     // Every phrase inside each range is enabled, whatever had
                                     // disabled it, including the section phrase at the start of
                                     // the range.
-                                    query.Append( "( projectid = {0} AND " ).Append( x ).Append( " <= phraseorder AND phraseorder <= " ).Append( y ).Append( " )" );
+                                    query.Append( "( projectid = {0} AND " ).Append( start ).Append( " <= phraseorder AND phraseorder <= " ).Append( end ).Append( " )" );
                                 }
                             }
                             query.Append( ";" );
