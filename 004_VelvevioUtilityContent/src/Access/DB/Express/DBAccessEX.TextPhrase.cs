@@ -637,9 +637,8 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                             // throws FormatException, which this method does not catch.
                             String strIDs = String.Join(",", ids.Skip(start).Take(blockSize).Select(value => long.Parse(value)));
 
-                            t_phrase[] temp =
-                                    db.ExecuteQuery<t_phrase>(string.Format(sql.ToString(), Project.projectid, strIDs)).ToArray();
-                            phrases.AddRange(temp);
+                            phrases.AddRange(
+                                    db.ExecuteQuery<t_phrase>(string.Format(sql.ToString(), Project.projectid, strIDs)).ToArray());
                             start += blockSize;
                         }
 
@@ -821,9 +820,8 @@ namespace Velvevio.Utility.Content.Access.DB.Express
 
                             String strIDs = String.Join(",", ids.GetRange(start, blockSize).Select(value => long.Parse(value)));
 
-                            t_phrase[] temp =
-                                    db.ExecuteQuery<t_phrase>(string.Format(sql.ToString(), Project.projectid, strIDs)).ToArray();
-                            phrases.AddRange(temp);
+                            phrases.AddRange(
+                                    db.ExecuteQuery<t_phrase>(string.Format(sql.ToString(), Project.projectid, strIDs)).ToArray());
                             start += blockSize;
                         }
 
@@ -1012,8 +1010,7 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                         List<t_phrase> phrases = new List<t_phrase>();
                         foreach (string phraseID in ids)
                         {
-                            t_phrase temp = GetPhraseElementByPhraseID(db, long.Parse(phraseID));
-                            phrases.Add(temp);
+                            phrases.Add(GetPhraseElementByPhraseID(db, long.Parse(phraseID)));
                         }
 
                         // Every listed audio is disabled. While name is still empty, the audio found
