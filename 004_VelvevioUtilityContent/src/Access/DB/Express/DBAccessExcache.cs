@@ -228,13 +228,13 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                 {
                     // int.Parse overflows on more digits than an int holds; the catch below then
                     // returns null and nothing is buffered.
-                    int s_value = int.Parse(skippable.value);
-                    if (s_value != normalPageValue + 1)
+                    int pageValue = int.Parse(skippable.value);
+                    if (pageValue != normalPageValue + 1)
                     {
                         skippable.auto = false;
                     }
                     // Updated even when the run broke, so the next page is compared with this one.
-                    normalPageValue = s_value;
+                    normalPageValue = pageValue;
                 }
 
                 skippablelist.Add(skippable);
