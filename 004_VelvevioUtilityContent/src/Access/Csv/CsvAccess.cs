@@ -438,9 +438,9 @@ namespace Velvevio.Utility.Content.Access.Csv
 		/// <summary>
 		/// No column is parsed here, so meta.csv may hold any text in column 1.
 		/// </summary>
-		protected void SetCsvData(string path, List<string[]> dictionary)
+		protected void SetCsvData(string path, List<string[]> list)
 		{
-			dictionary.Clear();
+			list.Clear();
 			using (var parser = new TextFieldParser(path, System.Text.Encoding.GetEncoding(CsvAccess.Encoding)))
 			{
 				parser.TextFieldType = FieldType.Delimited;
@@ -448,7 +448,7 @@ namespace Velvevio.Utility.Content.Access.Csv
 				parser.TrimWhiteSpace = false;
 				while (!parser.EndOfData)
 				{
-					dictionary.Add(parser.ReadFields());
+					list.Add(parser.ReadFields());
 				}
 			}
 		}
