@@ -41,10 +41,10 @@ namespace Velvevio.Utility.Content.Access.Html {
                         // no COM activation by CLSID, so the class is named directly.
                         var   type = typeof(HTMLDocument);
                         int   loop = 0;
-                        int   sum  = 5;
+                        int   attempts = 5;
 
                         // COMException is retried up to 5 times, and the last failure is rethrown.
-                        for ( ; loop < sum; loop++) {
+                        for ( ; loop < attempts; loop++) {
                             try {
                                 // Path is assigned only after loading succeeds, so a failed load
                                 // is attempted again on the next call.
@@ -67,7 +67,7 @@ namespace Velvevio.Utility.Content.Access.Html {
                                 break;
                             }
                             catch (COMException ex) {
-                                if (sum - 1 <= loop)
+                                if (attempts - 1 <= loop)
                                     throw ex;
                             }
                         }
@@ -114,8 +114,8 @@ namespace Velvevio.Utility.Content.Access.Html {
             this.rwlock.EnterWriteLock();
             try {
                 var elements = new List<IHTMLElement>();
-                var pagenodes = this.htmlDocument.getElementsByTagName(name);
-                foreach (IHTMLElement element in pagenodes) {
+                var nodes = this.htmlDocument.getElementsByTagName(name);
+                foreach (IHTMLElement element in nodes) {
                     elements.Add(element);
                 }
                 return elements.ToArray();
@@ -179,8 +179,8 @@ namespace Velvevio.Utility.Content.Access.Html {
                     var node = (IHTMLDOMNode)obj;
                     var childNodes = new List<IHTMLElement>();
                     // Only element children are returned, filtered by tag name when name is given.
-                    IHTMLDOMChildrenCollection hte = (IHTMLDOMChildrenCollection)node.childNodes;
-                    foreach (object child in hte) {
+                    IHTMLDOMChildrenCollection children = (IHTMLDOMChildrenCollection)node.childNodes;
+                    foreach (object child in children) {
                         var ele = child as IHTMLElement;
                         if (ele != null && (string.IsNullOrEmpty(name) || name.Equals(ele.tagName, StringComparison.OrdinalIgnoreCase)))
                             childNodes.Add(ele);
@@ -497,10 +497,10 @@ namespace Velvevio.Utility.Content.Access.Html {
             Regex regexElement = new Regex(@"<.*?>");
 
             if (!string.IsNullOrEmpty(element.innerHTML)) {
-                var tmpStr = regexRt.Replace(element.innerHTML, string.Empty);
+                var withoutRuby = regexRt.Replace(element.innerHTML, string.Empty);
                 // Decoding runs after tag removal, so "&lt;b&gt;" comes out as the text "<b>"
                 // rather than being stripped.
-                return HttpUtility.HtmlDecode(regexElement.Replace(tmpStr, string.Empty));
+                return HttpUtility.HtmlDecode(regexElement.Replace(withoutRuby, string.Empty));
             }
             return string.Empty;
         }
