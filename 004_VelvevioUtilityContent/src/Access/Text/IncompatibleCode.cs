@@ -22,8 +22,8 @@ namespace Velvevio.Utility.Content.Access.Text
 
         private static System.String GetRegexIncompatibleCode()
         {
-            System.String[] sa = System.Enum.GetNames(typeof(IncompatibleCodeType));
-            return "([\\" + System.String.Join("]|[\\", sa) + "])+";
+            System.String[] names = System.Enum.GetNames(typeof(IncompatibleCodeType));
+            return "([\\" + System.String.Join("]|[\\", names) + "])+";
         }
     }
 }
