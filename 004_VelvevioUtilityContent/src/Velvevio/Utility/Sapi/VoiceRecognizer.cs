@@ -177,8 +177,7 @@ namespace Velvevio.Utility.Sapi
 		{
 			if (engine != null)
 			{
-				var silenceTimeout = TimeSpan.FromMilliseconds(msec);
-				engine.EndSilenceTimeout = silenceTimeout;
+				engine.EndSilenceTimeout = TimeSpan.FromMilliseconds(msec);
 			}
 		}
 
@@ -198,8 +197,7 @@ namespace Velvevio.Utility.Sapi
 		{
 			if (engine != null)
 			{
-				var silenceTimeoutAmbiguous = TimeSpan.FromMilliseconds(msec);
-				engine.EndSilenceTimeoutAmbiguous = silenceTimeoutAmbiguous;
+				engine.EndSilenceTimeoutAmbiguous = TimeSpan.FromMilliseconds(msec);
 			}
 		}
 		#endregion
