@@ -78,10 +78,9 @@ namespace Velvevio.Utility.Content
 			// 選択状態の立ち返り前処理
 			if (RestoreSelectionIdEvent != null)
 			{
-				OperationItems previous = temp;
 				// The editor is first moved back to the selection the operation was recorded from,
 				// and only then is the change re-applied.
-				RestoreSelectionIdEvent(this, new SimpleEventArgs<string[]>(new string[] { previous.BeforeSelectedSectionID, previous.BeforeSelectedPhraseID, previous.BeforeSelectedSkippableID }));
+				RestoreSelectionIdEvent(this, new SimpleEventArgs<string[]>(new string[] { temp.BeforeSelectedSectionID, temp.BeforeSelectedPhraseID, temp.BeforeSelectedSkippableID }));
 			}
 
 			// Redo  開始
@@ -117,8 +116,7 @@ namespace Velvevio.Utility.Content
 			// 選択状態の立ち返り前処理
 			if (RestoreSelectionIdEvent != null)
 			{
-				OperationItems previous = temp;
-				RestoreSelectionIdEvent(this, new SimpleEventArgs<string[]>(new string[] { previous.AfterSelectedSectionID, previous.AfterSelectedPhraseID, previous.AfterSelectedSkippableID }));
+				RestoreSelectionIdEvent(this, new SimpleEventArgs<string[]>(new string[] { temp.AfterSelectedSectionID, temp.AfterSelectedPhraseID, temp.AfterSelectedSkippableID }));
 			}
 
 			// Undo 開始
