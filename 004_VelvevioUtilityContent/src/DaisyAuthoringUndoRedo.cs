@@ -73,14 +73,14 @@ namespace Velvevio.Utility.Content
 		{
 			// Read before Redo() so the selection IDs restored below come from the operation being
 			// redone.
-			OperationItems temp = undoRedo.PeakRedoStack;
+			OperationItems operation = undoRedo.PeakRedoStack;
 
 			// 選択状態の立ち返り前処理
 			if (RestoreSelectionIdEvent != null)
 			{
 				// The editor is first moved back to the selection the operation was recorded from,
 				// and only then is the change re-applied.
-				RestoreSelectionIdEvent(this, new SimpleEventArgs<string[]>(new string[] { temp.BeforeSelectedSectionID, temp.BeforeSelectedPhraseID, temp.BeforeSelectedSkippableID }));
+				RestoreSelectionIdEvent(this, new SimpleEventArgs<string[]>(new string[] { operation.BeforeSelectedSectionID, operation.BeforeSelectedPhraseID, operation.BeforeSelectedSkippableID }));
 			}
 
 			// Redo  開始
@@ -93,12 +93,12 @@ namespace Velvevio.Utility.Content
 				{
 					// After a redo the editor moves to the selection that the operation left
 					// behind.
-					RestoreSelectionIdEvent(this, new SimpleEventArgs<string[]>(new string[] { temp.AfterSelectedSectionID, temp.AfterSelectedPhraseID, temp.AfterSelectedSkippableID }));
+					RestoreSelectionIdEvent(this, new SimpleEventArgs<string[]>(new string[] { operation.AfterSelectedSectionID, operation.AfterSelectedPhraseID, operation.AfterSelectedSkippableID }));
 				}
 				if (RestoreSelectionTextEvent != null)
 				{
 					// Redo直前後のPhraseIDが同じならば、Redo反映処理後にText(テキストボックス)の選択状態を立ち返す
-					if (temp.AfterSelectedPhraseID.Equals(temp.BeforeSelectedPhraseID))
+					if (operation.AfterSelectedPhraseID.Equals(operation.BeforeSelectedPhraseID))
 						RestoreSelectionTextEvent(this, EventArgs.Empty);
 				}
 
@@ -112,11 +112,11 @@ namespace Velvevio.Utility.Content
         {
 			// Read before Undo() so the selection IDs restored below come from the operation being
 			// undone.
-			OperationItems temp = undoRedo.PeakUndoStack;
+			OperationItems operation = undoRedo.PeakUndoStack;
 			// 選択状態の立ち返り前処理
 			if (RestoreSelectionIdEvent != null)
 			{
-				RestoreSelectionIdEvent(this, new SimpleEventArgs<string[]>(new string[] { temp.AfterSelectedSectionID, temp.AfterSelectedPhraseID, temp.AfterSelectedSkippableID }));
+				RestoreSelectionIdEvent(this, new SimpleEventArgs<string[]>(new string[] { operation.AfterSelectedSectionID, operation.AfterSelectedPhraseID, operation.AfterSelectedSkippableID }));
 			}
 
 			// Undo 開始
@@ -128,7 +128,7 @@ namespace Velvevio.Utility.Content
 				if (RestoreSelectionIdEvent != null)
 				{
 					// After an undo the editor returns to the selection from before the operation.
-					RestoreSelectionIdEvent(this, new SimpleEventArgs<string[]>(new string[] { temp.BeforeSelectedSectionID, temp.BeforeSelectedPhraseID, temp.BeforeSelectedSkippableID }));
+					RestoreSelectionIdEvent(this, new SimpleEventArgs<string[]>(new string[] { operation.BeforeSelectedSectionID, operation.BeforeSelectedPhraseID, operation.BeforeSelectedSkippableID }));
 				}
 				if (RestoreSelectionTextEvent != null)
 				{
