@@ -1685,34 +1685,34 @@ namespace Velvevio.Utility.Content
             #endregion
 
             #region Block
-            bool isBlock = false;
+            bool isBlockChanged = false;
             BaseElement blockElement = analyzer.Block;
             if (this.currentBlock.Type != blockElement.Type)
             {
-                isBlock = true;
+                isBlockChanged = true;
             }
             else if (!this.currentBlock.NaviID.Equals(blockElement.NaviID))
             {
-                isBlock = true;
+                isBlockChanged = true;
             }
-            if (isBlock)
+            if (isBlockChanged)
             {
                 this.currentBlock = blockElement;
             }
             #endregion
 
             #region Page
-            bool isPage = false;
+            bool isPageChanged = false;
             BaseElement pageElement = analyzer.Page;
             if (this.currentPage.Type != pageElement.Type)
             {
-                isPage = true;
+                isPageChanged = true;
             }
             else if (!this.currentPage.NaviID.Equals(pageElement.NaviID))
             {
-                isPage = true;
+                isPageChanged = true;
             }
-            if (isPage)
+            if (isPageChanged)
             {
                 this.currentPage = pageElement;
                 if (this.ChangePage != null)
