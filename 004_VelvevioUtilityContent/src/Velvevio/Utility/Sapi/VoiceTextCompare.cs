@@ -150,8 +150,8 @@ namespace Velvevio.Utility.Sapi
 		protected int PhraseTextCompare()
 		{
 
-			int sapiElementTotal = 0;
-			int sapiElementNowTotal = 0;
+			int runStart = 0;
+			int bestIndex = 0;
 			int timeAudioPosition = 0;
 
 			List<SapiSyncInfo> sapiSyncList = PhraseTextSyncSearch();
@@ -160,9 +160,9 @@ namespace Velvevio.Utility.Sapi
 			timeAudioPosition = sapiPhraseItem[0].AudioPosition;
 			for (int textCnt = 0; textCnt < sapiSyncList.Count; textCnt++)
 			{
-				sapiElementTotal = textCnt;
-				sapiElementNowTotal = sapiElementTotal;
-				// Extends textCnt over the run with the same Index. sapiElementNowTotal becomes
+				runStart = textCnt;
+				bestIndex = runStart;
+				// Extends textCnt over the run with the same Index. bestIndex becomes
 				// the entry with the lowest deviation, or the run's last entry when the run
 				// reaches the end of the list.
 				for (int incCnt = textCnt; incCnt < sapiSyncList.Count; incCnt++)
@@ -174,11 +174,11 @@ namespace Velvevio.Utility.Sapi
 					if (sapiSyncList[incCnt].Deviation < sapiSyncList[textCnt].Deviation
 						|| (incCnt == sapiSyncList.Count - 1))
 					{
-						sapiElementNowTotal = incCnt;
+						bestIndex = incCnt;
 					}
 					textCnt = incCnt;
 				}
-				if (sapiElementTotal == textCnt)
+				if (runStart == textCnt)
 				{
 					textPhraseItem[textCnt].AudioPosition = timeAudioPosition;
 					textPhraseItem[textCnt].AudioDuration = sapiPhraseItem[sapiSyncList[textCnt].Index].AudioPosition + sapiPhraseItem[sapiSyncList[textCnt].Index].AudioDuration - timeAudioPosition;
@@ -192,11 +192,11 @@ namespace Velvevio.Utility.Sapi
 					int separateLength = sapiPhraseItem[sapiSyncList[textCnt].Index].AudioPosition + sapiPhraseItem[sapiSyncList[textCnt].Index].AudioDuration - timeAudioPosition;
 					int textTotal = 0;
 					double textRatio = 0.0;
-					for (int wTextCnt = sapiElementTotal; wTextCnt <= sapiElementNowTotal; wTextCnt++)
+					for (int wTextCnt = runStart; wTextCnt <= bestIndex; wTextCnt++)
 					{
 						textTotal += textPhraseItem[wTextCnt].PhonemeRatio;
 					}
-					for (int sTextCnt = sapiElementTotal; sTextCnt < sapiElementNowTotal; sTextCnt++)
+					for (int sTextCnt = runStart; sTextCnt < bestIndex; sTextCnt++)
 					{
 						textRatio = (double)textPhraseItem[sTextCnt].PhonemeRatio / textTotal;
 						textPhraseItem[sTextCnt].AudioPosition = timeAudioPosition;
@@ -207,23 +207,23 @@ namespace Velvevio.Utility.Sapi
 
 					// The best match takes the remainder, so truncation never moves the span's
 					// end.
-					textPhraseItem[sapiElementNowTotal].AudioPosition = timeAudioPosition;
-					textPhraseItem[sapiElementNowTotal].AudioDuration =
+					textPhraseItem[bestIndex].AudioPosition = timeAudioPosition;
+					textPhraseItem[bestIndex].AudioDuration =
 						sapiPhraseItem[sapiSyncList[textCnt].Index].AudioPosition + sapiPhraseItem[sapiSyncList[textCnt].Index].AudioDuration - timeAudioPosition;
-					timeAudioPosition += textPhraseItem[sapiElementNowTotal].AudioDuration;
+					timeAudioPosition += textPhraseItem[bestIndex].AudioDuration;
 					textPruaseCnt++;
 
 					// Entries after the best match are placed in the next item's span. textCnt + 1
 					// is in range here, because a run that reaches the list end always selects its
 					// last entry.
-					if (sapiElementNowTotal != textCnt)
+					if (bestIndex != textCnt)
 					{
 						int sapiIndex = sapiSyncList[textCnt + 1].Index;
 						int nowTextTotal = 0;
-						int separateLength1 = 0;
-						int nowTextNowTotal = textCnt + 1;
+						int nextSeparateLength = 0;
+						int nextBestIndex = textCnt + 1;
 						int nowDeviation = sapiSyncList[textCnt + 1].Deviation;
-						for (int wTextCnt = sapiElementNowTotal + 1; wTextCnt <= textCnt; wTextCnt++)
+						for (int wTextCnt = bestIndex + 1; wTextCnt <= textCnt; wTextCnt++)
 						{
 							nowTextTotal += textPhraseItem[wTextCnt].PhonemeRatio;
 						}
@@ -235,20 +235,20 @@ namespace Velvevio.Utility.Sapi
 							}
 							if (sapiSyncList[incCnt].Deviation < nowDeviation)
 							{
-								nowTextNowTotal = incCnt;
+								nextBestIndex = incCnt;
 								nowDeviation = sapiSyncList[incCnt].Deviation;
 							}
 						}
-						for (int wTextCnt = textCnt + 1; wTextCnt <= nowTextNowTotal; wTextCnt++)
+						for (int wTextCnt = textCnt + 1; wTextCnt <= nextBestIndex; wTextCnt++)
 						{
 							nowTextTotal += textPhraseItem[wTextCnt].PhonemeRatio;
 						}
-						separateLength1 = sapiPhraseItem[sapiIndex].AudioPosition + sapiPhraseItem[sapiIndex].AudioDuration - timeAudioPosition;
-						for (int sTextCnt = sapiElementNowTotal + 1; sTextCnt <= textCnt; sTextCnt++)
+						nextSeparateLength = sapiPhraseItem[sapiIndex].AudioPosition + sapiPhraseItem[sapiIndex].AudioDuration - timeAudioPosition;
+						for (int sTextCnt = bestIndex + 1; sTextCnt <= textCnt; sTextCnt++)
 						{
 							textRatio = (double)textPhraseItem[sTextCnt].PhonemeRatio / nowTextTotal;
 							textPhraseItem[sTextCnt].AudioPosition = timeAudioPosition;
-							textPhraseItem[sTextCnt].AudioDuration = (int)(separateLength1 * textRatio);
+							textPhraseItem[sTextCnt].AudioDuration = (int)(nextSeparateLength * textRatio);
 							timeAudioPosition += textPhraseItem[sTextCnt].AudioDuration;
 							textPruaseCnt++;
 						}
