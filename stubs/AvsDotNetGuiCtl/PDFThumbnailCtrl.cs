@@ -1,5 +1,5 @@
 // Stand-in for PDFThumbnailCtrl of the AvsDotNetGuiCtl PDF page-view control SDK (not served), the
-// WinForms page-thumbnail strip that the authoring tool hosts in PDFViewer/thumbnailView. It shows the
+// WinForms page-thumbnail strip that the authoring tool hosts in PDFViewer/ThumbnailWindow. It shows the
 // document that PDFPageViewCtrl opened; that stand-in opens none, so this one shows no thumbnail and
 // raises no event. Its settings are kept as set.
 using System;
