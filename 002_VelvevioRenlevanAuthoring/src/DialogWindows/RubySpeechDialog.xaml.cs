@@ -234,7 +234,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void BtnhprasePipu_Click(object sender, RoutedEventArgs e)
+        private void BtnPhraseBreak_Click(object sender, RoutedEventArgs e)
         {
             if (this.IsBusy) { return; }
 
@@ -502,13 +502,13 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
                 // 各ボタンのEnable/Disableを制御
                 BtnAccent.Visibility = Visibility.Visible;
                 BtnAccentSlash.Visibility = Visibility.Visible;
-                BtnhprasePipu.Visibility = Visibility.Visible;
+                BtnPhraseBreak.Visibility = Visibility.Visible;
                 BtnBidakuon.Visibility = Visibility.Visible;
                 BtnMuseion.Visibility = Visibility.Visible;
 
                 BtnAccent.IsEnabled = false;
                 BtnAccentSlash.IsEnabled = false;
-                BtnhprasePipu.IsEnabled = false;
+                BtnPhraseBreak.IsEnabled = false;
                 BtnBidakuon.IsEnabled = false;
                 BtnMuseion.IsEnabled = false;
                 BtnNextPron.IsEnabled = false;
@@ -550,7 +550,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
                 // share BtnEndPause_Click, so only one should be visible at a time.
                 BtnAccent.Visibility = Visibility.Collapsed;
                 BtnAccentSlash.Visibility = Visibility.Collapsed;
-                BtnhprasePipu.Visibility = Visibility.Collapsed;
+                BtnPhraseBreak.Visibility = Visibility.Collapsed;
                 BtnBidakuon.Visibility = Visibility.Collapsed;
                 BtnMuseion.Visibility = Visibility.Collapsed;
 
@@ -577,13 +577,13 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
             {
                 BtnAccent.Visibility = Visibility.Visible;
                 BtnAccentSlash.Visibility = Visibility.Visible;
-                BtnhprasePipu.Visibility = Visibility.Visible;
+                BtnPhraseBreak.Visibility = Visibility.Visible;
                 BtnBidakuon.Visibility = Visibility.Visible;
                 BtnMuseion.Visibility = Visibility.Visible;
 
                 BtnAccent.IsEnabled = true;
                 BtnAccentSlash.IsEnabled = true;
-                BtnhprasePipu.IsEnabled = true;
+                BtnPhraseBreak.IsEnabled = true;
                 BtnBidakuon.IsEnabled = true;
                 BtnMuseion.IsEnabled = true;
                 BtnNextPron.IsEnabled = true;
@@ -720,33 +720,33 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
 
                 this.SetPhraseHtmlToBase();
 
-                var ytnVM = this.DataContext as RubySpeechViewModel;
-                if (ytnVM != null)
+                var rubySpeechVM = this.DataContext as RubySpeechViewModel;
+                if (rubySpeechVM != null)
                 {
                     // 次セクションを開く
-                    ytnVM.SavePron();
+                    rubySpeechVM.SavePron();
                     SaveAsyncCommand.Execute(string.Empty);
-                    ytnVM.MoveNextSectionCommand.Execute();
-                    ytnVM.GetCurrentPhraseInnerHtmlCommand.Execute();
-                    this.editBrowser.SetPhraseText(ytnVM.CurrentInnerHtml);
+                    rubySpeechVM.MoveNextSectionCommand.Execute();
+                    rubySpeechVM.GetCurrentPhraseInnerHtmlCommand.Execute();
+                    this.editBrowser.SetPhraseText(rubySpeechVM.CurrentInnerHtml);
                     // Stores the HTML as the browser now holds it, not CurrentInnerHtml directly.
-                    ytnVM.PhraseHtml = this.editBrowser.GetCurrentPhraseInnerHtml();
+                    rubySpeechVM.PhraseHtml = this.editBrowser.GetCurrentPhraseInnerHtml();
                 }
 
                 this.SetEnabledRubyFunction();
 
                 this.SetSectionPhraseInfo();
 
-                if (ytnVM != null)
+                if (rubySpeechVM != null)
                 {
                     TxtPron.ResetCurrentPosition();
 
                     // Passes the checkbox value, so the new phrase plays at once only when auto
                     // playback is on.
-                    ytnVM.GetSpeech(this.chkAutoPlayBack.IsChecked.Value);
+                    rubySpeechVM.GetSpeech(this.chkAutoPlayBack.IsChecked.Value);
                     this.SpeechEmptySetting();
                     // This becomes the new baseline that Reset returns to for this phrase.
-                    ytnVM.BeforPron = this.SetPron = Regex.Replace(TxtPron.GetInputText(), "\r\n", "");
+                    rubySpeechVM.BeforPron = this.SetPron = Regex.Replace(TxtPron.GetInputText(), "\r\n", "");
                 }
             }
             catch
@@ -772,29 +772,29 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
 
                 this.SetPhraseHtmlToBase();
 
-                var ytnVM = this.DataContext as RubySpeechViewModel;
-                if (ytnVM != null)
+                var rubySpeechVM = this.DataContext as RubySpeechViewModel;
+                if (rubySpeechVM != null)
                 {
                     // 前セクションを開く
-                    ytnVM.SavePron();
+                    rubySpeechVM.SavePron();
                     SaveAsyncCommand.Execute(string.Empty);
-                    ytnVM.MovePrevSectionCommand.Execute();
-                    ytnVM.GetCurrentPhraseInnerHtmlCommand.Execute();
-                    this.editBrowser.SetPhraseText(ytnVM.CurrentInnerHtml);
-                    ytnVM.PhraseHtml = this.editBrowser.GetCurrentPhraseInnerHtml();
+                    rubySpeechVM.MovePrevSectionCommand.Execute();
+                    rubySpeechVM.GetCurrentPhraseInnerHtmlCommand.Execute();
+                    this.editBrowser.SetPhraseText(rubySpeechVM.CurrentInnerHtml);
+                    rubySpeechVM.PhraseHtml = this.editBrowser.GetCurrentPhraseInnerHtml();
                 }
 
                 this.SetEnabledRubyFunction();
 
                 this.SetSectionPhraseInfo();
 
-                if (ytnVM != null)
+                if (rubySpeechVM != null)
                 {
                     TxtPron.ResetCurrentPosition();
 
-                    ytnVM.GetSpeech(this.chkAutoPlayBack.IsChecked.Value);
+                    rubySpeechVM.GetSpeech(this.chkAutoPlayBack.IsChecked.Value);
                     this.SpeechEmptySetting();
-                    ytnVM.BeforPron = this.SetPron = Regex.Replace(TxtPron.GetInputText(), "\r\n", "");
+                    rubySpeechVM.BeforPron = this.SetPron = Regex.Replace(TxtPron.GetInputText(), "\r\n", "");
                 }
             }
             catch
@@ -820,29 +820,29 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
 
                 this.SetPhraseHtmlToBase();
 
-                var ytnVM = this.DataContext as RubySpeechViewModel;
-                if (ytnVM != null)
+                var rubySpeechVM = this.DataContext as RubySpeechViewModel;
+                if (rubySpeechVM != null)
                 {
                     // 次フレーズを開く
-                    ytnVM.SavePron();
+                    rubySpeechVM.SavePron();
                     SaveAsyncCommand.Execute(string.Empty);
-                    ytnVM.MoveNextPhraseCommand.Execute();
-                    ytnVM.GetCurrentPhraseInnerHtmlCommand.Execute();
-                    this.editBrowser.SetPhraseText(ytnVM.CurrentInnerHtml);
-                    ytnVM.PhraseHtml = this.editBrowser.GetCurrentPhraseInnerHtml();
+                    rubySpeechVM.MoveNextPhraseCommand.Execute();
+                    rubySpeechVM.GetCurrentPhraseInnerHtmlCommand.Execute();
+                    this.editBrowser.SetPhraseText(rubySpeechVM.CurrentInnerHtml);
+                    rubySpeechVM.PhraseHtml = this.editBrowser.GetCurrentPhraseInnerHtml();
                 }
                 
                 this.SetEnabledRubyFunction();
 
                 this.SetSectionPhraseInfo();
 
-                if (ytnVM != null)
+                if (rubySpeechVM != null)
                 {
                     TxtPron.ResetCurrentPosition();
 
-                    ytnVM.GetSpeech(this.chkAutoPlayBack.IsChecked.Value);
+                    rubySpeechVM.GetSpeech(this.chkAutoPlayBack.IsChecked.Value);
                     this.SpeechEmptySetting();
-                    ytnVM.BeforPron = this.SetPron = Regex.Replace(TxtPron.GetInputText(), "\r\n", "");
+                    rubySpeechVM.BeforPron = this.SetPron = Regex.Replace(TxtPron.GetInputText(), "\r\n", "");
                 }
             }
             catch
@@ -868,29 +868,29 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
 
                 this.SetPhraseHtmlToBase();
 
-                var ytnVM = this.DataContext as RubySpeechViewModel;
-                if (ytnVM != null)
+                var rubySpeechVM = this.DataContext as RubySpeechViewModel;
+                if (rubySpeechVM != null)
                 {
                     // 前フレーズを開く
-                    ytnVM.SavePron();
+                    rubySpeechVM.SavePron();
                     SaveAsyncCommand.Execute(string.Empty);
-                    ytnVM.MovePrevPhraseCommand.Execute();
-                    ytnVM.GetCurrentPhraseInnerHtmlCommand.Execute();
-                    this.editBrowser.SetPhraseText(ytnVM.CurrentInnerHtml);
-                    ytnVM.PhraseHtml = this.editBrowser.GetCurrentPhraseInnerHtml();
+                    rubySpeechVM.MovePrevPhraseCommand.Execute();
+                    rubySpeechVM.GetCurrentPhraseInnerHtmlCommand.Execute();
+                    this.editBrowser.SetPhraseText(rubySpeechVM.CurrentInnerHtml);
+                    rubySpeechVM.PhraseHtml = this.editBrowser.GetCurrentPhraseInnerHtml();
                 }
 
                 this.SetEnabledRubyFunction();
 
                 this.SetSectionPhraseInfo();
 
-                if (ytnVM != null)
+                if (rubySpeechVM != null)
                 {
                     TxtPron.ResetCurrentPosition();
 
-                    ytnVM.GetSpeech(this.chkAutoPlayBack.IsChecked.Value);
+                    rubySpeechVM.GetSpeech(this.chkAutoPlayBack.IsChecked.Value);
                     this.SpeechEmptySetting();
-                    ytnVM.BeforPron = this.SetPron = Regex.Replace(TxtPron.GetInputText(), "\r\n", "");
+                    rubySpeechVM.BeforPron = this.SetPron = Regex.Replace(TxtPron.GetInputText(), "\r\n", "");
                 }
             }
             catch
@@ -1108,19 +1108,19 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
         {
             if (this.IsBusy) { return; }
 
-            var ycapVM = this.DataContext as RubySpeechViewModel;
-            ycapVM.StopVoiceCommand.Execute();
+            var rubySpeechVM = this.DataContext as RubySpeechViewModel;
+            rubySpeechVM.StopVoiceCommand.Execute();
 
             TxtPron.ResetCurrentPosition();
             // Restores the baseline captured when the phrase was loaded or navigated to. It does
             // not use BeforPron, because AutoRetrievePronunciation overwrites BeforPron after
             // every retrieval while SetPron stays fixed.
-            ycapVM.PronText = this.SetPron;
+            rubySpeechVM.PronText = this.SetPron;
 
             //リセット後に再生を行う
             if (chkAutoPlayBack.IsChecked == true)
             {
-                ycapVM.PlayVoiceCommand.Execute();
+                rubySpeechVM.PlayVoiceCommand.Execute();
             }
             this.SpeechEmptySetting();
         }
