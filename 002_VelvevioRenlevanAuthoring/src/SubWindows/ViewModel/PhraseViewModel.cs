@@ -915,11 +915,11 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
                         TextElement text = this.Model as TextElement;
                         if (text != null)
                         {
-                            ElementType Textuher = text.TextType;
+                            ElementType textType = text.TextType;
                             // The skippable (beep) types count as skippable. Other
                             // text types are cast straight across, so the two enums must keep the
                             // same values for them.
-                            if (Textuher >= ElementType.Skippable && Textuher <= ElementType.Skippable)
+                            if (textType >= ElementType.Skippable && textType <= ElementType.Skippable)
                             {
                                 return PhraseTypes.Skippable;
                             }
