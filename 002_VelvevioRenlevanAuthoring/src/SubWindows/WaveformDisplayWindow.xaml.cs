@@ -1339,12 +1339,12 @@ namespace Velvevio.Renlevan.Authoring.SubWindows
             double orgMax = this.ZoomBar.Range.Maximum;
             // The cursor position as a fraction of the whole recording, in the same 0..1 units as
             // the zoom range.
-            double curPtotype = vm.CursorLine.Value / vm.SoundListViewModel.Data.Count;
+            double cursorRatio = vm.CursorLine.Value / vm.SoundListViewModel.Data.Count;
 
             // Both edges move halfway toward the cursor, which halves the visible span. For
             // example, 0..1 with the cursor at 0.5 becomes 0.25..0.75.
-            double min = (orgMin + curPtotype) / 2.0;
-            double max = (curPtotype + orgMax) / 2.0;
+            double min = (orgMin + cursorRatio) / 2.0;
+            double max = (cursorRatio + orgMax) / 2.0;
 
             // The span never goes below 0.0001. When it would, the old minimum is kept and the
             // width is fixed at that floor.
@@ -1373,14 +1373,14 @@ namespace Velvevio.Renlevan.Authoring.SubWindows
             }
             double orgMin = this.ZoomBar.Range.Minimum;
             double orgMax = this.ZoomBar.Range.Maximum;
-            double curPtotype = vm.CursorLine.Value / vm.SoundListViewModel.Data.Count;
+            double cursorRatio = vm.CursorLine.Value / vm.SoundListViewModel.Data.Count;
             //Max　Minが1以下になろうとする場合
             double baseScale = orgMax - orgMin;
             // Both edges are mirrored away from the cursor, which doubles the span. For example,
             // 0.25..0.75 with the cursor at 0.5 becomes 0..1.
-            double min = orgMin - (curPtotype - orgMin);
+            double min = orgMin - (cursorRatio - orgMin);
             //矛盾した場合は0へ
-            double max = orgMax + (orgMax - curPtotype);
+            double max = orgMax + (orgMax - cursorRatio);
 
             // When the left edge would fall below 0, it is pinned at 0 and the span is doubled,
             // capped at 1. For example, 0.1..0.3 with the cursor at 0.25 gives 0..0.4.
