@@ -213,7 +213,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 				// held value. IsRubyAdoption depends on this value.
 				if((int)selectedRubyTextType != value)
 				{
-					int intValue = value; //bug#198
+					int intValue = value;
 					if(Enum.IsDefined(typeof(RubyExtensions.ImportRubyTextTypeEnum), intValue))
 					{
 						selectedRubyTextType = (RubyExtensions.ImportRubyTextTypeEnum)intValue;
@@ -265,7 +265,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 				// notified.
 				if((int)selectedIndentSetting != value)
 				{
-					int intValue = value; //bug424対応
+					int intValue = value;
 					if(Enum.IsDefined(typeof(IndentSettingTypes), intValue))
 					{	
 						selectedIndentSetting = (IndentSettingTypes)intValue;

@@ -255,7 +255,6 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel {
                 // #80FF8000 reaches the command as {255, 128, 0}. No setting is written here.
                 sectionBorderColor.Color = value;
                 string color = value.R.ToString("X2") + value.G.ToString("X2") + value.B.ToString("X2");
-                // [2.0.0.0] #232     スキッパブル枠線色を検出枠線色と統合する 20130305
                 TextEditCommands.SectionColorChangedCommand.Execute(new int[] { value.R, value.G, value.B });
                 OnPropertyChanged("SectionBorderColor");
             }
@@ -283,7 +282,6 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel {
             set {
                 skippableBorderColor.Color = value;
                 string color = value.R.ToString("X2") + value.G.ToString("X2") + value.B.ToString("X2");
-                // [2.0.0.0] #232     スキッパブル枠線色を検出枠線色と統合する 20130305
                 TextEditCommands.SkippableBorderColorChangedCommand.Execute(new int[] { value.R, value.G, value.B });
                 OnPropertyChanged("SkippableBorderColor");
 
@@ -312,7 +310,6 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel {
             set {
                 groupBorderColor.Color = value;
                 string color = value.R.ToString("X2") + value.G.ToString("X2") + value.B.ToString("X2");
-                // [2.0.0.0] #232     スキッパブル枠線色を検出枠線色と統合する 20130305
                 TextEditCommands.GroupBorderColorChangedCommand.Execute(new int[] { value.R, value.G, value.B });
                 OnPropertyChanged("GroupBorderColor");
 
@@ -340,7 +337,6 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel {
             set {
                 phraseBorderColor.Color = value;
                 string color = value.R.ToString("X2") + value.G.ToString("X2") + value.B.ToString("X2");
-                // [2.0.0.0] #232     スキッパブル枠線色を検出枠線色と統合する 20130305
                 TextEditCommands.BorderColorChangedCommand.Execute(new int[] { value.R, value.G, value.B });
                 OnPropertyChanged("PhraseBorderColor");
 
@@ -368,7 +364,6 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel {
             }
             set {
                 paragraphBorderColor.Color = value;
-                // [2.0.0.0] #232     スキッパブル枠線色を検出枠線色と統合する 20130305
                 TextEditCommands.ParagraphBorderColorChangedCommand.Execute(new int[] { value.R, value.G, value.B });
                 OnPropertyChanged("ParagraphBorderColor");
 
