@@ -213,10 +213,9 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 				// held value. IsRubyAdoption depends on this value.
 				if((int)selectedRubyTextType != value)
 				{
-					int intValue = value;
-					if(Enum.IsDefined(typeof(RubyExtensions.ImportRubyTextTypeEnum), intValue))
+					if(Enum.IsDefined(typeof(RubyExtensions.ImportRubyTextTypeEnum), value))
 					{
-						selectedRubyTextType = (RubyExtensions.ImportRubyTextTypeEnum)intValue;
+						selectedRubyTextType = (RubyExtensions.ImportRubyTextTypeEnum)value;
 					}
 
 					OnPropertyChanged("RubyTextType");
@@ -265,10 +264,9 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 				// notified.
 				if((int)selectedIndentSetting != value)
 				{
-					int intValue = value;
-					if(Enum.IsDefined(typeof(IndentSettingTypes), intValue))
+					if(Enum.IsDefined(typeof(IndentSettingTypes), value))
 					{	
-						selectedIndentSetting = (IndentSettingTypes)intValue;
+						selectedIndentSetting = (IndentSettingTypes)value;
 					}
 
 					OnPropertyChanged("IndentSetting");
