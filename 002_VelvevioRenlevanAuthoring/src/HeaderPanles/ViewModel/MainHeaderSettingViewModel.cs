@@ -254,7 +254,6 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel {
                 // Only R, G and B are passed on. Alpha stays in the brush but is not sent, so
                 // #80FF8000 reaches the command as {255, 128, 0}. No setting is written here.
                 sectionBorderColor.Color = value;
-                string color = value.R.ToString("X2") + value.G.ToString("X2") + value.B.ToString("X2");
                 TextEditCommands.SectionColorChangedCommand.Execute(new int[] { value.R, value.G, value.B });
                 OnPropertyChanged("SectionBorderColor");
             }
@@ -281,7 +280,6 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel {
             }
             set {
                 skippableBorderColor.Color = value;
-                string color = value.R.ToString("X2") + value.G.ToString("X2") + value.B.ToString("X2");
                 TextEditCommands.SkippableBorderColorChangedCommand.Execute(new int[] { value.R, value.G, value.B });
                 OnPropertyChanged("SkippableBorderColor");
 
@@ -309,7 +307,6 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel {
             }
             set {
                 groupBorderColor.Color = value;
-                string color = value.R.ToString("X2") + value.G.ToString("X2") + value.B.ToString("X2");
                 TextEditCommands.GroupBorderColorChangedCommand.Execute(new int[] { value.R, value.G, value.B });
                 OnPropertyChanged("GroupBorderColor");
 
@@ -336,7 +333,6 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel {
             }
             set {
                 phraseBorderColor.Color = value;
-                string color = value.R.ToString("X2") + value.G.ToString("X2") + value.B.ToString("X2");
                 TextEditCommands.BorderColorChangedCommand.Execute(new int[] { value.R, value.G, value.B });
                 OnPropertyChanged("PhraseBorderColor");
 
