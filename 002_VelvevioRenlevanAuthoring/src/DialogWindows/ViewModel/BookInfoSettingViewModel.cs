@@ -142,7 +142,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
         {
             // A null model adds every message it can. The creator check treats a null list and an
             // empty list the same way.
-            ContentInfo model = ((DaisyAuthoring)DaisyAuthoringSingleton.Instance).GetContentInfo();
+            ContentInfo model = DaisyAuthoringSingleton.Instance.GetContentInfo();
             StringBuilder errors = new StringBuilder();
 
             if ((null == model) || String.IsNullOrEmpty(model.Title))
@@ -221,7 +221,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
         /// </summary>
         public static void SetEasyData()
         {
-            ContentInfo model = ((DaisyAuthoring)DaisyAuthoringSingleton.Instance).GetContentInfo();
+            ContentInfo model = DaisyAuthoringSingleton.Instance.GetContentInfo();
 
             if(String.IsNullOrEmpty(model.Title))
             {
@@ -248,7 +248,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                 model.Date = DateTime.Now.ToShortDateString().Replace('/', '-');
             }
 
-            ((DaisyAuthoring)DaisyAuthoringSingleton.Instance).SetContentInfo(model);
+            DaisyAuthoringSingleton.Instance.SetContentInfo(model);
         }
 
         /// <summary>
@@ -293,7 +293,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 
             // The book tab wraps the ContentInfo returned here, so its setters write into that
             // object.
-            ContentInfo info = ((DaisyAuthoring)DaisyAuthoringSingleton.Instance).GetContentInfo();
+            ContentInfo info = DaisyAuthoringSingleton.Instance.GetContentInfo();
 
             // 制作物情報
             Items.Add(new ViewModelItem(Resources.BookInfoSettingDialogBookTabHeader, info, false));

@@ -802,13 +802,13 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                 Velvevio.Utility.Content.Single.Convert.Core.ConvertInfo.DivTextFile testDivFileUnit;
                 // NCC output is always split by group and EPUB output always by level-2 heading.
                 // Only the other types use the user's division choice.
-                if ((Commons.Types.DaisyTypes)this.selectedDaisyType == Commons.Types.DaisyTypes.Daisy2_AudioNcc)
+                if (this.selectedDaisyType == Commons.Types.DaisyTypes.Daisy2_AudioNcc)
                 {
                     // NCC分割は対象グループ単位必須
                     testDivFileUnit = Velvevio.Utility.Content.Single.Convert.Core.ConvertInfo.DivTextFile.Project;
                 }
-                else if ((Commons.Types.DaisyTypes)this.selectedDaisyType == Commons.Types.DaisyTypes.EPUB3 ||
-                        (Commons.Types.DaisyTypes)this.selectedDaisyType == Commons.Types.DaisyTypes.EPUB3_MediaOverlays)
+                else if (this.selectedDaisyType == Commons.Types.DaisyTypes.EPUB3 ||
+                        this.selectedDaisyType == Commons.Types.DaisyTypes.EPUB3_MediaOverlays)
                 {
                     testDivFileUnit = Velvevio.Utility.Content.Single.Convert.Core.ConvertInfo.DivTextFile.Section;
                 }
@@ -816,8 +816,8 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                 {
                     testDivFileUnit = this.divFileUnit;
                 }
-                object[] args = { opfFilePath, this.isClearExistFile, (Commons.Types.DaisyTypes)this.selectedDaisyType,
-                                        (Commons.Types.AudioTypes)this.selectedAudioType, testDivFileUnit,
+                object[] args = { opfFilePath, this.isClearExistFile, this.selectedDaisyType,
+                                        this.selectedAudioType, testDivFileUnit,
                                         System.Text.Encoding.GetEncoding(this.CharSet), this.IsTransferFile, this.IsCopyFile ? Authoring.Properties.Settings.Default.CopyFilePath : string.Empty,
                                         this.IsXhtml11, this.IsPageHidden, rubyOutpt, this.isExportSetting, this.isWarningHidden, false };
 
@@ -855,7 +855,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                 // With RestrictedTtsFunction off, the result is looked for in the earliest-written
                 // subfolder of the export folder. Daisy 2.02 output is not validated; its path
                 // only points the QA player at ncc.html.
-                switch ((Commons.Types.DaisyTypes)this.selectedDaisyType)
+                switch (this.selectedDaisyType)
                 {
                     case Commons.Types.DaisyTypes.Daisy2_AudioNcc:
                     case Commons.Types.DaisyTypes.Daisy2_AudioFullText:
@@ -889,7 +889,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                         // already set DialogResult to false.
                         if (this.isValidator)
                         {
-                            if (!this.Validate(opfFilePath, (Commons.Types.DaisyTypes)this.selectedDaisyType))
+                            if (!this.Validate(opfFilePath, this.selectedDaisyType))
                             {
                                 return;
                             }
@@ -910,7 +910,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 
                         if (this.isValidator)
                         {
-                            if (!this.Validate(opfFilePath, (Commons.Types.DaisyTypes)this.selectedDaisyType))
+                            if (!this.Validate(opfFilePath, this.selectedDaisyType))
                             {
                                 return;
                             }
@@ -951,7 +951,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                 // with isExportSetting off. The path-taking constructor sets it true.
                 if (this.isExecQAPlayer)
                 {
-                    Commands.ApplicationCommands.StartQAPlayerForBuildbookCommand.Execute(new object[] { (Commons.Types.DaisyTypes)this.selectedDaisyType, opfFilePath });
+                    Commands.ApplicationCommands.StartQAPlayerForBuildbookCommand.Execute(new object[] { this.selectedDaisyType, opfFilePath });
                 }
             }
             finally

@@ -84,7 +84,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 			}
 
 			// 違う場合は処理しない
-			if (((BaseElement) this.element).NaviID != WindowStateManager.PhraseViewModel.SelectedItem.Model.NaviID)
+			if (this.element.NaviID != WindowStateManager.PhraseViewModel.SelectedItem.Model.NaviID)
 			{
 				// The original and the target must share the same NaviID.
 				return false;
@@ -136,8 +136,8 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 
 						//参照skipの変更対象がページの場合、エラーメッセージを表示して返る
 						if (phraseViewModel.SelectedItem.Type == PhraseTypes.Group ||
-							 ((Velvevio.Controls.Browser.DaisyEditBrowser) sentence.BrowserControl).IsImageCaptionPhrase(phraseViewModel.SelectedItem.TextID) ||
-							 ((Velvevio.Controls.Browser.DaisyEditBrowser) sentence.BrowserControl).IsItemization)
+							 sentence.BrowserControl.IsImageCaptionPhrase(phraseViewModel.SelectedItem.TextID) ||
+							 sentence.BrowserControl.IsItemization)
 						{
 							MessageManager.Warning(Resources.MessageErrorCannotPageSetup);
 							return;
@@ -177,7 +177,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                 // The SyncID is read after any conversion. Index was taken before it; for example
                 // original 4 and target 9 give an offset of 5.
                 var syncId = phraseViewModel.Items[phraseViewModel.ListViewControl.SelectedIndex].Model.SyncID;
-                PhraseCommands.MoveDirectCommand.ExecuteWithCan(new object[] { syncId, index - this.selectedPhraseIndex, ((BaseElement) this.element).SyncID });
+                PhraseCommands.MoveDirectCommand.ExecuteWithCan(new object[] { syncId, index - this.selectedPhraseIndex, this.element.SyncID });
             }
 			catch
 			{

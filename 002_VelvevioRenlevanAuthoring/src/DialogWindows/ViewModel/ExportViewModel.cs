@@ -222,7 +222,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                     for (int index = 0; index < sectionViewModel.ListViewControl.SelectedItems.Count; index++)
                     {
                         var tempViewModelItem = (SectionViewModel.ViewModelItem)sectionViewModel.ListViewControl.SelectedItems[index];
-                        selectIds[index] = ((BaseElement)tempViewModelItem.Model).NaviID;
+                        selectIds[index] = tempViewModelItem.Model.NaviID;
                     }
                 }
 
@@ -300,13 +300,13 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                                 SentenceEditViewModel sentenceEditViewModel = WindowStateManager.SentenceEditViewModel;
                                 // The element is given a single space when it has no inner HTML,
                                 // so the highlight below has something to land on.
-                                if (string.IsNullOrEmpty(((DaisyViewBrowser)(sentenceEditViewModel.BrowserControl)).GetInnerHtml(errorDatas[2])))
+                                if (string.IsNullOrEmpty(sentenceEditViewModel.BrowserControl.GetInnerHtml(errorDatas[2])))
                                 {
                                     // 存在しない要素にハイライトした場合落ちるので、ダミー文字をsetInnerHtmlする。
-                                    ((DaisyEditBrowser)(sentenceEditViewModel.BrowserControl)).SetInnerHtml(errorDatas[2], " ");
+                                    sentenceEditViewModel.BrowserControl.SetInnerHtml(errorDatas[2], " ");
                                 }
-                                ((DaisyViewBrowser)(sentenceEditViewModel.BrowserControl)).SetSingleHighlight(errorDatas[2]);
-                                ((ViewBrowser)(sentenceEditViewModel.BrowserControl)).Scroll(errorDatas[2]);
+                                sentenceEditViewModel.BrowserControl.SetSingleHighlight(errorDatas[2]);
+                                sentenceEditViewModel.BrowserControl.Scroll(errorDatas[2]);
 
                                 BuildBookErrorWarningViewModel viewModel = new BuildBookErrorWarningViewModel(true,
                                                                 Resources.ExportErrorTitle,

@@ -244,7 +244,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 			this.Items.Clear();
 			this.SelectedProject = null;
 
-			List<ProjectElement> projectList = ((Velvevio.Utility.Content.DaisyAuthoring)DaisyAuthoringSingleton.Instance).GetProjectElements();
+			List<ProjectElement> projectList = DaisyAuthoringSingleton.Instance.GetProjectElements();
 			// List.Sort is unstable, so projects with equal LastAccessDate may come back in any
 			// order.
 			SortConditionProjectElements sort = new SortConditionProjectElements();
@@ -257,7 +257,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 			}
 
 			// 現在Open中のプロジェクトを選択状態にしておく
-			ProjectElement openProject = ((Velvevio.Utility.Content.DaisyAuthoring)DaisyAuthoringSingleton.Instance).GetProjectElement();
+			ProjectElement openProject = DaisyAuthoringSingleton.Instance.GetProjectElement();
 			if(openProject != null)
 			{
 				foreach(ProjectItemViewModel item in this.Items)
@@ -379,7 +379,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 		protected virtual void OnProjectRename()
 		{
 			// 何らかの理由でプロジェクトが開いている場合はここで終わる
-			if (((Velvevio.Utility.Content.DaisyAuthoring)DaisyAuthoringSingleton.Instance).GetProjectElement() != null)
+			if (DaisyAuthoringSingleton.Instance.GetProjectElement() != null)
 			{
 				// Renaming is refused while any project is open.
 				MessageManager.Error(Properties.Resources.ProjectUpdateErrorMessage);

@@ -707,7 +707,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
         {
             // If a current project exists, it is deleted through the command. Otherwise only the
             // workspace folder is removed.
-            var projectElement = ((DaisyAuthoring)DaisyAuthoringSingleton.Instance).GetProjectElement();
+            var projectElement = DaisyAuthoringSingleton.Instance.GetProjectElement();
             if (projectElement != null)
             {
                 ProjectCommands.DeleteCommand.Execute(new object[] { projectElement, true });
@@ -804,7 +804,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                     rate = ImageRate;
                 }
                 // The order is fixed: file path, 0, parent NaviID, import type, version, rate.
-                var cmdParameter = new object[] { this.FilePath, 0, dependItemParent == null ? string.Empty : ((BaseElement)dependItemParent.Model).NaviID, this.ImportType, version, rate };
+                var cmdParameter = new object[] { this.FilePath, 0, dependItemParent == null ? string.Empty : dependItemParent.Model.NaviID, this.ImportType, version, rate };
 
 
                 // DAISY2.02・3.0の場合

@@ -127,7 +127,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
             // Cleared first so that repeated refreshes do not duplicate entries.
             this.Items.Clear();
 
-            var cmdResult = ((DaisyAuthoring)DaisyAuthoringSingleton.Instance).GetProjectElements();
+            var cmdResult = DaisyAuthoringSingleton.Instance.GetProjectElements();
             foreach (ProjectElement projectElement in cmdResult)
             {
                 // Only projects with a missing folder are shown; projects whose folders exist

@@ -359,7 +359,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 
                 SentenceEditViewModel model = WindowStateManager.SentenceEditViewModel;
                 // Setting ruby over emphasis is refused with a warning before anything is changed.
-                if (((DaisyEditBrowser)model.BrowserControl).IsEmphasisInSelection)
+                if (model.BrowserControl.IsEmphasisInSelection)
                 {
                     MessageManager.Warning(Properties.Resources.MessageWarningStyleSetRange);
                     return;
@@ -378,16 +378,16 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                 int length = default(int);
 
                 //オフセットの取得
-                ((DaisyViewBrowser)model.BrowserControl).GetSelectOfset(out offset, out length);
+                model.BrowserControl.GetSelectOfset(out offset, out length);
 
                 //選択部すべてのルビ削除コマンドを実行
                 OnReplaceRemoveRuby();
 
                 //オフセットの再取得
-                ((DaisyViewBrowser)model.BrowserControl).GetSelectOfset(out offset, out length);
+                model.BrowserControl.GetSelectOfset(out offset, out length);
 
                 //ルビ情報クリア
-                ((DaisyEditBrowser)model.BrowserControl).ClearRubyInfo();
+                model.BrowserControl.ClearRubyInfo();
 
                 //ルビ設定用のクラス
                 DaisyEditBrowser.Ruby ruby = new DaisyEditBrowser.Ruby();
@@ -400,7 +400,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                 ruby.Length = ruby.BaseText.Replace("/", "").Length;
 
                 //ルビ設定
-                ((DaisyEditBrowser)model.BrowserControl).EditRubyText(ruby);
+                model.BrowserControl.EditRubyText(ruby);
 
                 //選択状態を作る
                 int selOffset = ReplaceText.Replace("/", "").Length;
@@ -416,13 +416,13 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                 }
 
                 //オフセットの再再取得
-                offset = ((DaisyEditBrowser)model.BrowserControl).GetRubyTextOffset();
+                offset = model.BrowserControl.GetRubyTextOffset();
 
                 //選択部情報取得
-                string[] sel = ((DaisyEditBrowser)model.BrowserControl).GetSelection();
+                string[] sel = model.BrowserControl.GetSelection();
 
                 //選択状態
-                ((DaisyViewBrowser)WindowStateManager.SentenceEditViewModel.BrowserControl).SelectFoundTextRange(sel[0], offset, selOffset, true);
+                WindowStateManager.SentenceEditViewModel.BrowserControl.SelectFoundTextRange(sel[0], offset, selOffset, true);
             }
             finally
             {
@@ -461,27 +461,27 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
             //ブラウザーのコントロールを取得
             SentenceEditViewModel model = WindowStateManager.SentenceEditViewModel;
             // Without ruby in the selection, nothing is removed and the selection stays as it is.
-            if (((DaisyEditBrowser)model.BrowserControl).IsRubyInSelection)
+            if (model.BrowserControl.IsRubyInSelection)
             {
                 int offset = default(int);
                 int length = default(int);
                 
                 //オフセットの取得
-                ((DaisyViewBrowser)model.BrowserControl).GetSelectOfset(out offset, out length);
+                model.BrowserControl.GetSelectOfset(out offset, out length);
 
                 //選択部情報取得
-                string[] list = ((DaisyEditBrowser)model.BrowserControl).GetSelection();
+                string[] list = model.BrowserControl.GetSelection();
 
                 //選択部のテキスト取得
-                string text = ((DaisyViewBrowser)model.BrowserControl).GetInnerText(list[0]);
+                string text = model.BrowserControl.GetInnerText(list[0]);
                 // Newlines are dropped from both texts so the character walk below lines up.
                 text = text.Replace("\n", "");
                 
                 //ルビ削除
-                ((DaisyEditBrowser)model.BrowserControl).RemoveRubyText();
+                model.BrowserControl.RemoveRubyText();
 
                 //ルビ削除後、もう一度テキスト取得
-                string oldText = ((DaisyViewBrowser)model.BrowserControl).GetInnerText(list[0]);
+                string oldText = model.BrowserControl.GetInnerText(list[0]);
                 oldText = oldText.Replace("\n", "");
 
 
@@ -508,7 +508,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 
                 //選択部の文字数分だけ選択状態にします
                 int subLength = ReplaceText.Replace("/", "").Length;
-                ((DaisyViewBrowser)WindowStateManager.SentenceEditViewModel.BrowserControl).SelectFoundTextRange(list[0], offset, subLength, false);
+                WindowStateManager.SentenceEditViewModel.BrowserControl.SelectFoundTextRange(list[0], offset, subLength, false);
             }
         }
 
@@ -619,13 +619,13 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
             SentenceEditViewModel model = WindowStateManager.SentenceEditViewModel;
 
             //選択部情報取得
-            string[] list = ((DaisyEditBrowser)model.BrowserControl).GetSelection();
+            string[] list = model.BrowserControl.GetSelection();
 
             //選択中ならば文字列取得
             if (list.Length > 0)
             {
                 //選択部のテキスト取得
-                string text = ((DaisyViewBrowser)model.BrowserControl).GetInnerText(list[0]);
+                string text = model.BrowserControl.GetInnerText(list[0]);
 
                 //選択部のオフセット
                 int offset = -1;
@@ -633,7 +633,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                 //選択部の文字数
                 int length = -1;
 
-                ((DaisyViewBrowser)model.BrowserControl).GetSelectOfset(out offset, out length);
+                model.BrowserControl.GetSelectOfset(out offset, out length);
 
                 string selText = String.Empty;
 

@@ -623,7 +623,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                     for (int i = 0; i < section.ListViewControl.Items.Count - 1; i++)
                     {
                         SectionViewModel.ViewModelItem item = (SectionViewModel.ViewModelItem)section.ListViewControl.Items[i];
-                        if (((BaseElement)item.Model).NaviID == text.NaviID)
+                        if (item.Model.NaviID == text.NaviID)
                         {
                             secIndex = i;
                             return true;

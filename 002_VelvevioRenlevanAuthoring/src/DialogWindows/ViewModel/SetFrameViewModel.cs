@@ -65,7 +65,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 				if ((int) this.selectedLineType != value)
 				{
 					// 値域チェック
-					int intValue = (int) value;
+					int intValue = value;
 					if (Enum.IsDefined(typeof(FrameLineAttrEnum), intValue))
 					{
 						this.selectedLineType = (FrameLineAttrEnum) intValue;
@@ -100,7 +100,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 				if ((int) this.selectedRotateType != value)
 				{
 					// 値域チェック
-					int intValue = (int) value;
+					int intValue = value;
 					if (Enum.IsDefined(typeof(FloatEnum), intValue))
 					{
 						this.selectedRotateType = (FloatEnum) intValue;

@@ -856,7 +856,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                 psInfo.WaitForExit();
                 // Runs only after Paint has exited, so the browser reloads the saved file.
                 SentenceEditViewModel sevm = WindowStateManager.SentenceEditViewModel;
-                ((DaisyEditBrowser)sevm.BrowserControl).UpdateImage();
+                sevm.BrowserControl.UpdateImage();
 
                 // ペイントで画像のサイズ変更を行った場合に画像ダイアログの値を更新する
                 if (UpdateImageSize(this.filePath, befSize) == false)
@@ -903,11 +903,11 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
                 // Copies the browser's current image and overrides only its width, height and
                 // unit.
                 DaisyEditBrowser.Image tmpImg = new DaisyEditBrowser.Image();
-                tmpImg.Set(((DaisyEditBrowser)sevm.BrowserControl).GetImage());
+                tmpImg.Set(sevm.BrowserControl.GetImage());
                 tmpImg.Width = this.ImageWidth;
                 tmpImg.Height = this.ImageHeight;
                 tmpImg.SizeUnit = "px";
-                retFlg = ((DaisyEditBrowser)sevm.BrowserControl).EditImage(tmpImg, false, false, false, false);
+                retFlg = sevm.BrowserControl.EditImage(tmpImg, false, false, false, false);
             }
 
             // Stays true when the size did not change.

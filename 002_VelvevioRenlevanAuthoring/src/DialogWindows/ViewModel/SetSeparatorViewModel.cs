@@ -46,7 +46,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 				if ((int)this.selectedSeparatorType != value)
 				{
 					// 値域チェック
-					int intValue = (int)value;
+					int intValue = value;
 					if (System.Enum.IsDefined(typeof(SeparatorAttrEnum), intValue))
 					{
 						this.selectedSeparatorType = (SeparatorAttrEnum)intValue;

@@ -124,7 +124,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 				if ((int) this.selectedRotateType != value)
 				{
 					// 値域チェック
-					int intValue = (int) value;
+					int intValue = value;
 					if (Enum.IsDefined(typeof(FloatEnum), intValue))
 					{
 						this.selectedRotateType = (FloatEnum) intValue;
