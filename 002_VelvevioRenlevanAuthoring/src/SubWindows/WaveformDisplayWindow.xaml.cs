@@ -233,8 +233,8 @@ namespace Velvevio.Renlevan.Authoring.SubWindows
 			Point graphicPoint = new Point(0, 0);
             if (series.SeriesViewer.Axes.OfType<CategoryXAxis>().Any())
             {
-                var xaxis = ((CategoryXAxis)series.SeriesViewer.Axes.OfType<CategoryXAxis>().First());
-                var yaxis = ((NumericYAxis)series.SeriesViewer.Axes.OfType<NumericYAxis>().First());
+                var xaxis = series.SeriesViewer.Axes.OfType<CategoryXAxis>().First();
+                var yaxis = series.SeriesViewer.Axes.OfType<NumericYAxis>().First();
                 Rect rect = new Rect(0.0, 0.0, xaxis.ActualWidth, yaxis.ActualHeight);
                 Rect viewRect = series.SeriesViewer.WindowRect;
                 var isInverted = xaxis.IsInverted;
@@ -271,8 +271,8 @@ namespace Velvevio.Renlevan.Authoring.SubWindows
             double graphicPointTail = 0.0;
             if (series.SeriesViewer.Axes.OfType<CategoryXAxis>().Any())
             {
-                var xaxis = ((CategoryXAxis)series.SeriesViewer.Axes.OfType<CategoryXAxis>().First());
-                var yaxis = ((NumericYAxis)series.SeriesViewer.Axes.OfType<NumericYAxis>().First());
+                var xaxis = series.SeriesViewer.Axes.OfType<CategoryXAxis>().First();
+                var yaxis = series.SeriesViewer.Axes.OfType<NumericYAxis>().First();
                 Rect rect = new Rect(0.0, 0.0, xaxis.ActualWidth, yaxis.ActualHeight);
                 Rect viewRect = series.SeriesViewer.WindowRect;
                 var isInverted = xaxis.IsInverted;
@@ -669,7 +669,7 @@ namespace Velvevio.Renlevan.Authoring.SubWindows
                 vm.StopPlay();
                 vm.SetVal_saveEndRange(movePoint.X);
                 ValueOverlay rangeLine = this.GetRangeLine(series);
-                var xaxis = ((CategoryXAxis)series.SeriesViewer.Axes.OfType<CategoryXAxis>().First());
+                var xaxis = series.SeriesViewer.Axes.OfType<CategoryXAxis>().First();
                 rangeLine.Value = (this.selectStartRange + movePoint.X) / 2;
                 rangeLine.Thickness = xaxis.ActualWidth * (Math.Abs(movePoint.X - this.selectStartRange) / this.GetGraphRange(series));
                 vm.SetVal_RangeShowing(true);
@@ -975,7 +975,7 @@ namespace Velvevio.Renlevan.Authoring.SubWindows
             {
                 return;
             }
-            var xaxis = ((CategoryXAxis)series.SeriesViewer.Axes.OfType<CategoryXAxis>().First());
+            var xaxis = series.SeriesViewer.Axes.OfType<CategoryXAxis>().First();
             rangeLine.Value = (this.selectStartRange + this.selectEndRange) / 2; ;
             // The band is one ValueOverlay placed at the midpoint with a thickness equal to the
             // selection width in pixels. For example, an 800 px axis, a 500-item selection and
@@ -1307,12 +1307,12 @@ namespace Velvevio.Renlevan.Authoring.SubWindows
             }
 
             ValueOverlay rangeLine = this.GetRangeLine(series);
-            var xaxis = ((CategoryXAxis)series.SeriesViewer.Axes.OfType<CategoryXAxis>().First());
+            var xaxis = series.SeriesViewer.Axes.OfType<CategoryXAxis>().First();
             rangeLine.Value = (this.selectStartRange + this.selectEndRange) / 2;
             rangeLine.Thickness = xaxis.ActualWidth * (Math.Abs(this.selectEndRange - this.selectStartRange) / this.GetGraphRange(series));
             vm.SetVal_saveEndRange(this.selectEndRange);
 
-            ((ValueOverlay)this.DataChart.Series.OfType<ValueOverlay>().First()).Value = this.selectStartPoint;
+            this.DataChart.Series.OfType<ValueOverlay>().First().Value = this.selectStartPoint;
             return true;
         }
 

@@ -779,7 +779,7 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
                     // 500 and 100,000 points at cullNum 22, Maximum = 500,000 / 2,200,000 = 0.227.
                     // Minimum is always reset to 0.
                     double getdrs = DataChartXAxis.ActualWidth * this.saveReductionRatio;
-                    int transDataLen = ((int)this.SoundListViewModel.Data.Count) * this.cullNum;
+                    int transDataLen = this.SoundListViewModel.Data.Count * this.cullNum;
                     double retmax = (getdrs / transDataLen);
                     if (retmax > 1)
                         retmax = 1;
@@ -895,7 +895,7 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
 
 
                 // 現在の波形データ
-                var orvalues = new SoundData[(int)this.SoundListViewModel.Data.Count];
+                var orvalues = new SoundData[this.SoundListViewModel.Data.Count];
                 this.SoundListViewModel.Data.CopyTo(orvalues, 0);
 
                 // クリアして再度制作
@@ -988,7 +988,7 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
                 else
                 {
                     double getdrs = DataChartXAxis.ActualWidth * this.saveReductionRatio;
-                    int transDataLen = ((int)this.SoundListViewModel.Data.Count) * this.cullNum;
+                    int transDataLen = this.SoundListViewModel.Data.Count * this.cullNum;
                     double retmax = (getdrs / transDataLen);
                     if (retmax > 1)
                         retmax = 1;
@@ -1082,7 +1082,7 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
                 }
 
                 // 現在の波形データ
-                var orvalues = new SoundData[(int)this.SoundListViewModel.Data.Count];
+                var orvalues = new SoundData[this.SoundListViewModel.Data.Count];
                 this.SoundListViewModel.Data.CopyTo(orvalues, 0);
 
                 // クリアして再度制作
@@ -1136,7 +1136,7 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
                 else
                 {
                     double getdrs = DataChartXAxis.ActualWidth * this.saveReductionRatio;
-                    int transDataLen = ((int)this.SoundListViewModel.Data.Count) * this.cullNum;
+                    int transDataLen = this.SoundListViewModel.Data.Count * this.cullNum;
                     double retmax = (getdrs / transDataLen);
                     if (retmax > 1)
                         retmax = 1;
@@ -2885,7 +2885,7 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
             restext = new string[selectTypes.Count];
             // Texts come back in getlist order. A null result leaves both canvases empty, since
             // they were cleared above.
-            restext = ((Velvevio.Controls.Browser.DaisyViewBrowser)overdata.BrowserControl).GetIDText(getlist.ToArray());
+            restext = overdata.BrowserControl.GetIDText(getlist.ToArray());
 
             int txtcounter = 0;
 
@@ -2949,7 +2949,7 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
             {
                 // サンプリング情報から文の開始時間を
                 // 縮小後の波形上の位置に置き換える
-                var tmpTime = this.SamplingRate / (double)1000 * tim / (int)cullNum;
+                var tmpTime = this.SamplingRate / (double)1000 * tim / cullNum;
 
                 this.DrawTextSyncLine(tmpTime, i, audio.SyncType);
 
@@ -3167,12 +3167,12 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
                     // 残りの音声の量によって動作を変える
                     if ((readTime2 / analyzSize) > 0)
                     {
-                        WL32Datas.Add(wr.ReadCull(analyzSize / (double)1000, (int)Channel, cullNum));
+                        WL32Datas.Add(wr.ReadCull(analyzSize / (double)1000, Channel, cullNum));
                         readTime2 -= analyzSize;
                     }
                     else
                     {
-                        WL32Datas.Add(wr.ReadCull(readTime2 / (double)1000, (int)Channel, cullNum));
+                        WL32Datas.Add(wr.ReadCull(readTime2 / (double)1000, Channel, cullNum));
                     }
                 }
 
