@@ -631,7 +631,7 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
             numCoordinates = this.GetCoordinate(center, text, DrawObjType.Number, rotation);
 
             numberObj.Coordinates = numCoordinates;
-            numberObj.Property.FontColor = (int)0xffffff;
+            numberObj.Property.FontColor = 0xffffff;
             numberObj.Property.Text = text;
             numberObj.Property.FontSize = vm.PdfManager.AreaFontsize;
             numberObj.Property.FontName = Resources.PdfViewerNumberFontName;
@@ -1696,19 +1696,19 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
                     numberObj.Coordinates = setNumCoordinate;
                     if (sa.IsSelect)
                     {
-                        numberObj.Property.FontColor = (int)0xff00ff;
+                        numberObj.Property.FontColor = 0xff00ff;
                     }
                     else
                     {
-                        numberObj.Property.FontColor = (int)0xffffff;
+                        numberObj.Property.FontColor = 0xffffff;
                     }
 
                     numberObj.Property.Text = sa.PreviewSettingNumber.ToString();
                     numberObj.Property.FontSize = 40;
                     numberObj.Property.FontStyle = (int)AvsFontStyle.AVS_FS_BOLD;
                     numberObj.Property.FontName = Resources.PdfViewerNumberFontName;
-                    numberObj.Property.Color = (int)0x00ff00;//緑
-                    numberObj.Property.FillColor = (int)0x00ff00;//緑
+                    numberObj.Property.Color = 0x00ff00;//緑
+                    numberObj.Property.FillColor = 0x00ff00;//緑
                     numberObj.Type = AvsObjectType.AVS_TYPE_TEXT;
                     sa.ObjectID = this.fileView.PdfPageViewCtrl.CreateObject(AvsSelectMode.AVS_SELECT_MODE_SEMI_RECT, sa.SelectArea.PageNumber, -1, numberObj);
 
@@ -1724,11 +1724,11 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
                     numObj.Coordinates = setNumCoordinate;
                     if (sa.IsSelect)
                     {
-                        numObj.Property.FontColor = (int)0xff00ff;
+                        numObj.Property.FontColor = 0xff00ff;
                     }
                     else
                     {
-                        numObj.Property.FontColor = (int)0xffffff;
+                        numObj.Property.FontColor = 0xffffff;
                     }
                     numObj.Property.Text = sa.PreviewSettingNumber.ToString();
                     deleteObjIDs.Clear();

@@ -946,7 +946,7 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel
             // The instance must be a DaisyAuthoring, or the cast throws. The loop stops at the
             // first missing project folder, so the removal window is requested at most once per
             // call. If there are no projects, or every folder exists, nothing is shown.
-            foreach (ProjectElement item in ((DaisyAuthoring)DaisyAuthoringSingleton.Instance).GetProjectElements())
+            foreach (ProjectElement item in DaisyAuthoringSingleton.Instance.GetProjectElements())
             {
                 if (!Directory.Exists(item.ProjectPath))
                 {
