@@ -65,10 +65,9 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 				if ((int) this.selectedLineType != value)
 				{
 					// 値域チェック
-					int intValue = value;
-					if (Enum.IsDefined(typeof(FrameLineAttrEnum), intValue))
+					if (Enum.IsDefined(typeof(FrameLineAttrEnum), value))
 					{
-						this.selectedLineType = (FrameLineAttrEnum) intValue;
+						this.selectedLineType = (FrameLineAttrEnum) value;
 					}
 
 					this.OnPropertyChanged("LineType");
@@ -100,10 +99,9 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 				if ((int) this.selectedRotateType != value)
 				{
 					// 値域チェック
-					int intValue = value;
-					if (Enum.IsDefined(typeof(FloatEnum), intValue))
+					if (Enum.IsDefined(typeof(FloatEnum), value))
 					{
-						this.selectedRotateType = (FloatEnum) intValue;
+						this.selectedRotateType = (FloatEnum) value;
 					}
 
 					this.OnPropertyChanged("RotateType");

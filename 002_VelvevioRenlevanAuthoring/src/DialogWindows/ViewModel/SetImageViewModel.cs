@@ -487,13 +487,12 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
             {
                 if ((int)this.selectedRotateType != value)
                 {
-                    int intValue = value;
                     // A value not defined in FloatEnum is ignored. PropertyChanged is still
                     // raised, so a bound control re-reads the unchanged value.
-                    if (Enum.IsDefined(typeof(FloatEnum), intValue))
+                    if (Enum.IsDefined(typeof(FloatEnum), value))
                     {
 
-                        this.selectedRotateType = (FloatEnum)intValue;
+                        this.selectedRotateType = (FloatEnum)value;
                     }
                     this.OnPropertyChanged("RotateType");
                 }

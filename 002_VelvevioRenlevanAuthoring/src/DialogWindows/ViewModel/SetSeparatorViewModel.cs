@@ -46,10 +46,9 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 				if ((int)this.selectedSeparatorType != value)
 				{
 					// 値域チェック
-					int intValue = value;
-					if (System.Enum.IsDefined(typeof(SeparatorAttrEnum), intValue))
+					if (System.Enum.IsDefined(typeof(SeparatorAttrEnum), value))
 					{
-						this.selectedSeparatorType = (SeparatorAttrEnum)intValue;
+						this.selectedSeparatorType = (SeparatorAttrEnum)value;
 					}
 
 					// Raised even when the value is rejected, so a bound control snaps back to the

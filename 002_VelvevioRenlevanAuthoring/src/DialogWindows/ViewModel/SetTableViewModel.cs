@@ -124,10 +124,9 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
 				if ((int) this.selectedRotateType != value)
 				{
 					// 値域チェック
-					int intValue = value;
-					if (Enum.IsDefined(typeof(FloatEnum), intValue))
+					if (Enum.IsDefined(typeof(FloatEnum), value))
 					{
-						this.selectedRotateType = (FloatEnum) intValue;
+						this.selectedRotateType = (FloatEnum) value;
 					}
 
 					// Raised even when the value is undefined, so a bound control snaps back to
