@@ -1505,8 +1505,7 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
                 }
             }
 
-            Rectangle rc = new Rectangle(minX, minY, maxX - minX, maxY - minY);
-            return rc;
+            return new Rectangle(minX, minY, maxX - minX, maxY - minY);
 
         }
 
@@ -1541,8 +1540,7 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
                     maxY = c.Y;
                 }
             }
-            Point center = new Point((int)(minX + (maxX - minX) / 2), (int)(minY + (maxY - minY) / 2));
-            return center;
+            return new Point((int)(minX + (maxX - minX) / 2), (int)(minY + (maxY - minY) / 2));
         }
 
         /// <summary>
@@ -2213,8 +2211,7 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
             int setY = Math.Min(y1, y2);
             int setW = Math.Abs(x1 - x2);
             int setH = Math.Abs(y1 - y2);
-            var rc = new Rectangle(setX, setY, setW, setH);
-            return rc;
+            return new Rectangle(setX, setY, setW, setH);
         }
 
         /// <summary>
