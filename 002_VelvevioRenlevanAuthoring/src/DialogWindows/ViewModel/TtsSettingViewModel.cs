@@ -30,10 +30,10 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
         protected ObservableCollection<ComboBoxItem> comboBoxItemCommaWaitTypeCollection;
 
         /// <summary>読み上げ再生1コマンド</summary>
-        protected BaseCommand? play1Command;
+        protected BaseCommand? playNormalCommand;
 
         /// <summary>読み上げ再生2コマンド</summary>
-        protected BaseCommand? play2Command;
+        protected BaseCommand? playSkippableCommand;
 
         /// <summary>OKコマンド</summary>
         protected BaseCommand? okCommand;
@@ -479,25 +479,25 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
         /// <summary>
         /// 音声再生１
         /// </summary>
-        public BaseCommand Play1Command
+        public BaseCommand PlayNormalCommand
         {
             get
             {
-                play1Command = play1Command ?? new BaseCommand(new SimpleAction(OnPlayNormal), new Predicate<object>(CanPlay));
-                return play1Command;
+                playNormalCommand = playNormalCommand ?? new BaseCommand(new SimpleAction(OnPlayNormal), new Predicate<object>(CanPlay));
+                return playNormalCommand;
             }
         }
 
         /// <summary>
         /// 音声再生２
         /// </summary>
-        public BaseCommand Play2Command
+        public BaseCommand PlaySkippableCommand
         {
             get
             {
-                play2Command = play2Command ?? new BaseCommand(new SimpleAction(OnPlaySkippable), new Predicate<object>(CanPlay));
+                playSkippableCommand = playSkippableCommand ?? new BaseCommand(new SimpleAction(OnPlaySkippable), new Predicate<object>(CanPlay));
 
-                return play2Command;
+                return playSkippableCommand;
             }
         }
 
