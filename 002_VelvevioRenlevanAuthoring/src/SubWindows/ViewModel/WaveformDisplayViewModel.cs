@@ -3269,14 +3269,14 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
         {
             short[] list = null;
 
-            short[] f32left = music.GetData(MusicData.Channel.Right);
+            short[] rightSamples = music.GetData(MusicData.Channel.Right);
 
             if (Channel == 2)
             {
-                short[] f32right = music.GetData(MusicData.Channel.Left);
-                for (int j = 0; j < f32left.Length; j++)
+                short[] leftSamples = music.GetData(MusicData.Channel.Left);
+                for (int j = 0; j < rightSamples.Length; j++)
                 {
-                    f32left[j] = (short)((f32left[j] + f32right[j]) / 2);
+                    rightSamples[j] = (short)((rightSamples[j] + leftSamples[j]) / 2);
                 }
             }
 
@@ -3284,11 +3284,11 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
             int cnt = 0;
 
             short[] vlist = new short[cullNum];
-            int size = (int)Math.Ceiling((double)f32left.Length / (double)cullNum);
+            int size = (int)Math.Ceiling((double)rightSamples.Length / (double)cullNum);
             list = new short[size];
             int listcnt = 0;
 
-            foreach (var item in f32left)
+            foreach (var item in rightSamples)
             {
                 // 指定個数
                 vlist[cnt] = item;
