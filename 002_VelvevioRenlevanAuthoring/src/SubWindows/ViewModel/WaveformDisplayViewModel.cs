@@ -755,7 +755,7 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
                 if (saveReductionRatio <= 0)
                 {
                     //2.0 音声の長さが3分を超える時に表示範囲を計算する
-                    if ((double)(this.SoundListViewModel.Data.Count / ((double)this.SamplingRate / (double)this.cullNum)) > 180)
+                    if (this.SoundListViewModel.Data.Count / ((double)this.SamplingRate / (double)this.cullNum) > 180)
                     {
                         //サンプリング ÷ 縮小率 × 180 ÷ データ数 ＝ 最大表示率　を利用
                         double val = (((double)this.SamplingRate / (double)this.cullNum) * 180) / (double)this.SoundListViewModel.Data.Count;
@@ -973,7 +973,7 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
                 if (saveReductionRatio <= 0)
                 {
                     //2.0 音声の長さが3分を超える時に表示範囲を計算する
-                    if ((double)(this.SoundListViewModel.Data.Count / ((double)this.SamplingRate / (double)this.cullNum)) > 180)
+                    if (this.SoundListViewModel.Data.Count / ((double)this.SamplingRate / (double)this.cullNum) > 180)
                     {
                         //サンプリング ÷ 縮小率 × 180 ÷ データ数 ＝ 最大表示率　を利用
                         double val = (((double)this.SamplingRate / (double)this.cullNum) * 180) / (double)this.SoundListViewModel.Data.Count;
@@ -1121,7 +1121,7 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
                 if (saveReductionRatio <= 0)
                 {
                     //2.0 音声の長さが3分を超える時に表示範囲を計算する
-                    if ((double)(this.SoundListViewModel.Data.Count / ((double)this.SamplingRate / (double)this.cullNum)) > 180)
+                    if (this.SoundListViewModel.Data.Count / ((double)this.SamplingRate / (double)this.cullNum) > 180)
                     {
                         //サンプリング ÷ 縮小率 × 180 ÷ データ数 ＝ 最大表示率　を利用
                         double val = (((double)this.SamplingRate / (double)this.cullNum) * 180) / (double)this.SoundListViewModel.Data.Count;
@@ -2691,8 +2691,8 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
             // gives the last phrase.
             for (int i = 0; i < list.Count; i++)
             {
-                double start = (double)(this.SamplingRate / (double)1000) * (double)(gap) / this.cullNum;
-                double end = (double)(this.SamplingRate / (double)1000) * (double)(gap + list[i].VoiceLength) / this.cullNum;
+                double start = (this.SamplingRate / (double)1000) * (double)(gap) / this.cullNum;
+                double end = (this.SamplingRate / (double)1000) * (double)(gap + list[i].VoiceLength) / this.cullNum;
                 if (isstart)
                 {
                     if (start <= point && point < end)
