@@ -15,7 +15,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
             InitializeComponent();
             // Every way of closing raises Closed, so the status command always receives false
             // again.
-            this.Closed += new EventHandler(SetPhraseMovePosDialog_Closed);
+            this.Closed += new EventHandler(ChangePlayOderDialog_Closed);
 
             // ウィンドウを最前面に表示
             this.Topmost = true;
@@ -32,7 +32,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows
             
         }
         
-        void SetPhraseMovePosDialog_Closed(object sender, EventArgs e)
+        void ChangePlayOderDialog_Closed(object sender, EventArgs e)
         {
             CallWindowCommands.PlayOderDialogStatusCommand.Execute(false);
         }
