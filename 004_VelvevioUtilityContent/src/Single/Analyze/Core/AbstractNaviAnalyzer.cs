@@ -349,7 +349,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Core
             if (this.IsAnalyze == true)
             {
                // 要素なしの状態はありえないと思うが、一応。
-               if ((int)type == (int)ElementType.None)
+               if (type == ElementType.None)
                {
                   // Type None returns every entry except the first and last; with 10 entries that
                   // is indices 1 to 8. At least two entries are needed, otherwise GetRange throws.
@@ -392,7 +392,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Core
             if (this.IsAnalyze == true)
             {
                // 要素なしの状態はありえないと思うが、一応。
-               if ((int)type == (int)ElementType.None)
+               if (type == ElementType.None)
                {
                   return this.naviElements.Where((el) =>
                   {

@@ -54,7 +54,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.DB
 					SectionID = syncPath;
 					SetSyncInfo();
 				}
-				Current = begin ? (BaseElement)BaseElement.Begin : (BaseElement)BaseElement.End;
+				Current = begin ? BaseElement.Begin : BaseElement.End;
 				current = null;
 				// Either time being negative means it is unknown, so ElapsedTime becomes -1.
 				// Opening at the end adds this file's time, e.g. 5000 + 1200 gives 6200.

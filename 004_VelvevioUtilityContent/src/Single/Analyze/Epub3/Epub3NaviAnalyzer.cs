@@ -1327,7 +1327,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
 			{
 				// A key absent from the dictionary leaves className empty, which maps to
 				// ElementType.None.
-				className = this.skipDictionary[strNaviId] as string;	//スキップ要素種別を格納
+				className = this.skipDictionary[strNaviId];	//スキップ要素種別を格納
 			}
 
 			return GetSkippableTypeByClassName(className);

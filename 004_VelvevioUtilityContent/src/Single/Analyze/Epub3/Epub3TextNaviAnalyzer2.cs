@@ -1852,7 +1852,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
                     }
                     else
                     {
-                        while (!((XElement)element).Parent.Name.LocalName.ToLower().Equals("section") && xhtml.GetNextElement(element) == null)
+                        while (!element.Parent.Name.LocalName.ToLower().Equals("section") && xhtml.GetNextElement(element) == null)
                         {
                             element = (XElement)xhtml.GetParentElement(element);
                         }
@@ -1898,7 +1898,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
                     }
                     else
                     {
-                        while (!((XElement)element).Parent.Name.LocalName.ToLower().Equals("section") && xhtml.GetNextElement(element) == null)
+                        while (!element.Parent.Name.LocalName.ToLower().Equals("section") && xhtml.GetNextElement(element) == null)
                         {
                             element = (XElement)xhtml.GetParentElement(element);
                         }

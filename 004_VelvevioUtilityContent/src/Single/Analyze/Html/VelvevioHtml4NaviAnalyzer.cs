@@ -89,7 +89,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Html
             if (objs != null)
             {
                 // TotalTime is the span count: 120 spans give 120.0.
-                this.ContentInfo.TotalTime = (long)objs.Length;
+                this.ContentInfo.TotalTime = objs.Length;
             }
             return;
         }

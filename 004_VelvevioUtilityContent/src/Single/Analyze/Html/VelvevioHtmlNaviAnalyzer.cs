@@ -103,7 +103,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Html
             {
                 // TotalTime is the number of span elements, not a duration: 120 spans give 120.0.
                 // When no array comes back, TotalTime keeps its previous value.
-                this.ContentInfo.TotalTime = (long)objs.Length;
+                this.ContentInfo.TotalTime = objs.Length;
             }
             return;
         }

@@ -16,7 +16,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml {
       // IsVertical is copied when the navigation analyzer is created, so it must be set before
       // creation.
       var navi = new PjtNaviAnalyzer(TypeName);
-      (navi as PjtNaviAnalyzer).IsVertical = IsVertical;
+      navi.IsVertical = IsVertical;
       return navi;
     }
 

@@ -179,7 +179,7 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
             {
                 // access must also implement IVelvevioAccess, or this cast throws
                 // InvalidCastException.
-                bool result = ((IVelvevioAccess)access).Load(id, FileMode.OpenOrCreate);
+                bool result = access.Load(id, FileMode.OpenOrCreate);
                 if(result == true)
                 {
                     // project is replaced only when both the load and the read-back succeed. If
@@ -562,7 +562,7 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
             {
                 ContentInfo info = new ContentInfo();
 
-                object[] objs = ((IVelvevioAccess)access).GetElements("meta");
+                object[] objs = access.GetElements("meta");
                 if (objs != null)
                 {
                     foreach (object obj in objs)

@@ -1610,7 +1610,7 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
 			// left behind once those are reversed.
 			for( int  i = itemList.OperationItemList.Count-1; 0<=i; --i)
 			{
-				OperationItem item = itemList.OperationItemList[i] as OperationItem;
+				OperationItem item = itemList.OperationItemList[i];
 
 				// Phrase
 				if( item is OperationItemPhrase)
@@ -2349,7 +2349,7 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
 
 			for (int i = itemList.OperationItemList.Count - 1; 0 <= i; --i)
 			{
-				OperationItem item = itemList.OperationItemList[i] as OperationItem;
+				OperationItem item = itemList.OperationItemList[i];
 
 				// Phrase
 				if (item is OperationItemPhrase)

@@ -447,7 +447,7 @@ namespace Velvevio.Utility.Content.Single.Convert.Core
             // TotalTime and TocItems are both 0, progress keeps its last value.
             if (analyzer.ContentInfo != null && analyzer.ContentInfo.TotalTime != 0)
             {
-                this.PercentProgress = (int)((analyzer.ElapsedTime * 100) / (long)analyzer.ContentInfo.TotalTime);
+                this.PercentProgress = (int)((analyzer.ElapsedTime * 100) / analyzer.ContentInfo.TotalTime);
             }
             else if (analyzer.TocItems != 0)
             {
