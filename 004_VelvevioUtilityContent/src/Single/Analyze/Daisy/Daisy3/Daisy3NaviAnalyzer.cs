@@ -1058,27 +1058,27 @@ namespace Velvevio.Utility.Content.Single.Analyze.Daisy.Daisy3
                         string[] srcA = src.Split(new char[] { '#' });
                         if (!string.IsNullOrEmpty(srcA[0]))
                         {
-                            var synContentskcDomDS = CreateVelvevioDom(TypeName);
-                            synContentskcDomDS.Load(new Uri(new Uri(this.dom.Path), srcA[0]).LocalPath);
+                            var textDom = CreateVelvevioDom(TypeName);
+                            textDom.Load(new Uri(new Uri(this.dom.Path), srcA[0]).LocalPath);
 
-                            var element = synContentskcDomDS.GetElement(srcA[1]);
+                            var element = textDom.GetElement(srcA[1]);
 
-                            while (!synContentskcDomDS.GetName(element).StartsWith("level"))
+                            while (!textDom.GetName(element).StartsWith("level"))
                             {
-                                element = synContentskcDomDS.GetParentElement(element);
+                                element = textDom.GetParentElement(element);
                                 if (element == null) break;
                             }
 
                             if (element != null)
                             {
-                                var dir = synContentskcDomDS.GetAttribute(element, "dir");
+                                var dir = textDom.GetAttribute(element, "dir");
                                 if (!string.IsNullOrEmpty(dir) && dir.Equals("rtl"))
                                 {
                                     section.VerticalWrite = true;
                                 }
                             }
 
-                            synContentskcDomDS.Close(false);
+                            textDom.Close(false);
                         }
                     }
                     content.Close(false);
