@@ -461,7 +461,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
             }
 
             // 再生方法
-            audioElement.SyncType = 1;
+            audioElement.SyncType = AudioElement.Sync;
         }
 
         /// <summary>
