@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Velvevio.Utility.Content.Element;
 using Velvevio.Utility.Content.Access;
+using Velvevio.Utility.Content.Access.DB.Express;
 using System.Windows.Forms;
 using Velvevio.Utility.Content.Single.Analyze.Core;
 
@@ -303,7 +304,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.DB
 						tt.Mark = bool.Parse(dom.GetAttribute(obj, "mark"));
 						tt.Comment = dom.GetAttribute(obj, "comment");
 						tt.TtsType = short.Parse(dom.GetAttribute(obj, "ttstype"));
-						if (tt.TtsType == 8)
+						if (tt.TtsType == DBAccess.TypeTtsSapi)
 						{
 							tt.SapiVoice = dom.GetAttribute(obj, "sapivoice");
 						}
