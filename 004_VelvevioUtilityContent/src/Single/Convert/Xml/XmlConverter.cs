@@ -153,9 +153,9 @@ namespace Velvevio.Utility.Content.Single.Convert.Xml
 					// The copy, not the analyzer's section, is what SetElementID and the
 					// navigation converter receive. The check against lastSection makes only the
 					// first text of each new section add section navigation.
-					var loginCopy = (SectionElement)lastSection.Clone();
+					var copy = (SectionElement)lastSection.Clone();
 					// ナビゲーション要素追加
-					if (!naviConverter.AddSectionElement((SectionElement)SetElementID(loginCopy), text, null, text.Url, text.TextID))
+					if (!naviConverter.AddSectionElement((SectionElement)SetElementID(copy), text, null, text.Url, text.TextID))
 						return false;
 					// Set here so the page and plain-text paths below do not add an empty section
 					// first.
@@ -165,13 +165,13 @@ namespace Velvevio.Utility.Content.Single.Convert.Xml
 				else if (0 < ((int)analyzer.Block.Type & (int)MultimediaBlockType.SingleMultimediaElement)
 						 && lastBlock != analyzer.Block)
 				{	lastBlock = (BlockElement)analyzer.Block;
-					var loginCopy = (BlockElement)lastBlock.Clone();
-					loginCopy.OuterElement = text.OuterElement;
+					var copy = (BlockElement)lastBlock.Clone();
+					copy.OuterElement = text.OuterElement;
 					// The authoring object keeps the parent as state, so it is set before the
 					// block navigation is added.
 					SetParent((XElement)parent);
 					// ナビゲーション要素追加
-					if (!naviConverter.AddBlockElement((BlockElement)SetElementID(loginCopy), text, null, text.Url, text.TextID))
+					if (!naviConverter.AddBlockElement((BlockElement)SetElementID(copy), text, null, text.Url, text.TextID))
 						return false;
 
 					IsNaviElement = true;
@@ -192,11 +192,11 @@ namespace Velvevio.Utility.Content.Single.Convert.Xml
 					}
 
 					lastPage = (SkippableElement)analyzer.Page;
-					var loginCopy = (SkippableElement)lastPage.Clone();
-					loginCopy.OuterElement = text.OuterElement;
+					var copy = (SkippableElement)lastPage.Clone();
+					copy.OuterElement = text.OuterElement;
 					SetParent((XElement)parent);
 					// ナビゲーション要素追加
-					if (!naviConverter.AddSkippableElement((SkippableElement)SetElementID(loginCopy), text, null, text.Url, text.TextID))
+					if (!naviConverter.AddSkippableElement((SkippableElement)SetElementID(copy), text, null, text.Url, text.TextID))
 						return false;
 
 					IsNaviElement = true;
