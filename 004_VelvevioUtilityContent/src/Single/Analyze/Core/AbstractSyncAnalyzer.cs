@@ -560,11 +560,11 @@ namespace Velvevio.Utility.Content.Single.Analyze.Core
                      default:
                         {
                            // The timing node is located by the element's SyncID, not its NaviID.
-                           object dogElement = this.dom.GetElement(element.SyncID);
-                           if (null != dogElement)
+                           object syncNode = this.dom.GetElement(element.SyncID);
+                           if (null != syncNode)
                            {
-                              this.current = dogElement;
-                              this.Current = this.ConvertElement(dogElement);
+                              this.current = syncNode;
+                              this.Current = this.ConvertElement(syncNode);
 
                               return true;
                            }
