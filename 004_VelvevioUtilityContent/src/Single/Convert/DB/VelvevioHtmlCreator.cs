@@ -143,11 +143,11 @@ namespace Velvevio.Utility.Content.Single.Convert.DB
 			body.Add(paragraph);
 
 			if (IsNewText(text)) {
-				var tstVl = GetValue(text.Url, text.TextID);
+				var textValue = GetValue(text.Url, text.TextID);
 
 				var ele = new XElement(root.Name.Namespace + "span",
 					new XAttribute("id", text.TextID),
-					new XAttribute("class", "h" + section.Level.ToString()), tstVl);
+					new XAttribute("class", "h" + section.Level.ToString()), textValue);
 
 				paragraph.Add(ele);
 				hashTextID.Add(text.TextID);
@@ -164,11 +164,11 @@ namespace Velvevio.Utility.Content.Single.Convert.DB
 		public virtual bool AddSkippableElement(ParElement par, TextElement text)
 		{
 			if (IsNewText(text)) {
-				var tstVl = GetValue(text.Url, text.TextID);
+				var textValue = GetValue(text.Url, text.TextID);
 
 				var ele = new XElement(root.Name.Namespace + "span",
 					new XAttribute("id", text.TextID),
-					new XAttribute("class", GetSkippableType(par.SkippableType)), tstVl);
+					new XAttribute("class", GetSkippableType(par.SkippableType)), textValue);
 
 				paragraph.Add(ele);
 				hashTextID.Add(text.TextID);
@@ -184,10 +184,10 @@ namespace Velvevio.Utility.Content.Single.Convert.DB
 		public virtual bool AddTextElement(TextElement text)
 		{
 			if (IsNewText(text)) {
-				var tstVl = GetValue(text.Url, text.TextID);
+				var textValue = GetValue(text.Url, text.TextID);
 
 				var ele = new XElement(root.Name.Namespace + "span",
-					new XAttribute("id", text.TextID), tstVl);
+					new XAttribute("id", text.TextID), textValue);
 
 				paragraph.Add(ele);
 				hashTextID.Add(text.TextID);
