@@ -149,7 +149,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xml {
               else {
                 var parent = dom.GetParentElement(current); //外殻の名前
                 var parentName = dom.GetName(parent); //外殻の名前
-                TreeNode noniN = new TreeNode();
+                TreeNode otherN = new TreeNode();
                 //もし、BodyやDIVに直下に子要素が続いている場合は、親の外殻を書き換える。
                 if (parentName.Equals("div") || parentName.Equals("line")) {
                   parent = dom.GetParentElement(parent);
@@ -158,15 +158,15 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xml {
                 }
                 TreeNode m_parent;
                 if (parentName.Equals("td")) {
-                  noniN.Tag = be;
+                  otherN.Tag = be;
                   be.OuterElement = ElementType.Table;
                   m_parent = tableN;
                 } else if (parentName.Equals("div")) {
-                  noniN.Tag = be;
+                  otherN.Tag = be;
                   be.OuterElement = ElementType.Frame;
                   m_parent = divN;
                 } else if (parentName.Equals("li")) {
-                  noniN.Tag = be;
+                  otherN.Tag = be;
                   be.OuterElement = ElementType.List;
                   m_parent = citationN;
                 } else {
@@ -177,12 +177,12 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xml {
                     (be as ImageElement).Level = sectionLevel;
                   }
                   sectionLevel = 0;	//後続の処理に影響しないようにクリアしておく
-                  noniN.Tag = be;
+                  otherN.Tag = be;
                   m_parent = syncTreeNode;
                   if(! string.IsNullOrEmpty(be.NaviID))
-                    syncHashtable.Add(be.NaviID, noniN);
+                    syncHashtable.Add(be.NaviID, otherN);
                 }
-                m_parent.Nodes.Add(noniN);
+                m_parent.Nodes.Add(otherN);
 
                 if (n >= objs.Length - 1) break;
               }
