@@ -821,10 +821,10 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
                     {
                         // Only spans whose markup mentions epub:type, such as the page-break spans
                         // restored in AddPhraseToContents, become skip entries.
-                        IEnumerable<object> myTestArray = xhtml.GetElements("span").Where(el => el.ToString().Contains("epub:type"));
+                        IEnumerable<object> epubTypeSpans = xhtml.GetElements("span").Where(el => el.ToString().Contains("epub:type"));
 
                         // 仮ページ用のspan要素群分繰り返します。
-                        foreach (object element in myTestArray)
+                        foreach (object element in epubTypeSpans)
                         {
                             // 対応するXHTMLファイルパス
                             string relativepath =
