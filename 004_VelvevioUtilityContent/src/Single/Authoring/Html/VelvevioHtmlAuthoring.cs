@@ -882,12 +882,12 @@ namespace Velvevio.Utility.Content.Single.Authoring.Html
                 "<img.+/><",
                 System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             int index = -1;
-            var mtest = reg.Match(text);
-            while (mtest.Success)
+            var match = reg.Match(text);
+            while (match.Success)
             {
-                index = text.IndexOf(">", mtest.Index) + 1;
+                index = text.IndexOf(">", match.Index) + 1;
                 text = text.Insert(index, "&nbsp;");
-                mtest = reg.Match(text, index);
+                match = reg.Match(text, index);
             }
 
             return text;
