@@ -852,12 +852,12 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml
                                             // reverse with AddFirst, which restores the original
                                             // order.
                                             List<XElement> wlist = new List<XElement>();
-                                            XElement wetest = (XElement)dom.GetFirstChildElement(wChild);
-                                            wlist.Add(wetest);
-                                            while (wetest != null)
+                                            XElement wElement = (XElement)dom.GetFirstChildElement(wChild);
+                                            wlist.Add(wElement);
+                                            while (wElement != null)
                                             {
-                                                if (wetest.NextNode != null) wlist.Add((XElement)dom.GetNextElement(wetest));
-                                                wetest = (XElement)dom.GetNextElement(wetest);
+                                                if (wElement.NextNode != null) wlist.Add((XElement)dom.GetNextElement(wElement));
+                                                wElement = (XElement)dom.GetNextElement(wElement);
                                             }
                                             if (wChild.PreviousNode == null)
                                             {
