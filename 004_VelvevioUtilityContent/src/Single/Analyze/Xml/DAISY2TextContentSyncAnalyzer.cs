@@ -284,13 +284,13 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xml
             case "div":
               return SetFrame(obj);
             case "hr":
-              BoundaryElement bell = new BoundaryElement();
+              BoundaryElement boundary = new BoundaryElement();
               object parents = dom.GetParentElement(obj);
               if (dom.GetName(parents).Equals("div"))
               {
-                bell.Align = GetClassAttribute(parents);
+                boundary.Align = GetClassAttribute(parents);
               }
-              return bell;
+              return boundary;
             case "ul":
               // Every ul gets a disc marker whatever its own style says.
               return new ListElement("UL") { Mark = "list-style-type: disc;" };//黒丸マークつけます
