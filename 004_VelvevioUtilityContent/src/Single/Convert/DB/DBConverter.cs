@@ -262,11 +262,11 @@ namespace Velvevio.Utility.Content.Single.Convert.DB
 			// element が text で ChangedID が登録済みなら、作成後にイベントを呼び出す。
 			//（作成最後のゴミtemp_html の削除のために、処理はここにおこう。）
 			if ((element is TextElement) && (ChangedTextID != null)) {
-				var sts = ((TextElement)element).TextID;
+				var oldTextID = ((TextElement)element).TextID;
 				// Both the id on the element and the id read back from the project are reported to
 				// the handler.
-				var tte = ((TextElement)authoring.GetPhraseElement(syncID));
-				ChangedTextID(this, new SimpleEventArgs<string[]>(new string[]{ sts, tte.TextID }));
+				var newText = ((TextElement)authoring.GetPhraseElement(syncID));
+				ChangedTextID(this, new SimpleEventArgs<string[]>(new string[]{ oldTextID, newText.TextID }));
 			}
 			return b;
 		}
