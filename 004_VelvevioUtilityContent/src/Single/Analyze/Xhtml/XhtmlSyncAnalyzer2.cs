@@ -1352,9 +1352,9 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml
                 wStartElement.RemoveAttributes();
 
                 bool whilechk = true;
-                bool wimgfragO = false;
-                bool wimgfragT = false;
-                bool wimgfragY = false;
+                bool wKeepId = false;
+                bool wKeepImageAttrs = false;
+                bool wKeepRubyClass = false;
                 object[] Tarray = null;
                 while (whilechk)
                 {
@@ -1363,12 +1363,12 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml
                     XElement wChild = (XElement)dom.GetFirstChildElement(wStartElement);
                     while (wChild != null)
                     {
-                        // The three flags are reset for each element. wimgfragO keeps id on a
-                        // span. wimgfragT keeps src, alt and style. wimgfragY keeps
+                        // The three flags are reset for each element. wKeepId keeps id on a
+                        // span. wKeepImageAttrs keeps src, alt and style. wKeepRubyClass keeps
                         // class="original" on a ruby.
-                        wimgfragO = false;
-                        wimgfragT = false;
-                        wimgfragY = false;
+                        wKeepId = false;
+                        wKeepImageAttrs = false;
+                        wKeepRubyClass = false;
                         Tarray = dom.GetAttributes(wChild);
                         if (Tarray != null)
                         {
@@ -1386,7 +1386,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml
                                             {
                                                 // class="original" on a ruby is kept and does not by
                                                 // itself trigger a rewrite.
-                                                wimgfragY = true;
+                                                wKeepRubyClass = true;
                                                 continue;
                                             }
                                         }
@@ -1407,7 +1407,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml
                                         }
                                         else
                                         {
-                                            wimgfragT = true;
+                                            wKeepImageAttrs = true;
                                         }
                                     }
                                 }
@@ -1415,7 +1415,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml
                                 {
                                     if (wChild.Name.LocalName.ToLower().Equals("span"))
                                     {
-                                        wimgfragO = true;
+                                        wKeepId = true;
                                     }
                                     else
                                     {
@@ -1433,8 +1433,8 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml
                             string wimgalt = string.Empty;
                             string wimgstyle = string.Empty;
 
-                            if (wimgfragO) wimgID = dom.GetAttribute(wChild, "id");
-                            if (wimgfragT)
+                            if (wKeepId) wimgID = dom.GetAttribute(wChild, "id");
+                            if (wKeepImageAttrs)
                             {
                                 wimgsrc = dom.GetAttribute(wChild, "src");
                                 wimgalt = dom.GetAttribute(wChild, "alt");
@@ -1449,7 +1449,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml
                             if (!string.IsNullOrEmpty(wimgsrc)) wChild.SetAttributeValue("src", wimgsrc);
                             if (!string.IsNullOrEmpty(wimgalt)) wChild.SetAttributeValue("alt", wimgalt);
                             if (!string.IsNullOrEmpty(wimgstyle)) wChild.SetAttributeValue("style", wimgstyle);
-                            if (wimgfragY) wChild.SetAttributeValue("class", "original");
+                            if (wKeepRubyClass) wChild.SetAttributeValue("class", "original");
                             wChild = null;
                         }
                         else
