@@ -1355,7 +1355,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml
                 bool wKeepId = false;
                 bool wKeepImageAttrs = false;
                 bool wKeepRubyClass = false;
-                object[] Tarray = null;
+                object[] wAttributes = null;
                 while (whilechk)
                 {
                     //要素の削除
@@ -1369,10 +1369,10 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml
                         wKeepId = false;
                         wKeepImageAttrs = false;
                         wKeepRubyClass = false;
-                        Tarray = dom.GetAttributes(wChild);
-                        if (Tarray != null)
+                        wAttributes = dom.GetAttributes(wChild);
+                        if (wAttributes != null)
                         {
-                            foreach (object item in Tarray)
+                            foreach (object item in wAttributes)
                             {
                                 //ID属性以外の属性は削除
                                 XAttribute myitem = (XAttribute)item;
