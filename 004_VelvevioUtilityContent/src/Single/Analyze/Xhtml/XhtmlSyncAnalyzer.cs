@@ -381,11 +381,11 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml {
 						cmps.Add(this.dom.GetParentElement(Br));
 						Br = null;
 					}
-					object bb = this.dom.GetLastChildElement(objs[i]);
-					if (bb == null) {
+					object lastChild = this.dom.GetLastChildElement(objs[i]);
+					if (lastChild == null) {
 						cmps.Add(objs[i]);
 					} else {
-						Br = bb;
+						Br = lastChild;
 					}
 				}
 			}
