@@ -553,11 +553,11 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
         {
             // A new TextAccess is built for each section and loaded with the current
             // SentenceSeparate entries.
-            TextAccess ruigo = new TextAccess();
-            ruigo.ClearSentenceSeparate();
+            TextAccess sentenceAccess = new TextAccess();
+            sentenceAccess.ClearSentenceSeparate();
             foreach (string keyWord in SentenceSeparate)
             {
-                ruigo.AddSentenceSeparate(keyWord);
+                sentenceAccess.AddSentenceSeparate(keyWord);
             }
 
             //各要素ごとにリスト作り
@@ -675,9 +675,9 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
                         {
                             appendText += string.Format("<span>{0}</span>", nonInnerText);
                         }
-                        else if (ruigo.Load(nonInnerText))
+                        else if (sentenceAccess.Load(nonInnerText))
                         {
-                            foreach (TextAccess.TextAccessElement textele in ruigo.GetElements(string.Empty))
+                            foreach (TextAccess.TextAccessElement textele in sentenceAccess.GetElements(string.Empty))
                             {
                                 if (!string.IsNullOrWhiteSpace(textele.Text))
                                 {
@@ -739,7 +739,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
                     }
                 }
             }
-            ruigo.Close(false);
+            sentenceAccess.Close(false);
         }
 
         /// <summary>
