@@ -32,10 +32,8 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xml
       object[] values = dom.GetElements(rext);
       if (values.Length != 0)
       {
-        List<object> oo = new List<object>();
-        oo.AddRange(values);
         List<object> values2 = new List<object>();
-        foreach (var i in oo.Select((value, index) => new { value, index }))
+        foreach (var i in values.Select((value, index) => new { value, index }))
         {
           // Divs whose class is exactly "tate", "rtl" or "ltr" (case-sensitive) are dropped from
           // the sequence. Their children are still reached through their own entries.
