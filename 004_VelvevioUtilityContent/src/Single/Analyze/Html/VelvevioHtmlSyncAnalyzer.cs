@@ -688,11 +688,11 @@ namespace Velvevio.Utility.Content.Single.Analyze.Html
                                 Value = dom.GetValue(obj)
                             };
 
-                            var name_1 = ((HtmlAccessByMshtml)this.dom).GetAttribute(obj, "epub:type");
-                            if (!string.IsNullOrEmpty(name_1))
+                            var epubType = ((HtmlAccessByMshtml)this.dom).GetAttribute(obj, "epub:type");
+                            if (!string.IsNullOrEmpty(epubType))
                             {
                                 // The raw epub:type value, not lower-cased, is kept as SkipName.
-                                text.SkipName =  name_1;
+                                text.SkipName =  epubType;
                             }
                             return text;
                         case "BR":
