@@ -178,10 +178,10 @@ namespace Velvevio.Utility.Content.Single.Analyze.Daisy.Daisy3
                                                 for (j = this.NaviIndex + 1; j < this.naviElements.Count - 1; j++)
                                                 {
                                                     naviSyncId = ((BlockElement)this.naviElements[j]).SyncID;
-                                                    string path1 = ((BlockElement)this.naviElements[j]).Url;
+                                                    string naviUrl = ((BlockElement)this.naviElements[j]).Url;
 
                                                     if (((serialSyncId.Equals(naviSyncId)) &&
-                                                         (srcPath.Equals(path1))) == false)
+                                                         (srcPath.Equals(naviUrl))) == false)
                                                         break;
 
                                                     this.NaviIndex = j;
