@@ -683,12 +683,12 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
 				{
 					foreach(object obj in objItemArray)
 					{
-						string str1 = this.opf.GetAttribute(obj, "href");
+						string href = this.opf.GetAttribute(obj, "href");
 						// Manifest hrefs are joined to the package file's folder. Every item is
 						// listed in manifest order, whatever its media type.
-						string str2 = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(this.opf.Path), str1);
+						string filePath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(this.opf.Path), href);
 
-						this.ContentFiles.Add(str2);
+						this.ContentFiles.Add(filePath);
 					}
 				}
 
