@@ -168,13 +168,13 @@ namespace Velvevio.Utility.Content.Single.Convert.Daisy.Daisy3
 		protected override bool AddSyncElement(object parent, BaseElement element)
 		{
 			if(element is SeqElement) {
-				string toleID = null;
+				string tableID = null;
 				// Table seqs get an ID from MakeTableID; other seqs pass null, so the sync
 				// converter uses seq.SyncID or its own counter.
 				if("table".Equals(element.Class)) {
-					toleID = this.MakeTableID();
+					tableID = this.MakeTableID();
 				}
-				this.syncConverter.AddSeqElement(parent, (SeqElement)element, null, null, toleID);
+				this.syncConverter.AddSeqElement(parent, (SeqElement)element, null, null, tableID);
 			}
 			else if(element is ParElement) {
 				this.syncConverter.AddParElement(parent, (ParElement)element, null, null, this.MakeSyncID());
