@@ -246,10 +246,10 @@ namespace Velvevio.Utility.Content.Single.Authoring.Html
         // An unknown skip name maps to None. AddSkippableElement then returns false, but this
         // method still returns true. The call is made before this method takes the write lock,
         // because AddSkippableElement takes the lock itself.
-        var select = new SkippableElement(type);
-        select.TextID = element.TextID;
-        select.Value = ((TextEXElement)element).Value;
-        this.AddSkippableElement(select, element.Url, element.TextID);
+        var skippable = new SkippableElement(type);
+        skippable.TextID = element.TextID;
+        skippable.Value = ((TextEXElement)element).Value;
+        this.AddSkippableElement(skippable, element.Url, element.TextID);
         return true;
       }
 
