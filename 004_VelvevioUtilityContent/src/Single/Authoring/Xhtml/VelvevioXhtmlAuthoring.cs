@@ -1022,12 +1022,12 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xhtml
         /// <returns>成功したか</returns>
         public override bool AddTextElement(TextElement element)
         {
-            var select2 = GetParagraph(true, element);
+            var paragraph = GetParagraph(true, element);
             // Only TextEXElement instances are accepted, because the cast throws for any other
             // TextElement.
             var el = ConverTextStyle("span", ((TextEXElement)element).Value);
             el.SetAttributeValue("id", element.TextID);
-            select2.Add(el);
+            paragraph.Add(el);
             return true;
         }
 
