@@ -195,12 +195,12 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xhtml
                     // AddPElement or from AddBrElement with IsOutParagraph when no text followed.
                     // Attributes are removed only when a non-empty style other than "clear:both;"
                     // is present. A class with no style stays.
-                    var select = from el in this.xdoc.Descendants()
+                    var emptyPs = from el in this.xdoc.Descendants()
                                  where el.Name.LocalName.Equals("p") && el.FirstNode == null
                                  select el;
-                    if (select.Count() != 0)
+                    if (emptyPs.Count() != 0)
                     {
-                        foreach (var element in select)
+                        foreach (var element in emptyPs)
                         {
                             element.Name = this.nameSpace + "br";
                             var at = element.Attribute("style");
@@ -216,13 +216,13 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xhtml
                     {
                         // In vertical layout, sup and sub lose all their attributes and are marked
                         // with the okuri and mark classes.
-                        var select2 = from el in this.xdoc.Descendants()
+                        var subSupUElements = from el in this.xdoc.Descendants()
                                       where el.Name.LocalName.Equals("sub") || el.Name.LocalName.Equals("sup") || el.Name.LocalName.Equals("u")
                                       select el;
 
-                        if (select2.Count() != 0)
+                        if (subSupUElements.Count() != 0)
                         {
-                            foreach (var element in select2)
+                            foreach (var element in subSupUElements)
                             {
                                 if (element.Name.LocalName.Equals("sup"))
                                 {
@@ -299,7 +299,7 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xhtml
                 // than the current one.
                 if (this.Info.DivisionUnit != ConvertInfo.DivTextFile.Section)
                 {
-                    var select = from el in this.book.Descendants()
+                    var headings = from el in this.book.Descendants()
                                  where el.Name.LocalName.Equals("h1") ||
                                  el.Name.LocalName.Equals("h2") ||
                                  el.Name.LocalName.Equals("h3") ||
@@ -307,9 +307,9 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xhtml
                                  el.Name.LocalName.Equals("h5") ||
                                  el.Name.LocalName.Equals("h6")
                                  select el;
-                    if (select.Count() > 0)
+                    if (headings.Count() > 0)
                     {
-                        var hElement = select.Last();
+                        var hElement = headings.Last();
                         // For example, "h3" becomes "3". This only works because the query above
                         // matches h1 to h6 and nothing else.
                         lastLevel = int.Parse(hElement.Name.LocalName.Replace("h", string.Empty));
@@ -1196,7 +1196,7 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xhtml
                     // The fragment may have several top-level nodes, so it is wrapped in a span to
                     // give it a single root for parsing.
                     var underlineElement = XElement.Parse(string.Format("<{0}>{1}</{0}>", "span", converted), LoadOptions.PreserveWhitespace);
-                    var select3 = from el in underlineElement.Descendants()
+                    var spans = from el in underlineElement.Descendants()
                                   where el.Name.LocalName.ToLower().Equals("span")
                                   select el;
                     // Each span becomes a placeholder, and its attribute values are queued in
@@ -1205,7 +1205,7 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xhtml
                     // then style in underlineStyle. The U, FONT and EM loops below take these
                     // values from the front of each queue in the same order, so the number of
                     // placeholders has to match the queue entries.
-                    foreach (var underlineItem in select3)
+                    foreach (var underlineItem in spans)
                     {
                         if (underlineItem.FirstAttribute == null)
                         {
@@ -1274,37 +1274,37 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xhtml
                 {
                     var parseelement = this.ParseElement(elementValue);
                     parseelement.Name = this.rootElement.Name.Namespace + elementName;
-                    var select4 = from el in parseelement.Descendants()
+                    var rubyElements = from el in parseelement.Descendants()
                                   where el.Name.LocalName.ToLower().Equals("ruby")
                                   select el;
-                    foreach (var element in select4)
+                    foreach (var element in rubyElements)
                     {
                         element.Name = this.rootElement.Name.Namespace + "ruby";
                     }
 
-                    var select5 = from el in parseelement.Descendants()
+                    var rbElements = from el in parseelement.Descendants()
                                   where el.Name.LocalName.ToLower().Equals("rb")
                                   select el;
-                    foreach (var element in select5)
+                    foreach (var element in rbElements)
                     {
                         element.Name = this.rootElement.Name.Namespace + "rb";
                     }
 
-                    var select9 = from el in parseelement.Descendants()
+                    var rtElements = from el in parseelement.Descendants()
                                   where el.Name.LocalName.ToLower().Equals("rt")
                                   select el;
-                    foreach (var element in select9)
+                    foreach (var element in rtElements)
                     {
                         element.Name = this.rootElement.Name.Namespace + "rt";
                     }
 
-                    var select6 = from el in parseelement.Descendants()
+                    var uElements = from el in parseelement.Descendants()
                                   where el.Name.LocalName.ToLower().Equals("u")
                                   select el;
                     // Each U element takes two queued values, the class first and then the style.
                     // Its style is dropped when it holds black. For example, "color: rgb(255, 0,
                     // 0)" is normalised to "color: rgb(255,0,0)" and kept.
-                    foreach (var element in select6)
+                    foreach (var element in uElements)
                     {
                         element.Name = this.rootElement.Name.Namespace + "span";
                         element.SetAttributeValue("class", underlineStyle[0]);
@@ -1318,13 +1318,13 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xhtml
                         underlineStyle.RemoveAt(0);
                     }
 
-                    var select7 = from el in parseelement.Descendants()
+                    var fontElements = from el in parseelement.Descendants()
                                   where el.Name.LocalName.ToLower().Equals("font")
                                   select el;
                     // The style is normalised before the check, so "rgb(0, 0, 0)" also counts as
                     // black. If any part of the style holds black, the whole style is dropped and
                     // the element becomes a span with no namespace.
-                    foreach (var element in select7)
+                    foreach (var element in fontElements)
                     {
                         if (spanStyle.Count == 0)
                         {
@@ -1345,44 +1345,44 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xhtml
                         spanStyle.RemoveAt(0);
                     }
 
-                    var select8 = from el in parseelement.Descendants()
+                    var emElements = from el in parseelement.Descendants()
                                   where el.Name.LocalName.ToLower().Equals("em")
                                   select el;
-                    foreach (var element in select8)
+                    foreach (var element in emElements)
                     {
                         element.Name = this.rootElement.Name.Namespace + "span";
                         element.SetAttributeValue("class", spanType[0]);
                         spanType.RemoveAt(0);
                     }
 
-                    var select = from el in parseelement.Descendants()
+                    var bElements = from el in parseelement.Descendants()
                                  where el.Name.LocalName.ToLower().Equals("b")
                                  select el;
-                    foreach (var element in select)
+                    foreach (var element in bElements)
                     {
                         element.Name = this.rootElement.Name.Namespace + "b";
                     }
 
-                    var select2 = from el in parseelement.Descendants()
+                    var iElements = from el in parseelement.Descendants()
                                   where el.Name.LocalName.ToLower().Equals("i")
                                   select el;
-                    foreach (var element in select2)
+                    foreach (var element in iElements)
                     {
                         element.Name = this.rootElement.Name.Namespace + "i";
                     }
 
-                    var select3 = from el in parseelement.Descendants()
+                    var supElements = from el in parseelement.Descendants()
                                   where el.Name.LocalName.ToLower().Equals("sup")
                                   select el;
-                    foreach (var element in select3)
+                    foreach (var element in supElements)
                     {
                         element.Name = this.rootElement.Name.Namespace + "sup";
                     }
 
-                    var select10 = from el in parseelement.Descendants()
+                    var subElements = from el in parseelement.Descendants()
                                    where el.Name.LocalName.ToLower().Equals("sub")
                                    select el;
-                    foreach (var element in select10)
+                    foreach (var element in subElements)
                     {
                         element.Name = this.rootElement.Name.Namespace + "sub";
                     }
