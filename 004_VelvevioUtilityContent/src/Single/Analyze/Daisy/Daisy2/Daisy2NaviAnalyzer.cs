@@ -481,18 +481,18 @@ namespace Velvevio.Utility.Content.Single.Analyze.Daisy.Daisy2
                     return SetDirectionInfo(section);
 
                 case "div":
-                    string className1 = dom.GetAttribute(obj, "class");
+                    string divClass = dom.GetAttribute(obj, "class");
                     // Only divs whose class is "group", ignoring case, become entries; other divs
                     // return a plain BaseElement.
-                    if (!string.IsNullOrEmpty(className1)
-                        && className1.Equals("group", StringComparison.OrdinalIgnoreCase))
+                    if (!string.IsNullOrEmpty(divClass)
+                        && divClass.Equals("group", StringComparison.OrdinalIgnoreCase))
                     {
                         var block = new BlockElement();
 
-                        var childElements1 = dom.GetChildElements(obj, "a");
-                        if (null != childElements1 && 1 == childElements1.Count())
+                        var anchors = dom.GetChildElements(obj, "a");
+                        if (null != anchors && 1 == anchors.Count())
                         {
-                            block.Value = dom.GetValue(childElements1[0]);
+                            block.Value = dom.GetValue(anchors[0]);
                         }
                         else
                         {
@@ -512,10 +512,10 @@ namespace Velvevio.Utility.Content.Single.Analyze.Daisy.Daisy2
                     {
                         var skippable = new SkippableElement(type);
 
-                        var childElements2 = dom.GetChildElements(obj, "a");
-                        if (null != childElements2 && 1 == childElements2.Count())
+                        var anchors = dom.GetChildElements(obj, "a");
+                        if (null != anchors && 1 == anchors.Count())
                         {
-                            skippable.Value = dom.GetValue(childElements2[0]);
+                            skippable.Value = dom.GetValue(anchors[0]);
                         }
                         else
                         {
