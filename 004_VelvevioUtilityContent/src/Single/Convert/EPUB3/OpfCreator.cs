@@ -252,15 +252,15 @@ namespace Velvevio.Utility.Content.Single.Convert.EPUB3
 			// Adds one manifest item. Names are matched by substring in this order, so
 			// navigation.xhtml is caught before the general .xhtml case, and .opf and
 			// container.xml are never listed.
-			var st=GetMediaType(name);
+			var mediaType=GetMediaType(name);
 
-			var orgName1 = name;
-			var id1 = string.Empty;
+			var itemPath = name;
+			var itemId = string.Empty;
 			if (name.IndexOf(".ncx", StringComparison.OrdinalIgnoreCase) >= 0) {
-				id1 = "ncx";
+				itemId = "ncx";
 			}
 			else if (name.IndexOf("navigation.xhtml", StringComparison.OrdinalIgnoreCase) >= 0) {
-				id1 = "nav";
+				itemId = "nav";
 			}
 			else if (name.IndexOf(".opf", StringComparison.OrdinalIgnoreCase) >= 0) {
 				return true;
@@ -270,63 +270,63 @@ namespace Velvevio.Utility.Content.Single.Convert.EPUB3
 			}
 			else {
 				if (name.IndexOf(".res", StringComparison.OrdinalIgnoreCase) >= 0) {
-					id1 = "resource";
+					itemId = "resource";
 				}
 				else if (name.IndexOf(".xhtml", StringComparison.OrdinalIgnoreCase) >= 0) {
-					id1 = System.IO.Path.GetFileNameWithoutExtension(name);
+					itemId = System.IO.Path.GetFileNameWithoutExtension(name);
 				}
 				else if (name.IndexOf(".smil", StringComparison.OrdinalIgnoreCase) >= 0) {
 					// SMIL paths are resolved as if the file sat in OEBPS/text. Each SMIL also
 					// gets its own duration meta that refines its manifest id.
-					orgName1 = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(name), "OEBPS", "text", System.IO.Path.GetFileName(name));
-					id1 = "smil-" + System.IO.Path.GetFileNameWithoutExtension(name);
+					itemPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(name), "OEBPS", "text", System.IO.Path.GetFileName(name));
+					itemId = "smil-" + System.IO.Path.GetFileNameWithoutExtension(name);
 
-					var el1 = new XElement(root.Name.Namespace + "meta", ConvertInteger.ToTimeString(playTime, true));
-					el1.SetAttributeValue("property", "media:duration");
-					el1.SetAttributeValue("refines", "#" + id1);
-					metadata.Add(el1);
+					var durationMeta = new XElement(root.Name.Namespace + "meta", ConvertInteger.ToTimeString(playTime, true));
+					durationMeta.SetAttributeValue("property", "media:duration");
+					durationMeta.SetAttributeValue("refines", "#" + itemId);
+					metadata.Add(durationMeta);
 				}
 				else {
 					// Any other file gets a numbered id such as misc1 or misc2. The counter is
 					// reset by SetStructure.
-					id1 = string.Format("misc{0}", ++fileCount);
+					itemId = string.Format("misc{0}", ++fileCount);
 				}
 			}
 
 
 			var ele = new XElement(root.Name.Namespace + "item");
-			ele.SetAttributeValue("id", id1);
+			ele.SetAttributeValue("id", itemId);
 			// A bare file name, or the package path itself, is placed under text/.
 			if ((string.IsNullOrEmpty(System.IO.Path.GetDirectoryName(name))) || (name.Equals(Path))) {
 				ele.SetAttributeValue("href",
 					System.IO.Path.Combine("text", System.IO.Path.GetFileName(name)).Replace(System.IO.Path.DirectorySeparatorChar, '/'));
 			}
 			else {
-				var s1 = System.IO.Path.GetDirectoryName(Path);
+				var packageDir = System.IO.Path.GetDirectoryName(Path);
 				// The trailing separator makes this a directory URI, so MakeRelativeUri gives a
 				// path relative to OEBPS. For example, C:\book\OEBPS\audio\a.mp3 becomes
 				// audio/a.mp3.
-				var uri1 = new Uri(s1 + System.IO.Path.DirectorySeparatorChar + "OEBPS" + System.IO.Path.DirectorySeparatorChar);
-				var uri2 = new Uri(System.IO.Path.GetDirectoryName(orgName1));
+				var oebpsUri = new Uri(packageDir + System.IO.Path.DirectorySeparatorChar + "OEBPS" + System.IO.Path.DirectorySeparatorChar);
+				var itemDirUri = new Uri(System.IO.Path.GetDirectoryName(itemPath));
 
-				var s2 = System.IO.Path.Combine(
-					uri1.MakeRelativeUri(uri2).ToString(),
+				var href = System.IO.Path.Combine(
+					oebpsUri.MakeRelativeUri(itemDirUri).ToString(),
 					System.IO.Path.GetFileName(name)).Replace(System.IO.Path.DirectorySeparatorChar, '/');
 
-				ele.SetAttributeValue("href", s2);
+				ele.SetAttributeValue("href", href);
 			}
 
-			if (id1.Equals("nav")) {
+			if (itemId.Equals("nav")) {
 				ele.SetAttributeValue("properties", "nav");
 			}
-			ele.SetAttributeValue("media-type", st);
+			ele.SetAttributeValue("media-type", mediaType);
 			manifest.Add(ele);
 
 			if ((name.IndexOf(".xhtml", StringComparison.OrdinalIgnoreCase) >= 0) && 
 				(!System.IO.Path.GetFileName(name).Equals("navigation.xhtml"))) {
 				// Content XHTML points to the overlay id smil-<base name>, which is created when
 				// the matching .smil file is passed in.
-				ele.SetAttributeValue("media-overlay", "smil-" + id1);
+				ele.SetAttributeValue("media-overlay", "smil-" + itemId);
 			}
 
 			if ((!System.IO.Path.GetFileName(name).Equals("navigation.xhtml")) && 
@@ -334,7 +334,7 @@ namespace Velvevio.Utility.Content.Single.Convert.EPUB3
 				// Only content XHTML enters the reading order, in the order the files are passed
 				// in.
 				ele = new XElement(root.Name.Namespace + "itemref");
-				ele.SetAttributeValue("idref", id1);
+				ele.SetAttributeValue("idref", itemId);
 				spine.Add(ele);
 			}
 			return true;
