@@ -185,14 +185,14 @@ namespace Velvevio.Utility.Content.Single.Convert.Daisy.Daisy3
 		public virtual bool SetContentInfo(ContentInfo info)
 		{
 			// Names and contents are paired by index; the loop stops at the shorter array.
-			string[] values = { "dc:Title", "dtb:uid" };
-			string[] dates = { info.Title, info.ContentID };
-			for (int i = 0; i < values.Length && i < dates.Length; i++)
+			string[] names = { "dc:Title", "dtb:uid" };
+			string[] contents = { info.Title, info.ContentID };
+			for (int i = 0; i < names.Length && i < contents.Length; i++)
 			{
 				XElement x = new XElement(
 					root.Name.Namespace + "meta",
-					new XAttribute("name", values[i]),
-					new XAttribute("content", dates[i]));
+					new XAttribute("name", names[i]),
+					new XAttribute("content", contents[i]));
 				head.Add(x);
 			}
 
