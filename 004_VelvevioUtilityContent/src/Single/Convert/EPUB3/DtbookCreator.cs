@@ -169,14 +169,14 @@ namespace Velvevio.Utility.Content.Single.Convert.EPUB3
         {
             // The names and values are paired by index, and the loop stops at the shorter array.
             // Title and ContentID must not be null, because XAttribute rejects a null value.
-            string[] strArray1 = new string[] { "dc:Title", "dtb:uid" };
-            string[] strArray2 = new string[] { info.Title, info.ContentID };
+            string[] names = new string[] { "dc:Title", "dtb:uid" };
+            string[] contents = new string[] { info.Title, info.ContentID };
 
-            for (int i = 0; (i < strArray1.Length) && (i < strArray2.Length); i++)
+            for (int i = 0; (i < names.Length) && (i < contents.Length); i++)
             {
                 var x = new XElement(this.root.Name.Namespace + "meta",
-                    new XAttribute("name", strArray1[i]),
-                    new XAttribute("content", strArray2[i]));
+                    new XAttribute("name", names[i]),
+                    new XAttribute("content", contents[i]));
                 this.head.Add(x);
             }
 
