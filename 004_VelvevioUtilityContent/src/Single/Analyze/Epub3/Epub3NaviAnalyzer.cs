@@ -785,11 +785,11 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
 							string mediaOverray = opf.GetAttribute(item, "media-overlay");
 							if (!string.IsNullOrEmpty(mediaOverray))
 							{
-								object item2 = opf.GetElement(mediaOverray);
+								object overlayItem = opf.GetElement(mediaOverray);
 								// smilpath
-								if (opf.GetName(item2).Equals("item", StringComparison.OrdinalIgnoreCase))
+								if (opf.GetName(overlayItem).Equals("item", StringComparison.OrdinalIgnoreCase))
 								{
-									string href = opf.GetAttribute(item2, "href");
+									string href = opf.GetAttribute(overlayItem, "href");
 									if (!string.IsNullOrEmpty(href))
 									{
 										Uri temp = new Uri(new Uri(opf.Path), href);
