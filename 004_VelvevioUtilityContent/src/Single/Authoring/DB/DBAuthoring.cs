@@ -3231,24 +3231,24 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
                 {
                     if (type == "audio")
                     {
-                        AudioElement info2 = new AudioElement();
+                        AudioElement audio = new AudioElement();
 
-                        info2.NaviID = access.GetAttribute(obj, "sectionid");
+                        audio.NaviID = access.GetAttribute(obj, "sectionid");
 
-                        info2.SyncID = access.GetAttribute(obj, "phraseid");
+                        audio.SyncID = access.GetAttribute(obj, "phraseid");
 
                         string path = access.GetAttribute(obj, "audiopath");
                         if (!string.IsNullOrEmpty(path))
                         {
                             // As in ConvertAudioElement, the audio file is re-rooted by file name
                             // only.
-                            info2.AudioPath = Path.Combine(project.ProjectPath, Path.GetFileName(path));
+                            audio.AudioPath = Path.Combine(project.ProjectPath, Path.GetFileName(path));
                         }
 
                         path = access.GetAttribute(obj, "timeoffset");
                         if (!string.IsNullOrEmpty(path))
                         {
-                            info2.MillsBegin = long.Parse(path);
+                            audio.MillsBegin = long.Parse(path);
                         }
 
                         // As in ConvertAudioElement, the end is begin plus length. This path does
@@ -3256,28 +3256,28 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
                         path = access.GetAttribute(obj, "length");
                         if (!string.IsNullOrEmpty(path))
                         {
-                            info2.MillsEnd = info2.MillsBegin + long.Parse(path);
+                            audio.MillsEnd = audio.MillsBegin + long.Parse(path);
                         }
 
                         path = access.GetAttribute(obj, "synctype");
                         if (!string.IsNullOrEmpty(path))
                         {
-                            info2.SyncType = short.Parse(path);
+                            audio.SyncType = short.Parse(path);
                         }
 
                         path = access.GetAttribute(obj, "mark");
                         if (!string.IsNullOrEmpty(path))
                         {
-                            info2.Mark = bool.Parse(path);
+                            audio.Mark = bool.Parse(path);
                         }
 
                         path = access.GetAttribute(obj, "comment");
                         if (!string.IsNullOrEmpty(path))
                         {
-                            info2.Comment = path;
+                            audio.Comment = path;
                         }
 
-                        return info2;
+                        return audio;
                     }
                     else
                     {
