@@ -548,12 +548,12 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xml
             tag.Name = this.rootElement.Name.Namespace + "rt";
             // The rp parentheses let readers without ruby support show the reading as
             // "base（reading）".
-            XElement content = new XElement(this.rootElement.Name.Namespace + "rp");
-            content.Value = "（";
-            tag.AddBeforeSelf(content);
-            XElement content2 = new XElement(this.rootElement.Name.Namespace + "rp");
-            content2.Value = "）";
-            tag.AddAfterSelf(content2);
+            XElement openRp = new XElement(this.rootElement.Name.Namespace + "rp");
+            openRp.Value = "（";
+            tag.AddBeforeSelf(openRp);
+            XElement closeRp = new XElement(this.rootElement.Name.Namespace + "rp");
+            closeRp.Value = "）";
+            tag.AddAfterSelf(closeRp);
         }
 
         protected override void SetUnderlineTag(XElement tag)
