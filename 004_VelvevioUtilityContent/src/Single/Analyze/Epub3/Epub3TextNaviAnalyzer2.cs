@@ -917,9 +917,9 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
         {
             int divcount = 0;
             Regex reg = new Regex("<(\".*?\"|'.*?'|[^'\"])+?>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-            Regex reg2 = new Regex("<(\".*?\"|'.*?'|[^'\"/])+?>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-            Regex reg3 = new Regex("<(\".*?\"|'.*?'|[^'\"/])+?/ ?>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-            Regex reg4 = new Regex("< ?/ ?(\".*?\"|'.*?'|[^'\"/])+?>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            Regex openTagRegex = new Regex("<(\".*?\"|'.*?'|[^'\"/])+?>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            Regex selfClosingTagRegex = new Regex("<(\".*?\"|'.*?'|[^'\"/])+?/ ?>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            Regex closeTagRegex = new Regex("< ?/ ?(\".*?\"|'.*?'|[^'\"/])+?>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             // Splits a fragment into its top-level elements by tracking depth. An opening or
             // self-closing tag at depth 0 starts a new entry; everything else is appended to the
             // last entry. For example, "<p><span>a</span></p><p>b</p>" gives
@@ -929,7 +929,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
             {
                 // This is an opening tag, meaning no '/' outside quoted values, and it raises the
                 // depth.
-                if (reg2.Match(mch.Value).Success)
+                if (openTagRegex.Match(mch.Value).Success)
                 {
                     if (divcount == 0)
                     {
@@ -946,7 +946,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
                     convertText = convertText.Substring(mch.Index + mch.Length);
                     divcount++;
                 }
-                else if (reg3.Match(mch.Value).Success)
+                else if (selfClosingTagRegex.Match(mch.Value).Success)
                 {
                     if (divcount == 0)
                     {
@@ -962,7 +962,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
                     }
                     convertText = convertText.Substring(mch.Index + mch.Length);
                 }
-                else if (reg4.Match(mch.Value).Success)
+                else if (closeTagRegex.Match(mch.Value).Success)
                 {
                     if (convertTextList.Count > 0)
                     {
