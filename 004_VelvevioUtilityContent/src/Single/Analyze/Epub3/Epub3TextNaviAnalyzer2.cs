@@ -574,7 +574,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
             //一要素ごとに文単位でspanタグ
             Regex pagebreakspanRegex = new Regex("<span[^<]+epub:type=\"pagebreak\"[^<]*>[^<]*</span>", RegexOptions.IgnoreCase);
             Regex pattern = new Regex("^h(1|2|3|4|5|6)$", RegexOptions.IgnoreCase);
-            Regex pattern2 = new Regex("^(ul|ol|)$", RegexOptions.IgnoreCase);
+            Regex listPattern = new Regex("^(ul|ol|)$", RegexOptions.IgnoreCase);
             Regex rubyReg = new Regex("<RUBY.*?>.+?</RUBY>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             Regex removeXtagReg = new Regex("(</?(SPAN|BIG|SMALL|EM|FONT|STRIKE|STRONG|SUB|SUP|TT).*?>)|(</?(I|B|U|S) *>)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             foreach (XElement element in list)
@@ -586,13 +586,13 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
                     continue;
                 }
                 Match mch = pattern.Match(element.Name.LocalName.ToLower());
-                Match mch2 = pattern2.Match(element.Name.LocalName.ToLower());
+                Match listMatch = listPattern.Match(element.Name.LocalName.ToLower());
 
 
                 string headerPattern = string.Empty;
                 // Lists keep only ruby, rt, ol, ul and li tags. Other elements use the wider list,
                 // which also keeps headings, p, tables, images and figures.
-                if (mch2.Success)
+                if (listMatch.Success)
                 {
                     headerPattern = "^(ruby|rt|ol|ul|li)$";
                 }
@@ -671,7 +671,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
                         // Headings and lists keep each text run as one span. Other elements are
                         // split by TextAccess using the SentenceSeparate entries, and blank pieces
                         // get no span.
-                        if (mch.Success || mch2.Success)
+                        if (mch.Success || listMatch.Success)
                         {
                             appendText += string.Format("<span>{0}</span>", nonInnerText);
                         }
