@@ -1250,13 +1250,13 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
                 XElement meta = new XElement(ns + "meta", new XAttribute("charset", "UTF-8"));
                 // Stylesheet hrefs are relative to the written file, so they resolve only when its
                 // folder sits beside the styles folder.
-                XElement link = new XElement(ns + "link",
+                XElement horizontalLink = new XElement(ns + "link",
                     new XAttribute("rel", "stylesheet"),
                     new XAttribute("href", "../styles/ebook_style_h.css"),
                     new XAttribute("type", "text/css"),
                     new XAttribute("class", "horizontal"),
                     new XAttribute("title", "横組"));
-                XElement link2 = new XElement(ns + "link",
+                XElement verticalLink = new XElement(ns + "link",
                     new XAttribute("rel", "stylesheet"),
                     new XAttribute("href", "../styles/ebook_style_v.css"),
                     new XAttribute("type", "text/css"),
@@ -1264,8 +1264,8 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
                     new XAttribute("title", "縦組"));
 
                 head.Add(meta);
-                head.Add(link);
-                head.Add(link2);
+                head.Add(horizontalLink);
+                head.Add(verticalLink);
                 html.Add(head);
 
                 XElement body = new XElement(ns + "body");
