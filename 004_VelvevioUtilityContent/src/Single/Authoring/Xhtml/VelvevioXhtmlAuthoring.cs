@@ -1527,13 +1527,13 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xhtml
         {
             if (this.IsJapaneseOutputType())
             {
-                XElement part1Horizontal = new XElement(this.rootElement.Name.Namespace + "link",
+                XElement horizontalLink = new XElement(this.rootElement.Name.Namespace + "link",
                            new XAttribute("rel", "stylesheet"),
                            new XAttribute("href", "../styles/ebook_style_h.css"),
                            new XAttribute("type", "text/css"),
                            new XAttribute("class", "horizontal"),
                            new XAttribute("title", "横組"));
-                XElement part1Vertical = new XElement(this.rootElement.Name.Namespace + "link",
+                XElement verticalLink = new XElement(this.rootElement.Name.Namespace + "link",
                            new XAttribute("rel", "stylesheet"),
                            new XAttribute("href", "../styles/ebook_style_v.css"),
                            new XAttribute("type", "text/css"),
@@ -1544,13 +1544,13 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xhtml
                 // is listed first.
                 if (this.Info.CntInfo.IsVertical)
                 {
-                    this.headElement.Add(part1Vertical);
-                    this.headElement.Add(part1Horizontal);
+                    this.headElement.Add(verticalLink);
+                    this.headElement.Add(horizontalLink);
                 }
                 else
                 {
-                    this.headElement.Add(part1Horizontal);
-                    this.headElement.Add(part1Vertical);
+                    this.headElement.Add(horizontalLink);
+                    this.headElement.Add(verticalLink);
                 }
             }
             else
