@@ -177,16 +177,16 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xhtml
                         // bodymatter's first node to be an element.
                         XElement title = new XElement(this.rootElement.Name.Namespace + "title", ((XElement)this.bodymatter.FirstNode).Value);
                         this.headElement.Add(meta);
-                        XElement csselement1 = new XElement(this.rootElement.Name.Namespace + "link",
+                        XElement commonCssLink = new XElement(this.rootElement.Name.Namespace + "link",
                             new XAttribute("rel", "stylesheet"),
                             new XAttribute("href", "../styles/ebook_common.css"),
                             new XAttribute("type", "text/css"));
-                        XElement csselement2 = new XElement(this.rootElement.Name.Namespace + "link",
+                        XElement styleCssLink = new XElement(this.rootElement.Name.Namespace + "link",
                             new XAttribute("rel", "stylesheet"),
                             new XAttribute("href", "../styles/ebook_style.css"),
                             new XAttribute("type", "text/css"));
-                        this.headElement.Add(csselement1);
-                        this.headElement.Add(csselement2);
+                        this.headElement.Add(commonCssLink);
+                        this.headElement.Add(styleCssLink);
                         SetCssElement();
                         this.headElement.Add(title);
                     }
