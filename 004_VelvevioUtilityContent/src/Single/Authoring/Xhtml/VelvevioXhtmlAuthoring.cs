@@ -387,9 +387,9 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xhtml
                 // those are found again by the lookup above.
                 XElement hElem = new XElement(this.rootElement.Name.Namespace + "h" + element.Level.ToString());
                 // The heading text is wrapped in a span so that it can carry textid.
-                var el2 = ConverTextStyle("span", element.Value);
-                el2.SetAttributeValue("id", textid);
-                hElem.Add(el2);
+                var headingSpan = ConverTextStyle("span", element.Value);
+                headingSpan.SetAttributeValue("id", textid);
+                hElem.Add(headingSpan);
                 this.last.Add(hElem);
                 this.last = hElem;
                 return true;
