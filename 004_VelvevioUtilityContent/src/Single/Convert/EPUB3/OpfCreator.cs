@@ -207,8 +207,8 @@ namespace Velvevio.Utility.Content.Single.Convert.EPUB3
 		/// <returns>ファイルに構造を設定し、処理が成功した場合は true。それ以外は false。</returns>
 		public virtual bool SetStructure()
 		{
-			XNamespace xn1 = "http://www.idpf.org/2007/opf";
-			root = new XElement(xn1 + "package");
+			XNamespace opfNamespace = "http://www.idpf.org/2007/opf";
+			root = new XElement(opfNamespace + "package");
 			root.SetAttributeValue("version", "3.0");
 			root.SetAttributeValue("unique-identifier", "pub-id");
 			xdoc.Add(root);
