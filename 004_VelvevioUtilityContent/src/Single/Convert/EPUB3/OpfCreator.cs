@@ -110,14 +110,14 @@ namespace Velvevio.Utility.Content.Single.Convert.EPUB3
 				if (contentInfo != null) {
 					// Total playing time of the whole publication, in the form given by
 					// ConvertInteger.ToTimeString.
-					var elmMeta1 = new XElement(root.Name.Namespace + "meta", ConvertInteger.ToTimeString(contentInfo.TotalTime, true));
-					elmMeta1.SetAttributeValue("property", "media:duration");
-					metadata.Add(elmMeta1);
+					var totalDurationMeta = new XElement(root.Name.Namespace + "meta", ConvertInteger.ToTimeString(contentInfo.TotalTime, true));
+					totalDurationMeta.SetAttributeValue("property", "media:duration");
+					metadata.Add(totalDurationMeta);
 
-					var elmMeta2 = new XElement(root.Name.Namespace + "meta");
-					elmMeta2.SetAttributeValue("name", "generator");
-					elmMeta2.SetAttributeValue("content", contentInfo.Generator);
-					metadata.Add(elmMeta2);
+					var generatorMeta = new XElement(root.Name.Namespace + "meta");
+					generatorMeta.SetAttributeValue("name", "generator");
+					generatorMeta.SetAttributeValue("content", contentInfo.Generator);
+					metadata.Add(generatorMeta);
 
 					// Dublin Core namespace. It matches the dc prefix declared on metadata in
 					// SetStructure, so these elements serialize as dc:identifier, dc:title and so on.
