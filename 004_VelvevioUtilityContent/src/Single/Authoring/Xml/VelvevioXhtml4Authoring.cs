@@ -114,16 +114,16 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xml
                                                                    select el;
                                     if (source != null && source.Count<XElement>() > 0)
                                     {
-                                        XElement xelement = source.First<XElement>();
-                                        if (xelement.HasAttributes)
+                                        XElement wrapper = source.First<XElement>();
+                                        if (wrapper.HasAttributes)
                                         {
-                                            foreach (XAttribute current2 in xelement.Attributes())
+                                            foreach (XAttribute attribute in wrapper.Attributes())
                                             {
                                                 // The wrapper CloseProject writes carries class
                                                 // tate, rtl or ltr. New content goes inside it so it
                                                 // keeps the same layout; without one, content goes
                                                 // directly into body.
-                                                if (current2.Name.LocalName.Equals("class", StringComparison.OrdinalIgnoreCase) && (current2.Value.ToLower().Equals("tate") || current2.Value.ToLower().Equals("rtl") || current2.Value.ToLower().Equals("ltr")))
+                                                if (attribute.Name.LocalName.Equals("class", StringComparison.OrdinalIgnoreCase) && (attribute.Value.ToLower().Equals("tate") || attribute.Value.ToLower().Equals("rtl") || attribute.Value.ToLower().Equals("ltr")))
                                                 {
                                                     this.lastAddLevel = source.First<XElement>();
                                                     break;
@@ -174,31 +174,31 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xml
                             this.xdoc.DocumentType.PublicId = "-//W3C//DTD XHTML 1.0 Transitional//EN";
                             this.xdoc.DocumentType.SystemId = "xhtml1-transitional.dtd";
                         }
-                        XElement xelement = new XElement(this.rootElement.Name.Namespace + "meta", new object[]
+                        XElement contentTypeMeta = new XElement(this.rootElement.Name.Namespace + "meta", new object[]
                         {
                             new XAttribute("content", string.Format("text/html; charset='{0}'", this.FileEncoding.WebName)),
                             new XAttribute("http-equiv", "Content-type")
                         });
-                        this.headElement.Add(xelement);
-                        XElement xelement2 = new XElement(this.rootElement.Name.Namespace + "meta", new object[]
+                        this.headElement.Add(contentTypeMeta);
+                        XElement identifierMeta = new XElement(this.rootElement.Name.Namespace + "meta", new object[]
                         {
                             new XAttribute("name", "dc:identifier"),
                             new XAttribute("content", this.Info.ContentID)
                         });
-                        this.headElement.Add(xelement2);
+                        this.headElement.Add(identifierMeta);
                         // The stylesheet depends on language and vertical layout; see
                         // GetCssFileName.
                         string cssFileName = this.GetCssFileName();
-                        XElement xelement3 = new XElement(this.rootElement.Name.Namespace + "link", new object[]
+                        XElement cssLink = new XElement(this.rootElement.Name.Namespace + "link", new object[]
                         {
                             new XAttribute("rel", "stylesheet"),
                             new XAttribute("type", "text/css"),
                             new XAttribute("media", "all"),
                             new XAttribute("href", cssFileName)
                         });
-                        this.headElement.Add(xelement3);
-                        XElement xelement4 = new XElement(this.rootElement.Name.Namespace + "title", this.Info.ContentTitle);
-                        this.headElement.Add(xelement4);
+                        this.headElement.Add(cssLink);
+                        XElement titleElement = new XElement(this.rootElement.Name.Namespace + "title", this.Info.ContentTitle);
+                        this.headElement.Add(titleElement);
                         // Runs after the header is built and before saving, using the vertical
                         // flag recorded by SetContentInfo.
                         this.SetJapaneseVerticalStyle();
@@ -291,15 +291,15 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xml
                 num = element.Level;
                 // The heading tag comes from the level, e.g. Level 3 gives h3. It carries textid
                 // and wraps a link to textpath.
-                XElement xelement = new XElement(this.rootElement.Name.Namespace + "h" + num.ToString(), new XAttribute("id", textid));
-                XElement xelement2 = this.ConverTextStyle("a", element.Value);
-                xelement2.SetAttributeValue("href", textpath);
-                xelement.Add(xelement2);
-                this.last.Add(xelement);
+                XElement heading = new XElement(this.rootElement.Name.Namespace + "h" + num.ToString(), new XAttribute("id", textid));
+                XElement anchor = this.ConverTextStyle("a", element.Value);
+                anchor.SetAttributeValue("href", textpath);
+                heading.Add(anchor);
+                this.last.Add(heading);
                 // The heading's parent becomes lastAddLevel and the heading becomes last, so the
                 // next element is placed relative to this section.
                 this.lastAddLevel = this.last;
-                this.last = xelement;
+                this.last = heading;
                 this.isExistLevel = true;
                 return true;
             }
@@ -317,8 +317,8 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xml
                 string className = string.Empty;
                 string text = string.Empty;
                 string value = string.Empty;
-                XElement xelement = null;
-                XElement xelement2 = null;
+                XElement container = null;
+                XElement span = null;
                 switch (element.Type)
                 {
                     case ElementType.PageNormal:
@@ -355,10 +355,10 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xml
                     default:
                         // Untyped content gets a paragraph and a styled span. isInsertP is cleared
                         // so the next text is not put in a new paragraph.
-                        xelement = this.GetParagraph(element, true, false, string.Empty);
-                        if (xelement != null)
+                        container = this.GetParagraph(element, true, false, string.Empty);
+                        if (container != null)
                         {
-                            xelement2 = this.ConverTextStyle("span", element.Value);
+                            span = this.ConverTextStyle("span", element.Value);
                         }
                         this.isInsertP = false;
                         break;
@@ -369,64 +369,64 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xml
                 XNode lastNode = this.lastAddLevel.LastNode;
                 if (lastNode is XElement)
                 {
-                    XElement xelement3 = (XElement)lastNode;
+                    XElement lastChild = (XElement)lastNode;
                     if (element.OuterElement == ElementType.Frame)
                     {
-                        xelement = this.GetFrameElement(xelement3);
+                        container = this.GetFrameElement(lastChild);
                     }
                     else
                     {
                         if (element.OuterElement == ElementType.Table)
                         {
-                            xelement = this.GetTableElement(xelement3);
+                            container = this.GetTableElement(lastChild);
                         }
                         else
                         {
                             if (className.Equals("footnote") || className.Equals("sidebar"))
                             {
-                                xelement = this.lastAddLevel;
+                                container = this.lastAddLevel;
                             }
                             else
                             {
-                                if (!xelement3.Name.LocalName.Equals("p", StringComparison.OrdinalIgnoreCase) || xelement3.LastNode == null)
+                                if (!lastChild.Name.LocalName.Equals("p", StringComparison.OrdinalIgnoreCase) || lastChild.LastNode == null)
                                 {
-                                    xelement = this.GetParagraph(element, false, false, null);
+                                    container = this.GetParagraph(element, false, false, null);
                                 }
                                 else
                                 {
-                                    xelement = xelement3;
+                                    container = lastChild;
                                 }
                             }
                         }
                     }
                 }
-                else if (xelement == null)
+                else if (container == null)
                 {
                     if (className.Equals("footnote") || className.Equals("sidebar"))
                     {
-                        xelement = this.lastAddLevel;
+                        container = this.lastAddLevel;
                     }
                     else
                     {
-                        xelement = this.GetParagraph(element, false, false, null) ?? this.lastAddLevel;
+                        container = this.GetParagraph(element, false, false, null) ?? this.lastAddLevel;
                     }
                 }
-                if (xelement2 == null)
+                if (span == null)
                 {
-                    xelement2 = new XElement(this.rootElement.Name.Namespace + "span");
+                    span = new XElement(this.rootElement.Name.Namespace + "span");
                 }
-                xelement2.SetAttributeValue("id", textid);
+                span.SetAttributeValue("id", textid);
                 // Only typed elements get a class and a link. last moves to that span so later
                 // content can nest in it.
                 if (!string.IsNullOrEmpty(text))
                 {
-                    xelement2.SetAttributeValue("class", text);
-                    XElement xelement4 = this.ConverTextStyle("a", element.Value);
-                    xelement4.SetAttributeValue("href", textpath);
-                    xelement2.Add(xelement4);
-                    this.last = xelement2;
+                    span.SetAttributeValue("class", text);
+                    XElement anchor = this.ConverTextStyle("a", element.Value);
+                    anchor.SetAttributeValue("href", textpath);
+                    span.Add(anchor);
+                    this.last = span;
                 }
-                xelement.Add(xelement2);
+                container.Add(span);
                 return true;
             }
             finally
@@ -441,13 +441,13 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xml
         /// </summary>
         public override bool AddBlockElement(BlockElement element, string textpath, string textid)
         {
-            XElement xelement = this.GetParagraph(element, true, false, string.Empty);
-            if (xelement != null)
+            XElement paragraph = this.GetParagraph(element, true, false, string.Empty);
+            if (paragraph != null)
             {
-                XElement xelement2 = this.ConverTextStyle("span", element.Value);
-                xelement2.SetAttributeValue("id", textid);
-                xelement2.SetAttributeValue("class", "group");
-                xelement.Add(xelement2);
+                XElement span = this.ConverTextStyle("span", element.Value);
+                span.SetAttributeValue("id", textid);
+                span.SetAttributeValue("class", "group");
+                paragraph.Add(span);
             }
             this.isInsertP = false;
             return true;
@@ -455,13 +455,13 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xml
 
         public override bool AddTextElement(TextElement element)
         {
-            XElement xelement = this.GetParagraph(element, true, false, null);
-            if (xelement != null)
+            XElement paragraph = this.GetParagraph(element, true, false, null);
+            if (paragraph != null)
             {
                 // Assumes a TextEXElement; any other TextElement throws InvalidCastException.
-                XElement xelement2 = this.ConverTextStyle("span", ((TextEXElement)element).Value);
-                xelement2.SetAttributeValue("id", element.TextID);
-                xelement.Add(xelement2);
+                XElement span = this.ConverTextStyle("span", ((TextEXElement)element).Value);
+                span.SetAttributeValue("id", element.TextID);
+                paragraph.Add(span);
             }
             this.isInsertP = false;
             return true;
@@ -473,22 +473,22 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xml
         /// </summary>
         public override XElement GetLastParent()
         {
-            XElement xelement;
+            XElement lastParent;
             // When last is a ul, the ul is returned and last moves up to its parent.
             if (this.last != null && this.last.Name.LocalName.Equals("ul", StringComparison.OrdinalIgnoreCase))
             {
-                xelement = this.last;
-                this.last = xelement.Parent;
+                lastParent = this.last;
+                this.last = lastParent.Parent;
             }
             else
             {
                 if (this.parentInfo != null && this.parentInfo.Name.LocalName.Equals("ul", StringComparison.OrdinalIgnoreCase) && this.last != null && this.last.Name.LocalName.ToLower().Equals("td"))
                 {
-                    xelement = this.last;
+                    lastParent = this.last;
                     // For a table cell inside a list, climbs to the nearest div above the cell.
-                    while (!xelement.Name.LocalName.Equals("div", StringComparison.OrdinalIgnoreCase))
+                    while (!lastParent.Name.LocalName.Equals("div", StringComparison.OrdinalIgnoreCase))
                     {
-                        xelement = xelement.Parent;
+                        lastParent = lastParent.Parent;
                     }
                 }
                 else
@@ -497,16 +497,16 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xml
                     // list; its parent is returned.
                     if (this.parentInfo != null && this.parentInfo.Name.LocalName.Equals("ul", StringComparison.OrdinalIgnoreCase) && this.last != null && this.last.Name.LocalName.ToLower().Equals("div") && this.last.FirstAttribute != null && this.last.FirstAttribute.Value.ToLower().Contains("border-"))
                     {
-                        xelement = this.last;
-                        xelement = xelement.Parent;
+                        lastParent = this.last;
+                        lastParent = lastParent.Parent;
                     }
                     else
                     {
-                        xelement = this.lastAddLevel;
+                        lastParent = this.lastAddLevel;
                     }
                 }
             }
-            return xelement;
+            return lastParent;
         }
         #endregion
 
@@ -583,17 +583,17 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xml
         /// </summary>
         protected override XElement GetListElement(XElement lastElement)
         {
-            XElement xelement = null;
-            XElement xelement2 = null;
+            XElement list = null;
+            XElement lastItem = null;
             if (this.parentInfo != null && this.parentInfo.Name.LocalName.Equals("ul", StringComparison.OrdinalIgnoreCase))
             {
-                xelement = this.parentInfo;
+                list = this.parentInfo;
             }
-            if (xelement != null)
+            if (list != null)
             {
-                xelement2 = (XElement)xelement.LastNode;
+                lastItem = (XElement)list.LastNode;
             }
-            return xelement2;
+            return lastItem;
         }
 
         /// <summary>
@@ -611,25 +611,25 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xml
         /// </summary>
         private void SetJapaneseVerticalStyle()
         {
-            bool flag = false;
+            bool isVerticalJapanese = false;
             if (!this.Info.CntInfo.Language.Equals("ar", StringComparison.OrdinalIgnoreCase))
             {
                 if (this.Info.CntInfo.Language.Equals("ja", StringComparison.OrdinalIgnoreCase))
                 {
                     if (this.isVertical)
                     {
-                        flag = true;
+                        isVerticalJapanese = true;
                     }
                 }
                 else
                 {
                     if (this.IsJapaneseOutputType() && this.isVertical)
                     {
-                        flag = true;
+                        isVerticalJapanese = true;
                     }
                 }
             }
-            if (flag)
+            if (isVerticalJapanese)
             {
                 IEnumerable<XElement> source = from el in this.xdoc.Descendants()
                                                where el.Name.LocalName.Equals("sub") || el.Name.LocalName.Equals("sup") || el.Name.LocalName.Equals("u")
