@@ -287,11 +287,9 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xml
             this.rwlock.EnterWriteLock();
             try
             {
-                int num = 0;
-                num = element.Level;
                 // The heading tag comes from the level, e.g. Level 3 gives h3. It carries textid
                 // and wraps a link to textpath.
-                XElement heading = new XElement(this.rootElement.Name.Namespace + "h" + num.ToString(), new XAttribute("id", textid));
+                XElement heading = new XElement(this.rootElement.Name.Namespace + "h" + element.Level.ToString(), new XAttribute("id", textid));
                 XElement anchor = this.ConverTextStyle("a", element.Value);
                 anchor.SetAttributeValue("href", textpath);
                 heading.Add(anchor);
