@@ -1200,7 +1200,7 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
         /// <returns>省略要素群</returns>
         public virtual List<SkippableElement> GetSkippableElements()
         {
-            object obj1 = access.GetSectionElements();
+            object sectionObjs = access.GetSectionElements();
             rwlock.EnterReadLock();
 
             try
@@ -1215,10 +1215,10 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
                         if (skippable != null)
                         {
                             
-                            object obj2 = access.GetSectionElement(obj1, obj);
-                            skippable.SectionID = access.GetAttribute(obj2, "sectionid");
+                            object sectionObj = access.GetSectionElement(sectionObjs, obj);
+                            skippable.SectionID = access.GetAttribute(sectionObj, "sectionid");
 
-                            string path = access.GetAttribute(obj2, "textpath");
+                            string path = access.GetAttribute(sectionObj, "textpath");
                             // The skippable's TextPath is rebuilt from the containing section's
                             // stored relative path, using the same rule as ConvertSectionElement.
                             skippable.TextPath = Path.Combine(project.ProjectPath, path); ;
@@ -1247,10 +1247,10 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
             {
                 // A phrase with no containing section returns null, even if the skippable itself
                 // exists.
-                object obj1 = access.GetSectionElementConteinPhrase(id);
-                if (obj1 != null)
+                object sectionObj = access.GetSectionElementConteinPhrase(id);
+                if (sectionObj != null)
                 {
-                    SectionElement section = ConvertSectionElement(obj1);
+                    SectionElement section = ConvertSectionElement(sectionObj);
                     object obj = access.GetSkippableElement(id);
                     if (obj != null)
                     {
@@ -1282,10 +1282,10 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
             rwlock.EnterReadLock();
             try
             {
-                object obj1 = access.GetSectionElementConteinPhrase(id);
-                if (obj1 != null)
+                object sectionObj = access.GetSectionElementConteinPhrase(id);
+                if (sectionObj != null)
                 {
-                    return access.GetAttribute(obj1, "sectionid");
+                    return access.GetAttribute(sectionObj, "sectionid");
                 }
                 return null;
             }
@@ -1830,10 +1830,10 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
             try
             {
                 List<BaseElement> phrases = new List<BaseElement>();
-                object obj1 = access.GetSectionElement(id);
-                if (obj1 != null)
+                object sectionObj = access.GetSectionElement(id);
+                if (sectionObj != null)
                 {
-                    SectionElement sec = ConvertSectionElement(obj1);
+                    SectionElement sec = ConvertSectionElement(sectionObj);
                     object[] objs = access.GetPhraseElements(id);
                     if (objs != null)
                     {
@@ -1867,10 +1867,10 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
             rwlock.EnterReadLock();
             try
             {
-                object obj1 = access.GetSectionElementConteinPhrase(id);
-                if (obj1 != null)
+                object sectionObj = access.GetSectionElementConteinPhrase(id);
+                if (sectionObj != null)
                 {
-                    SectionElement sec = ConvertSectionElement(obj1);
+                    SectionElement sec = ConvertSectionElement(sectionObj);
                     object obj = access.GetPhraseElement(id);
                     if(obj != null)
                     {
@@ -1902,10 +1902,10 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
                 object obj = access.GetPhraseElement(id);
                 if (obj != null)
                 {
-                    object obj2 = access.GetParentElement(obj);
-                    if(obj2 != null)
+                    object parentObj = access.GetParentElement(obj);
+                    if(parentObj != null)
                     {
-                        return ConvertPhraseElement(obj2);
+                        return ConvertPhraseElement(parentObj);
                     }
                 }
                 return null;
@@ -1930,11 +1930,11 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
                 object obj = access.GetTextPhraseElement(name, id);
                 if (obj != null)
                 {
-                    string id2 = access.GetAttribute(obj, "phraseid");
-                    object obj2 = access.GetSectionElementConteinPhrase(id2);
-                    if (obj2 != null)
+                    string phraseID = access.GetAttribute(obj, "phraseid");
+                    object sectionObj = access.GetSectionElementConteinPhrase(phraseID);
+                    if (sectionObj != null)
                     {
-                        SectionElement sec = ConvertSectionElement(obj2);
+                        SectionElement sec = ConvertSectionElement(sectionObj);
                         BaseElement text = ConvertPhraseElement(obj);
                         text.NaviID = sec.NaviID;
                         ((TextElement)text).Url = sec.TextPath;
@@ -1975,8 +1975,8 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
                         // its contents.
                         if (sec == null || phrase.Type == ElementType.Section)
                         {
-                            object obj2 = access.GetSectionElementConteinPhrase(phrase.SyncID);
-                            sec = ConvertSectionElement(obj2);
+                            object sectionObj = access.GetSectionElementConteinPhrase(phrase.SyncID);
+                            sec = ConvertSectionElement(sectionObj);
                         }
                         // A phrase whose section cannot be found is dropped, and so is every
                         // phrase after it until the next section heading. sec stays null across
@@ -2091,10 +2091,10 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
                 if (string.IsNullOrEmpty(element.NaviID))
                 {
                     element.SyncID = access.GetAttribute(obj, "phraseid");
-                    object obj1 = access.GetSectionElementConteinPhrase(element.SyncID);
-                    if (obj1 != null)
+                    object sectionObj = access.GetSectionElementConteinPhrase(element.SyncID);
+                    if (sectionObj != null)
                     {
-                        element.NaviID = access.GetAttribute(obj1, "sectionid");
+                        element.NaviID = access.GetAttribute(sectionObj, "sectionid");
                     }
                 }
 
@@ -2145,8 +2145,8 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
                     // section found by the same section-heading rule used in GetTextElements.
                     if (sec == null || phrase.Type == ElementType.Section)
                     {
-                        object obj2 = access.GetSectionElementConteinPhrase(phrase.SyncID);
-                        sec = ConvertSectionElement(obj2);
+                        object sectionObj = access.GetSectionElementConteinPhrase(phrase.SyncID);
+                        sec = ConvertSectionElement(sectionObj);
                     }
                     if (sec != null)
                     {
@@ -2386,10 +2386,10 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
             try
             {
                 List<BaseElement> audios = new List<BaseElement>();
-                object obj1 = access.GetSectionElement(id);
-                if (obj1 != null)
+                object sectionObj = access.GetSectionElement(id);
+                if (sectionObj != null)
                 {
-                    SectionElement sec = ConvertSectionElement(obj1);
+                    SectionElement sec = ConvertSectionElement(sectionObj);
                     object[] objs = access.GetAudioPhraseElements(id);
                     if (objs != null)
                     {
@@ -2437,8 +2437,8 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
                         // heading.
                         if (sec == null || audio.Type == ElementType.Section)
                         {
-                            object obj2 = access.GetSectionElementConteinPhrase(audio.SyncID);
-                            sec = ConvertSectionElement(obj2);
+                            object sectionObj = access.GetSectionElementConteinPhrase(audio.SyncID);
+                            sec = ConvertSectionElement(sectionObj);
                         }
                         if (sec != null)
                         {
@@ -2467,10 +2467,10 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
 
             try
             {
-                object obj1 = access.GetSectionElementConteinPhrase(id);
-                if (obj1 != null)
+                object sectionObj = access.GetSectionElementConteinPhrase(id);
+                if (sectionObj != null)
                 {
-                    SectionElement sec = ConvertSectionElement(obj1);
+                    SectionElement sec = ConvertSectionElement(sectionObj);
                     object obj = access.GetAudioPhraseElement(id);
                     if (obj != null)
                     {
@@ -2789,11 +2789,11 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
                 object obj = access.GetPrevMarkElement(id);
                 if (obj != null)
                 {
-                    string id2 = access.GetAttribute(obj, "phraseid");
-                    object obj2 = access.GetSectionElementConteinPhrase(id2);
-                    if (obj2 != null)
+                    string phraseID = access.GetAttribute(obj, "phraseid");
+                    object sectionObj = access.GetSectionElementConteinPhrase(phraseID);
+                    if (sectionObj != null)
                     {
-                        SectionElement sec = ConvertSectionElement(obj2);
+                        SectionElement sec = ConvertSectionElement(sectionObj);
                         BaseElement mark = ConvertPhraseElement(obj);
                         mark.NaviID = sec.NaviID;
                         ((TextElement)mark).Url = sec.TextPath;
@@ -2822,11 +2822,11 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
                 object obj = access.GetNextMarkElement(id);
                 if (obj != null)
                 {
-                    string id2 = access.GetAttribute(obj, "phraseid");
-                    object obj2 = access.GetSectionElementConteinPhrase(id2);
-                    if (obj2 != null)
+                    string phraseID = access.GetAttribute(obj, "phraseid");
+                    object sectionObj = access.GetSectionElementConteinPhrase(phraseID);
+                    if (sectionObj != null)
                     {
-                        SectionElement sec = ConvertSectionElement(obj2);
+                        SectionElement sec = ConvertSectionElement(sectionObj);
                         BaseElement mark = ConvertPhraseElement(obj);
                         mark.NaviID = sec.NaviID;
                         ((TextElement)mark).Url = sec.TextPath;
