@@ -1007,21 +1007,21 @@ namespace Velvevio.Utility.Content.Single.Authoring.Html
         /// </summary>
         private string ConvertScale(string s, int rate)
         {
-            string nnum = string.Empty;
+            string scaled = string.Empty;
             string num = Regex.Replace(s, @"[^\d]", string.Empty);
 
             if (!string.IsNullOrEmpty(num))
             {
                 try
                 {
-                    nnum = ((int)(double.Parse(num) * (rate / 100.0))).ToString();
+                    scaled = ((int)(double.Parse(num) * (rate / 100.0))).ToString();
                 }
                 catch
                 {
                 }
             }
 
-            return nnum;
+            return scaled;
         }
     }
 }
