@@ -548,7 +548,7 @@ namespace Velvevio.Utility.Content.Single.Authoring.Html
                         // parent takes the new list before a frame or table does.
                         if (this.secElement.LastNode is XElement)
                         {
-                            XElement src1 = (XElement)this.secElement.LastNode;
+                            XElement lastChild = (XElement)this.secElement.LastNode;
                             if ((this.parent != null)
                                 && this.parent.Name.LocalName.Equals("ul", StringComparison.OrdinalIgnoreCase))
                             {
@@ -556,11 +556,11 @@ namespace Velvevio.Utility.Content.Single.Authoring.Html
                             }
                             else if (element.OuterElement == ElementType.Frame)
                             {
-                                dest = this.GetFrameElement(src1);
+                                dest = this.GetFrameElement(lastChild);
                             }
                             else if (element.OuterElement == ElementType.Table)
                             {
-                                dest = this.GetTableElement(src1);
+                                dest = this.GetTableElement(lastChild);
                             }
                         }
 
