@@ -367,32 +367,32 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml {
 		/// [span, br, p].
 		/// </summary>
 		protected  object[] SortBRPosition(object[] objs) {
-			List<object> cmps = new List<object>();
+			List<object> sorted = new List<object>();
 			object Br = null;
 			for (int i = 0; i < objs.Count<object>(); i++) {
 				if (!this.dom.GetName(objs[i]).Equals(@"p")) {
-					cmps.Add(objs[i]);
+					sorted.Add(objs[i]);
 					if (Br != null && objs[i].Equals(Br)) {
-						cmps.Add(this.dom.GetParentElement(Br));
+						sorted.Add(this.dom.GetParentElement(Br));
 						Br = null;
 					}
 				} else {
 					if (Br != null) {
-						cmps.Add(this.dom.GetParentElement(Br));
+						sorted.Add(this.dom.GetParentElement(Br));
 						Br = null;
 					}
 					object lastChild = this.dom.GetLastChildElement(objs[i]);
 					if (lastChild == null) {
-						cmps.Add(objs[i]);
+						sorted.Add(objs[i]);
 					} else {
 						Br = lastChild;
 					}
 				}
 			}
 			if (Br != null) {
-				cmps.Add(this.dom.GetParentElement(Br));
+				sorted.Add(this.dom.GetParentElement(Br));
 			}
-			return cmps.ToArray();
+			return sorted.ToArray();
 		}
 
 		/// <summary>
