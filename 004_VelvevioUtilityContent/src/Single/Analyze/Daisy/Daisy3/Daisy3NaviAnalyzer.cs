@@ -129,7 +129,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Daisy.Daisy3
             {
                 if (this.IsAnalyze)
                 {
-                    int jj;
+                    int allIndex;
                     int i, j, k;
                     string srcPath, naviSyncId, serialSyncId;
 
@@ -156,10 +156,10 @@ namespace Velvevio.Utility.Content.Single.Analyze.Daisy.Daisy3
                                 // nearest preceding NaviBlock at or before the match, because
                                 // skippable non-page entries exist only in naviAllElements and not
                                 // in naviElements.
-                                jj = element == null ? 0 : this.naviAllElements.FindIndex(el => element.NaviID == el.NaviID);
-                                if (0 <= jj)
+                                allIndex = element == null ? 0 : this.naviAllElements.FindIndex(el => element.NaviID == el.NaviID);
+                                if (0 <= allIndex)
                                 {
-                                    for (i = jj; 0 <= i; i--)
+                                    for (i = allIndex; 0 <= i; i--)
                                     {
                                         if ((this.naviAllElements[i].Type & ElementType.NaviBlock) > 0)
                                         {
