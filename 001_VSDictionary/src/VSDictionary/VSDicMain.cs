@@ -404,11 +404,11 @@ namespace VSDictionary
             // The flag is true while the count is below the limit. At 65533 entries or more, new
             // words and CSV import are disabled. For example, at 65532 entries one more add is
             // allowed, and then both are disabled.
-            bool is_max_rows = (count_all < 65533);
+            bool is_below_max_rows = (count_all < 65533);
             bool is_rows = (count_view > 0);
 
             // 単語数が上限に達したら新規単語作成ボタンのみ禁止します。
-            if (!is_max_rows)
+            if (!is_below_max_rows)
             {
                 //単語リスト編集ボタンへ強制移動
                 rdoEditWord.Checked = true;
@@ -421,15 +421,15 @@ namespace VSDictionary
             }
 
             // 辞書の単語数が65533に達していたら単語を新規で作れない。
-            miNewWord.Enabled = is_max_rows;
-            rdoNewWord.Enabled = is_max_rows;
+            miNewWord.Enabled = is_below_max_rows;
+            rdoNewWord.Enabled = is_below_max_rows;
 
             // 辞書の単語数が0だったら単語を編集できない
             miEditWord.Enabled = is_rows;
             rdoEditWord.Enabled = is_rows;
 
             // 辞書の単語数が65533に達していたらCSVインポートできない。
-            miImport.Enabled = is_max_rows;
+            miImport.Enabled = is_below_max_rows;
         }
 
         /// <summary>
