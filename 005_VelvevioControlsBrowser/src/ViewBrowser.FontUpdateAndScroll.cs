@@ -382,11 +382,11 @@ namespace Velvevio.Controls.Browser
                 // The global "jsobject" with its debug method is bound before the script is
                 // invoked. Both objects are disposed once the call returns.
                 using (jsobject)
-                using (var debug = (JSObject)this.outer.CreateGlobalJavascriptObject("jsobject"))
+                using (var globalObj = (JSObject)this.outer.CreateGlobalJavascriptObject("jsobject"))
                 {
-                    if (debug != null)
+                    if (globalObj != null)
                     {
-                        debug.Bind("debug", false, this.outer.OnDebug);
+                        globalObj.Bind("debug", false, this.outer.OnDebug);
                     }
                     jsobject(new JSValue(isUp));
                 }
@@ -494,11 +494,11 @@ namespace Velvevio.Controls.Browser
 '}" +
 ')');
                 using (jsobject)
-                using (var debug = (JSObject)this.outer.CreateGlobalJavascriptObject("jsobject"))
+                using (var globalObj = (JSObject)this.outer.CreateGlobalJavascriptObject("jsobject"))
                 {
-                    if (debug != null)
+                    if (globalObj != null)
                     {
-                        debug.Bind("debug", false, this.outer.OnDebug);
+                        globalObj.Bind("debug", false, this.outer.OnDebug);
                     }
                     jsobject(new JSValue(isUp));
                 }
