@@ -110,11 +110,11 @@ namespace Velvevio.Controls.Browser
                     // An element starts a line when nothing precedes it or the element before it
                     // is a br. A missing id gives false. This call is not retried, so a script
                     // failure propagates to the caller.
-                    using (var jsparam = (JSObject)this.ExecuteJavascriptWithResult("new Function('id', 'var element = document.getElementById(id);if(element != null){if(element.previousElementSibling == null || element.previousElementSibling.nodeName.toLowerCase() == \"br\"){return true;}}return false;')"))
+                    using (var jsobj = (JSObject)this.ExecuteJavascriptWithResult("new Function('id', 'var element = document.getElementById(id);if(element != null){if(element.previousElementSibling == null || element.previousElementSibling.nodeName.toLowerCase() == \"br\"){return true;}}return false;')"))
                     {
-                        if (jsparam != null)
+                        if (jsobj != null)
                         {
-                            dynamic func = jsparam;
+                            dynamic func = jsobj;
                             if (func != null)
                             {
                                 return (bool)func(id);
@@ -145,11 +145,11 @@ namespace Velvevio.Controls.Browser
                             // A negative offset puts the caret after the element's last content.
                             // Otherwise collapse(elem, offset) counts child nodes of the element,
                             // not characters. The result is false when no element has the id.
-                            using (var jsparam = (JSObject)this.ExecuteJavascriptWithResult("new Function('id', 'offset', 'return moveCaretId(id, offset);function getAnchorPhrase(){var selection = window.getSelection();if(selection != null && selection.anchorNode != null){var node = selection.anchorNode;do{if(node.nodeType == Node.ELEMENT_NODE){if(node.tagName.toLowerCase() == \"span\" && node.id != null && 0 < node.id.length){return node;}}node = node.parentNode;} while(node != null);}return null;}function moveCaretId(id, offset){var elem = document.getElementById(id);if(elem != null){var selection = window.getSelection();if(selection != null){if(offset < 0){selection.selectAllChildren(elem);selection.collapseToEnd();}else{selection.collapse(elem, offset);}return true;}}return false;}')"))
+                            using (var jsobj = (JSObject)this.ExecuteJavascriptWithResult("new Function('id', 'offset', 'return moveCaretId(id, offset);function getAnchorPhrase(){var selection = window.getSelection();if(selection != null && selection.anchorNode != null){var node = selection.anchorNode;do{if(node.nodeType == Node.ELEMENT_NODE){if(node.tagName.toLowerCase() == \"span\" && node.id != null && 0 < node.id.length){return node;}}node = node.parentNode;} while(node != null);}return null;}function moveCaretId(id, offset){var elem = document.getElementById(id);if(elem != null){var selection = window.getSelection();if(selection != null){if(offset < 0){selection.selectAllChildren(elem);selection.collapseToEnd();}else{selection.collapse(elem, offset);}return true;}}return false;}')"))
                             {
-                                if (jsparam != null)
+                                if (jsobj != null)
                                 {
-                                    dynamic func = jsparam;
+                                    dynamic func = jsobj;
                                     if (func != null)
                                     {
                                         return (bool)func(id, offset);
