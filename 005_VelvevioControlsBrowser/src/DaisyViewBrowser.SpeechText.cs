@@ -70,12 +70,12 @@ namespace Velvevio.Controls.Browser
                             if (entries == null) {
                                 return string.Empty;
                             }
-                            var strings = new List<ViewBrowser.DecorationCharacter>();
+                            var characters = new List<ViewBrowser.DecorationCharacter>();
                             for (var i = 0; i < entries.Length; ++i) {
-                                strings.Add(new ViewBrowser.DecorationCharacter(entries[i]));
+                                characters.Add(new ViewBrowser.DecorationCharacter(entries[i]));
                             }
                             var sb = new StringBuilder();
-                            foreach (var c in strings) {
+                            foreach (var c in characters) {
                                 var decoration = c.ToString();
                                 // Characters with an empty decoration string are left out of the
                                 // spoken text.
