@@ -253,9 +253,9 @@ namespace Velvevio.Controls
             {
                 // Values set through ValueProperty, such as by a binding, skip this clamp;
                 // DrawingVisualLevel still reads any Value of 0 or less as -50 dB.
-                if (value < 0)
+                if (value < MinValue)
                 {
-                    SetValue(ValueProperty, 0);
+                    SetValue(ValueProperty, MinValue);
                 }
                 else
                 {
