@@ -393,7 +393,7 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                                 // enabled or not. It closes the range when the swapped block ends
                                 // at the last section.
                                 long max = db.t_phrase.Where(el => el.projectid == Project.projectid).Select(el => el.phraseorder).Max();
-                                long old1, old2, new1, new2;
+                                long oldStart, oldEnd, newStart, newEnd;
                                 // The old range is the run of phrases that gives way, and the new
                                 // range is the run that takes its place. Old rows shift forward by
                                 // the new range's length, and new rows shift back by the old
@@ -402,17 +402,17 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                                 // becomes 26..35, and new 30..35 becomes 20..25.
                                 if (up)
                                 {
-                                    old1 = sections[i - count].t_phrase.phraseorder;
-                                    old2 = sections[i].t_phrase.phraseorder - 1;
-                                    new1 = sections[i].t_phrase.phraseorder;
-                                    new2 = (i + 1 < sections.Length) ? sections[i + 1].t_phrase.phraseorder - 1 : max;
+                                    oldStart = sections[i - count].t_phrase.phraseorder;
+                                    oldEnd = sections[i].t_phrase.phraseorder - 1;
+                                    newStart = sections[i].t_phrase.phraseorder;
+                                    newEnd = (i + 1 < sections.Length) ? sections[i + 1].t_phrase.phraseorder - 1 : max;
                                 }
                                 else
                                 {
-                                    old1 = sections[i].t_phrase.phraseorder;
-                                    old2 = sections[i + 1].t_phrase.phraseorder - 1;
-                                    new1 = sections[i + 1].t_phrase.phraseorder;
-                                    new2 = (i < sections.Length - count - 1) ? sections[i + count + 1].t_phrase.phraseorder - 1 : max;
+                                    oldStart = sections[i].t_phrase.phraseorder;
+                                    oldEnd = sections[i + 1].t_phrase.phraseorder - 1;
+                                    newStart = sections[i + 1].t_phrase.phraseorder;
+                                    newEnd = (i < sections.Length - count - 1) ? sections[i + count + 1].t_phrase.phraseorder - 1 : max;
                                 }
 
                                 StringBuilder sb = new StringBuilder();
@@ -432,8 +432,8 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                                 sb.Append("(projectid = {0} AND {3} <= phraseorder AND phraseorder <= {4}) OR ");
                                 sb.Append("(projectid = {0} AND {5} <= phraseorder AND phraseorder <= {6});");
                                 // The arguments go in as command parameters {0}..{6}: project id,
-                                // new range length, old range length, old1, old2, new1, new2.
-                                db.ExecuteCommand(sb.ToString(), Project.projectid, new2 - new1 + 1, old2 - old1 + 1, old1, old2, new1, new2);
+                                // new range length, old range length, oldStart, oldEnd, newStart, newEnd.
+                                db.ExecuteCommand(sb.ToString(), Project.projectid, newEnd - newStart + 1, oldEnd - oldStart + 1, oldStart, oldEnd, newStart, newEnd);
                                 // The raw UPDATE has already run, so entities loaded in this
                                 // context still hold the old phraseorder values.
                                 db.SubmitChanges();
