@@ -68,12 +68,12 @@ namespace Velvevio.Renlevan.Authoring.Commands
 			if (!CanCommand.IsTextEditMode())
 				return false;
 
-			var windowState = WindowStateManager.PhraseViewModel;
-			if (windowState == null)
+			var phraseViewModel = WindowStateManager.PhraseViewModel;
+			if (phraseViewModel == null)
 				return false;
-			if (windowState.SelectedItem == null)
+			if (phraseViewModel.SelectedItem == null)
 				return false;
-			if (windowState.SelectedItem.Type == PhraseTypes.Section)
+			if (phraseViewModel.SelectedItem.Type == PhraseTypes.Section)
 				return false;
 
 			var sentenceEdit = WindowStateManager.SentenceEditViewModel;
@@ -166,12 +166,12 @@ namespace Velvevio.Renlevan.Authoring.Commands
 			if (!CanCommand.IsTextEditMode())
 				return false;
 
-			var windowState = WindowStateManager.PhraseViewModel;
-			if (windowState == null)
+			var phraseViewModel = WindowStateManager.PhraseViewModel;
+			if (phraseViewModel == null)
 				return false;
-			if (windowState.SelectedItem == null)
+			if (phraseViewModel.SelectedItem == null)
 				return false;
-			if (windowState.SelectedItem.Type == PhraseTypes.Section)
+			if (phraseViewModel.SelectedItem.Type == PhraseTypes.Section)
 				return false;
 
 			var sentenceEdit = WindowStateManager.SentenceEditViewModel;
