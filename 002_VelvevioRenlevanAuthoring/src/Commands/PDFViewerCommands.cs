@@ -1856,11 +1856,11 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 return;
             }
 
-            string paging = WindowStateManager.SentenceEditViewModel.BrowserControl.CurrentRangeIDAndFigure;
+            string currentRange = WindowStateManager.SentenceEditViewModel.BrowserControl.CurrentRangeIDAndFigure;
 
-            if (!string.IsNullOrEmpty(paging))
+            if (!string.IsNullOrEmpty(currentRange))
             {
-                if (paging.Contains(",") && paging.Length > 1)
+                if (currentRange.Contains(",") && currentRange.Length > 1)
                 {
                     // 単一のみは有効
                     MessageManager.Error(Resources.PdfViewerMessageErrorMultiPhraseSelected);
