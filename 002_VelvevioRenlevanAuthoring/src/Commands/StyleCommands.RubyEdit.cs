@@ -517,8 +517,8 @@ namespace Velvevio.Renlevan.Authoring.Commands
             string str = ConvertHankakuToZenKaku(src);
             int searchIndex = 0;
             string space = "\u3000";//'　';
-            GetProns peatPron = new GetProns() { Prons = prons };
-            foreach (List<string> word in peatPron)
+            GetProns getProns = new GetProns() { Prons = prons };
+            foreach (List<string> word in getProns)
             {
                 if (searchIndex >= str.Length)
                 {
