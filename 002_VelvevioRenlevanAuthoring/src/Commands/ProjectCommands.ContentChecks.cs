@@ -381,9 +381,9 @@ namespace Velvevio.Renlevan.Authoring.Commands
                             // Does it have an element that can be moved?
                             bool isChild = false;
                             // Any node counts, whitespace text included.
-                            foreach (XElement add in tdTags)
+                            foreach (XElement td in tdTags)
                             {
-                                if (add.FirstNode != null)
+                                if (td.FirstNode != null)
                                 {
                                     isChild = true;
                                     break;
