@@ -533,7 +533,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 throw new CommandExecuteException(ExecuteErrorType.DBAccess,"OpenProject");
             }
 
-            //===== Step 1.5 ===== 音声合成に使用できない音声を情報バーに表示
+            //===== 音声合成に使用できない音声を情報バーに表示
             bool isRecoveryVoice = false;
             // Voices stored in the project that are missing from the installed speech voices are
             // re-registered. The warning about this is shown only after the views are loaded.
@@ -556,7 +556,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
             var mainWin = WindowStateManager.MainWindow.DataContext as MainWindowVewModel;
             mainWin.RefleshStatusBar();
 
-            //===== Step 2 ===== チェックボックスを初期化。（前に保存した状態を引き継ぐように。）
+            //===== チェックボックスを初期化。（前に保存した状態を引き継ぐように。）
 
             bool tempLock = PlaySoundSingleton.Instance.IsPlayLock;
             PlaySoundSingleton.Instance.IsPlayLock = true;
