@@ -1893,10 +1893,10 @@ namespace Velvevio.Renlevan.Authoring.Commands
 					if (String.IsNullOrEmpty(tempContentID))
 					{
 						// ContentIDが空の場合は作成日時から作成する
-						Regex numberMatchRegex = new Regex("[^0-9]");
+						Regex nonDigitRegex = new Regex("[^0-9]");
 						// Only the digits of the project's creation date string are kept; every
 						// other character is removed.
-						tempContentID = numberMatchRegex.Replace(WindowStateManager.ProjectViewModel.SelectedItem.Model.CreationDate.ToString(), "");
+						tempContentID = nonDigitRegex.Replace(WindowStateManager.ProjectViewModel.SelectedItem.Model.CreationDate.ToString(), "");
 					}
 					else
 					{

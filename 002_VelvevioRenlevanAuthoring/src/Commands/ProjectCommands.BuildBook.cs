@@ -42,7 +42,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                                       ConvertInfo.RubyOutput rubyOutputs,
                                       ContentInfo contentInfo, string readmeSaveFolder, ref bool isAutoAudioAttach)
         {
-            Regex affiliatedNum = new Regex("[^0-9]");
+            Regex nonDigitRegex = new Regex("[^0-9]");
 
             // 引数の設定（共通部分）
             ContentConverter.ContentConverterArgs setting = new ContentConverter.ContentConverterArgs();
