@@ -245,7 +245,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
                             say = speech;
                             if (!isUsePron)
                             {
-                                if (text.TtsType == 8)
+                                if (text.TtsType == (short)VoiceTypes.Sapi)
                                 {
                                     // For type 8, ruby readings in RT tags are removed with their
                                     // text, then all remaining tags are stripped.
@@ -314,7 +314,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
                                     say = say.Substring(0, say.Length - lastMatch.Length + 1);
                                 }
 
-                                if (text.TtsType == 8)
+                                if (text.TtsType == (short)VoiceTypes.Sapi)
                                 {
                                     say = PlaySoundSingleton.ChangePronTextToSAPIPron(say, ttsSettings.CommaWait);
                                 }
@@ -322,7 +322,7 @@ namespace Velvevio.Renlevan.Authoring.Utility
 
                             // For type 8 the wait is also written into the SAPI text as pause
                             // markup.
-                            if (text.TtsType == 8 && beforeWait > 0)
+                            if (text.TtsType == (short)VoiceTypes.Sapi && beforeWait > 0)
                             {
                                 say += string.Format(PlaySoundSingleton.PAUSE_SAPI_FORMAT, beforeWait);
                             }
