@@ -2171,10 +2171,10 @@ namespace Velvevio.Renlevan.Authoring.Commands
                         }
 
                         // 要素の再ロードを行って表示しているフレーズ要素の再描画　
-                        var sectionID = WindowStateManager.PhraseViewModel.SelectedItem.Model.SyncID;
+                        var selectedID = WindowStateManager.PhraseViewModel.SelectedItem.Model.SyncID;
                         // Lists are reloaded only after all element writes, so they show the new
                         // ids.
-                        PhraseCommands.LoadItemsCommand.Execute(sectionID);
+                        PhraseCommands.LoadItemsCommand.Execute(selectedID);
                         PageSkippableCommands.LoadItemsCommand.Execute(null);
 
                         // wavデータ描画の更新
