@@ -367,7 +367,7 @@ namespace Velvevio.Renlevan.Authoring.Commons
                 return fileName;
             }
 
-            var newFormatFileName = false;
+            var fileExists = false;
 
             //現在日時のミリ秒精度のファイル名である
             //ファイル名は対象拡張子が存在しない
@@ -383,7 +383,7 @@ namespace Velvevio.Renlevan.Authoring.Commons
                 // Separators are turned into forward slashes, which Windows file APIs accept.
                 fullPath = Path.Combine(path, fileName).Replace(@"\", "/");
 
-                newFormatFileName = false;
+                fileExists = false;
                 // The loop repeats until no file exists with this timestamp under fileExtension or
                 // any checked extension. Each retry waits on the clock moving to a new
                 // millisecond.
@@ -393,12 +393,12 @@ namespace Velvevio.Renlevan.Authoring.Commons
                         var extFilename = string.Format("{0}{1}", dtFileName, extention);
                         if (File.Exists(Path.Combine(path, extFilename).Replace(@"\", "/")))
                         {
-                            newFormatFileName = true;
+                            fileExists = true;
                             break;
                         }
                     }
                 }
-            } while (File.Exists(fullPath) | newFormatFileName);
+            } while (File.Exists(fullPath) | fileExists);
 
             return fileName;
         }
