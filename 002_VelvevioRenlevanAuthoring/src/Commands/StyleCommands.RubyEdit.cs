@@ -375,7 +375,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
 
                 SectionViewModel svm = WindowStateManager.SectionViewModel;
                 SectionViewModel.ViewModelItem selectedSection = svm.SelectedItem;
-                bool iscontinue = false;
+                bool isFound = false;
 
                 string strSearch = (string)parameter[0];
                 string strSearchDir = (string)parameter[1];
@@ -411,10 +411,10 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 if (ret)
                 {
                     //現在のページ内での検索
-                    iscontinue = hs.ExecuteSearchX(strSearch, presentPhrase, findStartOffset, isForwards, isMatchCase, isMatchFullHalf, out resultPhrase, out resultstartoffset, out resultendoffset);
+                    isFound = hs.ExecuteSearchX(strSearch, presentPhrase, findStartOffset, isForwards, isMatchCase, isMatchFullHalf, out resultPhrase, out resultstartoffset, out resultendoffset);
                 }
 
-                if (!iscontinue)
+                if (!isFound)
                 {
                     //開始sectionの先頭から末尾まで検索
                     int selectedSectionIndex = svm.Items.IndexOf(selectedSection);
@@ -464,10 +464,10 @@ namespace Velvevio.Renlevan.Authoring.Commands
                             return isSearchCancel;
                         });
 
-                        iscontinue = xhs.ExecuteSearchX(strSearch, presentPhrase, findStartOffset, isForwards, isMatchCase, isMatchFullHalf, out resultPhrase, out resultstartoffset, out resultendoffset);
+                        isFound = xhs.ExecuteSearchX(strSearch, presentPhrase, findStartOffset, isForwards, isMatchCase, isMatchFullHalf, out resultPhrase, out resultstartoffset, out resultendoffset);
 
                         //検索文字列が見つかった場合（ループ脱出）
-                        if (iscontinue)
+                        if (isFound)
                         {
                             selectedSection = svm.Items[sindex];
                             break;
@@ -477,12 +477,12 @@ namespace Velvevio.Renlevan.Authoring.Commands
 
                 // Last, the current page is searched from its start or end, covering text on the
                 // far side of the starting point.
-                if (!iscontinue && !isSearchCancel)
+                if (!isFound && !isSearchCancel)
                 {
                     resultPhrase = string.Empty;
                     resultstartoffset = -1;
                     resultendoffset = -1;
-                    iscontinue = hs.ExecuteSearchX(strSearch, string.Empty, -1, isForwards, isMatchCase, isMatchFullHalf, out resultPhrase, out resultstartoffset, out resultendoffset);
+                    isFound = hs.ExecuteSearchX(strSearch, string.Empty, -1, isForwards, isMatchCase, isMatchFullHalf, out resultPhrase, out resultstartoffset, out resultendoffset);
 
                 }
             }
