@@ -2782,10 +2782,10 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
                 //波形グラフにも変更を行わせる　
                 this.OnViewTheWaveform();
 
-                SectionViewModel session = WindowStateManager.SectionViewModel;
+                SectionViewModel sectionViewModel = WindowStateManager.SectionViewModel;
                 //文章エレメントリスト
                 List<TextElement> audioList = new List<TextElement>();
-                if (session.SelectedItem != null)
+                if (sectionViewModel.SelectedItem != null)
                 {
                     audioList = phraseViewModel.GetAudioPhraseList();
                 }
