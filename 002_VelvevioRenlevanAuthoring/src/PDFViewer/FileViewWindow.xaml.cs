@@ -1000,7 +1000,7 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
         /// </summary>
         private void ActionSetting(ValueType point)
         {
-            ImportAreaListWindowViewModel union = WindowStateManager.ImportAreaListWindowViewModel;
+            ImportAreaListWindowViewModel listViewModel = WindowStateManager.ImportAreaListWindowViewModel;
             var viewmodel = WindowStateManager.PdfViewerViewModel;
             
             string id = string.Empty;
@@ -1024,8 +1024,8 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
                 activeObjID = id;
                 activeAvsObj = obj;
                 isMoving = true;
-                union.IsMouseMove = false;
-                union.ListViewControl.SelectedIndex = selectArea.PreviewNumber - 1;
+                listViewModel.IsMouseMove = false;
+                listViewModel.ListViewControl.SelectedIndex = selectArea.PreviewNumber - 1;
                 viewmodel.PdfManager.SelectedAreaInfo = selectArea;
             }
             else if (result != AvsHitTestResult.AVSCASDK_HIT_DOCUMENT
@@ -1059,8 +1059,8 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
 
                 viewmodel.PdfManager.SelectedAreaInfo = selectArea;
 
-                union.IsMouseMove = false;
-                union.ListViewControl.SelectedIndex = selectArea.PreviewNumber - 1;
+                listViewModel.IsMouseMove = false;
+                listViewModel.ListViewControl.SelectedIndex = selectArea.PreviewNumber - 1;
             }
             else
             {
@@ -1069,7 +1069,7 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
                 if (PdfPageViewCtrl.SelectMode == AvsSelectMode.AVSCASDK_SEL_MODE_OBJSELECT
                     && result == AvsHitTestResult.AVSCASDK_HIT_DOCUMENT)
                 {
-                    union.ListViewControl.SelectedIndex = -1;
+                    listViewModel.ListViewControl.SelectedIndex = -1;
                     viewmodel.PdfManager.SelectedAreaInfo = null;
                     isDrawing = true;
                     SetSelectMode(AvsSelectMode.AVSCASDK_SEL_MODE_RECT);
@@ -1078,12 +1078,12 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
                 else if (result != AvsHitTestResult.AVSCASDK_HIT_NON_OP_AREA)
                 {
                     isDrawing = true;
-                    union.ListViewControl.SelectedIndex = -1;
+                    listViewModel.ListViewControl.SelectedIndex = -1;
                     viewmodel.PdfManager.SelectedAreaInfo = null;
                 }
                 else
                 {
-                    union.ListViewControl.SelectedIndex = -1;
+                    listViewModel.ListViewControl.SelectedIndex = -1;
                     viewmodel.PdfManager.SelectedAreaInfo = null;
                 }
             }
