@@ -1903,7 +1903,7 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
         public bool CheckLinkRelease()
         {
             var vm = WindowStateManager.PdfViewerViewModel;
-            bool share = false;
+            bool linkCheck = false;
             int pagecount = 1;
             // Same test over pages 1..PageCount; break leaves only the inner loop.
             while (pagecount < vm.FileViewWiondowViewModel.FileView.PdfPageViewCtrl.PageCount+1)
@@ -1914,13 +1914,13 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
                 {
                     if (att.LinkAreaID > -1)
                     {
-                        share = true;
+                        linkCheck = true;
                         break;
                     }
                 }
                 pagecount++;
             }
-            return share;
+            return linkCheck;
         }
 
         /// <summary>
