@@ -2872,7 +2872,7 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
             }
 
             string[] restext;
-            var overdata = WindowStateManager.SentenceEditViewModel;
+            var sentenceEditViewModel = WindowStateManager.SentenceEditViewModel;
 
             //文章編集画面から文のテキストを取得する
             List<string> getlist = new List<string>();
@@ -2885,7 +2885,7 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
             restext = new string[selectTypes.Count];
             // Texts come back in getlist order. A null result leaves both canvases empty, since
             // they were cleared above.
-            restext = overdata.BrowserControl.GetIDText(getlist.ToArray());
+            restext = sentenceEditViewModel.BrowserControl.GetIDText(getlist.ToArray());
 
             int txtcounter = 0;
 
