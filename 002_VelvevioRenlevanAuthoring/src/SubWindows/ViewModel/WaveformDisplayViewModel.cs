@@ -3473,10 +3473,10 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
             long frt = isMoveFix ? (long)movedWidth : (long)(movedWidth * 1000 / (double)this.SamplingRate * this.cullNum);
 
             int ni = isTop ? (targetAudioIndex - 1) : targetAudioIndex;
-            int arrays = isTop ? targetAudioIndex : (targetAudioIndex + 1);
+            int endIndex = isTop ? targetAudioIndex : (targetAudioIndex + 1);
 
             var ov_start = sectionAudioList[ni];
-            var ov_end = sectionAudioList[arrays];
+            var ov_end = sectionAudioList[endIndex];
 
             // 同じファイルで連続した音声かをチェック
             if (!ov_end.Voice.Equals(ov_start.Voice)
@@ -3523,7 +3523,7 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
                 // maxOffset is the end of the last following phrase that uses the same file, and
                 // it limits a move to the right.
                 long maxOffset = ov_end.VoiceOffset + ov_end.VoiceLength;
-                for (int i = arrays + 1; i < sectionAudioList.Count; i++)
+                for (int i = endIndex + 1; i < sectionAudioList.Count; i++)
                 {
                     if (ov_end.Voice.Equals(sectionAudioList[i].Voice) == false)
                         break;
@@ -3536,7 +3536,7 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
                 // boundary by the remainder.
                 if (frt > ov_end.VoiceLength)
                 {
-                    int recframe = isTop ? (arrays + 1) : arrays;
+                    int recframe = isTop ? (endIndex + 1) : endIndex;
                     int ret = TextSyncCursorMovedAudioSetRecursive(recframe, frt - ov_end.VoiceLength, isTop, true);
                     if (ret < 0)
                     {
