@@ -1913,12 +1913,12 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
             var fileViewModel = WindowStateManager.FileViewWindowViewModel;
 
             AvsObject param = new AvsObject();
-            ArrayList span = fileViewModel.CheckActiveObject();
+            ArrayList objs = fileViewModel.CheckActiveObject();
 
-            if (span.Count > 1)
+            if (objs.Count > 1)
             {
                 param.State = 0;
-                PdfPageViewCtrl.ModifyObjects(span, 131072, param);
+                PdfPageViewCtrl.ModifyObjects(objs, 131072, param);
             }
         }
 
