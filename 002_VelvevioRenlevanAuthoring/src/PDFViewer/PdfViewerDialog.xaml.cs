@@ -349,14 +349,14 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
 
             FinishPdfEditCommand.ExecuteWithCan(null);
 
-            ProducerLock(false);
+            EditorLock(false);
         }
 
         /// <summary>
         /// Locking (true) makes the section, page and phrase editors read-only and disables
         /// sentence editing; false restores them. Calls are paired in Loaded and Closing.
         /// </summary>
-        private void ProducerLock(bool isLock)
+        private void EditorLock(bool isLock)
         {
             // LevelLock
             SectionViewModel viewModelS = WindowStateManager.SectionViewModel;
@@ -548,7 +548,7 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
         private void PDFViewer_Loaded(object sender, System.Windows.RoutedEventArgs e)
         {
             LoadDefaultSetting();
-            ProducerLock(true);
+            EditorLock(true);
         }
 
         private void Window_PreviewKeyDown(object sender, System.Windows.Input.KeyEventArgs e)
