@@ -1232,7 +1232,7 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
         public void ChangeArea(PdfAreaTypeEnum areType, string activeObjID)
         {
             var vm = WindowStateManager.PdfViewerViewModel;
-            var importVM = WindowStateManager.FileViewWindowViewModel;
+            var fileViewModel = WindowStateManager.FileViewWindowViewModel;
             var selectArea = vm.PdfManager.AreaList.Find(x => x.GuideAreaID == activeObjID);
 
             if (selectArea != null)
@@ -1245,7 +1245,7 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
                 }
                 else if (areType != selectArea.AreaType)
                 {
-                    if (!importVM.DeleteOcrString(selectArea, true))
+                    if (!fileViewModel.DeleteOcrString(selectArea, true))
                     {
                         return;
                     }
@@ -1272,7 +1272,7 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
                     else if (areType != setArea.AreaType)
                     {
                         // The partner is cleared without a prompt.
-                        importVM.DeleteOcrString(setArea, false);
+                        fileViewModel.DeleteOcrString(setArea, false);
                     }
 
                     this.ChangeAreaType(setArea, color);
