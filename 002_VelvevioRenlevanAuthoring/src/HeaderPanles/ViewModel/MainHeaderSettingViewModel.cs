@@ -98,7 +98,6 @@ namespace Velvevio.Renlevan.Authoring.HeaderPanles.ViewModel {
                     names[0] = Velvevio.Renlevan.Authoring.Properties.Resources.DefaultFontName;
                     int i = 1;
                     foreach (var f in fonts) {
-                        var z = f.FamilyNames;
                         foreach (var lang in f.FamilyNames.Keys) {
                             // Takes the family name whose language matches the current UI culture
                             // by LCID. The first match wins.
