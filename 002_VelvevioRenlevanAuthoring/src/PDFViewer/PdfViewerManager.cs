@@ -268,13 +268,13 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
     {
         FileViewWindowViewModel filewindowviewmodel = WindowStateManager.FileViewWindowViewModel;
         List<PdfEditInfo> searchAreaList = new List<PdfEditInfo>();
-        int authorPage = GetOpenPagenumber(pageNum);
+        int openPageNum = GetOpenPagenumber(pageNum);
 
         // In two-up view, areas on the facing page are included too. The result keeps the order of
         // AreaList.
         if (filewindowviewmodel.FileView.PdfPageViewCtrl.PageLayout == AvsPageLayout.AvsPageLayoutTwoUp)
         {
-            searchAreaList =  areaList.Where(area => area.PageNumber == pageNum || area.PageNumber == authorPage).ToList();
+            searchAreaList =  areaList.Where(area => area.PageNumber == pageNum || area.PageNumber == openPageNum).ToList();
         }
         else
         {
