@@ -197,8 +197,8 @@ namespace Velvevio.Renlevan.Authoring.SubWindows
                         var dtEnd = DateTime.ParseExact(vm.EndTime, format, null);
                         var dtCurrent = DateTime.ParseExact(vm.CurrentTime, format, null);
                         var diff = dtEnd - dtCurrent;
-                        string awaitTime = string.Format("{0:D2}:{1:D2}:{2:D2}.{3:D3}", diff.Hours, diff.Minutes, diff.Seconds, diff.Milliseconds);
-                        vm.SelectTime = awaitTime;
+                        string selectTime = string.Format("{0:D2}:{1:D2}:{2:D2}.{3:D3}", diff.Hours, diff.Minutes, diff.Seconds, diff.Milliseconds);
+                        vm.SelectTime = selectTime;
                     }
                 }
             }
@@ -215,9 +215,9 @@ namespace Velvevio.Renlevan.Authoring.SubWindows
             WaveformDisplayViewModel vm = WindowStateManager.WaveformDisplayViewModel;
 
             // A cleared selection shows 00:00:00.000 for both the span and the end.
-            string awaitTime = string.Format("{0:D2}:{1:D2}:{2:D2}.{3:D3}", 0, 0, 0, 0);
-            vm.SelectTime = awaitTime;
-            vm.EndTime = awaitTime;
+            string zeroTime = string.Format("{0:D2}:{1:D2}:{2:D2}.{3:D3}", 0, 0, 0, 0);
+            vm.SelectTime = zeroTime;
+            vm.EndTime = zeroTime;
 
             this.ClearRangeLine();
         }
@@ -683,8 +683,8 @@ namespace Velvevio.Renlevan.Authoring.SubWindows
                     var dtEnd = DateTime.ParseExact(vm.EndTime, format, null);
                     var dtCurrent = DateTime.ParseExact(vm.CurrentTime, format, null);
                     var diff = dtEnd - dtCurrent;
-                    string awaitTime = string.Format("{0:D2}:{1:D2}:{2:D2}.{3:D3}", diff.Hours, diff.Minutes, diff.Seconds, diff.Milliseconds);
-                    vm.SelectTime = awaitTime;
+                    string selectTime = string.Format("{0:D2}:{1:D2}:{2:D2}.{3:D3}", diff.Hours, diff.Minutes, diff.Seconds, diff.Milliseconds);
+                    vm.SelectTime = selectTime;
                 }
             }
         }
@@ -851,8 +851,8 @@ namespace Velvevio.Renlevan.Authoring.SubWindows
                 var dtEnd = DateTime.ParseExact(vm.EndTime, format, null);
                 var dtCurrent = DateTime.ParseExact(vm.CurrentTime, format, null);
                 var diff = dtEnd - dtCurrent;
-                string awaitTime = string.Format("{0:D2}:{1:D2}:{2:D2}.{3:D3}", diff.Hours, diff.Minutes, diff.Seconds, diff.Milliseconds);
-                vm.SelectTime = awaitTime;
+                string selectTime = string.Format("{0:D2}:{1:D2}:{2:D2}.{3:D3}", diff.Hours, diff.Minutes, diff.Seconds, diff.Milliseconds);
+                vm.SelectTime = selectTime;
             }
         }
         /// <summary>
