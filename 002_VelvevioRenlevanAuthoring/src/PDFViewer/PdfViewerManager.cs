@@ -317,7 +317,7 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
     {
       PdfViewerViewModel viewmodel = WindowStateManager.PdfViewerViewModel;
       ArrayList orderArray = new ArrayList();
-      ArrayList urlArray = new ArrayList();
+      ArrayList previewArray = new ArrayList();
       //ダイアログを出す前に、ダイアログに表示するリストアイテムを作成する
       List<PdfEditInfo> areas = new List<PdfEditInfo>();
       // The list is built only on the first click of an ordering session. It takes areas[0] from
@@ -374,7 +374,7 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
       foreach (OrderSettingDialogViewModel.OrderSettingInfo info in orderList)
       {
         orderArray.Add(info.OrderSettingNumber);
-        urlArray.Add(info.PreviewSettingNumber);
+        previewArray.Add(info.PreviewSettingNumber);
       }
       PdfEditInfo linkInfo = null;
       if (setArea.LinkAreaID > 0)
@@ -447,7 +447,7 @@ namespace Velvevio.Renlevan.Authoring.PDFViewer
       for (int i = 0; i < orderList.Count; i++)
       {
         orderList[i].OrderSettingNumber = (int)orderArray[i];
-        orderList[i].PreviewSettingNumber = (int)urlArray[i];
+        orderList[i].PreviewSettingNumber = (int)previewArray[i];
       }
       viewmodel.PdfManager.OrderingIndex++;
     }
