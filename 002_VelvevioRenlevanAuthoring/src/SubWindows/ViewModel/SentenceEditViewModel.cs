@@ -199,9 +199,9 @@ namespace Velvevio.Renlevan.Authoring.SubWindows.ViewModel
                 {
                     // The lookup key is the loaded file's name only, e.g. "C:\book\sec1.html"
                     // gives "sec1.html".
-                    string grammarName = Path.GetFileName(editBrowser.Source.LocalPath);
+                    string htmlFileName = Path.GetFileName(editBrowser.Source.LocalPath);
 
-                    var textElem = DaisyAuthoringSingleton.Instance.GetTextElement(grammarName, value);
+                    var textElem = DaisyAuthoringSingleton.Instance.GetTextElement(htmlFileName, value);
                     if (textElem == null)
                     {
                         phraseVM.SetFocusDummyPhrase();
