@@ -76,7 +76,7 @@ namespace Velvevio.Controls.Browser
                                             // selection ends.
                                             using (dynamic getAllIds = (JSObject)outer.ExecuteJavascriptWithResult(Func.SetCallbackObject(@"new Function('return getAllPhraseId();function getAllPhraseId(){var elements = document.getElementsByTagName(""span"");var ids = new Array();for(var i=0; i<elements.length; i++){if(elements[i].id != null && 0 < elements[i].id.length){ids.push(elements[i].id);}}return ids;}')", type)))
                                             {
-                                                using (dynamic merge = (JSObject)outer.ExecuteJavascriptWithResult(Func.SetCallbackObject(@"new Function('outerHtml','id','var phrase = null;if(id == null){phrase = getCurrentPhrase();}else{phrase = document.getElementById(id);}insertNextPhrase(phrase, outerHtml);function insertNextPhrase(phrase, outerHtml){if(phrase != null){if(isHeadingPhrase(phrase) == false && isSkippablePhrase(phrase) == false){phrase.insertAdjacentHTML(""afterend"", outerHtml);}else{if(isHeadingPhrase(phrase) == true){phrase = getCurrentHeading(phrase);}if(isFigurePhrase(phrase) == true || isInnerParagraphSkipPhrase(phrase) == true){phrase.insertAdjacentHTML(""afterend"", outerHtml);}else{phrase.insertAdjacentHTML(""afterend"",  ""<p>"" + outerHtml + ""</p>"");}}}}function getCurrentPhrase(){return getAnchorPhrase();}function getAnchorPhrase(){var selection = window.getSelection();if(selection != null && selection.anchorNode != null){var node = selection.anchorNode;do{if(node.nodeType == Node.ELEMENT_NODE){if(node.tagName.toLowerCase() == ""span"" && node.id != null && 0 < node.id.length){return node;}}node = node.parentNode;} while(node != null);}return null;}function getCurrentHeading(node){if(node == null){var selection = window.getSelection();if(selection != null && selection.anchorNode != null){node = selection.anchorNode;}}do{if(node.nodeType == Node.ELEMENT_NODE){if(node.tagName.match(/^(h|H)[1-6]$/) != null){return node;}}node = node.parentNode;} while(node != null);return null;}function isHeadingPhrase(node){if(node == null){node = getCurrentPhrase();if(node == null){return false;}}do{if(node.nodeType == Node.ELEMENT_NODE){if(node.tagName.match(/^(h|H)[1-6]$/) != null){return true;}}node = node.parentNode;} while(node != null);return false;}function isSkippablePhrase(node){if(node == null){node = getCurrentPhrase();}do{if(node.nodeType == Node.ELEMENT_NODE){if(node.tagName.toLowerCase() == ""span"" && node.getAttribute(""epub:type"") != null){return true;}}node = node.parentNode;} while(node != null);return false;}function isInnerParagraphSkipPhrase(node){if(node == null){node = getCurrentPhrase();}do{if(node.nodeType == Node.ELEMENT_NODE){if(node.tagName.toLowerCase() == ""span"" && node.getAttribute(""epub:type"") != null){if(node.getAttribute(""epub:type"") == ""pagebreak"" || node.getAttribute(""epub:type"") == ""help"" || node.getAttribute(""epub:type"") == ""noteref""){return true;}else{return false;}}}node = node.parentNode;} while(node != null);return false;}function isFigurePhrase(node){if(node == null){node = getCurrentPhrase();}do{if(node.nodeType == Node.ELEMENT_NODE){if(node.tagName.toLowerCase() == ""figure""){return true;}}node = node.parentNode;} while(node != null);return false;}')", type)))
+                                                using (dynamic insert = (JSObject)outer.ExecuteJavascriptWithResult(Func.SetCallbackObject(@"new Function('outerHtml','id','var phrase = null;if(id == null){phrase = getCurrentPhrase();}else{phrase = document.getElementById(id);}insertNextPhrase(phrase, outerHtml);function insertNextPhrase(phrase, outerHtml){if(phrase != null){if(isHeadingPhrase(phrase) == false && isSkippablePhrase(phrase) == false){phrase.insertAdjacentHTML(""afterend"", outerHtml);}else{if(isHeadingPhrase(phrase) == true){phrase = getCurrentHeading(phrase);}if(isFigurePhrase(phrase) == true || isInnerParagraphSkipPhrase(phrase) == true){phrase.insertAdjacentHTML(""afterend"", outerHtml);}else{phrase.insertAdjacentHTML(""afterend"",  ""<p>"" + outerHtml + ""</p>"");}}}}function getCurrentPhrase(){return getAnchorPhrase();}function getAnchorPhrase(){var selection = window.getSelection();if(selection != null && selection.anchorNode != null){var node = selection.anchorNode;do{if(node.nodeType == Node.ELEMENT_NODE){if(node.tagName.toLowerCase() == ""span"" && node.id != null && 0 < node.id.length){return node;}}node = node.parentNode;} while(node != null);}return null;}function getCurrentHeading(node){if(node == null){var selection = window.getSelection();if(selection != null && selection.anchorNode != null){node = selection.anchorNode;}}do{if(node.nodeType == Node.ELEMENT_NODE){if(node.tagName.match(/^(h|H)[1-6]$/) != null){return node;}}node = node.parentNode;} while(node != null);return null;}function isHeadingPhrase(node){if(node == null){node = getCurrentPhrase();if(node == null){return false;}}do{if(node.nodeType == Node.ELEMENT_NODE){if(node.tagName.match(/^(h|H)[1-6]$/) != null){return true;}}node = node.parentNode;} while(node != null);return false;}function isSkippablePhrase(node){if(node == null){node = getCurrentPhrase();}do{if(node.nodeType == Node.ELEMENT_NODE){if(node.tagName.toLowerCase() == ""span"" && node.getAttribute(""epub:type"") != null){return true;}}node = node.parentNode;} while(node != null);return false;}function isInnerParagraphSkipPhrase(node){if(node == null){node = getCurrentPhrase();}do{if(node.nodeType == Node.ELEMENT_NODE){if(node.tagName.toLowerCase() == ""span"" && node.getAttribute(""epub:type"") != null){if(node.getAttribute(""epub:type"") == ""pagebreak"" || node.getAttribute(""epub:type"") == ""help"" || node.getAttribute(""epub:type"") == ""noteref""){return true;}else{return false;}}}node = node.parentNode;} while(node != null);return false;}function isFigurePhrase(node){if(node == null){node = getCurrentPhrase();}do{if(node.nodeType == Node.ELEMENT_NODE){if(node.tagName.toLowerCase() == ""figure""){return true;}}node = node.parentNode;} while(node != null);return false;}')", type)))
                                                 {
                                                     // Returns [start, length] within the anchor phrase,
                                                     // using the same offset rule as fetch. A collapsed
@@ -99,11 +99,11 @@ namespace Velvevio.Controls.Browser
                                                                 {
                                                                     globalObject.Bind("editCaption", true, new JavascriptMethodEventHandler(outer.OnEditCaption));
                                                                 }
-                                                                // columns holds the phrase ids in document order,
+                                                                // phraseIds holds the phrase ids in document order,
                                                                 // and lengths holds their speech lengths in the same
                                                                 // order. left, middle and right receive the
                                                                 // characters before, inside and after the selection.
-                                                                List<string> columns = new List<string>();
+                                                                List<string> phraseIds = new List<string>();
                                                                 List<int> lengths = new List<int>();
                                                                 List<ViewBrowser.DecorationCharacter> left = new List<ViewBrowser.DecorationCharacter>();
                                                                 List<ViewBrowser.DecorationCharacter> middle = new List<ViewBrowser.DecorationCharacter>();
@@ -130,7 +130,7 @@ namespace Velvevio.Controls.Browser
                                                                     {
                                                                         left.Add(new ViewBrowser.DecorationCharacter(begin[i]));
                                                                     }
-                                                                    columns.Add(selectedinfo[0]);
+                                                                    phraseIds.Add(selectedinfo[0]);
                                                                     lengths.Add(DecorationSpeechLength(left));
                                                                     dynamic end = build(selectedinfo[2]);
                                                                     if (end == null)
@@ -141,7 +141,7 @@ namespace Velvevio.Controls.Browser
                                                                     {
                                                                         right.Add(new ViewBrowser.DecorationCharacter(end[i]));
                                                                     }
-                                                                    columns.Add(selectedinfo[2]);
+                                                                    phraseIds.Add(selectedinfo[2]);
                                                                     lengths.Add(DecorationSpeechLength(right));
                                                                     object[] ids = getAllIds();
                                                                     List<JSValue> array = new List<JSValue>(Array.ConvertAll(ids, delegate (object value)
@@ -163,23 +163,23 @@ namespace Velvevio.Controls.Browser
                                                                     // ends at p1 (index 0) and p4 (index 3), GetRange(1,
                                                                     // 2) gives p2 and p3. Adjacent ends give an empty
                                                                     // list.
-                                                                    List<JSValue> caret = array.GetRange(anchor + 1, focus - (anchor + 1));
-                                                                    if (0 < caret.Count)
+                                                                    List<JSValue> betweenIds = array.GetRange(anchor + 1, focus - (anchor + 1));
+                                                                    if (0 < betweenIds.Count)
                                                                     {
-                                                                        dynamic ranges = collect(caret.ToArray());
-                                                                        for (int k = 0; k < ranges.Length; k++)
+                                                                        dynamic phrases = collect(betweenIds.ToArray());
+                                                                        for (int k = 0; k < phrases.Length; k++)
                                                                         {
-                                                                            List<ViewBrowser.DecorationCharacter> side = new List<ViewBrowser.DecorationCharacter>();
-                                                                            for (int h = 0; h < ranges[k].Length; h++)
+                                                                            List<ViewBrowser.DecorationCharacter> characters = new List<ViewBrowser.DecorationCharacter>();
+                                                                            for (int h = 0; h < phrases[k].Length; h++)
                                                                             {
-                                                                                side.Add(new ViewBrowser.DecorationCharacter(ranges[k][h]));
+                                                                                characters.Add(new ViewBrowser.DecorationCharacter(phrases[k][h]));
                                                                             }
-                                                                            // Inserting before the last entry keeps columns in
+                                                                            // Inserting before the last entry keeps phraseIds in
                                                                             // the order first, between, last, with lengths
                                                                             // parallel to it.
-                                                                            columns.Insert(columns.Count - 1, (string)caret[k]);
-                                                                            lengths.Insert(lengths.Count - 1, DecorationSpeechLength(side));
-                                                                            middle.AddRange(side);
+                                                                            phraseIds.Insert(phraseIds.Count - 1, (string)betweenIds[k]);
+                                                                            lengths.Insert(lengths.Count - 1, DecorationSpeechLength(characters));
+                                                                            middle.AddRange(characters);
                                                                         }
                                                                     }
                                                                     // The first phrase keeps the characters before the
@@ -241,7 +241,7 @@ namespace Velvevio.Controls.Browser
                                                                         return false;
                                                                     }
                                                                     dynamic phraseId = getAnchorPhraseId();
-                                                                    columns.Add((string)phraseId);
+                                                                    phraseIds.Add((string)phraseId);
                                                                     lengths.Add(DecorationSpeechLength(current));
                                                                     // With a start of 0, middle is the first range[1]
                                                                     // characters and right the rest. A collapsed caret
