@@ -23,7 +23,7 @@ namespace Velvevio.Controls.Browser
                 // figcaption inside a heading is therefore typed Heading and does not count here.
                 // Ids with no element yield null and are passed over. An id equal to "altid" in
                 // any letter case is true at once.
-                dynamic window = (JSObject)ExecuteJavascriptWithResult(
+                dynamic isImageCaptionPhrase = (JSObject)ExecuteJavascriptWithResult(
                     "new Function('ids', " +
                     "'var type;" +
                     "for(var i=0; i<ids.length; i++){" +
@@ -108,14 +108,14 @@ namespace Velvevio.Controls.Browser
                     "')"
                 );
 
-                using (window)
-                    if (window != null)
+                using (isImageCaptionPhrase)
+                    if (isImageCaptionPhrase != null)
                     {
                         // An empty array stands for the phrase at CurrentID.
                         if (ids.Length == 0)
                             ids = new string[] { CurrentID };
 
-                        dynamic results = window(ids);
+                        dynamic results = isImageCaptionPhrase(ids);
                         if(results != null)
                             return results;
                     }
@@ -206,7 +206,7 @@ namespace Velvevio.Controls.Browser
                 // selection or one inside a single phrase gives false. With no selection both ends
                 // are null and also give false. An end outside any phrase while the other is
                 // inside gives true.
-                dynamic window = (JSObject)ExecuteJavascriptWithResult(
+                dynamic isSelectedPhrases = (JSObject)ExecuteJavascriptWithResult(
                     "new Function('return isSelectedPhrases();" +
                     "function isSelectedPhrases(){" +
                     "   var anchorphrase = getAnchorPhrase();" +
@@ -246,9 +246,9 @@ namespace Velvevio.Controls.Browser
                     "}" +
                     "')");
 
-                using (window)
+                using (isSelectedPhrases)
                 {
-                    dynamic results = window();
+                    dynamic results = isSelectedPhrases();
                     // Anything but a JavaScript true, including null, falls through to false.
                     if (results == true)
                         return true;
@@ -285,7 +285,7 @@ namespace Velvevio.Controls.Browser
                     // Each script body sits inside single quotes passed to new Function, so it
                     // must use only escaped double quotes. A single quote would end the body
                     // early.
-                    dynamic idsWindow = (JSObject)ExecuteJavascriptWithResult(
+                    dynamic getAllIds = (JSObject)ExecuteJavascriptWithResult(
                     "new Function('return getAllPhraseId();" +
                     "function getAllPhraseId(){" +
                     "   var elements = document.getElementsByTagName(\"span\");" +
@@ -301,10 +301,10 @@ namespace Velvevio.Controls.Browser
 
                     // Both script objects are disposed when their using blocks exit, so the id
                     // list must be read inside them.
-                    using (idsWindow)
+                    using (getAllIds)
                         {
                             //選択している文字列を含む、phraseタグのIDを取得する
-                            dynamic selectedWindow = (JSObject)ExecuteJavascriptWithResult(
+                            dynamic fetch = (JSObject)ExecuteJavascriptWithResult(
                             "new Function('var selection = window.getSelection();" +
                             "if(selection != null){" +
                             "   var anchorOffset = new Array(2);" +
@@ -407,7 +407,7 @@ namespace Velvevio.Controls.Browser
                             "}" +
                             "')");
 
-                            using (selectedWindow)
+                            using (fetch)
                                 {
                                     // The script returns [startId, startOffset, endId, endOffset],
                                     // or null when there is no selection or either end lies
@@ -420,7 +420,7 @@ namespace Velvevio.Controls.Browser
                                     // directly follows the branch holding the node. For example, 2
                                     // chars of text before, a base node followed by a 3-char rt,
                                     // and selection offset 1 gives 2 + 1 + 3 = 6.
-                                    dynamic selectedinfo = selectedWindow();
+                                    dynamic selectedinfo = fetch();
 
                                     if (selectedinfo != null)
                                     {
@@ -428,7 +428,7 @@ namespace Velvevio.Controls.Browser
                                         // positions in this list follow reading order. Nested
                                         // spans with ids each take their own place.
                                         List<string> allIds = new List<string>(
-                                            Array.ConvertAll((object[])idsWindow(), delegate(object value) { return (string)value; }));
+                                            Array.ConvertAll((object[])getAllIds(), delegate(object value) { return (string)value; }));
 
                                         // Elements 0 and 2 hold the phrase ids. Elements 1 and 3
                                         // hold the character offsets.
