@@ -203,10 +203,10 @@ namespace Velvevio.Controls.Browser
                 {
                     if (function != null)
                     {
-                        dynamic figureId = function();
-                        if (figureId != null)
+                        dynamic phraseId = function();
+                        if (phraseId != null)
                         {
-                            insertId = (string)figureId;
+                            insertId = (string)phraseId;
                         }
                         else
                         {
