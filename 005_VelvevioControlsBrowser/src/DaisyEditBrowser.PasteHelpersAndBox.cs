@@ -270,10 +270,10 @@ namespace Velvevio.Controls.Browser
 
             // Tag names are compared in lower case, but the class values must match exactly: note,
             // sidebar, annotation or index.
-            var italic = XElement.Parse(text, LoadOptions.PreserveWhitespace).Descendants()
+            var spans = XElement.Parse(text, LoadOptions.PreserveWhitespace).Descendants()
                 .Where(el => el.Name.LocalName.ToString().ToLower().Equals("span") && el.Attribute("class") != null && !String.IsNullOrEmpty(el.Attribute("class").Value) && (el.Attribute("class").Value.Equals("note") || el.Attribute("class").Value.Equals("sidebar") || el.Attribute("class").Value.Equals("annotation") || el.Attribute("class").Value.Equals("index")));
 
-            if (italic != null && italic.Count() > 0)
+            if (spans != null && spans.Count() > 0)
             {
                 return true;
             }
