@@ -21,7 +21,7 @@ namespace Velvevio.Controls.Browser
                 this.slimLock.EnterWriteLock();
                 try
                 {
-                    using(dynamic srcRoot = (JSObject)this.outer.ExecuteJavascriptWithResult( "new Function('var section = getCurrentSection(null);" +
+                    using(dynamic removeSectionClass = (JSObject)this.outer.ExecuteJavascriptWithResult( "new Function('var section = getCurrentSection(null);" +
                         "if(section != null){" +
                         "    if (section.getAttribute(\"class\") != null){" +
                         "        section.removeAttribute(\"class\");" +
@@ -46,9 +46,9 @@ namespace Velvevio.Controls.Browser
                         "    return null;" +
                         "}')"))
                     {
-                        if(srcRoot != null)
+                        if(removeSectionClass != null)
                         {
-                            return srcRoot();
+                            return removeSectionClass();
                         }
                     }
                     return false;
@@ -72,7 +72,7 @@ namespace Velvevio.Controls.Browser
                     // The split must run before parentElement is read. After the split, the
                     // phrase's parent is the new paragraph, so that paragraph gets the columnbreak
                     // class. Reading the parent earlier would mark the old paragraph instead.
-                    using(dynamic srcRoot = (JSObject)this.outer.ExecuteJavascriptWithResult( "new Function('id','var element = document.getElementById(id);" +
+                    using(dynamic breakColumn = (JSObject)this.outer.ExecuteJavascriptWithResult( "new Function('id','var element = document.getElementById(id);" +
                         "if(element != null){" +
                         "    divedParagraph(element, true);" +
                         "    var parent = element.parentElement;" +
@@ -130,9 +130,9 @@ namespace Velvevio.Controls.Browser
                         "    return false;" +
                         "}')"))
                     {
-                        if(srcRoot != null)
+                        if(breakColumn != null)
                         {
-                            srcRoot( phraseID );
+                            breakColumn( phraseID );
                         }
                     }
                     return true;
@@ -162,7 +162,7 @@ namespace Velvevio.Controls.Browser
                     // Swaps only when a vertical link comes before any horizontal link. If several
                     // links share a class, the last of each is the one swapped.
                     case WriteingModeEnum.Horizontal_ltr:
-                        using(dynamic srcRoot0 = (JSObject)this.outer.ExecuteJavascriptWithResult( "new Function('var horizontal = false;" +
+                        using(dynamic swapToHorizontal = (JSObject)this.outer.ExecuteJavascriptWithResult( "new Function('var horizontal = false;" +
                             "var elements = document.getElementsByTagName(\"link\");" +
                             "var verticalElement = null;" +
                             "var horizontalElement = null;" +
@@ -187,16 +187,16 @@ namespace Velvevio.Controls.Browser
                             "    horizontalElement.className = \"vertical\";" +
                             "}')"))
                         {
-                            if(srcRoot0 != null)
+                            if(swapToHorizontal != null)
                             {
-                                srcRoot0();
+                                swapToHorizontal();
                             }
                         }
                         break;
                     // This is the mirror case: it swaps only when a horizontal link comes first.
                     // Both links must exist, or nothing changes.
                     case WriteingModeEnum.Vertical:
-                        using(dynamic srcRoot1 = (JSObject)this.outer.ExecuteJavascriptWithResult( "new Function('var vertical = false;" +
+                        using(dynamic swapToVertical = (JSObject)this.outer.ExecuteJavascriptWithResult( "new Function('var vertical = false;" +
                             "var elements = document.getElementsByTagName(\"link\");" +
                             "var verticalElement = null;" +
                             "var horizontalElement = null;" +
@@ -221,9 +221,9 @@ namespace Velvevio.Controls.Browser
                             "    horizontalElement.className = \"vertical\";" +
                             "}')"))
                         {
-                            if(srcRoot1 != null)
+                            if(swapToVertical != null)
                             {
-                                srcRoot1();
+                                swapToVertical();
                             }
                         }
                         break;
