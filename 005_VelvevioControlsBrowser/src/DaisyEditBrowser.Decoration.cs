@@ -33,7 +33,7 @@ namespace Velvevio.Controls.Browser
                 // and -1 when the focus lies in another phrase. The function returns null when
                 // there is no phrase or no selection. A backward selection is reordered so that
                 // start is always the smaller offset.
-                dynamic node = (JSObject)ExecuteJavascriptWithResult(
+                dynamic measureSelection = (JSObject)ExecuteJavascriptWithResult(
                     // 原文のフレーズ選択領域とフレーズ範囲を算出する
                 //      第１戻り値 -> 選択範囲の開始位置
                 //      第２戻り値 -> 選択範囲の長さ
@@ -109,9 +109,9 @@ namespace Velvevio.Controls.Browser
                     );
                 // Disposing the wrapper releases the JavaScript function object once it has been
                 // called.
-                using (node)
+                using (measureSelection)
                 {
-                    dynamic range = node();
+                    dynamic range = measureSelection();
                     // Only a positive length is applied, so a caret, a selection that crosses
                     // phrases, or no selection returns false and leaves the text unchanged.
                     if (range != null && 0 < range[1])
@@ -162,7 +162,7 @@ namespace Velvevio.Controls.Browser
                 // takes the first element with an id after the figure. Reaching a figcaption or td
                 // first yields no target. The caret is collapsed to offset 0 of the target, which
                 // also drops any selected range.
-                dynamic node = (JSObject)ExecuteJavascriptWithResult(
+                dynamic moveCaret = (JSObject)ExecuteJavascriptWithResult(
                     // カレットを現在のIDを持つ要素へ移動
                     "new Function('" +
                         "var phrase = getCurrentIDNode();" +
@@ -185,11 +185,11 @@ namespace Velvevio.Controls.Browser
 
                     "')"
                 );
-                using (node)
+                using (moveCaret)
                 {
                     // The true/false result is ignored. When no target is found, the selection is
                     // left as it was.
-                    node();
+                    moveCaret();
                 }
             }
             finally
