@@ -32,7 +32,7 @@ namespace Velvevio.Controls.Browser
                 // The function body is a single-quoted JavaScript string passed to new Function,
                 // so quotes inside it are double quotes. The helpers can be declared after the
                 // return statement because function declarations are hoisted.
-                dynamic flag = (JSObject)outer.ExecuteJavascriptWithResult(
+                dynamic checkJoinColum = (JSObject)outer.ExecuteJavascriptWithResult(
                         "new Function('colspan','rowspan'," +
                         "'return checkJoinColum(colspan, rowspan);" +
                         "function checkJoinColum(colspan, rowspan){" + "var index = [0, 0];" +
@@ -157,15 +157,15 @@ namespace Velvevio.Controls.Browser
                 
                 // Disposing releases the wrapper around the page's function object once the call
                 // is done.
-                using (flag)
+                using (checkJoinColum)
                 {
                     // When no function object came back, nothing runs, error keeps the value
                     // passed in, and the answer is false.
-                    if (flag != null)
+                    if (checkJoinColum != null)
                     {
                         // The arguments become the colspan and rowspan parameters of the page
                         // function. The result is one of 0, -1, -2 or -3.
-                        error = (int)flag(colspan, rowspan);
+                        error = (int)checkJoinColum(colspan, rowspan);
                         // error receives the script's code even when the merge is refused, so
                         // callers can tell the reasons apart.
                         return error == 0;
@@ -190,7 +190,7 @@ namespace Velvevio.Controls.Browser
                     // The spans are clamped to the grid as in CheckJoinColum. This script does no
                     // range check of its own, so those rules hold only if CheckJoinColum passed
                     // first.
-                    dynamic flag = (JSObject)outer.ExecuteJavascriptWithResult(
+                    dynamic joinColum = (JSObject)outer.ExecuteJavascriptWithResult(
                         "new Function('colspan','rowspan'," +
                         "'joinColum(colspan, rowspan);joinTbody();" +
                         "function joinColum(colspan, rowspan){" +
@@ -320,13 +320,13 @@ namespace Velvevio.Controls.Browser
                             "}" +
                         "')");
                     // Disposing releases the wrapper around the page's function object.
-                    using (flag)
+                    using (joinColum)
                     {
-                        if (flag != null)
+                        if (joinColum != null)
                         {
                             // true only means the script was run. With no table or cell under the
                             // selection, the script changes nothing and this still returns true.
-                            flag(colspan, rowspan);
+                            joinColum(colspan, rowspan);
                             return true;
                         }
                     }
@@ -353,7 +353,7 @@ namespace Velvevio.Controls.Browser
                 {
                     // The function takes no parameters; the cell to split is the td holding the
                     // selection anchor, found in the outermost figure's first table.
-                    dynamic flag = (JSObject)outer.ExecuteJavascriptWithResult(
+                    dynamic splitColum = (JSObject)outer.ExecuteJavascriptWithResult(
                         "new Function('" + "splitColum();joinTbody();" +
                         "function splitColum(){" + "var index = [0, 0];" +
                             "var table = getCurrentTable();" + "var cell = getCurrentCell(null);" +
@@ -461,13 +461,13 @@ namespace Velvevio.Controls.Browser
                         "}" +
                         "')");
                     // Disposing releases the wrapper around the page's function object.
-                    using (flag)
+                    using (splitColum)
                     {
-                        if (flag != null)
+                        if (splitColum != null)
                         {
                             // Called without arguments. true means the script ran, not that a
                             // merged cell was found.
-                            flag();
+                            splitColum();
                             return true;
                         }
                     }
