@@ -312,11 +312,11 @@ namespace Velvevio.Controls.Browser
             private int DecorationSpeechLength(List<ViewBrowser.DecorationCharacter> list)
             {
                 int ret = 0;
-                foreach(var char1 in list)
+                foreach(var character in list)
                 {
                     // Characters that match "rt" are ruby readings and add nothing. A list of 5
                     // where 3 match gives 2, and an empty list gives 0.
-                    if(!char1.Exist("rt",string.Empty,string.Empty))
+                    if(!character.Exist("rt",string.Empty,string.Empty))
                     {
                         ret++;
                     }
