@@ -501,12 +501,12 @@ namespace Velvevio.Controls.Browser
                                             // wrapping them in JSValue lets FindIndex compare by
                                             // string value.
                                             List<JSValue> idlist = new List<JSValue>(Array.ConvertAll<object, JSValue>(phraseids, value => new JSValue((string)value)));
-                                            // index is the start phrase and index2 the end phrase,
+                                            // startIndex is the start phrase and endIndex the end phrase,
                                             // since selectedinfo is already ordered by this list.
-                                            int index = idlist.FindIndex(delegate(JSValue id) { return ((string)selectedinfo[0] == (string)id); });
-                                            int index2 = idlist.FindIndex(delegate(JSValue id) { return ((string)selectedinfo[2] == (string)id); });
+                                            int startIndex = idlist.FindIndex(delegate(JSValue id) { return ((string)selectedinfo[0] == (string)id); });
+                                            int endIndex = idlist.FindIndex(delegate(JSValue id) { return ((string)selectedinfo[2] == (string)id); });
 
-                                            bool isfirstphrase = false;
+                                            bool isRemoved = false;
                                             rubyInfo.Offset = selectedinfo[1];
                                             // For the first phrase the length runs from the start
                                             // offset to the end of that phrase, because the
@@ -515,8 +515,8 @@ namespace Velvevio.Controls.Browser
                                             // The first phrase is handled before the last and
                                             // middle ones; if it fails, nothing after it is
                                             // attempted.
-                                            isfirstphrase = RemovePhraseRubyText(selectedinfo[0]);
-                                            if (isfirstphrase == true)
+                                            isRemoved = RemovePhraseRubyText(selectedinfo[0]);
+                                            if (isRemoved == true)
                                             {
                                                 // Phrases after the first begin at their first
                                                 // character.
@@ -526,8 +526,8 @@ namespace Velvevio.Controls.Browser
                                                 // selectedinfo[3]. That offset was already pushed
                                                 // past any ruby the later end sat in.
                                                 rubyInfo.Length = selectedinfo[3];
-                                                isfirstphrase = RemovePhraseRubyText(selectedinfo[2]);
-                                                if (isfirstphrase == true)
+                                                isRemoved = RemovePhraseRubyText(selectedinfo[2]);
+                                                if (isRemoved == true)
                                                 {
                                                     // Phrases strictly between the two ends. With the
                                                     // start at index 2 and the end at index 5,
@@ -536,7 +536,7 @@ namespace Velvevio.Controls.Browser
                                                     // These phrases are handled after the first and last
                                                     // phrases, and the loop stops at the first one whose
                                                     // removal returns false.
-                                                    foreach (JSValue id in idlist.GetRange(index + 1, index2 - (index + 1)))
+                                                    foreach (JSValue id in idlist.GetRange(startIndex + 1, endIndex - (startIndex + 1)))
                                                     {
                                                         string phraseid = id.ToString();
 
@@ -544,8 +544,8 @@ namespace Velvevio.Controls.Browser
                                                         // -1 is passed as the length for phrases lying
                                                         // wholly between the two ends, with the offset at 0.
                                                         rubyInfo.Length = -1;
-                                                        isfirstphrase = RemovePhraseRubyText(phraseid);
-                                                        if (isfirstphrase == false)
+                                                        isRemoved = RemovePhraseRubyText(phraseid);
+                                                        if (isRemoved == false)
                                                         {
                                                             break;
                                                         }
@@ -561,7 +561,7 @@ namespace Velvevio.Controls.Browser
                                             // Because a false stops the sequence, this is false if
                                             // any phrase failed and true only if every one
                                             // succeeded.
-                                            return isfirstphrase;
+                                            return isRemoved;
                                         }
                                     }
                                     // Single phrase: Offset is the start and Length the distance
