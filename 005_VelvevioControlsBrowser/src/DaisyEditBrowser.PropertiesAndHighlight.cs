@@ -438,10 +438,10 @@ namespace Velvevio.Controls.Browser
         {
           if (base.SetSingleHighlight(id))
           {
-            var caret = CurrentID;
+            var currentId = CurrentID;
             // The selection is moved only when the caret is in another phrase, so a caret already
             // inside this one keeps its position.
-            if (string.IsNullOrEmpty(caret) || !caret.Equals(id))
+            if (string.IsNullOrEmpty(currentId) || !currentId.Equals(id))
             {
               SetSelection(id, caretpos);
             }
