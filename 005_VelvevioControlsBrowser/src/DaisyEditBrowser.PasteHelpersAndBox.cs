@@ -217,17 +217,17 @@ namespace Velvevio.Controls.Browser
         /// </summary>
         private bool DivPhrase(ref String id)
         {
-            String index = String.Empty;
+            String divideId = String.Empty;
 
-            // On success the new phrase index is announced as a created sentence and selected.
+            // On success the new phrase id is announced as a created sentence and selected.
             // IsTtsCopy is set on the event.
-            if (phraseEditManager.DividePhrase(ref index) == true)
+            if (phraseEditManager.DividePhrase(ref divideId) == true)
             {
                 if (SentenceChanged != null)
                 {
                     var spE = new SentenceChangedEventArgs();
-                    spE.AddItem(SentenceChangedEventArgs.ChangedTypes.CreateSentence, index, CurrentID, true);
-                    spE.SelectPhraseID = index;
+                    spE.AddItem(SentenceChangedEventArgs.ChangedTypes.CreateSentence, divideId, CurrentID, true);
+                    spE.SelectPhraseID = divideId;
                     spE.IsTtsCopy = true;
 
                     SentenceChanged(this, spE);
@@ -244,9 +244,9 @@ namespace Velvevio.Controls.Browser
                 }
             }
 
-            // The caller receives the new phrase index through id. It is empty if the split
+            // The caller receives the new phrase id through id. It is empty if the split
             // produced none.
-            id = index;
+            id = divideId;
             return true;
         }
 
