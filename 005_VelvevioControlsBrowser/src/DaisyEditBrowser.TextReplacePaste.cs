@@ -135,7 +135,7 @@ namespace Velvevio.Controls.Browser
                 SentenceChangedEventArgs.ChangedItem dividedItem = null;
                 var newphreseid = String.Empty;
                 //選択開始フレーズ内のオフセット(0なら新規フレーズをフレーズの前に挿入)
-                var range = -1;
+                var offset = -1;
 
                 #region 選択位置からのフレーズ分割対応
                 if (bDivide)
@@ -151,7 +151,7 @@ namespace Velvevio.Controls.Browser
                         if (selection != null)
                         {
                             newphreseid = selection[0];
-                            range = (int)selection[1];
+                            offset = (int)selection[1];
                             //フレーズ要素のIDと文字数を取得
                             using (dynamic elementfunc = (JSObject)base.ExecuteJavascriptWithResult("new Function('id', 'bsho', 'var array = new Array();var elm;if(bsho == 0){elm = getPrevElement(id);}else if(bsho == 2){elm = getNextElement(id);}else{elm = document.getElementById(id);}if(elm != null){array[0] = elm.id;array[1] = elm.textContent.length;}else{array[0] = null;array[1] = null;}return array;function getPrevElement(id){var elm = null;if(id == null){elm = getCurrentPhrase();}else{elm = document.getElementById(id);}if(elm != null){var elements = document.getElementsByTagName(\"*\");var elementarray = Array.prototype.slice.call(elements);var elementarrayselect  = new Array();var idx = 0;for(var i=0; i<elementarray.length; i++){if(elementarray[i].tagName.match(/^(h|H)[1-6]$/) != null){elementarrayselect[idx] = elementarray[i];idx++;}if(elementarray[i].tagName == \"SPAN\"){if(elementarray[i].id != \"\"){elementarrayselect[idx] = elementarray[i];idx++;}}if(elementarray[i].tagName == \"FIGUECAPTION\"){elementarrayselect[idx] = elementarray[i];idx++;}}for(var i=0; i<elementarrayselect.length; i++){if(elementarrayselect[i].id != null && elementarrayselect[i].id == elm.id){if(i != 0){return elementarrayselect[i-1];}else{return null;}break;}}return null;}return null;}function getNextElement(id){var elm = null;if(id == null){elm = getCurrentPhrase();}else{elm = document.getElementById(id);}if(elm != null){var elements = document.getElementsByTagName(\"*\");var elementarray = Array.prototype.slice.call(elements);var elementarrayselect  = new Array();var idx = 0;for(var i=0; i<elementarray.length; i++){if(elementarray[i].tagName.match(/^(h|H)[1-6]$/) != null){elementarrayselect[idx] = elementarray[i];idx++;}if(elementarray[i].tagName == \"SPAN\"){if(elementarray[i].id != \"\"){elementarrayselect[idx] = elementarray[i];idx++;}}if(elementarray[i].tagName == \"FIGUECAPTION\"){elementarrayselect[idx] = elementarray[i];idx++;}}for(var i=0; i<elementarrayselect.length; i++){if(elementarrayselect[i].id != null && elementarrayselect[i].id == elm.id){if(i+1 < elementarrayselect.length){return elementarrayselect[i+1];}else{return null;}break;}}return null;}return null;}')"))
                             {
@@ -162,10 +162,10 @@ namespace Velvevio.Controls.Browser
                                     var element = elementfunc(newphreseid, 1);
                                     // An offset of 0 means inserting before the phrase, so no
                                     // split is needed.
-                                    if (element != null && 0 < range)
+                                    if (element != null && 0 < offset)
                                     {
                                         //選択位置がフレーズの途中ならフレーズ分割
-                                        if (range < (int)element[1])
+                                        if (offset < (int)element[1])
                                         {
                                             var divideId = String.Empty;
                                             ret = phraseEditManager.DividePhrase(
@@ -213,7 +213,7 @@ namespace Velvevio.Controls.Browser
 
                 // Only an offset of exactly 0 asks for insertion before the phrase. The default of
                 // -1, left when there is no selection, is passed as false.
-                ret = textEditManager.TextReplacePaste(text, newphreseid, range == 0, bShift, replace);
+                ret = textEditManager.TextReplacePaste(text, newphreseid, offset == 0, bShift, replace);
                 //修正後
                 if (ret == true)
                 {
@@ -241,7 +241,7 @@ namespace Velvevio.Controls.Browser
                         }
 
                         //フレーズ数分ループ
-                        if (range == 0)
+                        if (offset == 0)
                         {
                             var targetphreseid = newphreseid;
                             for (var i = 0; i < ids.Count; i++)
