@@ -516,10 +516,10 @@ namespace Velvevio.Controls.Browser
                         // The four values are wrapped as JSValue and passed in the order of the
                         // Function parameters: text, id, div, isbefore. Changing that order would
                         // make the script read the flags as the wrong values.
-                        var executeScript = pasteFunction(new JSValue(text), new JSValue(id), new JSValue(dived), new JSValue(isBefore));
+                        var result = pasteFunction(new JSValue(text), new JSValue(id), new JSValue(dived), new JSValue(isBefore));
 
                         // テキストがペーストされなかった
-                        if (null == executeScript)
+                        if (null == result)
                         {
                             // A null result is reported the same way as a script that returned
                             // false.
@@ -527,7 +527,7 @@ namespace Velvevio.Controls.Browser
 
                         }
                         // 結果取得
-                        if ((Boolean)executeScript)
+                        if ((Boolean)result)
                         {
                             // A result that cannot be converted to Boolean throws here and is
                             // reported as false by the catch.
