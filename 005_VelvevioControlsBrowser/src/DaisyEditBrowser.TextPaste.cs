@@ -172,7 +172,7 @@ namespace Velvevio.Controls.Browser {
                 // Walks all body elements backwards from the element with the given id. It returns
                 // the nearest earlier id that is neither empty nor "altid", or "" when there is
                 // none.
-                dynamic curId = (JSObject)ExecuteJavascriptWithResult(
+                dynamic prevfunc = (JSObject)ExecuteJavascriptWithResult(
                   "new Function('id','" +
                     "var prev = getPrevPhrase(id);" +
                     "if(prev != null){return prev.id;}" +
@@ -220,10 +220,10 @@ namespace Velvevio.Controls.Browser {
                   "')"
                 );
 
-                using (curId) {
-                  var curIdStr = curId(new JSValue(ids[0]));
-                  if(curIdStr != null) {
-                    startid = (string)curIdStr;
+                using (prevfunc) {
+                  var previd = prevfunc(new JSValue(ids[0]));
+                  if(previd != null) {
+                    startid = (string)previd;
                     var currPhraseId = startid;
                     for(int i = 0; i < ids.Count; i++) {
                       // Each new sentence is chained after the one before it. With predecessor P
