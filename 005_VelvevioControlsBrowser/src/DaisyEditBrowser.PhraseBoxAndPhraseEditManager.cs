@@ -196,7 +196,7 @@ namespace Velvevio.Controls.Browser
                 slimLock.EnterWriteLock();
                 try
                 {
-                    var element = outer as DaisyEditBrowser;
+                    var daisyEditBrowser = outer as DaisyEditBrowser;
 
                     if (isVisible == true)
                     {
@@ -208,13 +208,13 @@ namespace Velvevio.Controls.Browser
                             {
                                 // In each pair only the second rule passes immed. The first always
                                 // passes false.
-                                element.cssManager.InsertRule(box.SelectorStyle, "border", box.ColorStyle, false);
-                                element.cssManager.InsertRule(box.SelectorStyle, "margin", "auto 0.15em", immed);
+                                daisyEditBrowser.cssManager.InsertRule(box.SelectorStyle, "border", box.ColorStyle, false);
+                                daisyEditBrowser.cssManager.InsertRule(box.SelectorStyle, "margin", "auto 0.15em", immed);
                             }
                             else
                             {
-                                element.cssManager.InsertRule(box.SelectorStyle, "border", box.ColorStyle, false);
-                                element.cssManager.InsertRule(box.SelectorStyle, "margin", "0em", immed);
+                                daisyEditBrowser.cssManager.InsertRule(box.SelectorStyle, "border", box.ColorStyle, false);
+                                daisyEditBrowser.cssManager.InsertRule(box.SelectorStyle, "margin", "0em", immed);
                             }
                         }
                     }
@@ -225,16 +225,16 @@ namespace Velvevio.Controls.Browser
                             // Hidden frames keep a 2px border in the control's background colour
                             // rather than losing it. This means boxes keep the same size and text
                             // does not shift when visibility is toggled.
-                            string color = ColorTranslator.ToHtml(element.BackColor);
+                            string color = ColorTranslator.ToHtml(daisyEditBrowser.BackColor);
                             if (box.SelectorStyle != "p")
                             {
-                                element.cssManager.InsertRule(box.SelectorStyle, "border", "solid 2px " + color, false);
-                                element.cssManager.InsertRule(box.SelectorStyle, "margin", "auto 0.15em", immed);
+                                daisyEditBrowser.cssManager.InsertRule(box.SelectorStyle, "border", "solid 2px " + color, false);
+                                daisyEditBrowser.cssManager.InsertRule(box.SelectorStyle, "margin", "auto 0.15em", immed);
                             }
                             else
                             {
-                                element.cssManager.InsertRule(box.SelectorStyle, "border", "solid 2px " + color, immed);
-                                element.cssManager.InsertRule(box.SelectorStyle, "margin", "0em", immed);
+                                daisyEditBrowser.cssManager.InsertRule(box.SelectorStyle, "border", "solid 2px " + color, immed);
+                                daisyEditBrowser.cssManager.InsertRule(box.SelectorStyle, "margin", "0em", immed);
                             }
                         }
                     }
