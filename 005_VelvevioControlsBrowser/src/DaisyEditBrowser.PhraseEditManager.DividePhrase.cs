@@ -407,7 +407,7 @@ namespace Velvevio.Controls.Browser
                                 // The global object takes its name from this class, and the same
                                 // name is given to SetCallbackObject with the rewrite script,
                                 // which calls editCaption through window under that name.
-                                using (JSObject all_objects = (JSObject)this.outer.CreateGlobalJavascriptObject(objectName))
+                                using (JSObject globalObject = (JSObject)this.outer.CreateGlobalJavascriptObject(objectName))
                                 {
                                     // Creates a function that replaces the phrase's innerHTML with
                                     // the given markup. When the phrase lies inside h1 to h6 and
@@ -479,12 +479,12 @@ namespace Velvevio.Controls.Browser
                                             "}" +
                                         "')", objectName)))
                                     {
-                                        if (all_objects != null)
+                                        if (globalObject != null)
                                         {
                                             // Bound before the rewrite function is called below,
                                             // so the callback already exists when a heading phrase
                                             // is rewritten.
-                                            all_objects.Bind("editCaption", true, new JavascriptMethodEventHandler(this.outer.OnEditCaption));
+                                            globalObject.Bind("editCaption", true, new JavascriptMethodEventHandler(this.outer.OnEditCaption));
                                         }
                                         if (jsValueDocumentObject != null)
                                         {
