@@ -23,18 +23,18 @@ namespace Velvevio.Controls.Browser
                     // Builds a script function that finds the nearest div enclosing the selection
                     // anchor and returns its inline textAlign and textIndent. It is evaluated on
                     // every call.
-                    dynamic element = (JSObject)outer.ExecuteJavascriptWithResult("new Function('id','var element;if(id == undefined){element = getCurrentDiv(null);}else{element = document.getElementById(div);}if(element != null){return [element.style.textAlign, element.style.textIndent];}function getCurrentDiv(node){if(node == null){var selection = window.getSelection();if(selection != null && selection.anchorNode != null){node = selection.anchorNode;}}while(node != null){if(node.nodeType == Node.ELEMENT_NODE){if(node.tagName.toLowerCase() == \"div\"){return node;}}node = node.parentNode;}return null;}')");
+                    dynamic currentBox = (JSObject)outer.ExecuteJavascriptWithResult("new Function('id','var element;if(id == undefined){element = getCurrentDiv(null);}else{element = document.getElementById(div);}if(element != null){return [element.style.textAlign, element.style.textIndent];}function getCurrentDiv(node){if(node == null){var selection = window.getSelection();if(selection != null && selection.anchorNode != null){node = selection.anchorNode;}}while(node != null){if(node.nodeType == Node.ELEMENT_NODE){if(node.tagName.toLowerCase() == \"div\"){return node;}}node = node.parentNode;}return null;}')");
                     // Both script objects are disposed before the lock is released.
-                    using (element)
+                    using (currentBox)
                     {
                         dynamic function = (JSObject)outer.ExecuteJavascriptWithResult("new Function('id','textAlign','var element;if(id == undefined){element = getCurrentDiv(null);}else{element = document.getElementById(id);}if(element != null){setTextAlign(element, textAlign);}function setTextAlign(node, textAlign){if(node != null){node.style.textAlign = textAlign;}}function getCurrentDiv(node){if(node == null){var selection = window.getSelection();if(selection != null && selection.anchorNode != null){node = selection.anchorNode;}}while(node != null){if(node.nodeType == Node.ELEMENT_NODE){if(node.tagName.toLowerCase() == \"div\"){return node;}}node = node.parentNode;}return null;}')");
                         using (function)
                         {
-                            if (element != null && function != null)
+                            if (currentBox != null && function != null)
                             {
                                 // A default id makes the script's id == undefined check true, so
                                 // it uses the div around the current selection.
-                                dynamic values = element(default(JSValue));
+                                dynamic values = currentBox(default(JSValue));
                                 // No result means no enclosing div was found.
                                 if (values == null)
                                 {
