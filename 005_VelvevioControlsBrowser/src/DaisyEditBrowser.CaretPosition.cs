@@ -32,16 +32,16 @@ namespace Velvevio.Controls.Browser
 					// anchor.
 					int anchorOffset = (int)result[1];
 					
-					dynamic resPrev = (JSObject)ExecuteJavascriptWithResult
+					dynamic resPhrase = (JSObject)ExecuteJavascriptWithResult
 					("new Function('id', 'bsho', 'var array = new Array();var elm;if(bsho == 0){elm = getPrevElement(id);}else if(bsho == 2){elm = getNextElement(id);}else{elm = document.getElementById(id);}if(elm != null){array[0] = elm.id;array[1] = elm.textContent.length;}else{array[0] = null;array[1] = null;}return array;function getPrevElement(id){var elm = null;if(id == null){elm = getCurrentPhrase();}else{elm = document.getElementById(id);}if(elm != null){var elements = document.getElementsByTagName(\"*\");var elementarray = Array.prototype.slice.call(elements);var elementarrayselect  = new Array();var idx = 0;for(var i=0; i<elementarray.length; i++){if(elementarray[i].tagName.match(/^(h|H)[1-6]$/) != null){elementarrayselect[idx] = elementarray[i];idx++;}if(elementarray[i].tagName == \"SPAN\"){if(elementarray[i].id != \"\"){elementarrayselect[idx] = elementarray[i];idx++;}}if(elementarray[i].tagName == \"FIGUECAPTION\"){elementarrayselect[idx] = elementarray[i];idx++;}}for(var i=0; i<elementarrayselect.length; i++){if(elementarrayselect[i].id != null && elementarrayselect[i].id == elm.id){if(i != 0){return elementarrayselect[i-1];}else{return null;}break;}}return null;}return null;}function getNextElement(id){var elm = null;if(id == null){elm = getCurrentPhrase();}else{elm = document.getElementById(id);}if(elm != null){var elements = document.getElementsByTagName(\"*\");var elementarray = Array.prototype.slice.call(elements);var elementarrayselect  = new Array();var idx = 0;for(var i=0; i<elementarray.length; i++){if(elementarray[i].tagName.match(/^(h|H)[1-6]$/) != null){elementarrayselect[idx] = elementarray[i];idx++;}if(elementarray[i].tagName == \"SPAN\"){if(elementarray[i].id != \"\"){elementarrayselect[idx] = elementarray[i];idx++;}}if(elementarray[i].tagName == \"FIGUECAPTION\"){elementarrayselect[idx] = elementarray[i];idx++;}}for(var i=0; i<elementarrayselect.length; i++){if(elementarrayselect[i].id != null && elementarrayselect[i].id == elm.id){if(i+1 < elementarrayselect.length){return elementarrayselect[i+1];}else{return null;}break;}}return null;}return null;}')");
-					using (dynamic phraseFunction = resPrev)
+					using (dynamic phraseFunction = resPhrase)
 					{
 						if (phraseFunction != null)
 						{
 							// A second argument of 1 looks up the phrase itself rather than its
 							// previous or next element. The result is [id, textContent length].
-							dynamic resultPrev = phraseFunction(anchorId, 1);
-							if (resultPrev != null)
+							dynamic resultPhrase = phraseFunction(anchorId, 1);
+							if (resultPhrase != null)
 							{
 								// This is tested before the end case, so an empty phrase reports
 								// "begin".
@@ -49,7 +49,7 @@ namespace Velvevio.Controls.Browser
 								{
 									return "begin";
 								}
-								else if (anchorOffset == (int)resultPrev[1])
+								else if (anchorOffset == (int)resultPhrase[1])
 								{
 									return "end";
 								}
