@@ -27,7 +27,7 @@ namespace Velvevio.Controls.Browser
                 slimLock.EnterWriteLock();
                 String result = String.Empty;
                 String posFlag = String.Empty;
-                String error = String.Empty;
+                String divideId = String.Empty;
 
                 // 编辑位置为图片、编辑语句开头为0
                 if (insertPosType.Contains("image"))
@@ -77,7 +77,7 @@ namespace Velvevio.Controls.Browser
                         if (isTableDivHrImgUlinClip || (list != null && list.Count > 1))
                         {
                            // 中间编辑的文字不做粘贴，因此图片、表格等只能在开头或者结尾插入
-                            if (DivPhrase(ref error))
+                            if (DivPhrase(ref divideId))
                             {
                                 posFlag = "begin";
                             }
@@ -116,9 +116,9 @@ namespace Velvevio.Controls.Browser
                 }
                 else
                 {
-                    // Here error holds the phrase index returned by DivPhrase. It is empty when no
+                    // Here divideId holds the phrase id returned by DivPhrase. It is empty when no
                     // split happened.
-                    result = TextPaste(html, list, error, true) ? String.Empty : "TextBeforePaste";
+                    result = TextPaste(html, list, divideId, true) ? String.Empty : "TextBeforePaste";
                 }
 
                 return result;
