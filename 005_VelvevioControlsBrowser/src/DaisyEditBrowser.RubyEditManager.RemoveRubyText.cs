@@ -478,7 +478,7 @@ namespace Velvevio.Controls.Browser
                                         // document order. The same list decides which end is the
                                         // start inside the selection function, so the two indexes
                                         // below agree with selectedinfo.
-                                        dynamic ids = (JSObject)outer.ExecuteJavascriptWithResult(
+                                        dynamic getAllIds = (JSObject)outer.ExecuteJavascriptWithResult(
                                                     @"new Function('return getAllPhraseId();" +
                                                         @"function getAllPhraseId(){" +
                                                             @"var elements = document.getElementsByTagName(""span"");" +
@@ -490,13 +490,13 @@ namespace Velvevio.Controls.Browser
                                                             @"}" +
                                                             @"return ids;" +
                                                         @"}')");
-                                        using (ids)
+                                        using (getAllIds)
                                         {
                                             if (selectedinfo == null)
                                             {
                                                 return false;
                                             }
-                                            object[] phraseids = ids();
+                                            object[] phraseids = getAllIds();
                                             // The ids come back as an object[] of strings;
                                             // wrapping them in JSValue lets FindIndex compare by
                                             // string value.
