@@ -18,7 +18,7 @@ namespace Velvevio.Controls.Browser
                 {
                     // This returns [textAlign, textIndent] of the nearest p around the selection
                     // anchor, or null.
-                    dynamic paragraph = (JSObject)outer.ExecuteJavascriptWithResult(
+                    dynamic getParagraphStyle = (JSObject)outer.ExecuteJavascriptWithResult(
                         "new Function('var paragraph = getCurrentParagraph(null);" +
                         "if(paragraph != null){" +
                             "return [paragraph.style.textAlign, paragraph.style.textIndent];}" +
@@ -36,7 +36,7 @@ namespace Velvevio.Controls.Browser
                         "node = node.parentNode;}" +
                         " while(node != null);" +
                         "return null;}')");
-                    using (paragraph)
+                    using (getParagraphStyle)
                     {
                         // With an undefined id this acts on the paragraph at the cursor; otherwise
                         // it acts on the element with that id.
@@ -61,9 +61,9 @@ namespace Velvevio.Controls.Browser
                             "return null;}')");
                         using (textIndentChange)
                         {
-                            if ((null != paragraph) && (null != textIndentChange))
+                            if ((null != getParagraphStyle) && (null != textIndentChange))
                             {
-                                dynamic currentStyle = paragraph();
+                                dynamic currentStyle = getParagraphStyle();
                                 // This is null when the selection anchor has no p ancestor, and
                                 // then nothing is changed.
                                 if (null == currentStyle)
