@@ -124,15 +124,15 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xml {
                   // The parent element decides where the group goes: under the current table node
                   // for td, the current frame node for div, the enclosing group for list, or the
                   // root otherwise.
-                  var prev = dom.GetParentElement(current);
-                  var prevName = dom.GetName(prev);
-                  if (prevName.Equals("td")) {
+                  var parent = dom.GetParentElement(current);
+                  var parentName = dom.GetName(parent);
+                  if (parentName.Equals("td")) {
                     be.OuterElement = ElementType.Table;
                     tableN.Nodes.Add(list_groupN);
-                  } else if (prevName.Equals("div")) {
+                  } else if (parentName.Equals("div")) {
                     be.OuterElement = ElementType.Frame;
                     divN.Nodes.Add(list_groupN);
-                  } else if (prevName.Equals("list")) {
+                  } else if (parentName.Equals("list")) {
                     parent_groupN.Nodes.Add(list_groupN);
                   } else {
                     syncTreeNode.Nodes.Add(list_groupN);
