@@ -283,8 +283,8 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
             {
                 case "text":
                     {
-                        TextElement syncPar = new TextElement();
-                        syncPar.SyncID = id;
+                        TextElement syncText = new TextElement();
+                        syncText.SyncID = id;
 
                         // テキストの参照先の取得
                         string src = dom.GetAttribute(obj, "src");
@@ -299,17 +299,17 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
                             {
                                 // The file part is resolved against this document's path, and
                                 // LocalPath turns it into a file system path.
-                                syncPar.Url = new Uri(new Uri(dom.Path), array[0]).LocalPath;
+                                syncText.Url = new Uri(new Uri(dom.Path), array[0]).LocalPath;
                             }
                             else
                             {
-                                syncPar.Url = string.Empty;
+                                syncText.Url = string.Empty;
                             }
 
                             if (1 < array.Length)
                             {
-                                syncPar.TextID = array[1];
-                                syncPar.NaviID = array[1];
+                                syncText.TextID = array[1];
+                                syncText.NaviID = array[1];
                             }
 
                             // スキップ情報の設定
@@ -327,24 +327,24 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
                                     string fileName = src.Replace(".xhtml", string.Empty);
                                     
                                     // 初期設定では、normalを設定
-                                    syncPar.SkipName = "normal";
+                                    syncText.SkipName = "normal";
                                     
                                     // スキップ情報がある場合、スキップ情報を設定
                                     if (skipDictionary != null && skipDictionary.ContainsKey(fileName))
                                     {
-                                        syncPar.SkipName = skipDictionary[fileName];
+                                        syncText.SkipName = skipDictionary[fileName];
                                     }
                                 }
                                 else
                                 {
                                     // Any type other than pagebreak is used as the skip name
                                     // exactly as written.
-                                    syncPar.SkipName = type;
+                                    syncText.SkipName = type;
                                 }
                             }
                         }
 
-                        return syncPar;
+                        return syncText;
                     }
                 case "audio":
                     {
@@ -355,13 +355,13 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
                             return new BaseElement();
                         }
 
-                        AudioElement syncPage = new AudioElement();
-                        syncPage.SyncID = id;
+                        AudioElement syncAudio = new AudioElement();
+                        syncAudio.SyncID = id;
 
                         // オーディオ要素の取得
-                        SetAudioInfo(obj, syncPage);
+                        SetAudioInfo(obj, syncAudio);
 
-                        return syncPage;
+                        return syncAudio;
                     }
                 case "par":
                     {
