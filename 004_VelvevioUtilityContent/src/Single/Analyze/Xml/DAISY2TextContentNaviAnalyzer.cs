@@ -120,10 +120,10 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xml
     /// </summary>
     protected override ElementType GetSkippableType(object obj)
     {
-      string page = dom.GetAttribute(obj, "class");
-      if (!string.IsNullOrEmpty(page))
+      string className = dom.GetAttribute(obj, "class");
+      if (!string.IsNullOrEmpty(className))
       {
-        switch (page.ToLower())
+        switch (className.ToLower())
         {
           case "page-normal":
             return ElementType.PageNormal;
@@ -147,10 +147,10 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xml
 
     private ElementType GetElementType(object obj)
     {
-      string page = dom.GetAttribute(obj, "class");
-      if (!string.IsNullOrEmpty(page))
+      string className = dom.GetAttribute(obj, "class");
+      if (!string.IsNullOrEmpty(className))
       {
-        switch (page.ToLower())
+        switch (className.ToLower())
         {
           case "page-normal":
             return ElementType.PageNormal;
