@@ -1866,14 +1866,14 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
             #endregion ol isn't supported tag -> ul
 
             #region theadが対応していない th td
-            foreach (XElement thead in sectionElement.Descendants(ns + "th"))
+            foreach (XElement th in sectionElement.Descendants(ns + "th"))
             {
-                XElement ul = new XElement(ns + "td");
-                foreach (XElement li in thead.Descendants())
+                XElement td = new XElement(ns + "td");
+                foreach (XElement descendant in th.Descendants())
                 {
-                    ul.Add(li);
+                    td.Add(descendant);
                 }
-                thead.AddAfterSelf(ul);
+                th.AddAfterSelf(td);
             }
 
             element = (XElement)xhtml.GetFirstChildElement(sectionElement);
