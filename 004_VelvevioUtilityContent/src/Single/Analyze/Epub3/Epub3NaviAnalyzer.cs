@@ -1309,10 +1309,10 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
 			}
 			else
 			{
-				object[] strings = dom.GetChildElements(obj, "a");
-				if(strings != null && strings.Count() > 0)
+				object[] anchors = dom.GetChildElements(obj, "a");
+				if(anchors != null && anchors.Count() > 0)
 				{
-					string href = dom.GetAttribute(strings[0], "href");
+					string href = dom.GetAttribute(anchors[0], "href");
 					if (!string.IsNullOrEmpty(href))
 					{
 						// An href such as "p1.xhtml#pg5" becomes the dictionary key "p1#pg5".
