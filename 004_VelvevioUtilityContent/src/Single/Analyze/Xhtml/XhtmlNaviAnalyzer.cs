@@ -124,9 +124,9 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml {
 							}
 						}
 						object parent = this.dom.GetParentElement(obj);
-						string row = this.dom.GetAttribute(parent, "class");
-						if (!string.IsNullOrEmpty(row)) {
-							se.Column = row;
+						string column = this.dom.GetAttribute(parent, "class");
+						if (!string.IsNullOrEmpty(column)) {
+							se.Column = column;
 						}
 
 						return se;
