@@ -1428,10 +1428,10 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
                     return false;
                 }
 
-                // existsError stays true only while every element maps to a skippable type. The first
+                // allMapped stays true only while every element maps to a skippable type. The first
                 // element that does not map stops the loop, and nothing is written for any of them. An
                 // empty list also returns false because list.Count is 0.
-                bool existsError = true;
+                bool allMapped = true;
                 List<object[]> list = new List<object[]>();
                 foreach (SkippableElement element in elements)
                 {
@@ -1445,12 +1445,12 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
                     }
                     else
                     {
-                        existsError = false;
+                        allMapped = false;
                         break;
                     }
                 }
 
-                return existsError && list.Count > 0 && access.SetSkippableElements(list);
+                return allMapped && list.Count > 0 && access.SetSkippableElements(list);
             }
             finally
             {
