@@ -388,7 +388,7 @@ namespace Velvevio.Utility.Content.Single.Convert.Daisy.Daisy2
             return true;
         }
 
-        public virtual bool AddFrameElement(object parent, FrameElement table)
+        public virtual bool AddFrameElement(object parent, FrameElement frame)
         {
             return true;
         }
