@@ -343,15 +343,15 @@ namespace Velvevio.Utility.Content.Single.Convert.Core
                                 // side becomes the parent of the next child.
                                 while (!this.IsCancel)
                                 {
-                                    var parent = this.analyzer.GetFirstChild();
-                                    if (parent == null)
+                                    var firstChild = this.analyzer.GetFirstChild();
+                                    if (firstChild == null)
                                     {
                                         break;
                                     }
 
                                     curSyncParent = syncConverter.GetCurrent();
-                                    if (!AddSyncElement(curSyncParent, parent)) return false;
-                                    if (!AddNaviElement(parent)) return false;
+                                    if (!AddSyncElement(curSyncParent, firstChild)) return false;
+                                    if (!AddNaviElement(firstChild)) return false;
                                     SetPercentProgress(this.analyzer);
                                 }
                             }
@@ -508,9 +508,9 @@ namespace Velvevio.Utility.Content.Single.Convert.Core
 
             if (element is ParElement)
             {
-                ParElement parent = (ParElement)element;
+                ParElement par = (ParElement)element;
                 // Every non-page skippable par gets its own entry with a null SkippableElement.
-                if (parent.IsSkippable && !parent.SkippableType.HasFlag(ElementType.Page))
+                if (par.IsSkippable && !par.SkippableType.HasFlag(ElementType.Page))
                 {
                     if (!naviConverter.AddSkippableElement(null, element, MakeNaviID(), this.syncFilePath, this.curSyncID))
                     {
