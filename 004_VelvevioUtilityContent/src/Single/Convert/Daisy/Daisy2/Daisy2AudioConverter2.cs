@@ -54,7 +54,6 @@ namespace Velvevio.Utility.Content.Single.Convert.Daisy.Daisy2
                         (text.TextType == ElementType.Skippable && text.SkipName.Equals("pagebreak")) ||
                         text.TextType == ElementType.Block)
                     {
-                        var section = ((Daisy2NaviConverter)this.naviConverter).NccName;
                         XElement par = null;
 
                         // Sections are compared by reference, so each section element gets one
