@@ -115,11 +115,11 @@ namespace Velvevio.Utility.Content.Single.Convert.Daisy.Daisy2
         /// </summary>
         private void AddParTextElement(object parent, object par)
         {
-            var section = ((Daisy2NaviConverter)this.naviConverter).NccName;
+            var nccName = ((Daisy2NaviConverter)this.naviConverter).NccName;
             this.syncConverter.AddParElement(parent, null, null, MakeNaviID(), MakeSyncID());
             
             par = this.syncConverter.GetCurrent();
-            this.syncConverter.AddTextElement(par, null, section, this.curNaviID, this.curSyncID);
+            this.syncConverter.AddTextElement(par, null, nccName, this.curNaviID, this.curSyncID);
         }
 
         /// <summary>
