@@ -2509,14 +2509,14 @@ namespace Velvevio.Utility.Content.Single.Authoring.Xml
             if (xelement.Attribute("smilref") == null && RequestTableID != null)
             {
                 string[] urlSplits = url.Split('#');
-                string mp3 = urlSplits[0];
+                string smilName = urlSplits[0];
 
                 //XMLファイルのフォルダと結合
-                urlSplits[0] = Path.Combine(Path.GetDirectoryName(this.xmlPath), mp3);
+                urlSplits[0] = Path.Combine(Path.GetDirectoryName(this.xmlPath), smilName);
                 string textid = (string)RequestTableID(this, new SimpleEventArgs<string[]>(urlSplits));
 
                 //ファイル名
-                xelement.SetAttributeValue("smilref", string.Format("{0}#{1}", mp3, textid));
+                xelement.SetAttributeValue("smilref", string.Format("{0}#{1}", smilName, textid));
             }
 
             return  xelement;
