@@ -347,19 +347,19 @@ namespace Velvevio.Utility.Content.Single.Analyze.Html
                         // Earlier siblings are scanned. If a P or SPAN comes first, the default
                         // TextType is kept; if a TABLE or IMG comes first, this span starts a
                         // paragraph. With neither, the default is kept.
-                        object parent = dom.GetPrevElement(obj);
-                        while (parent != null)
+                        object prev = dom.GetPrevElement(obj);
+                        while (prev != null)
                         {
-                            if (dom.GetName(parent).Equals("P") || dom.GetName(parent).Equals("SPAN"))
+                            if (dom.GetName(prev).Equals("P") || dom.GetName(prev).Equals("SPAN"))
                             {
                                 break;
                             }
-                            else if (dom.GetName(parent).Equals("TABLE") || dom.GetName(parent).Equals("IMG"))
+                            else if (dom.GetName(prev).Equals("TABLE") || dom.GetName(prev).Equals("IMG"))
                             {
                                 span.TextType = ElementType.Paragraph;
                                 break;
                             }
-                            parent = dom.GetPrevElement(parent);
+                            prev = dom.GetPrevElement(prev);
                         }
                         return span;
                     case "BR":
