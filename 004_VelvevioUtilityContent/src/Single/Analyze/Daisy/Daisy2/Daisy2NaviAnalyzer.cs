@@ -597,8 +597,8 @@ namespace Velvevio.Utility.Content.Single.Analyze.Daisy.Daisy2
                         xhtml = CreateVelvevioDom(TypeName);
                         xhtml.Load(new Uri(new Uri(dom.Path), srcAry[0]).LocalPath);
 
-                        var body = xhtml.GetElement(srcAry[1]);
-                        var div = xhtml.GetParentElement(body);
+                        var target = xhtml.GetElement(srcAry[1]);
+                        var div = xhtml.GetParentElement(target);
 
                         if (xhtml.GetName(div).Equals("div"))
                         {
