@@ -748,14 +748,14 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml
                             Match m = wregex.Match(wParent);
                             if (m.Success)
                             {
-                                XElement wchild = (XElement)dom.GetParentElement(wChild);
+                                XElement wParentElement = (XElement)dom.GetParentElement(wChild);
                                 //親要素がfigureでなければ
-                                if (!wchild.Name.LocalName.ToLower().Equals("figure"))
+                                if (!wParentElement.Name.LocalName.ToLower().Equals("figure"))
                                 {
                                     // The figure is created in the parent's default namespace.
                                     // This keeps it in the XHTML namespace, so later lookups by
                                     // local name find it.
-                                    XElement wInsertEle = new XElement(wchild.GetDefaultNamespace() + "figure");
+                                    XElement wInsertEle = new XElement(wParentElement.GetDefaultNamespace() + "figure");
 
                                     //画像が入っていた場合は、図の下のキャプションまで取得を行う
                                     XElement wWorkEle;
