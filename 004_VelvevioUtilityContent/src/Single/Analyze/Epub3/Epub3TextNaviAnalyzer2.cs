@@ -351,7 +351,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
                     string langage = opf.GetValue(subelements[0]);
                     // Only ja, ar and en are shortened to two letters, so en-US becomes en. Any
                     // other value, such as fr-FR, is kept whole.
-                    IEnumerable<string> filter = new string[] { "ja", "ar", "en" }.Where(type => type.Equals(langage.Substring(0, 2)));
+                    IEnumerable<string> filter = new string[] { "ja", "ar", "en" }.Where(code => code.Equals(langage.Substring(0, 2)));
                     if (filter.Count() > 0)
                     {
                         ContentInfo.Language = filter.First();
