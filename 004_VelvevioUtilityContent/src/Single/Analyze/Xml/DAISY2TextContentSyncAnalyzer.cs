@@ -32,14 +32,14 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xml
       object[] values = dom.GetElements(rext);
       if (values.Length != 0)
       {
-        List<object> values2 = new List<object>();
+        List<object> sequence = new List<object>();
         foreach (var i in values.Select((value, index) => new { value, index }))
         {
           // Divs whose class is exactly "tate", "rtl" or "ltr" (case-sensitive) are dropped from
           // the sequence. Their children are still reached through their own entries.
           if (!(dom.GetName(i.value) == "div" && (dom.GetAttribute(i.value, "class") == "tate" || dom.GetAttribute(i.value, "class") == "rtl" || dom.GetAttribute(i.value, "class") == "ltr")))
           {
-            values2.Add(i.value);
+            sequence.Add(i.value);
             // The heading's first anchor is inserted right after it. The "a" case of
             // ConvertElement then turns it into the heading's text element carrying the heading's
             // id. A heading without an anchor adds nothing.
@@ -49,20 +49,20 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xml
 
               if (anchor != null)
               {
-                values2.Add(anchor);
+                sequence.Add(anchor);
               }
             }
           }
         }
 
 
-        values = values2.ToArray();
-        int index2 = 0;
+        values = sequence.ToArray();
+        int position = 0;
 
-        object obj2 = values[index2];
+        object current = values[position];
 
         outerTagRegex = new Regex(@"(^<.*?>|</([a-z]|[A-Z])*?>$)");
-        BaseElement element = ConvertElement(obj2);
+        BaseElement element = ConvertElement(current);
 
         if (element != null)
         {
@@ -77,7 +77,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xml
           // resets it to 0.
           int level = 0;
 
-          while (index2 < values.Length)
+          while (position < values.Length)
           {
             if (element != null)
             {
@@ -107,7 +107,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xml
                 }
                 // Stops once the last element is placed, because the advance at the bottom of the
                 // loop would index past the end.
-                if (index2 >= values.Length - 1)
+                if (position >= values.Length - 1)
                 {
                   return;
                 }
@@ -117,7 +117,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xml
                 frame = new TreeNode();
                 frame.Tag = element;
                 syncTreeNode.Nodes.Add(frame);
-                if (index2 >= values.Length - 1)
+                if (position >= values.Length - 1)
                 {
                   return;
                 }
@@ -132,7 +132,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xml
                   TreeNode parentList = list;
                   list = new TreeNode();
                   list.Tag = element;
-                  object parentObject = dom.GetParentElement(obj2);
+                  object parentObject = dom.GetParentElement(current);
                   string parentName = dom.GetName(parentObject);
                   if (parentName.Equals("td"))
                   {
@@ -160,7 +160,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xml
                   list.Nodes.Add(li);
                 }
 
-                if (index2 >= values.Length - 1)
+                if (position >= values.Length - 1)
                 {
                   return;
                 }
@@ -168,7 +168,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xml
               }
               else
               {
-                object parent = dom.GetParentElement(obj2);
+                object parent = dom.GetParentElement(current);
                 string parentName = dom.GetName(parent);
                 TreeNode node = new TreeNode();
 
@@ -206,7 +206,7 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xml
                   {
                     ((ImageElement)element).Level = level;
                   }
-                  if (!dom.GetName(obj2).Equals("a"))
+                  if (!dom.GetName(current).Equals("a"))
                   {
                     level = 0;
                   }
@@ -221,20 +221,20 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xml
 
                 parentNode.Nodes.Add(node);
 
-                if (index2 >= values.Length - 1)
+                if (position >= values.Length - 1)
                 {
                   break;
                 }
 
               }
             }
-            obj2 = values[++index2];
-            element = ConvertElement(obj2);
+            current = values[++position];
+            element = ConvertElement(current);
 
             // Each ul reached through the preceding sibling and then its last-child chain closes
             // one list level. For example, an element right after a closed nested ul pops back to
             // the outer list.
-            object previous = dom.GetPrevElement(obj2);
+            object previous = dom.GetPrevElement(current);
             while (previous != null)
             {
               if (dom.GetName(previous).Equals("ul"))
