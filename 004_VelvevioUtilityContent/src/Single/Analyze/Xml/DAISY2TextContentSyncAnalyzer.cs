@@ -283,10 +283,10 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xml
               return SetFrame(obj);
             case "hr":
               BoundaryElement boundary = new BoundaryElement();
-              object parents = dom.GetParentElement(obj);
-              if (dom.GetName(parents).Equals("div"))
+              object hrParent = dom.GetParentElement(obj);
+              if (dom.GetName(hrParent).Equals("div"))
               {
-                boundary.Align = GetClassAttribute(parents);
+                boundary.Align = GetClassAttribute(hrParent);
               }
               return boundary;
             case "ul":
@@ -330,10 +330,10 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xml
               return new SectionElement() { Level = int.Parse(string.Concat(string.Empty, name[1])) };
 
             case "a":
-              object parents2 = dom.GetParentElement(obj);
-              if (parents2 != null && Regex.IsMatch(dom.GetName(parents2), "h[1-6]"))
+              object anchorParent = dom.GetParentElement(obj);
+              if (anchorParent != null && Regex.IsMatch(dom.GetName(anchorParent), "h[1-6]"))
               {
-                return CreateTextElement(obj, dom.GetAttribute(parents2, "id"));
+                return CreateTextElement(obj, dom.GetAttribute(anchorParent, "id"));
               }
               return null;
 
