@@ -131,10 +131,10 @@ namespace Velvevio.Utility.Content.Single.Convert.Core
                     this.lastSection = (SectionElement)this.analyzer.Section;
                     // The clone receives the generated ID. lastSection keeps the analyzer's own
                     // instance for the identity check.
-                    SectionElement element2 = (SectionElement)this.lastSection.Clone();
+                    SectionElement copy = (SectionElement)this.lastSection.Clone();
                     // naviID is passed as null because SetElementID has already put the ID on the
                     // element.
-                    if (!this.naviConverter.AddSectionElement((SectionElement)SetElementID(element2), text, null, text.Url, text.TextID))
+                    if (!this.naviConverter.AddSectionElement((SectionElement)SetElementID(copy), text, null, text.Url, text.TextID))
                     {
                         return false;
                     }
@@ -145,8 +145,8 @@ namespace Velvevio.Utility.Content.Single.Convert.Core
                 else if (this.analyzer.Block.Type.HasFlag(ElementType.BlockDisplay) && lastBlock != this.analyzer.Block)
                 {
                     this.lastBlock = (BlockElement)this.analyzer.Block;
-                    BlockElement element2 = (BlockElement)this.lastBlock.Clone();
-                    if (!this.naviConverter.AddBlockElement((BlockElement)SetElementID(element2), text, null, text.Url, text.TextID))
+                    BlockElement copy = (BlockElement)this.lastBlock.Clone();
+                    if (!this.naviConverter.AddBlockElement((BlockElement)SetElementID(copy), text, null, text.Url, text.TextID))
                     {
                         return false;
                     }
@@ -173,8 +173,8 @@ namespace Velvevio.Utility.Content.Single.Convert.Core
                         }
 
                         this.lastPage = (SkippableElement)this.analyzer.Page;
-                        SkippableElement element2 = (SkippableElement)this.lastPage.Clone();
-                        if (!naviConverter.AddSkippableElement((SkippableElement)SetElementID(element2), text, null, text.Url, text.TextID))
+                        SkippableElement copy = (SkippableElement)this.lastPage.Clone();
+                        if (!naviConverter.AddSkippableElement((SkippableElement)SetElementID(copy), text, null, text.Url, text.TextID))
                         {
                             return false;
                         }
