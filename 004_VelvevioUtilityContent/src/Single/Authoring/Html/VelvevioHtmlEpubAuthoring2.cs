@@ -110,11 +110,11 @@ namespace Velvevio.Utility.Content.Single.Authoring.Html
 						}
 					}
 				}
-				XElement element2 = this.ConvertTag("span", element.Value);
-				element2.SetAttributeValue("id", textid);
+				XElement span = this.ConvertTag("span", element.Value);
+				span.SetAttributeValue("id", textid);
 				// epub:type attribute in the OPS namespace.
-				element2.SetAttributeValue(XNamespace.Get("http://www.idpf.org/2007/ops") + "type", epubType);
-				element2.SetAttributeValue("class", epubClass);
+				span.SetAttributeValue(XNamespace.Get("http://www.idpf.org/2007/ops") + "type", epubType);
+				span.SetAttributeValue("class", epubClass);
 
 				XElement parent = this.last;
 				XElement target = null;
@@ -141,7 +141,7 @@ namespace Velvevio.Utility.Content.Single.Authoring.Html
 					}
 				}
 
-				target.Add(element2);
+				target.Add(span);
 				return true;
 			}
 			finally
@@ -239,25 +239,25 @@ namespace Velvevio.Utility.Content.Single.Authoring.Html
 			// result is discarded and true is still returned.
 			if (element != null && !String.IsNullOrEmpty(element.SkipName))
 			{
-				ElementType type2;
+				ElementType elementType;
 				// ページ、欄外系
 				switch (element.SkipName)
 				{
-					case "normal": type2 = ElementType.PageNormal; break;
-					case "front": type2 = ElementType.PageFront; break;
-					case "special": type2 = ElementType.PageSpecial; break;
-					case "help": type2 = ElementType.Prodnote; break;
-					case "sidebar": type2 = ElementType.Sidebar; break;
-					case "annotation": type2 = ElementType.Annotation; break;
-					case "index": type2 = ElementType.LineNumber; break;
-					case "note": type2 = ElementType.Note; break;
-					case "noteref": type2 = ElementType.Noteref; break;
-					default: type2 = ElementType.None; break;
+					case "normal": elementType = ElementType.PageNormal; break;
+					case "front": elementType = ElementType.PageFront; break;
+					case "special": elementType = ElementType.PageSpecial; break;
+					case "help": elementType = ElementType.Prodnote; break;
+					case "sidebar": elementType = ElementType.Sidebar; break;
+					case "annotation": elementType = ElementType.Annotation; break;
+					case "index": elementType = ElementType.LineNumber; break;
+					case "note": elementType = ElementType.Note; break;
+					case "noteref": elementType = ElementType.Noteref; break;
+					default: elementType = ElementType.None; break;
 				}
-				SkippableElement element2 = new SkippableElement(type2);
-				element2.TextID = element.TextID;
-				element2.Value = ((TextEXElement)element).Value;
-				this.AddSkippableElement(element2, element.Url, element.TextID);
+				SkippableElement skippableElement = new SkippableElement(elementType);
+				skippableElement.TextID = element.TextID;
+				skippableElement.Value = ((TextEXElement)element).Value;
+				this.AddSkippableElement(skippableElement, element.Url, element.TextID);
 				return true;
 			}
 
