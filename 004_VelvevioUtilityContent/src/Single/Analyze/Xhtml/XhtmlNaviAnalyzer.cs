@@ -84,9 +84,9 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml {
 						if(be.Type == ElementType.Section) {
 							// Only the first link element's href is checked. When the page has no
 							// link element, the IsVertical setting is used instead.
-							var objs2 = this.dom.GetElements("link");
-							if (objs2 != null) {
-								var href = this.dom.GetAttribute(objs2[0], "href");
+							var links = this.dom.GetElements("link");
+							if (links != null) {
+								var href = this.dom.GetAttribute(links[0], "href");
 								if (Regex.IsMatch(href, @".*ebook_style_v.css")) {
 									((SectionElement)be).VerticalWrite = true;
 								}

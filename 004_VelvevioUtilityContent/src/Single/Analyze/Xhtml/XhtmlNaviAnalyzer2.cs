@@ -100,8 +100,8 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml {
 						ElementType.Sidebar))) {
 						// 縦書きコンテンツかどうかを取得
 						if(be.Type == ElementType.Section) {
-							var objs2 = this.dom.GetElements("link");
-							var href = (objs2 != null && 0 < objs2.Length) ? this.dom.GetAttribute(objs2[0], "href") : string.Empty;
+							var links = this.dom.GetElements("link");
+							var href = (links != null && 0 < links.Length) ? this.dom.GetAttribute(links[0], "href") : string.Empty;
 							if (Regex.IsMatch(href, @".*ebook_style_v.css")) {
 								((SectionElement)be).VerticalWrite = true;
 							}
