@@ -75,7 +75,7 @@ namespace Velvevio.Utility.Content.Single.Convert.DB
 		public virtual bool CloseFile()
 		{
 			if (xdoc != null) {
-				XElement elm1 = new XElement(root.Name.Namespace + "meta",
+				XElement idFormatMeta = new XElement(root.Name.Namespace + "meta",
 					new XAttribute("name", "velvevio:idformat"), new XAttribute("content", "t{0,0:D7}"));
 
 				// idmax is the larger of the id count and the number in the highest id, over every
@@ -93,11 +93,11 @@ namespace Velvevio.Utility.Content.Single.Convert.DB
 					}
 				}
 
-				var elm2 = new XElement(root.Name.Namespace + "meta",
+				var idMaxMeta = new XElement(root.Name.Namespace + "meta",
 					new XAttribute("name", "velvevio:idmax"), new XAttribute("content", n));
 
-				head.Add(elm1);
-				head.Add(elm2);
+				head.Add(idFormatMeta);
+				head.Add(idMaxMeta);
 
 				xdoc.Save(Path);
 				// Cleared so that a second CloseFile writes nothing.
