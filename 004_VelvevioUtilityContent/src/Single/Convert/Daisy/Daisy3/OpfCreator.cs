@@ -143,25 +143,25 @@ namespace Velvevio.Utility.Content.Single.Convert.Daisy.Daisy3
 
 				XElement xxc = new XElement(root.Name.Namespace + "x-metadata");
 
-				string[] names2 = { "dtb:sourceDate", "dtb:sourcePublisher", "dtb:multimediaType", "dtb:multimediaContent", "dtb:totalTime" };
+				string[] xMetaNames = { "dtb:sourceDate", "dtb:sourcePublisher", "dtb:multimediaType", "dtb:multimediaContent", "dtb:totalTime" };
 				// Audio and text give textPartAudio when IsPartAudio, else audioFullText; audio
 				// only gives audioNCX; anything else gives textNCX.
-				string[] values2 = {
+				string[] xMetaValues = {
 									contentInfo.SourceDate,
 									contentInfo.SourcePublisher,
 									ExistAudio && ExistText ? (IsPartAudio == true ? "textPartAudio" : "audioFullText") :ExistAudio ? "audioNCX": "textNCX",
 									ExistText ? "text" : "audio",
 									ConvertInteger.ToTimeString(contentInfo.TotalTime, true),
 								   };
-				for (int i = 0; i < names2.Length && i < values2.Length; i++)
+				for (int i = 0; i < xMetaNames.Length && i < xMetaValues.Length; i++)
 				{
 					// 値が空の場合はメタデータを作らない
-					if (!string.IsNullOrEmpty(values2[i]))
+					if (!string.IsNullOrEmpty(xMetaValues[i]))
 					{
 						xxc.Add(new XElement(
 							root.Name.Namespace + "meta",
-							new XAttribute("name", names2[i]),
-							new XAttribute("content", values2[i])));
+							new XAttribute("name", xMetaNames[i]),
+							new XAttribute("content", xMetaValues[i])));
 					}
 				}
 				// Each narrator gets its own meta.
