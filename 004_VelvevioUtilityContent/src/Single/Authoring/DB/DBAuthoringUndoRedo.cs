@@ -412,12 +412,12 @@ namespace Velvevio.Utility.Content.Single.Authoring.DB
 				itemSectionInfo.SectionId = secid;
 				itemSection.SectionInfoList.Add(itemSectionInfo);
 
-				OperationItemSection.SectionInfo itemSectionInfo2 = new OperationItemSection.SectionInfo();
+				OperationItemSection.SectionInfo newSectionInfo = new OperationItemSection.SectionInfo();
 				t_phrase phrase = this.access.GetPhraseElement(phrid) as t_phrase;
 				if (phrase != null)
 				{
-					itemSectionInfo2.SectionId = phrase.phraseid.ToString();
-					itemSection.SectionInfoList.Add(itemSectionInfo2);
+					newSectionInfo.SectionId = phrase.phraseid.ToString();
+					itemSection.SectionInfoList.Add(newSectionInfo);
 					operationItems.OperationItemList.Add(itemSection);
 				}
 			}
