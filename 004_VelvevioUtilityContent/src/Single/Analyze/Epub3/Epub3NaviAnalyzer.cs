@@ -554,14 +554,14 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
 
 					if ((objMeta1 != null) && (this.opf.GetName(objMeta1).Equals("meta")))
 					{
-						string str1 = this.opf.GetAttribute(objMeta1, "id");
-						if (!string.IsNullOrEmpty(str1))
+						string metaId = this.opf.GetAttribute(objMeta1, "id");
+						if (!string.IsNullOrEmpty(metaId))
 						{
-							if (str1.Equals("date"))
+							if (metaId.Equals("date"))
 							{
 								this.ContentInfo.SourceDate = this.opf.GetValue(objMeta1);
 							}
-							if (str1.Equals("publisher"))
+							if (metaId.Equals("publisher"))
 							{
 								this.ContentInfo.SourcePublisher = this.opf.GetValue(objMeta1);
 							}
@@ -572,14 +572,14 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
 
 					if ((objMeta2 != null) && (this.opf.GetName(objMeta2).Equals("meta")))
 					{
-						string str2 = this.opf.GetAttribute(objMeta2, "id");
-						if (!string.IsNullOrEmpty(str2))
+						string metaId = this.opf.GetAttribute(objMeta2, "id");
+						if (!string.IsNullOrEmpty(metaId))
 						{
-							if (str2.Equals("date"))
+							if (metaId.Equals("date"))
 							{
 								this.ContentInfo.SourceDate = this.opf.GetValue(objMeta2);
 							}
-							if (str2.Equals("publisher"))
+							if (metaId.Equals("publisher"))
 							{
 								this.ContentInfo.SourcePublisher = this.opf.GetValue(objMeta2);
 							}
