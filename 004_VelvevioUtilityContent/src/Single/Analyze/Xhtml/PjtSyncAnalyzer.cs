@@ -153,8 +153,8 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml {
       // Four border-side shorthands override the values found so far. Width, colour and style are
       // read from the text after the first shorthand. If no style keyword is there, style keeps
       // its earlier value.
-      var matches2 = Regex.Matches(original, @"(?<a1>border-(top|right|bottom|left)): *(?<v1>.+)(?<a2>border-(top|right|bottom|left)): *(?<v2>.+)(?<a3>border-(top|right|bottom|left)): *(?<v3>.+)(?<a4>border-(top|right|bottom|left)): *(?<v4>.+);?", RegexOptions.IgnoreCase);
-      foreach (Match match in matches2) {
+      var shorthandMatches = Regex.Matches(original, @"(?<a1>border-(top|right|bottom|left)): *(?<v1>.+)(?<a2>border-(top|right|bottom|left)): *(?<v2>.+)(?<a3>border-(top|right|bottom|left)): *(?<v3>.+)(?<a4>border-(top|right|bottom|left)): *(?<v4>.+);?", RegexOptions.IgnoreCase);
+      foreach (Match match in shorthandMatches) {
         string borderDet = match.Groups["v1"].Value;
         var wMatch = Regex.Match(borderDet, @"\d+px", RegexOptions.IgnoreCase);
         if (wMatch.Success)
@@ -225,14 +225,14 @@ namespace Velvevio.Utility.Content.Single.Analyze.Xhtml {
       // used, or an empty string when abbr is set.
       var matches = Regex.Matches(original, pattern, RegexOptions.IgnoreCase);
       if (matches.Count == 0) {
-        var matches2 = Regex.Matches(original, string.Format("{0}: (?<v1>[^;]+);?", roundAttrName), RegexOptions.IgnoreCase);
-        if (matches2.Count == 0) {
+        var shorthandMatches = Regex.Matches(original, string.Format("{0}: (?<v1>[^;]+);?", roundAttrName), RegexOptions.IgnoreCase);
+        if (shorthandMatches.Count == 0) {
           if (abbr == null)
             original = string.Format("{0}: {1};", roundAttrName, defaultValue);
           else
             original = string.Empty;
         } else {
-          foreach (Match match in matches2) {
+          foreach (Match match in shorthandMatches) {
             original = string.Format("{0}: {1};", roundAttrName, match.Groups["v1"].Value);
             break;
           }
