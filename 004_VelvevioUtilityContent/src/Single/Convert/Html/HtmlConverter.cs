@@ -274,14 +274,14 @@ namespace Velvevio.Utility.Content.Single.Convert.Html
                     // キャプション（上部）
                     if (img.IsCaptionUpper && string.IsNullOrEmpty(img.CaptionID) == false)
                     {
-                        string[] inputInfos1 = new string[2];
-                        inputInfos1[0] = img.Url;
-                        inputInfos1[1] = img.CaptionID;
-                        object result1 = GetHtmlConvertInfo(this, new Velvevio.Utility.Event.SimpleEventArgs<string[]>(inputInfos1));
-                        if (result1 != null)
+                        string[] captionInputs = new string[2];
+                        captionInputs[0] = img.Url;
+                        captionInputs[1] = img.CaptionID;
+                        object captionResult = GetHtmlConvertInfo(this, new Velvevio.Utility.Event.SimpleEventArgs<string[]>(captionInputs));
+                        if (captionResult != null)
                         {
-                            string[] outputInfos1 = (string[])result1;
-                            (element as ImageElement).CaptionID = outputInfos1[0];
+                            string[] captionOutputs = (string[])captionResult;
+                            (element as ImageElement).CaptionID = captionOutputs[0];
                             (authoring as VelvevioHtmlAuthoring).TextMax = ++textCount;
                         }
                         else
@@ -293,14 +293,14 @@ namespace Velvevio.Utility.Content.Single.Convert.Html
                     // 画像の代替テキスト
                     if (string.IsNullOrEmpty(img.AltID) == false)
                     {
-                        string[] inputInfos2 = new string[2];
-                        inputInfos2[0] = img.Url;
-                        inputInfos2[1] = img.AltID;
-                        object result2 = GetHtmlConvertInfo(this, new Velvevio.Utility.Event.SimpleEventArgs<string[]>(inputInfos2));
-                        if (result2 != null)
+                        string[] altInputs = new string[2];
+                        altInputs[0] = img.Url;
+                        altInputs[1] = img.AltID;
+                        object altResult = GetHtmlConvertInfo(this, new Velvevio.Utility.Event.SimpleEventArgs<string[]>(altInputs));
+                        if (altResult != null)
                         {
-                            string[] outputInfos2 = (string[])result2;
-                            (element as ImageElement).AltID = outputInfos2[0];
+                            string[] altOutputs = (string[])altResult;
+                            (element as ImageElement).AltID = altOutputs[0];
                             (authoring as VelvevioHtmlAuthoring).TextMax = ++textCount;
                         }
                         else
@@ -312,14 +312,14 @@ namespace Velvevio.Utility.Content.Single.Convert.Html
                     // キャプション（下部）
                     if (img.IsCaptionUpper == false && string.IsNullOrEmpty(img.CaptionID) == false)
                     {
-                        string[] inputInfos3 = new string[2];
-                        inputInfos3[0] = img.Url;
-                        inputInfos3[1] = img.CaptionID;
-                        object result3 = GetHtmlConvertInfo(this, new Velvevio.Utility.Event.SimpleEventArgs<string[]>(inputInfos3));
-                        if(result3 != null)
+                        string[] captionInputs = new string[2];
+                        captionInputs[0] = img.Url;
+                        captionInputs[1] = img.CaptionID;
+                        object captionResult = GetHtmlConvertInfo(this, new Velvevio.Utility.Event.SimpleEventArgs<string[]>(captionInputs));
+                        if(captionResult != null)
                         {
-                            string[] outputInfos3 = (string[])result3;
-                            (element as ImageElement).CaptionID = outputInfos3[0];
+                            string[] captionOutputs = (string[])captionResult;
+                            (element as ImageElement).CaptionID = captionOutputs[0];
                             (authoring as VelvevioHtmlAuthoring).TextMax = ++textCount;
                         }
                         else
@@ -338,14 +338,14 @@ namespace Velvevio.Utility.Content.Single.Convert.Html
                 {
                     if (string.IsNullOrEmpty(table.CaptionID) == false)
                     {
-                        string[] inputInfos4 = new string[2];
-                        inputInfos4[0] = table.Url;
-                        inputInfos4[1] = table.CaptionID;
-                        object result4 = GetHtmlConvertInfo(this, new Velvevio.Utility.Event.SimpleEventArgs<string[]>(inputInfos4));
-                        if (result4 != null)
+                        string[] captionInputs = new string[2];
+                        captionInputs[0] = table.Url;
+                        captionInputs[1] = table.CaptionID;
+                        object captionResult = GetHtmlConvertInfo(this, new Velvevio.Utility.Event.SimpleEventArgs<string[]>(captionInputs));
+                        if (captionResult != null)
                         {
-                            string[] outputInfos4 = (string[])result4;
-                            (element as TableElement).CaptionID = outputInfos4[0];
+                            string[] captionOutputs = (string[])captionResult;
+                            (element as TableElement).CaptionID = captionOutputs[0];
                             (authoring as VelvevioHtmlAuthoring).TextMax = ++textCount;
                         }
                         else
