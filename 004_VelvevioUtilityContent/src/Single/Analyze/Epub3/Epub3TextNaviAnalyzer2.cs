@@ -695,9 +695,9 @@ namespace Velvevio.Utility.Content.Single.Analyze.Epub3
                 // Markers are restored in the order they were taken. The Nth <pagetemp/> gets the
                 // Nth pageList entry, then the Nth <temp/> gets the Nth rubyList entry. The
                 // tokenizer keeps text and tags in their original order, so the pairing holds.
-                string appendText2 = DummyRplacePageTag(appendText, pageList);
+                string pagesRestored = DummyRplacePageTag(appendText, pageList);
 
-                appendText = DummyRplaceRubyTag(appendText2, rubyList);
+                appendText = DummyRplaceRubyTag(pagesRestored, rubyList);
 
                 if (!string.IsNullOrWhiteSpace(appendText))
                 {
