@@ -716,9 +716,9 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
             {
                 if (Directory.Exists(this.Workspace))
                 {
-                    // Without the recursive flag, Directory.Delete throws IOException when the
-                    // folder is not empty.
-                    Directory.Delete(this.Workspace);
+                    // The folder was created new for this project, so whatever was written into
+                    // it goes with it.
+                    Directory.Delete(this.Workspace, true);
                 }
             }
         }
