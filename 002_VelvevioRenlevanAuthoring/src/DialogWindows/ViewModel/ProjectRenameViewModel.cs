@@ -150,6 +150,7 @@ namespace Velvevio.Renlevan.Authoring.DialogWindows.ViewModel
             }
             catch
             {
+                this.Item.ProjectName = this.BackupProjectName;
                 MessageManager.Error(Resources.MessageErrorIllegalProjectName);
                 return;
             }
