@@ -389,7 +389,7 @@ namespace Velvevio.Renlevan.Authoring.Commands
                 bool alsoDelWorkspace = (bool)parameters[1];
                 foreach(var prj in selects)
                 {
-                    if (Directory.Exists(prj.ProjectPath))
+                    if (alsoDelWorkspace && Directory.Exists(prj.ProjectPath))
                     {
                         Directory.Delete(prj.ProjectPath, true);
                     }
