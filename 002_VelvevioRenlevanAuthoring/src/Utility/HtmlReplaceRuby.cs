@@ -34,12 +34,12 @@ namespace Velvevio.Renlevan.Authoring.Utility
         {
             Parse(FileName);
 
-            var oldhtml = Document.body.innerHTML;
-
             if (Document == null)
             {
                 return false;
             }
+
+            var oldhtml = Document.body.innerHTML;
 
             // ルビが存在しているか調べる。
             if (RubyCollection == null || RubyCollection.length <= 0)
