@@ -466,18 +466,18 @@ namespace Velvevio.Renlevan.Authoring.Utility
 						RestoreImages(beforUpdateImages, afterUpdateImages);
 					}
 				}
+            }
 
-                if ((imageUpdates != null) && (imageUpdates.Length > 0))
+            if ((imageUpdates != null) && (imageUpdates.Length > 0))
+            {
+                foreach (var imageUpdate in imageUpdates)
                 {
-                    foreach (var imageUpdate in imageUpdates)
-                    {
-                        // Each entry is a pair of paths, [0] and [1], whose files are swapped
-                        // through a temporary ".bak" name, as in UpdateImage.
-                        string bacupPath = imageUpdate[0] + ".bak";
-                        File.Move(imageUpdate[0], bacupPath);
-                        File.Move(imageUpdate[1], imageUpdate[0]);
-                        File.Move(bacupPath, imageUpdate[1]);
-                    }
+                    // Each entry is a pair of paths, [0] and [1], whose files are swapped
+                    // through a temporary ".bak" name, as in UpdateImage.
+                    string bacupPath = imageUpdate[0] + ".bak";
+                    File.Move(imageUpdate[0], bacupPath);
+                    File.Move(imageUpdate[1], imageUpdate[0]);
+                    File.Move(bacupPath, imageUpdate[1]);
                 }
             }
 
