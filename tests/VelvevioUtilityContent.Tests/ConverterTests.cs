@@ -290,6 +290,17 @@ namespace VelvevioUtilityContent.Tests
         }
 
         [Fact]
+        public void EpubAuthoring_ReadsATagWhoseAttributeValueHasASpace()
+        {
+            string dest = Path.Combine(Books.NewFolder(), "c1.xhtml");
+            var authoring = new VelvevioHtml2EpubAuthoring { Info = new ConvertInfo { CntInfo = new ContentInfo() } };
+            Assert.True(authoring.OpenProject(dest));
+            Assert.True(authoring.AddSectionElement(new SectionElement { Level = 1, Value = "Chapter <B>one</B> <FONT face=\"Times New Roman\">two</FONT>" }, null, "s1"));
+            Assert.True(authoring.CloseProject());
+            Assert.Equal("Chapter one two", Load(dest).Descendants(Xhtml + "h1").Single().Value);
+        }
+
+        [Fact]
         public void Epub3Package_GivesContentXhtmlItsMediaTypeWithoutTheRegistry()
         {
             // The EPUB3 export's package lists each book file; mono's registry has no media types.

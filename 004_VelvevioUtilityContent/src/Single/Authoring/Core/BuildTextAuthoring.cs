@@ -222,18 +222,19 @@ namespace Velvevio.Utility.Content.Single.Authoring.Core
                 else
                 {
                     int endIndex = text.IndexOf(">", idx, StringComparison.Ordinal);
-                    // Tag text is split on spaces and each attribute on '=', so attribute values
-                    // must contain neither; double quotes are dropped, so class="a" gives class=a.
+                    // Tag text is split on spaces outside double quotes and each attribute at its
+                    // first '='; one without a value gets an empty value. Double quotes are
+                    // dropped, so class="a" gives class=a.
                     string tagText = text.Substring(idx + 1, endIndex - idx - 1);
                     bool selfClosing = tagText.EndsWith("/", StringComparison.Ordinal);
-                    string[] vs = tagText.TrimEnd('/').Split(' ');
+                    string[] vs = Regex.Split(tagText.TrimEnd('/'), @" (?=(?:[^""]*""[^""]*"")*[^""]*$)");
                     XElement child = new XElement(vs[0]);
                     for (int i = 1; i < vs.Length; i++)
                     {
                         if (!string.IsNullOrWhiteSpace(vs[i]))
                         {
-                            string[] attr = vs[i].Trim().Split('=');
-                            child.SetAttributeValue(attr[0].Trim(), attr[1].Trim().Replace("\"", string.Empty));
+                            string[] attr = vs[i].Trim().Split(new[] { '=' }, 2);
+                            child.SetAttributeValue(attr[0].Trim(), attr.Length > 1 ? attr[1].Trim().Replace("\"", string.Empty) : string.Empty);
                         }
                     }
                     idx = endIndex + 1;
