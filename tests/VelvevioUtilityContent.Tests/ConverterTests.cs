@@ -5,6 +5,7 @@ using System.Text;
 using System.Xml;
 using System.Xml.Linq;
 using Velvevio.Utility.Content;
+using Velvevio.Utility.Content.Access.Csv2;
 using Velvevio.Utility.Content.Element;
 using Velvevio.Utility.Content.Single;
 using Velvevio.Utility.Content.Single.Authoring.Xhtml;
@@ -298,6 +299,13 @@ namespace VelvevioUtilityContent.Tests
             Assert.True(authoring.AddSectionElement(new SectionElement { Level = 1, Value = "Chapter <B>one</B> <FONT face=\"Times New Roman\">two</FONT>" }, null, "s1"));
             Assert.True(authoring.CloseProject());
             Assert.Equal("Chapter one two", Load(dest).Descendants(Xhtml + "h1").Single().Value);
+        }
+
+        [Fact]
+        public void CsvProject_WithoutItsFiles_ThrowsTheMissingFileError()
+        {
+            // The CSV import's project reader, given a folder that holds none of its csv files.
+            Assert.Throws<FileNotFoundException>(() => new CsvAccess2().Load(Books.NewFolder()));
         }
 
         [Fact]

@@ -45,11 +45,11 @@ namespace Velvevio.Utility.Content.Access.Csv2
 			if (mode != System.IO.FileMode.Open)
 				throw new NotSupportedException();
 
+			base.Load(path, mode);
+
+			this.rwlock.EnterWriteLock();
 			try
 			{
-				base.Load(path, mode);
-
-				this.rwlock.EnterWriteLock();
 				SetCsvData(System.IO.Path.Combine(path, FileName), fileList);
 				SetCsvData(System.IO.Path.Combine(path, AudioName), audioList);
 				return true;
