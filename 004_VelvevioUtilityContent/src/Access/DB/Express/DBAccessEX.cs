@@ -792,7 +792,7 @@ namespace Velvevio.Utility.Content.Access.DB.Express
                     options.LoadWith<VELVEVIOMediaProject.t_phrase>(phrase => phrase.t_file);
                     d.LoadOptions = options;
 
-                    data = this.GetSectionElementsInProject(d);
+                    data = this.GetSectionElementsByProjectID(d, long.Parse(id));
                 }
             }
             finally
