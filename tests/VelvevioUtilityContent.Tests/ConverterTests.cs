@@ -240,6 +240,21 @@ namespace VelvevioUtilityContent.Tests
         }
 
         [Fact]
+        public void Dtbook_WritesASentenceOfANewSourceFileWhoseIdTheLastFileUsed()
+        {
+            // Two source files of one book, each numbering its sentences from s1.
+            string dir = Books.NewFolder();
+            Books.Write(dir, "a.html", @"<html><body><p><span id=""s1"">First text.</span></p></body></html>");
+            Books.Write(dir, "b.html", @"<html><body><p><span id=""s1"">Second text.</span></p></body></html>");
+            var dtbook = new Velvevio.Utility.Content.Single.Convert.Daisy.Daisy3.DtbookCreator();
+            Assert.True(dtbook.CreateFile(Path.Combine(dir, "book.xml")) && dtbook.SetStructure());
+            dtbook.AddTextElement(new TextElement { Url = Path.Combine(dir, "a.html"), TextID = "s1" }, "a.smil", "p1");
+            dtbook.AddTextElement(new TextElement { Url = Path.Combine(dir, "b.html"), TextID = "s1" }, "b.smil", "p1");
+            Assert.True(dtbook.CloseFile());
+            Assert.Equal("First text.|Second text.", Text(Load(Path.Combine(dir, "book.xml")), Dtbook + "sent"));
+        }
+
+        [Fact]
         public void HtmlToXhtml1Traditional_WritesDaisy202Content()
         {
             string dest;
