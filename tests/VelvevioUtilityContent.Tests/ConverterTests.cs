@@ -295,12 +295,7 @@ namespace VelvevioUtilityContent.Tests
         public void EpubAuthoring_ClosesAnUnclosedStyledFragment()
         {
             // A phrase with an attributed span left open, as HTML editors hand it on.
-            string dest = Path.Combine(Books.NewFolder(), "c1.xhtml");
-            var authoring = new VelvevioHtml2EpubAuthoring { Info = new ConvertInfo { CntInfo = new ContentInfo() } };
-            Assert.True(authoring.OpenProject(dest));
-            Assert.True(authoring.AddSectionElement(new SectionElement { Level = 1, Value = "Chapter <SPAN class=em_1>one" }, null, "s1"));
-            Assert.True(authoring.CloseProject());
-            var heading = Load(dest).Descendants(Xhtml + "h1").Single().Element(Xhtml + "span");
+            var heading = EpubAuthoredHeading("Chapter <SPAN class=em_1>one").Element(Xhtml + "span");
             Assert.Equal("Chapter one", heading.Value);
             Assert.Equal("one", heading.Elements(Xhtml + "span").Single(x => (string)x.Attribute("class") == "em_1").Value);
         }
@@ -308,12 +303,18 @@ namespace VelvevioUtilityContent.Tests
         [Fact]
         public void EpubAuthoring_ReadsATagWhoseAttributeValueHasASpace()
         {
+            Assert.Equal("Chapter one two", EpubAuthoredHeading("Chapter <B>one</B> <FONT face=\"Times New Roman\">two</FONT>").Value);
+        }
+
+        // The h1 that VelvevioHtml2EpubAuthoring writes for a level-1 section with this value.
+        static XElement EpubAuthoredHeading(string value)
+        {
             string dest = Path.Combine(Books.NewFolder(), "c1.xhtml");
             var authoring = new VelvevioHtml2EpubAuthoring { Info = new ConvertInfo { CntInfo = new ContentInfo() } };
             Assert.True(authoring.OpenProject(dest));
-            Assert.True(authoring.AddSectionElement(new SectionElement { Level = 1, Value = "Chapter <B>one</B> <FONT face=\"Times New Roman\">two</FONT>" }, null, "s1"));
+            Assert.True(authoring.AddSectionElement(new SectionElement { Level = 1, Value = value }, null, "s1"));
             Assert.True(authoring.CloseProject());
-            Assert.Equal("Chapter one two", Load(dest).Descendants(Xhtml + "h1").Single().Value);
+            return Load(dest).Descendants(Xhtml + "h1").Single();
         }
 
         [Fact]
