@@ -349,8 +349,10 @@ namespace Velvevio.Utility.Content.Access.DB.Express
 										tran.Complete();
 									} catch (Exception) {
 										// The transaction is not completed on failure, so the
-										// insert is rolled back and Project is left null.
+										// insert is rolled back, Project is left null and false is
+										// returned.
 										this.Project = null;
+										return false;
 									}
 									break;
 							}// end of switch (mode)
@@ -362,8 +364,7 @@ namespace Velvevio.Utility.Content.Access.DB.Express
 				this.rwlock.ExitWriteLock();
 			}
 
-			// true is returned on every path that does not throw, including a failed creation, so
-			// Project has to be checked afterwards.
+			// true is returned on every other path that does not throw.
 			return true;
 		}
 
